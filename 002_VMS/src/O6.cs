@@ -1,0 +1,2003 @@
+using System;
+using System.Drawing;
+using System.Collections;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.Runtime.InteropServices;
+using System.IO;
+using System.Resources;
+using System.Xml.Serialization;
+using Score;
+
+namespace VMS
+{
+	public partial class O6 : System.Windows.Forms.Form
+	{
+    [DllImport("user32.dll")] private static extern int SendMessage(IntPtr hWnd, int msg, int wParam, IntPtr lParam);
+    private ScoreData scoreData;
+    private Panel scrollablePanel;
+    private int pagesHeight;
+    private const int WM_VSCROLL = 277;
+    private const int SB_LINEDOWN = 1;
+    private const int SB_LINEUP = 0;
+    private System.ComponentModel.Container components;
+    private int currentPage;
+    private string rootFolder;
+    private SaveFileDialog saveFileDialog;
+    private const int SB_TOP = 6;
+    private string scoreName;
+    private bool closeTrigger;
+    private bool modified;
+    private double zoom;
+    private bool snapshotsShown;
+    private double displayScale;
+    private bool fixedScale;
+    private ArrayList snapshotUndoList;
+    private bool loadingScore;
+    private string audioFile;
+    private ArrayList sections;
+    private j6 annotationDisplay;
+    private int annotationIndex;
+    private string filePath;
+    private int intOption3;
+    private bool boolOption1;
+    private bool boolOption2;
+    private int intOption2;
+    private int intOption1;
+    private bool editingEnabled;
+    private System.Drawing.Point lastPoint;
+    private ArrayList pages;
+    private bool pageFlag;
+    private ArrayList drawnPoints;
+    private Font textFont;
+    private int penWidth;
+    private Color penColor;
+    private bool penEnabled;
+    private bool dropperEnabled;
+    private bool textEnabled;
+    private bool eraserEnabled;
+    private bool selectEnabled;
+    private S6 textEditor;
+    private bool selectionActive;
+    private Rectangle selection;
+    private Rectangle lastSelection;
+    private Cursor penCursor;
+    private Cursor eraserCursor;
+    private global::Score.ScoreControl scoreView;
+    private Cursor dropperCursor;
+    private Point dragOffset;
+    private Point selectionStart;
+    private Point selectionEnd;
+    private bool selecting;
+    private bool keepDisplay;
+    private int displayedPage;
+    private bool defaultDisplay;
+    private double editZoom;
+
+    #region Designer
+    protected override void Dispose( bool disposing )
+		{
+			if(disposing)
+			{
+				if (components != null)
+				{
+					components.Dispose();
+				}
+				if (textFont != null)
+				{
+					textFont.Dispose();
+				}
+				penCursor.Dispose();
+				eraserCursor.Dispose();
+				dropperCursor.Dispose();
+				if (scoreData != null)
+				{
+					scoreData.Dispose();
+				}
+				for (int i=0; i<pages.Count; i++)
+				{
+          ((h6)pages[i]).Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+
+		private void InitializeComponent()
+		{
+			this.scrollablePanel = new System.Windows.Forms.Panel();
+      scoreView = new Score.ScoreControl();
+			this.saveFileDialog = new System.Windows.Forms.SaveFileDialog();
+			this.scrollablePanel.SuspendLayout();
+			this.SuspendLayout();
+			// 
+			// ScrollablePanel
+			// 
+			this.scrollablePanel.AutoScroll = true;
+			this.scrollablePanel.BackColor = Color.White;
+			this.scrollablePanel.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+			this.scrollablePanel.Controls.Add(scoreView);
+			this.scrollablePanel.Location = new System.Drawing.Point(10, 10);
+			this.scrollablePanel.Name = "ScrollablePanel";
+			this.scrollablePanel.Size = new System.Drawing.Size(310, 286);
+			this.scrollablePanel.TabIndex = 0;
+			// 
+			// pictureBox
+			// 
+      scoreView.BlockPaint = false;
+      scoreView.Image = null;
+      scoreView.Location = new Point(0, 0);
+      scoreView.Name = "pictureBox";
+      scoreView.Size = new Size(304, 280);
+      scoreView.TabIndex = 0;
+      scoreView.Text = "scoreControl1";
+      scoreView.Resize += new EventHandler(Score_Resize);
+      scoreView.Paint += new PaintEventHandler(OnScorePaint);
+      scoreView.MouseEnter += new EventHandler(InfoPanelFocus); 
+			scoreView.KeyUp += new KeyEventHandler(OnKeyUp);
+			scoreView.MouseUp += new System.Windows.Forms.MouseEventHandler(OnPictureMouseUp);
+			scoreView.MouseMove += new System.Windows.Forms.MouseEventHandler(OnPictureMouseMove);
+			scoreView.MouseLeave += new System.EventHandler(OnPictureMouseLeave);
+			scoreView.MouseDown += new System.Windows.Forms.MouseEventHandler(OnPictureMouseDown);
+      // 
+			// saveFileDialog
+			// 
+      saveFileDialog.DefaultExt = "vms";
+			saveFileDialog.Filter = "Virtual Music Stand files|*.vms|All files|*.*";
+			saveFileDialog.Title = "Save Score As";
+			// 
+			// frmScore
+			// 
+			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.BackColor = System.Drawing.SystemColors.Control;
+			this.ClientSize = new System.Drawing.Size(328, 304);
+			this.Controls.Add(this.scrollablePanel);
+			this.DockPadding.All = 10;
+			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+			this.Name = "frmScore";
+			this.Text = "Score";
+			this.KeyUp += new KeyEventHandler(OnKeyUp);
+			this.Closed += new System.EventHandler(this.frmScore_Closed);
+			this.MouseEnter += new EventHandler(OnFormMouseEnter); 
+			this.scrollablePanel.ResumeLayout(false);
+			this.ResumeLayout(false);
+    }
+    #endregion
+		#region Public Methods
+
+		public void DoResize()
+		{
+			if (editingEnabled && selectionActive)
+			{
+				selectionActive = false;
+			}
+
+			ResizeScore();
+		}
+
+
+		private void ResizeScore()
+		{
+			// set the size of the score display to be
+			// big enough to fit in the display area
+			// with correct proportions.
+
+      //determine the size of the work area
+      double fromWidthToHeight = SystemInformation.WorkingArea.Width;
+      int height = SystemInformation.WorkingArea.Height;
+
+      // get the height and width of the control panel
+      Crownwood.Magic.Controls.TabControl tBut = A0.A0.h.d24();
+			int pblWidth = tBut.Width;
+			int pblHeight = tBut.Height;
+
+			// set it's width so that it fills the channel space with proper proportions
+			int pblNewWidth = pblWidth;
+			int pblNewHeight = pblHeight;
+			
+			this.Width = pblNewWidth;
+			double fromHeightToWidth = height / fromWidthToHeight;
+			this.Height = (int)(pblNewWidth * fromHeightToWidth);
+
+			// set the scrollable panel to the right size
+			int swidth = this.Width - this.DockPadding.All * 2;
+			int sheight = this.Height - this.DockPadding.All * 2;
+
+
+      double scoreScale;
+      if (scoreView.Image!=null)
+			{
+        scoreScale = swidth / Convert.ToDouble(scoreView.Image.Width);
+				if (pblNewHeight-22 < this.Height)
+				{
+					scrollablePanel.Height = pblNewHeight - 40;
+					scrollablePanel.Width = Convert.ToInt32(scrollablePanel.Height /  fromHeightToWidth); 
+          scoreScale = scrollablePanel.Width / Convert.ToDouble(scoreView.Image.Width);
+				}
+				else
+				{
+					scrollablePanel.Width = swidth;
+					scrollablePanel.Height = sheight;
+				}
+				
+        scoreView.Width = scrollablePanel.Width - 22;
+        scoreView.Height = (int)(Convert.ToInt16(scoreView.Image.Height * scoreScale));
+        zoom = (Convert.ToDouble(scoreView.Height) / Convert.ToDouble(((h6)pages[currentPage]).E36()));
+        scoreView.Left = (Convert.ToInt32(scoreView.Width - scoreView.Width * displayScale) / 2);
+				scoreView.Scale((float)ScoreScale, (float)ScoreScale);
+				scoreView.Top = 0;
+			}
+			else
+			{
+				scrollablePanel.Width = swidth;
+				scrollablePanel.Height = sheight;
+				
+			}
+					
+		}
+
+		private int FileIndex(String file)
+		{
+			bool found = false;
+			int fileIndex = 0;
+			while (!found)
+			{
+				if (fileIndex < pages.Count)
+				{
+					h6 page = (h6)pages[fileIndex];
+					if (page.C36() == file)
+					{
+						found = true;
+					}
+				}
+				else
+				{
+					found = true;
+					fileIndex = -1;
+				}
+				++fileIndex;
+			}
+			return fileIndex-1;
+		}
+
+    /// <summary>
+    /// Method to delete specified page
+    /// </summary>
+    /// <param name="file">path of the page to be deleted</param>
+		public void DeletePage(String file)
+		{
+			int pageToDelete = FileIndex(file);
+			if (pageToDelete >= 0)
+			{
+				h6 page = (h6)pages[pageToDelete];
+				
+				// remove the file from the score
+				scoreData.O16.D4(pageToDelete);
+
+        int pictureWindowWidth = A0.A0.B0;
+				pagesHeight-=Convert.ToInt16(page.E36() * (pictureWindowWidth / Convert.ToDouble(page.B36())))+20;
+
+				// take out the page from the ArrayList
+				pages.RemoveAt(pageToDelete);
+        A0.A0.h.H24(A0.A0.h.G24()-1);
+				if (GetAnnotationDisplay() != null)
+				{
+					GetAnnotationDisplay().B39(GetAnnotationDisplay().A39()-1);
+				}
+
+				Modified = true;
+
+				// check the snapshots to see if any point to
+				// the page that was deleted
+				ArrayList deleteList = new ArrayList();
+				int x = 0;
+				foreach(ScrollData sd in scoreData.B16)
+				{
+					if (sd.A15==pageToDelete)
+					{
+						deleteList.Add(x);
+					}
+					++x;
+				}
+				// delete from the highest index value backwards
+				// so deleting a lower value doesn't change the
+				// required deleting of higher values
+				deleteList.Reverse();
+				foreach (int del in deleteList)
+				{
+					scoreData.B16.RemoveAt(del);
+				}
+				deleteList.Clear();
+
+				if (HasAutoScrollData())
+				{
+					if (System.Windows.Forms.MessageBox.Show("Deleting this file may invalidate your auto-scroll timings." +
+						"\r\nDo you want to clear your auto-scroll data?", "WARNING", 
+						MessageBoxButtons.YesNo) == DialogResult.Yes)
+					{
+						scoreData.C16.Clear();
+					}
+				}
+
+			
+				currentPage = 0;
+        A0.A0.h.R24();
+			}
+		}
+
+    /// <summary>
+    /// Appends the designated file to the list of score pages (if it exists)
+    /// </summary>
+    /// <param name="file">path of the file to append</param>
+		public void InsertPage(String file)
+		{
+			if (File.Exists(file))
+			{
+				h6 page = new h6(file);
+				pages.Add(page);
+
+        A0.A0.h.H24(A0.A0.h.G24()+1);
+				if (GetAnnotationDisplay() != null)
+				{
+					GetAnnotationDisplay().B39(GetAnnotationDisplay().A39()+1);
+				}
+				// get the page height 
+				pagesHeight+=Convert.ToInt16(page.E36() * (page.F36() / Convert.ToDouble(page.B36())))+20;
+			
+				AddPageAnnotation();
+
+				Modified = true;
+			}
+			else
+			{
+				MessageBox.Show("The file '" + file + "'\r\ncannot be found.");
+			}
+		}
+
+    public void DisplayThisPage(int index)
+    {
+      scoreView.Visible = true;
+
+      if (index < pages.Count)
+			{
+				if (PageFlag)
+				{
+					PageFlag = false;
+				}
+        scrollablePanel.AutoScrollPosition = new Point(0, 0);
+				scoreView.Image = ((h6)pages[index]).H36();
+				ResizeScore();
+        currentPage = index;
+        ApplyAnnotations();
+				displayedPage = index;
+			}
+		}
+
+		public void ClearImage()
+		{
+			scoreView.Visible = true;
+
+			scoreView.Image.Dispose();
+			scoreView.Image = null;
+			scoreView.BackColor = SystemColors.Control;
+		}
+
+		public ArrayList GetFilesList()
+		{
+			return(pages);
+		}
+
+		public h6 FileName(int index)
+		{
+			currentPage = index;
+			return (h6)pages[index];
+		}
+
+		private void InfoPanelFocus(object sender, System.EventArgs e)
+		{
+			if (!A0.A0.h.a105b24())
+			{
+				scrollablePanel.Focus();
+			}
+		}
+
+    #region Snapshot methods
+		public void TakeSnapshot()
+		{
+			int originY = scrollablePanel.AutoScrollPosition.Y;
+			double fromHeightToWidth = SystemInformation.WorkingArea.Height / Convert.ToDouble(scrollablePanel.Height);
+			
+			if (snapshotsShown)
+			{
+				ReplaceSnapshot(A0.A0.h.g24().a11(), currentPage, Convert.ToInt16(originY * fromHeightToWidth));
+				A0.A0.h.g24().Refresh();
+			}
+			else
+			{
+				AddSnapshot(currentPage, Convert.ToInt16(originY * fromHeightToWidth));
+			}
+      i6.A38(A0.A0.C0 + "\\Sounds\\shutter.wav");
+      A0.A0.h.n24(true);
+			snapshotUndoList.Add(SnapshotCount()-1);
+
+			Modified = true;
+		}
+
+    public int TotalHeight
+    {
+      get
+      {
+        return (pagesHeight+20);
+      }
+      set
+      {
+        pagesHeight = value-20;
+      }
+    }
+
+    #endregion
+
+    #region Save methods
+		public void SaveAs()
+		{
+			this.saveFileDialog.InitialDirectory = rootFolder;
+
+			if (saveFileDialog.ShowDialog() == DialogResult.OK)
+			{
+				string file = saveFileDialog.FileName;
+				
+				int index = file.LastIndexOf("\\");
+				string n = file.Substring(index+1, file.Length-index-5);
+
+				string folder = Directory.GetParent(file).FullName;
+        Directory.CreateDirectory(folder + "\\" + n);
+
+				// copy all files to new folder
+				foreach (h6 p in pages)
+				{
+					string pf = p.C36();
+					index = pf.LastIndexOf("\\");
+					string pn = pf.Substring(index+1, pf.Length-index-1);
+					string newFileName = folder + "\\" + n + "\\" + pn;
+					p.D36(newFileName);
+					File.Copy(pf, newFileName);
+				}
+
+				rootFolder = folder;
+				scoreName = n;
+        A0.A0.h.I24(n);
+				// save as new file
+        FileStream fs = new FileStream(file, FileMode.Create, FileAccess.Write);
+				SaveAsFile(fs);
+
+				// inform user of successfull save
+				MessageBox.Show("Score saved as '" + n + "'");
+			}
+		}
+
+		public void Save()
+		{
+			filePath = rootFolder + "\\" + scoreName + ".vms";
+
+			FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write);
+			
+			SaveAsFile(fs);
+		}
+		
+		private void SaveAsFile(FileStream fs)
+		{
+			StreamWriter sw = new StreamWriter(fs);
+			sw.BaseStream.Seek(0, SeekOrigin.End);
+			sw.WriteLine("1.3");
+
+			//number of images
+      sw.WriteLine(pages.Count.ToString());
+
+			// list (in order) of paths to the images
+			foreach (h6 p in pages)
+			{
+        string s = this.ScoreName + System.IO.Path.DirectorySeparatorChar + System.IO.Path.GetFileName(p.C36());
+				sw.WriteLine(s);
+			}
+
+			// number of snapshots
+			sw.WriteLine(scoreData.B16.Count.ToString());
+
+			foreach(ScrollData sd in scoreData.B16)
+			{
+				// side/page number
+				sw.WriteLine(sd.A15.ToString());
+				// height in the page
+				sw.WriteLine(sd.B15.ToString());
+			}
+
+			// starting snapshot
+      sw.WriteLine(A0.A0.h.g24().b11().ToString());
+
+      sw.WriteLine(scoreData.P16.ToString());
+
+      sw.WriteLine(scoreData.C16.Count.ToString());
+      foreach(UInt32 u in scoreData.C16)
+      {
+        sw.WriteLine(u.ToString());
+      }
+
+      sw.WriteLine(IntOption1.ToString());
+      sw.WriteLine(IntOption2.ToString());
+
+      String g = (BoolOption1) ? "1" : "0";
+      String h = (BoolOption2) ? "1" : "0";
+      sw.WriteLine(g);
+      sw.WriteLine(h);
+      sw.WriteLine(IntOption3.ToString());
+      
+      if (audioFile!=null && File.Exists(audioFile))
+      {
+        sw.WriteLine(audioFile);
+        sw.WriteLine(sections.Count.ToString());
+        foreach(Section s in sections)
+        {
+          sw.WriteLine(s.C37);
+          sw.WriteLine(s.A37.ToString());
+          sw.WriteLine(s.B37.ToString());
+        }
+      }
+      else
+      {
+        sw.WriteLine("");
+      }
+
+      sw.WriteLine(displayScale.ToString());
+      sw.Flush();
+			fs.Close();
+
+			Modified = false;
+		}
+
+    #endregion
+		#region File I/O
+
+		public void LoadFile(string file)
+		{
+			try
+			{
+				LoadTextFile(file);
+			}
+			catch
+			{
+				LoadBinaryFile(file);
+			}
+		}
+
+    /// <summary>
+		/// Overload function to display the current
+		/// page with annotation applied
+		/// </summary>
+		public void ApplyAnnotations(Score.ScoreControl scoreControl)
+		{
+			if (scoreView.Image!=null)
+			{
+				if (!DefaultDisplay)
+				{
+					// get a handle to the graphic
+					Graphics pageG = Graphics.FromImage(scoreControl.Image);
+
+					//turn on anti-aliasing
+					pageG.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+
+					// fill
+					scoreData.O16.B4(currentPage).B5(pageG);
+					// show it!
+					scoreView.Refresh();
+				}
+				else
+				{
+					// restore the display to default
+					((h6)pages[currentPage]).A36();
+					ReloadImage();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Overload function to display the current
+		/// page with annotation applied
+		/// </summary>
+		public void ApplyAnnotations()
+		{
+			if (scoreView.Image!=null)
+			{
+				if (!DefaultDisplay)
+				{
+					// get a handle to the graphic
+					Graphics pageG = Graphics.FromImage(scoreView.Image);
+
+					//turn on anti-aliasing
+					pageG.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+
+					// fill
+					scoreData.O16.B4(currentPage).B5(pageG);
+					// show it!
+					scoreView.Refresh();
+				}
+				else
+				{
+					// restore the display to default
+					((h6)pages[currentPage]).A36();
+					ReloadImage();
+				}
+			}
+		}
+
+		public void LoadBinaryFile(string file)
+		{
+			FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read);
+			
+			System.Runtime.Serialization.Formatters.Binary.BinaryFormatter b = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+
+			try
+			{
+				scoreData = (ScoreData) b.Deserialize(fs);
+			}
+			catch (Exception e)
+			{
+				MessageBox.Show(e.Message);
+
+				filePath = rootFolder + "\\" + scoreName+".vms";
+
+				fs.Close();
+				return;
+			}
+
+			fs.Close();
+
+			// convert scoredata to new version
+			scoreData.D16 = "2.0";
+			
+
+			// now load up the score pages
+			foreach (string sf in scoreData.A16)
+			{
+        if(A0.A0.h.a108b24() != "Eval" || A0.A0.h.a108b24() == "Eval" && A0.A0.h.G24()<2)
+          InsertPage(sf);
+			}
+			
+			A0.A0.h.g24().c11(scoreData.E16);
+			IntOption1 = scoreData.F16;
+			IntOption2 = scoreData.G16;
+			BoolOption1 = scoreData.H16;
+			BoolOption2 = scoreData.I16;
+			IntOption3 = scoreData.J16;
+      A0.A0.h.S24().D6(IntOption2);
+      A0.A0.h.S24().F6(IntOption1);
+      A0.A0.h.S24().J6(BoolOption1);
+      A0.A0.h.S24().H6(BoolOption2);
+      A0.A0.h.S24().L6(IntOption3);
+      
+      if (scoreData.K16!="")
+      {
+        audioFile = scoreData.K16;
+        sections = scoreData.M16;
+        A0.A0.h.a137b24();
+      }
+      else
+      {
+        audioFile = "";
+      }
+      
+      displayScale = scoreData.N16;
+
+			A0.A0.h.g24().c11(scoreData.E16);
+			
+			if (scoreData.B16.Count > 0)
+			{
+				A0.A0.h.n24(true);
+			}
+
+			filePath = rootFolder + "\\" + scoreName + ".vms";
+		}
+		
+	public void LoadTextFile(string file)
+	{
+		FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read);
+		
+		StreamReader sr = new StreamReader(fs);
+		// get version info
+		string version = "0.0";
+		int count = 0;
+		try
+		{
+			version = sr.ReadLine();
+			count = Convert.ToInt32(sr.ReadLine());
+		}
+		catch
+		{
+			sr.Close();
+			fs.Close();
+		}
+		
+		M6 loadP = new M6();
+		loadP.C13(count);
+		loadP.B13("Loading score ...");
+		loadP.Show();
+		
+		for (int i = 0; i < count; i++)
+		{
+      if(A0.A0.h.a108b24() != "Eval" || A0.A0.h.a108b24() == "Eval" && i<2)
+      {
+        if (A0.A0.h.a108b24() != "Eval" || A0.A0.h.a108b24() == "Eval" && A0.A0.h.G24()<2)
+			    InsertPage(sr.ReadLine());
+        else
+          sr.ReadLine();
+      }
+      else
+        sr.ReadLine();
+			loadP.D13(i+1);
+		}
+
+		loadP.Hide();
+		
+		String group = sr.ReadLine();
+		
+		int numGroup = Convert.ToInt32(group);
+		
+		bool acceptable = true;
+		
+		for (int i = 0; i < numGroup; i++)
+		{
+      int p1 = Convert.ToInt32(sr.ReadLine());
+			int p2 = Convert.ToInt32(sr.ReadLine());
+			
+			if (p1>=NumberOfPages)
+			{
+				acceptable = false;
+			}
+			if (acceptable)
+			{
+				AddSnapshot(p1, p2);
+			}
+		}
+		if (version=="1.3")
+    {
+      A0.A0.h.g24().c11(Convert.ToInt32(sr.ReadLine()));
+      scoreData.P16 = Convert.ToInt32(sr.ReadLine());
+    }
+    else
+    {
+      A0.A0.h.g24().c11(0);
+      scoreData.P16 = 0;
+    }
+
+    UInt32 count2 = Convert.ToUInt32(sr.ReadLine());
+		loadingScore = true;
+		for (UInt32 x = 0; x < count2; x++)
+    {
+      AddAutoScrollPoint(Convert.ToUInt32(sr.ReadLine()));
+    }
+		loadingScore = false;
+		if (version=="1.1" || version=="1.2")
+		{
+			A0.A0.h.g24().c11(Convert.ToInt32(sr.ReadLine()));
+		}
+		
+		IntOption1 = Convert.ToInt32(sr.ReadLine());
+		IntOption2 = Convert.ToInt32(sr.ReadLine());
+
+		BoolOption1 = Convert.ToBoolean(Convert.ToInt16(sr.ReadLine()));
+		BoolOption2 = Convert.ToBoolean(Convert.ToInt16(sr.ReadLine()));
+		IntOption3 = Convert.ToInt32(sr.ReadLine());
+
+    A0.A0.h.S24().D6(IntOption2);
+    A0.A0.h.S24().F6(IntOption1);
+    A0.A0.h.S24().J6(BoolOption1);
+    A0.A0.h.S24().H6(BoolOption2);
+    A0.A0.h.S24().L6(IntOption3);
+
+    audioFile = sr.ReadLine();
+    bool opacityRead = false;
+    try {
+        Double dbl = Double.Parse(audioFile);
+        opacityRead = true;
+        ScoreScale = dbl;
+        audioFile = "";
+    }
+    catch {
+    }
+
+    if (audioFile!=null && audioFile!="")
+    {
+      int count3 = Convert.ToInt32(sr.ReadLine());
+      for(int i=0; i<count3; i++)
+      {
+        string name = sr.ReadLine();
+        double start = Convert.ToDouble(sr.ReadLine());
+        double end = Convert.ToDouble(sr.ReadLine());
+        Section s = new Section();
+        s.C37 = name;
+        s.A37 = start;
+        s.B37 = end;
+        sections.Add(s);
+      }
+      A0.A0.h.a137b24();
+    }
+    if (!opacityRead)
+    {
+      if (version=="1.2" || version=="1.3")
+      {
+        try
+        {
+          string line2 = sr.ReadLine();
+          Double dbl = (Double)Double.Parse(line2);
+          ScoreScale = dbl;
+        }catch{
+          ScoreScale = 1;
+        }
+      }
+      else
+      {
+        ScoreScale = 1;
+      }
+    }
+
+		fs.Close();
+
+		if (scoreData.B16.Count > 0)
+		{
+			// snapshot data collected
+			A0.A0.h.n24(true);
+		}
+
+		filePath = rootFolder + "\\" + scoreName+".vms";
+	}
+	#endregion
+
+		public void AddPageAnnotation()
+		{
+			Annotation.PageAnnotation pa = new Annotation.PageAnnotation();
+			scoreData.O16.A4(pa);
+		}
+    #endregion
+
+		public ScrollData GetScrollData(int index)
+		{
+			if (index < scoreData.B16.Count)
+			{
+				return (ScrollData)scoreData.B16[index];
+			}
+			else
+			{
+				ScrollData empty = new ScrollData();
+				empty.A15 = -1;
+				empty.B15 = -1;
+				return empty;
+			}
+		}
+
+		public void AddSnapshot(int index, int pos)
+		{
+			ScrollData sd = new ScrollData();
+			sd.A15 = index;
+			sd.B15 = pos;
+			scoreData.B16.Add(sd);
+
+			Modified = true;
+		}
+
+		private void ReplaceSnapshot(int sdIndex, int pageIndex, int pos)
+		{
+			ScrollData sd = new ScrollData();
+			sd.A15 = pageIndex;
+			sd.B15 = pos;
+			scoreData.B16[sdIndex] = sd;
+		}
+
+		public void InsertSnapshotBefore()
+		{
+
+			// if this is an auto scroll score, ask for permission
+			if (snapshotsShown)
+			{
+				
+				if (HasAutoScrollData())
+				{ 
+					if(MessageBox.Show("Inserting a snapshot will invalidate your auto-scroll timings.\r\n" +
+						"Do you still want to insert a snapshot?", "WARNING", 
+						MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No)
+					{
+						return;
+					}
+				}
+				
+				int originY = scrollablePanel.AutoScrollPosition.Y;
+				double fromHeightToWidth = SystemInformation.WorkingArea.Height / Convert.ToDouble(scrollablePanel.Height);
+			
+				int sdIndex = A0.A0.h.g24().a11();
+
+				ScrollData tempar = new ScrollData();
+
+				tempar.B15 = Convert.ToInt16(originY * fromHeightToWidth);
+				
+				tempar.A15 = currentPage;
+
+				scoreData.B16.Insert(sdIndex, tempar);
+				A0.A0.h.g24().Refresh();
+        i6.A38(A0.A0.C0 + "\\Sounds\\shutter.wav");
+        snapshotUndoList.Add(sdIndex);
+
+				Modified = true;
+			}
+		}
+		public void InsertSnapshotAfter()
+		{
+
+			// if this is an auto scroll score, ask for permission
+			if (snapshotsShown)
+			{
+				
+				if (HasAutoScrollData())
+				{ 
+					if(MessageBox.Show("Inserting a snapshot will invalidate your auto-scroll timings.\r\n" +
+						"Do you still want to insert a snapshot?", "WARNING", 
+						MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No)
+					{
+						return;
+					}
+				}
+				
+				int originY = scrollablePanel.AutoScrollPosition.Y;
+				double fromHeightToWidth = SystemInformation.WorkingArea.Height / Convert.ToDouble(scrollablePanel.Height);
+				
+				ScrollData tempar = new ScrollData();
+				tempar.B15 = Convert.ToInt16(originY * fromHeightToWidth);
+				
+				tempar.A15 = currentPage;
+
+				// get the sortedlist index
+				int sdIndex = A0.A0.h.g24().a11();
+				
+				// if the current index equals the number of snaps
+				// then we should just add it instead of insert it
+				if (sdIndex == SnapshotCount()-1)
+				{
+					scoreData.B16.Add(tempar);
+					snapshotUndoList.Add(SnapshotCount()-1);
+				}
+				else
+				{
+					scoreData.B16.Insert(sdIndex+1, tempar);
+					snapshotUndoList.Add(sdIndex+1);
+				}
+
+				A0.A0.h.g24().Refresh();
+        i6.A38(A0.A0.C0 + "\\Sounds\\shutter.wav");
+        A0.A0.h.g24().W11();
+
+				Modified = true;
+			}
+		}
+		
+		public bool HasSnapshots()
+		{
+			return scoreData.B16.Count > 0;
+		}
+
+		public bool HasAutoScrollData()
+		{
+			return scoreData.C16.Count > 0;
+		}
+
+		public void ClearSnapshots()
+		{
+			scoreData.B16.Clear();
+      A0.A0.h.n24(false);
+			if (snapshotsShown)
+			{
+        A0.A0.h.g24().S11(false);
+        A0.A0.h.a125b24(false);
+        snapshotsShown = false;
+      }
+			A0.A0.h.R24();
+
+			Modified = true;
+		}
+
+		public void UndoSnapshot()
+		{
+			if (snapshotUndoList.Count > 0)
+			{
+				scoreData.B16.RemoveAt((int)snapshotUndoList[snapshotUndoList.Count-1]);
+				snapshotUndoList.RemoveAt(snapshotUndoList.Count-1);
+
+				if (scoreData.B16.Count == 0)
+				{
+          A0.A0.h.n24(false);
+
+					if (snapshotsShown)
+					{
+            A0.A0.h.g24().S11(false);
+            A0.A0.h.a125b24(false);
+            snapshotsShown = false;
+          }
+          A0.A0.h.R24();
+				}
+				else
+				{
+					A0.A0.h.g24().Refresh();
+				}
+
+				Modified = true;
+        
+				if (snapshotUndoList.Count == 0)
+				{
+          A0.A0.h.l24(false);
+				}
+				else
+				{
+          A0.A0.h.l24(true);
+				}
+
+				MessageBox.Show("Last snapshot deleted", "VMS");
+			}
+		}
+
+		public bool CanUndoSnapshot()
+		{
+			return (snapshotUndoList.Count > 0);
+		}
+
+		public bool MovePage(int pageToMove, int afterPage)
+		{
+			bool success = false;
+			if (pageToMove != afterPage+1)
+			{
+				int lastPageIndex = pages.Count-1;
+				h6 temp = (h6)pages[pageToMove-1];
+				pages.RemoveAt(pageToMove-1);
+				if (afterPage>lastPageIndex)
+				{
+					pages.Add(temp);
+				}
+				else
+				{
+					if (pageToMove>afterPage)
+					{
+						pages.Insert(afterPage, temp);
+					}
+					else
+					{
+						pages.Insert(afterPage-1, temp);
+					}
+				}
+
+				success = true;
+				Modified = true;
+			}
+			return success;
+		}
+
+		private void ReloadImage()
+		{
+			scoreView.Image = ((h6)pages[currentPage]).H36();
+			scoreView.Refresh();
+		}
+
+    public void ClearAllAnnotations()
+    {
+      for (int i=0; i<NumberOfPages; i++)
+      {
+        scoreData.O16.B4(i).Dispose();
+        ((h6)pages[i]).A36();
+      }
+
+      ReloadImage();
+				
+      Modified = true;
+    }
+
+		public void UndoDrawing()
+		{
+			scoreView.BlockPaint = true;
+
+				// manually revert
+				// to the last saved state
+			scoreData.O16.B4(currentPage).C5();
+			((h6)pages[currentPage]).A36();
+			ReloadImage();
+			Graphics pageG = Graphics.FromImage(scoreView.Image);
+				//turn on anti-aliasing
+			pageG.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+			// fill
+			scoreData.O16.B4(currentPage).B5(pageG);
+
+      scoreView.BlockPaint = false;
+			scoreView.Invalidate();
+			scoreView.Update();
+			Modified = true;
+		}
+
+		private void OnKeyUp(object sender, KeyEventArgs e)
+		{
+			if (e.KeyCode.ToString() == "Z" && 
+				e.Modifiers.ToString() == "Control")
+			{
+				if (editingEnabled)
+				{
+					// undo drawing
+					UndoDrawing();
+				}
+				else
+				{
+					UndoSnapshot();
+				}
+			}
+			else if (e.KeyCode.ToString() == "S" && 
+				e.Modifiers.ToString() == "Control")
+			{
+				Save();
+			}
+			else if (e.KeyCode.ToString() == "Space")
+			{
+				TakeSnapshot();
+			}
+			else if (e.KeyCode.ToString() == "F5")
+			{
+				if (SnapshotCount() > 0)
+				{
+					if (snapshotsShown)
+					{
+            A0.A0.h.g24().S11(false);
+            A0.A0.h.a125b24(false);
+            snapshotsShown = false;
+          }
+					
+					A0.A0.h.i24();
+				}
+			}
+			else if (e.KeyCode.ToString() == "F6")
+			{
+				if (AutoScrollData.Count > 0)
+				{
+					if (snapshotsShown)
+					{
+            A0.A0.h.g24().S11(false);
+            A0.A0.h.a125b24(false);
+					}
+
+					A0.A0.h.j24();
+				}
+			}
+			else if (e.KeyCode.ToString() == "F2")
+			{
+				if (HasSnapshots())
+				{
+					ToggleSnapshots();
+				}
+			}
+			else if (e.KeyCode.ToString() == "F1")
+			{
+				A0.A0.h.a118b24();
+			}
+			else if (e.KeyCode.ToString() == "F11")
+			{
+				InsertSnapshotBefore();
+			}
+			else if (e.KeyCode.ToString() == "F12")
+			{
+				InsertSnapshotAfter();
+			}
+			else if (e.KeyCode.ToString() == "Prior")
+			{
+				if (HasSnapshots())
+				{
+					A0.A0.h.g24().X11();
+				}
+			}
+			else if (e.KeyCode.ToString() == "Next" && HasSnapshots())
+			{
+				A0.A0.h.g24().W11();
+			}
+			else if (e.KeyCode.ToString() == "Enter" && HasSnapshots())
+			{
+				A0.A0.h.g24().Y11();
+			}
+			else if (e.KeyCode.ToString() == "Escape")
+			{
+				if (editingEnabled && selectionActive)
+				{
+					// get rid of the selection box
+					scoreView.Refresh();
+					selectionActive = false;
+					this.Cursor = Cursors.IBeam;
+				}
+				else if (snapshotsShown)
+				{
+					A0.A0.h.g24().S11(false);
+          A0.A0.h.a125b24(false);
+					snapshotsShown = false;
+				}
+			}
+			else if (e.KeyCode.ToString() == "Delete")
+			{
+				if (snapshotsShown)
+				{
+					A0.A0.h.g24().d11();
+				}
+        else if (editingEnabled && selectionActive)
+        {
+          System.Drawing.Point topLeft = new Point(this.selection.Left, this.selection.Top);
+          System.Drawing.Point bottomRight = new Point(this.selection.Right, this.selection.Bottom);
+          RemoveShapesAt(topLeft, bottomRight);
+          UndoDrawing();
+          this.Cursor = Cursors.IBeam;
+
+          selectionActive = false;
+        }
+			}
+			else if (e.KeyCode.ToString() == "D" && e.Modifiers.ToString() == "Control")
+			{
+				scoreView.Refresh();
+				selectionActive = false;
+				this.Cursor = Cursors.IBeam;
+			}
+		}
+
+		public string ScoreName
+		{
+			get
+			{
+				return scoreName;
+			}
+		}
+
+		public string RootFolder
+		{
+			get
+			{
+				return rootFolder;
+			}
+		}
+
+		public void AddAutoScrollPoint(UInt32 count)
+		{
+      // here is where we check for the
+      // starting snapshot number
+      if (scoreData.P16 == -1)
+      {
+        scoreData.P16 = A0.A0.h.g24().b11();
+      }
+      else if (scoreData.P16 != A0.A0.h.g24().b11() && !loadingScore)
+      {// compare the target number for a mismatch
+        MessageBox.Show("The starting snapshot has changed since auto-scroll data was recorded.\r\n" +
+          "Auto scroll point ignored.", "WARNING");
+        return;
+      }
+			
+			scoreData.C16.Add(count);
+      A0.A0.h.a83b24(true);
+      
+      Modified = true;
+		}
+
+    public void ClearAutoScrollData()
+    {
+      scoreData.C16.Clear();
+      A0.A0.h.a83b24(false);
+      scoreData.P16 = -1;
+      Modified = true;
+    }
+
+		public bool IsLastAutoScrollPoint(UInt32 counter)
+		{
+			bool prior = false;
+			if (scoreData.C16.IndexOf(counter) == (int)(scoreData.C16.Count-1))
+			{
+				prior = true;
+			}
+			return prior;
+		}
+
+		public bool IsEarlierAutoScrollPoint(UInt32 counter)
+		{
+			bool subsequent = false;
+			if (!IsLastAutoScrollPoint(counter) && scoreData.C16.IndexOf(counter)>=0 )
+			{
+				subsequent = true;
+			}
+			return subsequent;
+		}
+
+		private void frmScore_Closed(object sender, System.EventArgs e)
+		{
+      if (closeTrigger)
+      {
+        A0.A0.h.Q24(false);
+      }
+		}
+
+		public void SetCloseTrigger(bool trigger)
+		{
+			closeTrigger = trigger;
+		}
+
+		public int NumberOfPages
+		{
+			get {return pages.Count;}
+		}
+		
+		public bool Modified
+		{
+			get {return modified;}
+			set 
+			{
+				if(modified!=value)
+				{
+					modified = value;
+					String caption = A0.A0.h.J24();
+					if (modified)
+					{
+						// unsaved changes indicated by '*'
+						A0.A0.h.I24(caption+"*");
+					}
+					else
+					{
+						String newCaption = caption.Substring(0, caption.Length-1);
+						A0.A0.h.I24(newCaption);
+					}
+				}
+			}
+		}
+
+		public void ToggleSnapshots()
+		{
+			if (A0.A0.h.g24().T11())
+			{
+        A0.A0.h.g24().S11(false);// hide snaps
+        A0.A0.h.a125b24(false);
+        snapshotsShown = false;
+			}
+			else
+			{
+        A0.A0.h.g24().S11(true); // show snaps
+        A0.A0.h.a125b24(true);
+        snapshotsShown = true;
+      }
+			A0.A0.h.R24();
+		}
+
+		public int SnapshotCount()
+		{
+			return scoreData.B16.Count;
+		}
+
+		public double Zoom
+		{
+			get { return zoom;}
+		}
+
+		public void ScrollTo(int pos)
+		{
+			double fromHeightToWidth = SystemInformation.WorkingArea.Height / Convert.ToDouble(scrollablePanel.Height);
+			scrollablePanel.AutoScrollPosition = new Point(0, Convert.ToInt32(-pos/fromHeightToWidth));
+		}
+
+		public void ZoomIn()
+		{
+			double myScale = (1 / 0.9);
+			if (editingEnabled)
+			{
+				editZoom = editZoom * myScale;
+				if (editZoom <= 3)
+				{
+					scoreView.Scale((float)myScale, (float)myScale);
+          A0.A0.h.a128b24(true);
+          A0.A0.h.a129b24(true);
+				}
+				else
+				{
+					editZoom = 3;
+					scoreView.Scale((float)myScale, (float)myScale);
+          A0.A0.h.a128b24(false);
+          A0.A0.h.a129b24(true);
+				}
+			}
+			else 
+			{
+				fixedScale = false;
+				displayScale = displayScale * myScale;
+				scoreView.Left = (Convert.ToInt32(scoreView.Width - scoreView.Width * displayScale) / 2);
+				scoreView.BackColor = Color.White;
+				scoreView.Scale((float)myScale, (float)myScale);
+
+				foreach (ScrollData sd in scoreData.B16)
+				{
+					sd.B15 = Convert.ToInt32(sd.B15 * myScale);
+				}
+
+				// once the image is larger than the score window
+				// disable the enlarge button
+				if (((double)(displayScale * myScale)) > 1.01) 
+				{
+					A0.A0.h.a128b24(false);
+				}
+        A0.A0.h.a129b24(true);
+        
+				if (snapshotsShown)
+					A0.A0.h.g24().Refresh();
+			
+				Modified = true;
+			}
+		}
+		public void ZoomOut()	// reduces size
+		{
+			double myScale = 0.9;
+			if (editingEnabled)
+			{
+				editZoom = editZoom * myScale;
+				if (editZoom >= (1 / 3d))
+				{
+					scoreView.Scale((float)myScale, (float)myScale);
+          A0.A0.h.a128b24(true);
+          A0.A0.h.a129b24(true);
+				}
+				else
+				{
+					editZoom = (1 / 3d);
+					scoreView.Scale((float)myScale, (float)myScale);
+          A0.A0.h.a128b24(true);
+          A0.A0.h.a129b24(false);
+				}
+			}
+			else
+			{
+				displayScale = displayScale * myScale;
+				fixedScale = false;
+				scoreView.Left = (Convert.ToInt32(scoreView.Width - scoreView.Width * displayScale) / 2);
+				scoreView.BackColor = Color.White;
+				scoreView.Scale(0.9f, 0.9f);
+				foreach (ScrollData sd in scoreData.B16)
+				{
+					sd.B15 = Convert.ToInt32(sd.B15 * 0.9);
+				}
+
+
+				if ((double)(((System.Windows.Forms.Control) scoreView).Height*0.9) < ((System.Windows.Forms.Control) scrollablePanel).Height)
+					A0.A0.h.a129b24(false);
+				else
+					A0.A0.h.a129b24(true);
+
+
+				A0.A0.h.a128b24(true);
+				if (snapshotsShown)
+					A0.A0.h.g24().Refresh();
+
+				Modified = true;
+			}
+		}
+		
+		public void DeleteSnapshot(int index)
+		{
+      if (index<scoreData.B16.Count)
+      {
+		  	scoreData.B16.RemoveAt(index);
+        if (HasAutoScrollData())
+        {// if there are autoscroll positions defined
+          if (index<scoreData.C16.Count)
+          {// this autoscroll position is affected by the deletion
+            if (index>0)
+            {
+              scoreData.C16.RemoveAt(index-1);
+            }
+            else
+            {// changing the offset of the autoscroll positions.
+              UInt32 offset = (UInt32)scoreData.C16[0];
+              for(int x=0; x<scoreData.C16.Count; x++)
+              {
+                scoreData.C16[x] = (UInt32)scoreData.C16[x] - offset;
+              }
+            }
+          }
+        }
+
+        for (int i=0; i<snapshotUndoList.Count; i++)
+        {
+          if (index==(int)snapshotUndoList[i])
+          {
+            snapshotUndoList[i] = SnapshotCount()-1;
+          }
+          else if(index<(int)snapshotUndoList[i])
+          {
+            snapshotUndoList[i] = (int)snapshotUndoList[i] - 1;
+          }
+        }
+      }
+			Modified = true;
+		}
+
+		public double ScoreScale
+		{
+			get
+			{
+				return displayScale;
+			}
+			set
+			{
+				displayScale = value;
+				fixedScale = true;
+				scoreView.Left = (Convert.ToInt32(scoreView.Width - scoreView.Width * displayScale) / 2);
+				scoreView.BackColor = Color.White;
+				scoreView.Scale((float)displayScale, (float)displayScale);
+
+				UpdateZoomButtons();
+
+
+				if (snapshotsShown)
+					A0.A0.h.g24().Refresh();
+			}
+		}
+
+		public void UpdateZoomButtons()
+		{
+			double zoomer = displayScale;
+			if (fixedScale)
+			{
+				zoomer = 1;
+			}
+      if (scoreView.Height*zoomer<scrollablePanel.Height)
+      {
+        A0.A0.h.a129b24(false);
+      }
+      else
+      {
+        A0.A0.h.a129b24(true);
+      }
+
+			if (fixedScale)
+			{
+				if (displayScale == 1)
+					A0.A0.h.a128b24(false);
+				else
+					A0.A0.h.a128b24(true);
+			}
+			else
+			{
+				// once the image is larger than the score window
+				// disable the enlarge button
+				if (((double)(zoomer)) > 1.01) 
+				{
+					A0.A0.h.a128b24(false);
+				}
+				else
+				{
+					A0.A0.h.a128b24(true);
+				}
+			}
+
+
+		}
+
+		private void OnFormMouseEnter(object sender, System.EventArgs e)
+		{
+			if (!A0.A0.h.a105b24())
+			{
+				scrollablePanel.Focus();
+			}
+		}
+
+		public bool SnapshotsVisible
+		{
+			get {return snapshotsShown;}
+			set 
+			{ 
+				snapshotsShown = value;
+				if (snapshotsShown)
+				{
+					A0.A0.h.EnableAnnotation(false);
+				}
+			}
+		}
+
+		public bool FixedScale
+		{
+			get {return fixedScale;}
+			set {fixedScale = value;}
+		}
+
+		public ArrayList AutoScrollData
+		{
+			get { return scoreData.C16;}
+		}
+
+		public int StartingSnapshot
+		{
+			get { return scoreData.P16;}
+			set { scoreData.P16 = value; }
+		}
+
+		public void LoadSectionData(VMS.G6 mplayer)
+		{
+			mplayer.i7();
+
+			if (audioFile!=null)
+			{
+				mplayer.h7(audioFile);
+			}
+
+			if (sections!=null && sections.Count > 0)
+			{
+				mplayer.f7(sections);
+			}
+		}
+
+		public string AudioFile
+		{
+			get { return audioFile;}
+			set 
+			{ 
+				audioFile = value;
+        Modified = true;
+      }
+		}
+
+    public void SectionAdd(VMS.Section s)
+    {
+      sections.Add(s);
+      Modified = true;
+    }
+
+    public void SectionRemove(int index)
+    {
+      if (index < sections.Count)
+      {
+        sections.RemoveAt(index);
+        Modified = true;
+      }
+    }
+
+    public void SectionNameChanged(int index, String name)
+    {
+      if (index < sections.Count)
+      {
+        ((Section)sections[index]).C37 = name;
+        Modified = true;
+      }
+    }
+
+    public j6 GetAnnotationDisplay()
+    {
+      return annotationDisplay;
+    }
+
+    public void DisplayAnnotation(j6 s, int index)
+    {
+      annotationDisplay = s;
+      annotationIndex = index;
+    }
+
+    #region event handlers
+		private void OnScorePaint(object sender, PaintEventArgs e)
+		{
+    }
+
+		private void LogToolState()
+		{
+			System.Console.WriteLine("PenEnabled = {0}", PenEnabled.ToString());
+			System.Console.WriteLine("EraserEnabled = {0}", EraserEnabled.ToString());
+			System.Console.WriteLine("TextEnabled = {0}", TextEnabled.ToString());
+			System.Console.WriteLine("DropperEnabled = {0}", DropperEnabled.ToString());
+		}
+
+		private void OnPictureMouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			if (editingEnabled)
+			{
+				drawnPoints.Clear();
+				if (selectionActive)
+				{
+					dragOffset.X = e.X - selection.Left;
+					dragOffset.Y = e.Y - selection.Top;
+				}
+				else if (SelectEnabled)
+				{
+					selecting = true;
+
+					Point ap1 = new Point(Convert.ToInt32(e.X),
+						Convert.ToInt32(e.Y) );
+					
+					Point ap2 = new Point(Convert.ToInt32((e.X)),
+						Convert.ToInt32((e.Y)) );
+
+					// convert to screen coordinates
+					selectionStart = ((System.Windows.Forms.Control) scoreView).PointToScreen(ap1);
+					selectionEnd = ((System.Windows.Forms.Control) scoreView).PointToScreen(ap2);
+				}
+			}
+		}
+
+		Color InverseColor(Color target)
+		{
+			int r = 255-target.R;
+			int g = 255-target.G;
+			int b = 255-target.B;
+
+			Color inverted = Color.FromArgb(r, g, b);
+			return inverted;
+		}
+		private void OnPictureMouseLeave(object sender, System.EventArgs e)
+		{
+
+		}
+    #endregion
+		public string FilePath
+		{
+			get { return filePath;}
+			set { filePath = value;}
+		}
+
+    public int IntOption1
+    {
+      get { return intOption1; }
+      set { intOption1 = value; }
+    }
+
+    public int IntOption2
+    {
+      get { return intOption2; }
+      set { intOption2 = value; }
+    }
+
+    public bool BoolOption2
+    {
+      get { return boolOption2; }
+      set { boolOption2 = value; }
+    }
+
+    public bool BoolOption1
+    {
+      get { return boolOption1; }
+      set { boolOption1 = value; }
+    }
+
+    public int IntOption3
+    {
+      get { return intOption3; }
+      set { intOption3 = value; }
+    }
+
+		public Image CurrentImage
+		{
+			get { return scoreView.Image; }
+		}
+
+		public bool PageFlag
+		{
+			get { return pageFlag;}
+			set {pageFlag = value;}
+		}
+
+		public Color PenColor
+		{
+			get { return penColor; }
+			set { penColor = value; }
+		}
+
+		public int PenWidth
+		{
+			get { return penWidth; }
+			set { penWidth = value; }
+		}
+
+		public Font TextFont
+		{
+			get { return textFont; }
+			set { textFont = value; }
+		}
+
+		public bool EditingEnabled
+		{
+			get { return editingEnabled; }
+			set 
+			{
+				editingEnabled = value;
+				if (editingEnabled)
+				{
+          A0.A0.h.a128b24(true);
+          A0.A0.h.a129b24(true);
+          A0.A0.h.a156b24(false);
+					if (PenEnabled)
+					{
+						this.Cursor = penCursor;
+					}
+					else
+					{
+						if (SelectEnabled)
+						{
+							this.Cursor = Cursors.Cross;
+						}
+						else
+						{
+							if (TextEnabled)
+							{
+								this.Cursor = Cursors.IBeam;
+							}
+							else
+							{
+								if (DropperEnabled)
+								{
+									this.Cursor = dropperCursor;
+								}
+								else
+								{
+									if (EraserEnabled)
+									{
+										this.Cursor = eraserCursor;
+									}
+									else
+									{
+										PenEnabled = true;
+									}
+								}
+							}
+						}
+					}
+				}
+				else
+				{
+          this.Cursor = Cursors.Default;
+					UpdateZoomButtons();
+				  if (!KeepDisplay)
+					{
+            scoreView.Scale((float)displayScale);
+						DisplayThisPage(currentPage);
+				  }
+          A0.A0.h.a156b24(true);
+          selectionActive = false;
+				}
+			}
+		}
+
+		public bool PenEnabled
+		{
+			get { return editingEnabled && penEnabled; }
+			set 
+			{
+				penEnabled = value;
+				if (penEnabled)
+				{
+					scoreView.Refresh();
+					selectionActive = false;
+					DropperEnabled = false;
+					EraserEnabled = false;
+					TextEnabled = false;
+					SelectEnabled = false;
+					this.Cursor = penCursor;
+				}
+			}
+		}
+
+		public bool SelectEnabled
+		{
+			get { return editingEnabled && selectEnabled; }
+			set 
+			{
+				selectEnabled = value;
+				if (selectEnabled)
+				{
+					scoreView.Refresh();
+					selectionActive = false;
+					PenEnabled = false;
+					DropperEnabled = false;
+					EraserEnabled = false;
+					TextEnabled = false;
+					this.Cursor = Cursors.Cross;
+				}
+			}
+		}
+
+		public bool DropperEnabled
+		{
+			get { return editingEnabled && dropperEnabled; }
+			set 
+			{
+				dropperEnabled = value;
+				if (dropperEnabled)
+				{
+					scoreView.Refresh();
+					selectionActive = false;
+					PenEnabled = false;
+					EraserEnabled = false;
+					TextEnabled = false;
+					SelectEnabled = false;
+					this.Cursor = dropperCursor;
+				}
+			}
+		}
+
+		public bool EraserEnabled
+		{
+			get { return editingEnabled && eraserEnabled; }
+			set 
+			{
+				eraserEnabled = value;
+				if (eraserEnabled)
+				{
+					scoreView.Refresh();
+					selectionActive = false;
+					PenEnabled = false;
+					DropperEnabled = false;
+					TextEnabled = false;
+					SelectEnabled = false;
+					this.Cursor = eraserCursor;
+				}
+			}
+		}
+
+		public bool TextEnabled
+		{
+			get { return editingEnabled && textEnabled; }
+			set 
+			{
+				textEnabled = value;
+				if (textEnabled)
+				{
+					scoreView.Refresh();
+					selectionActive = false;
+					PenEnabled = false;
+					DropperEnabled = false;
+					EraserEnabled = false;
+					SelectEnabled = false;
+					this.Cursor = Cursors.IBeam;
+				}
+			}
+		}
+
+		private void Score_Resize(object sender, System.EventArgs e)
+		{
+			if (editingEnabled && selectionActive)
+			{
+				scoreView.Refresh();
+				selectionActive = false;
+			}
+		}
+
+		public bool KeepDisplay
+		{
+			get { return keepDisplay;}
+			set { keepDisplay = value;}
+		}
+
+		public int DisplayedPage
+		{
+			get { return displayedPage;}
+			set { displayedPage = value;}
+		}
+
+		public bool DefaultDisplay
+		{
+			get { return defaultDisplay;}
+			set { defaultDisplay = value;}
+		}
+    
+		public int ScrollSpeed
+		{
+			get { return scoreData.Q16;}
+			set
+			{
+				if (value >= 0 && value <= 30)
+				{
+					scoreData.Q16 = value;
+					Modified = true;
+				}
+				else
+				{
+					throw new Exception("Invalid scroll speed value.");
+				}
+			}
+		}
+
+		public int StartIndex
+		{
+			get { return scoreData.E16; }
+			set { scoreData.E16 = value; }
+		}
+
+	}
+}

@@ -1,0 +1,3399 @@
+using System;
+using System.Drawing;
+using System.Collections;
+using System.IO;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.Runtime.InteropServices;
+using Crownwood.Magic.Common;
+using Crownwood.Magic.Docking;
+using Microsoft.Win32;
+namespace VMS
+{
+	public partial class V6 : System.Windows.Forms.Form, System.Windows.Forms.IMessageFilter
+	{ 
+		#region Windows Form Designer generated code
+		private StatusBar statusBar;
+        private MainMenu mainMenu;
+
+		private System.Windows.Forms.MenuItem menuFileSep4;
+		private System.Windows.Forms.MenuItem menuFile;
+		private System.Windows.Forms.MenuItem menuNewScore;
+		private System.Windows.Forms.MenuItem menuOpenScore;
+		private System.Windows.Forms.MenuItem menuCloseScore;
+		
+		private System.Windows.Forms.MenuItem menuScan;
+		private System.Windows.Forms.MenuItem menuSelectDevice;
+		private System.Windows.Forms.MenuItem menuHelp;
+
+		protected DockingManager _dockingManager;
+		protected Crownwood.Magic.Controls.TabControl _filler;
+		protected Crownwood.Magic.Controls.TabControl.VisualAppearance _tabAppearance;
+		protected VisualStyle _style;
+		private System.Collections.ArrayList scores;
+		private System.Windows.Forms.MenuItem menuFileSep1;
+		private System.Windows.Forms.OpenFileDialog openScoreDialog;
+		private System.Windows.Forms.MenuItem menuPlay;
+		private System.Windows.Forms.MenuItem menuAbout;
+		private System.Windows.Forms.MenuItem menuExit;
+		private Crownwood.Magic.Docking.Content previewContent;
+		private VMS.K6 previewWindow;
+		private C6 scrollForm;
+		private System.Windows.Forms.MenuItem menuManualScroll;
+		private System.Windows.Forms.MenuItem menuRecording;
+		private System.Windows.Forms.MenuItem menuSaveScore;
+		private string currentFolder;
+		private string currentScoreName;
+		private System.ComponentModel.IContainer components;
+		private System.Windows.Forms.ImageList toolBarImages;
+		private System.Windows.Forms.MenuItem menuMetronome;
+		private string startupScoreFile;
+		private F6 metronomeDialog;
+		private System.Windows.Forms.MenuItem menuMetronomeSetup;
+		private System.Windows.Forms.MenuItem menuMetronomeEnable;
+		private System.Windows.Forms.MenuItem menuRecordTiming;
+		private bool metronomeEnabled;
+		private Cursor savedCursor;
+		private E6 auxiliaryForm;
+		private System.Windows.Forms.MenuItem menuAutoScroll;
+		private bool recordTiming;
+		private String usage;
+		private bool messageFilterActive;
+		private A8.T8 scanner;
+		private System.Windows.Forms.MenuItem menuScanMusic;
+		private System.Windows.Forms.MenuItem menuSaveScoreAs;
+		private bool useFlatbed;
+		private System.Windows.Forms.MenuItem menuOpenMusicFile;
+		private System.Windows.Forms.MenuItem menuFileSep5;
+		G6 musicFileDialog;
+		bool musicFileRequested;
+		private System.Windows.Forms.MenuItem menuHelpSep;
+		private System.Windows.Forms.MenuItem menuImportLicense;
+        private System.Windows.Forms.MenuItem menuPreferences;
+		J6 preferencesDialog;
+		private int antiBounceTimeout;
+        private T6 tablatureDialog;
+        private k6 tablatureImporter;
+        private string forwardControl;
+        private System.Windows.Forms.MenuItem menuClearAutoScroll;
+        private string backControl;
+        private System.Windows.Forms.MenuItem menuHelpTopics;
+        private System.Windows.Forms.Timer timer;
+        private string maxAspectRatio;
+        private System.Windows.Forms.MenuItem menuView;
+        private System.Windows.Forms.MenuItem menuEdit;
+        private System.Windows.Forms.MenuItem menuZoomIn;
+        private System.Windows.Forms.MenuItem menuZoomOut;
+        private System.Windows.Forms.MenuItem menuEditSnapshots;
+        private System.Windows.Forms.MenuItem menuPreviousSnapshot;
+        private System.Windows.Forms.MenuItem menuNextSnapshot;
+        private System.Windows.Forms.MenuItem menuSetStartPosition;
+        private System.Windows.Forms.MenuItem menuDeleteSnapshot;
+        private System.Windows.Forms.MenuItem menuEditSep2;
+        private System.Windows.Forms.MenuItem menuEditSep3;
+        private System.Windows.Forms.MenuItem menuEditSep4;
+        private System.Windows.Forms.MenuItem menuInsertAbove;
+        private System.Windows.Forms.MenuItem menuInsertBelow;
+        private System.Windows.Forms.MenuItem menuTakeSnapshot;
+        private System.Windows.Forms.MenuItem menuEditSep1;
+        private System.Windows.Forms.MenuItem menuClearLastSnapshot;
+        private System.Windows.Forms.MenuItem menuClearAllSnapshots;
+        private System.Collections.ArrayList extraItems;
+        private bool deviceSelected;
+        private StreamWriter debugWriter;
+        private System.Windows.Forms.MenuItem menuNewSuite;
+        private System.Windows.Forms.MenuItem menuOpenSuite;
+        private System.Windows.Forms.MenuItem menuFileSep2;
+        private System.Windows.Forms.OpenFileDialog defineSuiteDialog;
+        private System.Windows.Forms.OpenFileDialog openSuiteDialog;
+        private bool debugMode;
+        private System.Windows.Forms.MenuItem menuEditSuite;
+        private ArrayList suites;
+        private Hashtable fileIndex;
+        private bool switchingScore;
+        private OpenFileDialog importPdfDialog;
+        private string startupSuiteFile;
+        private int totalPages;
+        private MenuItem menuAnnotateScore;
+        private MenuItem menuEditSep5;
+        private MenuItem menuImport;
+        private MenuItem menuImportImages;
+        private MenuItem menuImportTablature;
+        private MenuItem menuFileSep3;
+        private MenuItem menuImportPdf;
+        private System.Windows.Forms.ToolBarButton toolBarNew;
+        private System.Windows.Forms.ToolBarButton toolBarOpen;
+        private ToolBarButton toolBarSave;
+        private ToolBarButton toolBarSep1;
+        private ToolBarButton toolBarSnapshot;
+        private ToolBarButton toolBarPlay;
+        private ToolBarButton toolBarAutoPlay;
+        private ToolBarButton toolBarSep2;
+        private ToolBarButton toolBarScan;
+        private ToolBarButton toolBarSep3;
+        private ToolBarButton toolBarEditSnapshots;
+        private ToolBarButton toolBarPreviousSnapshot;
+        private ToolBarButton toolBarNextSnapshot;
+        private ToolBarButton toolBarDeleteSnapshot;
+        private ToolBarButton toolBarStartPoint;
+        private ToolBarButton toolBarSep4;
+        private ToolBarButton toolBarZoomIn;
+        private ToolBarButton toolBarZoomOut;
+        private System.Windows.Forms.ToolBar toolBar;
+        private ToolBarButton toolBarSep5;
+        private ToolBarButton toolBarAnnotate;
+        private ToolBarButton toolBarSep6;
+        private ToolBarButton toolBarPen;
+        private ToolBarButton toolBarText;
+        private ToolBarButton toolBarEraser;
+        private ToolBarButton toolBarDropper;
+        private ToolBarButton toolBarSep7;
+        private ToolBarButton toolBarFont;
+        public NumericUpDown a240b24;
+        private Label lblLineSize;
+        private ColorDialog colorDialog;
+        private FontDialog fontDialog;
+        private int untitledCounter;
+        private Font textFont;
+        private Color textColour;
+        private Cursor penCursor;
+        private Cursor eraserCursor;
+        private Cursor dropperCursor;
+        private Color penColour;
+        private Panel panelColour;
+        private ToolBarButton toolBarTextBorder;
+        private MenuItem menuHideAnnotations;
+        private MenuItem menuDeleteAnnotations;
+        private MenuItem menuUndoAnnotation;
+        private MenuItem menuScrollSpeed;
+        private int lineWidth;
+        P6 scrollSpeedDialog;
+        private int scoreCount;
+        private VMS.X6 bitmapInfo;
+        private System.Drawing.Rectangle imageBounds;
+        private System.IntPtr bitmapHandle;
+        private System.IntPtr infoPointer;
+        private System.IntPtr pixelPointer;
+        
+		// Import the GDI function that actually displays the image
+		[DllImport("gdi32.dll", EntryPoint = "SetDIBitsToDevice", ExactSpelling = true) ]
+		internal static extern int SetDIBitsToDevice(
+			IntPtr hdc, 
+			int xdst, 
+			int ydst, 
+			int width, 
+			int height, 
+			int xsrc, 
+			int ysrc, 
+			int start, 
+			int lines, 
+			IntPtr bitsptr, 
+			IntPtr bmiptr, 
+			int color);
+
+		// GlobalLock and GlobalFree are used to release the handle created when
+		// the scanner copies an image
+		[DllImport("kernel32.dll", EntryPoint = "GlobalLock", ExactSpelling = true) ]  
+		internal static extern IntPtr GlobalLock(IntPtr handle);  
+
+		[DllImport("kernel32.dll", EntryPoint = "GlobalFree", ExactSpelling = true) ]  
+		internal static extern IntPtr GlobalFree(IntPtr handle);
+
+		//Used to send debugging messages.
+		[DllImport("kernel32.dll", EntryPoint = "OutputDebugString", CharSet = CharSet.Auto)]
+		public static extern void OutputDebugString(string outstr);
+		
+		public V6()
+		{
+			_dockingManager = null;
+            _filler = null;
+            _tabAppearance = Crownwood.Magic.Controls.TabControl.VisualAppearance.MultiForm;
+            scores = new ArrayList();
+			previewWindow = new K6();
+			startupScoreFile = null;
+			metronomeDialog = new F6();
+			metronomeEnabled = false;
+			savedCursor = Cursors.Default;
+			auxiliaryForm = new E6();
+			recordTiming = false;
+			usage = "Eval";
+			useFlatbed = false;
+			musicFileRequested = false;
+			preferencesDialog = new J6();
+			antiBounceTimeout = 500;
+            tablatureDialog = new T6();
+            tablatureImporter = new k6();
+            forwardControl = "Left Mouse Button";
+            backControl = "Right Mouse Button";
+            maxAspectRatio = "1.5";
+            extraItems = new ArrayList();
+            deviceSelected = false;
+            debugMode = false;
+            suites = new ArrayList();
+            fileIndex = new Hashtable();
+            switchingScore = false;
+            startupSuiteFile = null;
+            totalPages = 0;
+            untitledCounter = 1;
+            textFont = new Font("Arial", 12);
+            textColour = Color.Black;
+            penColour = Color.Black;
+            lineWidth = 1;
+            scrollSpeedDialog = new P6();
+            scoreCount = 0;
+
+			//
+			// Required for Windows Form Designer support
+			//
+			InitializeComponent();
+                        musicFileDialog = new G6();
+                        RegistryKey currentUser = Microsoft.Win32.Registry.CurrentUser;
+
+                        
+                        RegistryKey settingsKey = currentUser.OpenSubKey("Software\\Calbetec\\Virtual Music Stand");
+
+                        A0.A0.C0 = settingsKey != null ? (string)settingsKey.GetValue("InstDir") : null;
+
+                        // If InstDir is empty here something went very wrong
+                        // and it's better just to quit
+                        if( A0.A0.C0 == "" || A0.A0.C0 == null ){
+                            MessageBox.Show( "Product incorrectly installed. Please re-install." );
+                            Application.Exit();
+                        }
+
+			_dockingManager = new DockingManager(this, VisualStyle.IDE);
+            _filler = new Crownwood.Magic.Controls.TabControl();
+            _filler.Appearance = Crownwood.Magic.Controls.TabControl.VisualAppearance.MultiDocument;
+            _style = VisualStyle.IDE;
+            _filler.Style = _style;
+            _filler.IDEPixelBorder = true;
+			_filler.Dock = DockStyle.Fill;
+			_filler.ClosePressed +=new EventHandler(OnCloseScore);
+			_filler.SelectionChanged +=new EventHandler(O24);
+			_filler.KeyUp +=new KeyEventHandler(OnTabKeyUp);
+			_filler.MouseEnter +=new EventHandler(OnTabMouseEnter);
+			_filler.MouseLeave +=new EventHandler(OnTabMouseLeave);
+			_filler.ShowArrows = false;
+
+			// Assign the Filler creating the document space
+			_dockingManager.InnerControl = _filler;
+
+			Controls.Add(_filler);
+
+			previewContent = new Content(_dockingManager);
+			previewContent.Title = "Preview";
+			previewContent.Control = previewWindow;
+			previewContent.CloseButton = false;
+			previewContent.CaptionBar = true;
+			previewContent.DisplaySize = new System.Drawing.Size(180,300);
+			_dockingManager.Contents.Add(previewContent);
+			_dockingManager.AddContentWithState(previewContent, State.DockRight);		
+
+            scanner = new A8.T8();
+            // Reading Handle creates the form's window handle, so the scanner receives a valid
+            // window before the form is shown.
+            scanner.A19(Handle);
+			_filler.Hide();
+                        // Adding these controls again after _filler changes their z-order, which
+                        // decides docking order. The bars keep their edges and _filler fills the
+                        // rest.
+                        Controls.Add( this.statusBar );
+                        this.Controls.Add( this.toolBar );
+
+			_dockingManager.OuterControl = statusBar;
+
+			if(A0.A0.E0 != null && A0.A0.E0.Count ==2 && ((string)A0.A0.E0[0]) == "-suite"){
+				startupSuiteFile = (string)VMS.A0.A0.E0[1];
+			}
+			else if(A0.A0.E0 != null && A0.A0.E0.Count > 0){
+				startupScoreFile = A0.A0.E0[0] as string;
+			}
+                        String debugfile = System.Environment.GetFolderPath (Environment.SpecialFolder.Personal);
+                        debugfile += "\\vmsdebug.txt";
+			if(VMS.A0.A0.E0.IndexOf("-d") != -1){
+                            this.debugMode = true;
+                            // The log goes to the Personal folder and is overwritten on each run.
+                            this.debugWriter = new StreamWriter( debugfile, false);
+			}
+			penCursor = new Cursor(GetType(), "pen2.cur");
+			eraserCursor = new Cursor(GetType(), "eraser2.cur");
+			dropperCursor = new Cursor(GetType(), "dropper2.cur");
+		}
+
+		//For checking VMS website for any updates
+		private bool IsSiteReachable()
+		{ 
+			try
+			{		
+				// Checking if site is up, by doing connecting with HttpWebRequest obj
+				// two sec of  timeout allowed...
+				System.Net.HttpWebRequest request = 
+						(System.Net.HttpWebRequest)System.Net.WebRequest.Create("http://www.scoreviewer.example");
+				// Two-second timeout. Any exception or non-OK status counts as unreachable.
+				request.Timeout = 2000;
+				System.Net.HttpWebResponse webresponse = (System.Net.HttpWebResponse)request.GetResponse();
+				// no exception stands for OK status 
+				if(webresponse.StatusCode.ToString().Equals("OK"))
+					return true;
+				return false;
+			}
+			catch(Exception)
+		    {
+				return false;
+		    }
+		}
+		
+      private void CheckForUpdates()
+      {
+         //Need to check for updates here not in constructor. 
+         System.Net.WebClient wc = new System.Net.WebClient();
+         try
+         {
+            this.Cursor = Cursors.WaitCursor;
+            //Check first if website be reached.
+            if(IsSiteReachable())
+            { 
+               System.IO.Stream stream = wc.OpenRead("http://www.scoreviewer.example/vmsversion.dat");
+               System.IO.StreamReader streamReader = new System.IO.StreamReader(stream);
+
+               string line = "";
+               string str = "";
+               // Lines are joined without separators, so the version is expected on a single line.
+               while(line != null)
+               {
+                  line = streamReader.ReadLine();
+                  str += line;
+               }
+               streamReader.Close();
+               stream.Close();
+
+               char[] separators = {'.'};
+			   //This will get two version numbers as strings from the Application version (installed version)
+			   //and from the vmsversion.dat file on the server.
+               string[] p1 = System.Windows.Forms.Application.ProductVersion.Split(separators);
+               string[] p2 = str.Split(separators);
+			   //Create two doubles from these strings, no need to compare whole version, major and minor is sufficient.
+               double v1 = 1;
+               double v2 = 1;
+               try
+               {
+                  v1 = double.Parse(p1[0] + "." + p1[1]);
+               }
+               catch{}
+
+               try
+               {
+                  v2 = double.Parse(p2[0] + "." + p2[1]);
+               }
+               catch{}
+			   //if the installed version is the lower version, read the registry to have a 
+			   //look, if the user has activated the "don't show again" option.
+               if(v1 < v2)
+               {
+                  RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser;
+                  RegKey = RegKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand");
+                  if(RegKey != null) 
+                  {
+                     string s2 = RegKey.GetValue("ShowUpdate") as string;
+
+                     double shownVersion = 1f;
+                     try
+                     {
+                        shownVersion = double.Parse(s2);
+						//if last installed version is below the newer version show dialog.
+                        if(v2 > shownVersion)
+                        {
+                           U6 updateDialog = new U6(v2);
+                           updateDialog.ShowDialog();
+                           updateDialog.Dispose();
+                        }
+                     }
+                     catch{}
+                  }
+               }
+            }
+         }
+         catch{}
+         // This is reached after the outer catch too, so the wait cursor is always reset.
+         this.Cursor = Cursors.Default;
+      }
+		
+		private void InitializeComponent()
+		{
+			components = new System.ComponentModel.Container();
+			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(V6));
+			mainMenu = new System.Windows.Forms.MainMenu();
+            menuFile = new System.Windows.Forms.MenuItem();
+			menuNewScore = new System.Windows.Forms.MenuItem();
+			menuOpenScore = new System.Windows.Forms.MenuItem();
+			menuSaveScore = new System.Windows.Forms.MenuItem();
+			menuSaveScoreAs = new System.Windows.Forms.MenuItem();
+			menuCloseScore = new System.Windows.Forms.MenuItem();
+			menuFileSep1 = new System.Windows.Forms.MenuItem();
+			menuNewSuite = new System.Windows.Forms.MenuItem();
+			menuOpenSuite = new System.Windows.Forms.MenuItem();
+			menuEditSuite = new System.Windows.Forms.MenuItem();
+			menuFileSep2 = new System.Windows.Forms.MenuItem();
+			menuImport = new System.Windows.Forms.MenuItem();
+			menuImportImages = new System.Windows.Forms.MenuItem();
+			menuImportPdf = new System.Windows.Forms.MenuItem();
+			menuImportTablature = new System.Windows.Forms.MenuItem();
+			menuFileSep3 = new System.Windows.Forms.MenuItem();
+			menuScan = new System.Windows.Forms.MenuItem();
+            menuSelectDevice = new System.Windows.Forms.MenuItem();
+			menuScanMusic = new System.Windows.Forms.MenuItem();
+			menuPreferences = new System.Windows.Forms.MenuItem();
+			menuFileSep4 = new System.Windows.Forms.MenuItem();
+			menuOpenMusicFile = new System.Windows.Forms.MenuItem();
+			menuFileSep5 = new System.Windows.Forms.MenuItem();
+			menuExit = new System.Windows.Forms.MenuItem();
+			menuEdit = new System.Windows.Forms.MenuItem();
+			menuTakeSnapshot = new System.Windows.Forms.MenuItem();
+			menuEditSep1 = new System.Windows.Forms.MenuItem();
+			menuEditSnapshots = new System.Windows.Forms.MenuItem();
+			menuPreviousSnapshot = new System.Windows.Forms.MenuItem();
+			menuNextSnapshot = new System.Windows.Forms.MenuItem();
+			menuEditSep2 = new System.Windows.Forms.MenuItem();
+			menuInsertAbove = new System.Windows.Forms.MenuItem();
+			menuInsertBelow = new System.Windows.Forms.MenuItem();
+			menuEditSep3 = new System.Windows.Forms.MenuItem();
+			menuDeleteSnapshot = new System.Windows.Forms.MenuItem();
+			menuClearLastSnapshot = new System.Windows.Forms.MenuItem();
+			menuClearAllSnapshots = new System.Windows.Forms.MenuItem();
+			menuEditSep4 = new System.Windows.Forms.MenuItem();
+			menuSetStartPosition = new System.Windows.Forms.MenuItem();
+			menuEditSep5 = new System.Windows.Forms.MenuItem();
+			menuAnnotateScore = new System.Windows.Forms.MenuItem();
+			menuHideAnnotations = new System.Windows.Forms.MenuItem();
+			menuDeleteAnnotations = new System.Windows.Forms.MenuItem();
+			menuUndoAnnotation = new System.Windows.Forms.MenuItem();
+			menuView = new System.Windows.Forms.MenuItem();
+			menuZoomIn = new System.Windows.Forms.MenuItem();
+			menuZoomOut = new System.Windows.Forms.MenuItem();
+			menuPlay = new System.Windows.Forms.MenuItem();
+			menuManualScroll = new System.Windows.Forms.MenuItem();
+			menuAutoScroll = new System.Windows.Forms.MenuItem();
+			menuScrollSpeed = new System.Windows.Forms.MenuItem();
+			menuMetronome = new System.Windows.Forms.MenuItem();
+			menuMetronomeSetup = new System.Windows.Forms.MenuItem();
+			menuMetronomeEnable = new System.Windows.Forms.MenuItem();
+			menuRecording = new System.Windows.Forms.MenuItem();
+			menuRecordTiming = new System.Windows.Forms.MenuItem();
+			menuClearAutoScroll = new System.Windows.Forms.MenuItem();
+			menuHelp = new System.Windows.Forms.MenuItem();
+			menuHelpTopics = new System.Windows.Forms.MenuItem();
+			menuImportLicense = new System.Windows.Forms.MenuItem();
+			menuHelpSep = new System.Windows.Forms.MenuItem();
+			menuAbout = new System.Windows.Forms.MenuItem();
+			statusBar = new System.Windows.Forms.StatusBar();
+			toolBarImages = new System.Windows.Forms.ImageList(components);
+			timer = new System.Windows.Forms.Timer(components);
+			defineSuiteDialog = new System.Windows.Forms.OpenFileDialog();
+			openSuiteDialog = new System.Windows.Forms.OpenFileDialog();
+			importPdfDialog = new System.Windows.Forms.OpenFileDialog();
+			toolBarNew = new System.Windows.Forms.ToolBarButton();
+			toolBarOpen = new System.Windows.Forms.ToolBarButton();
+			toolBarSave = new System.Windows.Forms.ToolBarButton();
+			toolBarSep1 = new System.Windows.Forms.ToolBarButton();
+			toolBarSnapshot = new System.Windows.Forms.ToolBarButton();
+			toolBarPlay = new System.Windows.Forms.ToolBarButton();
+			toolBarAutoPlay = new System.Windows.Forms.ToolBarButton();
+			toolBarSep2 = new System.Windows.Forms.ToolBarButton();
+			toolBarScan = new System.Windows.Forms.ToolBarButton();
+			toolBarSep3 = new System.Windows.Forms.ToolBarButton();
+			toolBarEditSnapshots = new System.Windows.Forms.ToolBarButton();
+			toolBarPreviousSnapshot = new System.Windows.Forms.ToolBarButton();
+			toolBarNextSnapshot = new System.Windows.Forms.ToolBarButton();
+			toolBarDeleteSnapshot = new System.Windows.Forms.ToolBarButton();
+			toolBarStartPoint = new System.Windows.Forms.ToolBarButton();
+			toolBarSep4 = new System.Windows.Forms.ToolBarButton();
+			toolBarZoomIn = new System.Windows.Forms.ToolBarButton();
+			toolBarZoomOut = new System.Windows.Forms.ToolBarButton();
+			toolBar = new System.Windows.Forms.ToolBar();
+			toolBarSep5 = new System.Windows.Forms.ToolBarButton();
+			toolBarAnnotate = new System.Windows.Forms.ToolBarButton();
+			toolBarSep6 = new System.Windows.Forms.ToolBarButton();
+			toolBarPen = new System.Windows.Forms.ToolBarButton();
+			toolBarTextBorder = new System.Windows.Forms.ToolBarButton();
+			toolBarText = new System.Windows.Forms.ToolBarButton();
+			toolBarEraser = new System.Windows.Forms.ToolBarButton();
+			toolBarDropper = new System.Windows.Forms.ToolBarButton();
+			toolBarSep7 = new System.Windows.Forms.ToolBarButton();
+			toolBarFont = new System.Windows.Forms.ToolBarButton();
+			a240b24 = new System.Windows.Forms.NumericUpDown();
+			lblLineSize = new System.Windows.Forms.Label();
+			colorDialog = new System.Windows.Forms.ColorDialog();
+			fontDialog = new System.Windows.Forms.FontDialog();
+			panelColour = new System.Windows.Forms.Panel();
+			((System.ComponentModel.ISupportInitialize)(this.a240b24)).BeginInit();
+			this.SuspendLayout();
+			// 
+			// mainMenu
+			// 
+			
+            this.mainMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuFile,
+			this.menuEdit,
+			this.menuView,
+			this.menuPlay,
+			this.menuRecording,
+			this.menuHelp});
+			// 
+			// menuFile
+			// 
+			this.menuFile.Index = 0;
+			this.menuFile.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuNewScore,
+			this.menuOpenScore,
+			this.menuSaveScore,
+			this.menuSaveScoreAs,
+			this.menuCloseScore,
+			this.menuFileSep1,
+			this.menuNewSuite,
+			this.menuOpenSuite,
+			this.menuEditSuite,
+			this.menuFileSep2,
+			this.menuImport,
+			this.menuFileSep3,
+			this.menuScan,
+			this.menuPreferences,
+			this.menuFileSep4,
+			this.menuOpenMusicFile,
+			this.menuFileSep5,
+			this.menuExit});
+			this.menuFile.Text = "&File";
+			// 
+			// menuNewScore
+			// 
+			this.menuNewScore.Index = 0;
+            this.menuNewScore.Text = "&New Score";
+			this.menuNewScore.Click += new System.EventHandler(this.OnNewScore);
+			// 
+			// menuOpenScore
+			// 
+			this.menuOpenScore.Index = 1;
+			this.menuOpenScore.Text = "&Open Score";
+			this.menuOpenScore.Click += new System.EventHandler(this.OnOpenScore);
+			// 
+			// menuSaveScore
+			// 
+			this.menuSaveScore.Enabled = false;
+			this.menuSaveScore.Index = 2;
+			this.menuSaveScore.Text = "Save Score (Ctrl-S)";
+			this.menuSaveScore.Click += new System.EventHandler(this.OnSaveScore);
+			// 
+			// menuSaveScoreAs
+			// 
+			this.menuSaveScoreAs.Enabled = false;
+			this.menuSaveScoreAs.Index = 3;
+			this.menuSaveScoreAs.Text = "Save Score As ...";
+			this.menuSaveScoreAs.Click += new System.EventHandler(this.OnSaveScoreAs);
+			// 
+			// menuCloseScore
+			// 
+			this.menuCloseScore.Enabled = false;
+			this.menuCloseScore.Index = 4;
+			this.menuCloseScore.Text = "&Close Score";
+			this.menuCloseScore.Click += new System.EventHandler(this.OnCloseScore);
+			// 
+			// menuFileSep1
+			// 
+			this.menuFileSep1.Index = 5;
+			this.menuFileSep1.Text = "-";
+			// 
+			// menuNewSuite
+			// 
+			this.menuNewSuite.Index = 6;
+			this.menuNewSuite.Text = "New Suite";
+			this.menuNewSuite.Click += new System.EventHandler(this.OnNewSuite);
+			// 
+			// menuOpenSuite
+			// 
+			this.menuOpenSuite.Index = 7;
+			this.menuOpenSuite.Text = "Open S&uite";
+			this.menuOpenSuite.Click += new System.EventHandler(this.OnOpenSuite);
+			// 
+			// menuEditSuite
+			// 
+			this.menuEditSuite.Index = 8;
+			this.menuEditSuite.Text = "Edit Suite";
+			this.menuEditSuite.Click += new System.EventHandler(this.OnEditSuite);
+			// 
+			// menuFileSep2
+			// 
+			this.menuFileSep2.Index = 9;
+			this.menuFileSep2.Text = "-";
+			// 
+			// menuImport
+			// 
+			this.menuImport.Index = 10;
+			this.menuImport.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuImportImages,
+			this.menuImportPdf,
+			this.menuImportTablature});
+			this.menuImport.Text = "Import";
+			// 
+			// menuImportImages
+			// 
+			this.menuImportImages.Index = 0;
+			this.menuImportImages.Text = "Images ...";
+			this.menuImportImages.Click += new System.EventHandler(c24);
+			// 
+			// menuImportPdf
+			// 
+			this.menuImportPdf.Index = 1;
+			this.menuImportPdf.Text = "PDF ...";
+			this.menuImportPdf.Click += new System.EventHandler(this.OnImportPdf);
+			// 
+			// menuImportTablature
+			// 
+			this.menuImportTablature.Index = 2;
+			this.menuImportTablature.Text = "Tablature ...";
+			this.menuImportTablature.Click += new System.EventHandler(this.OnImportTablature);
+			// 
+			// menuFileSep3
+			// 
+			this.menuFileSep3.Index = 11;
+			this.menuFileSep3.Text = "-";
+			// 
+			// menuScan
+			// 
+			this.menuScan.Enabled = false;
+			this.menuScan.Index = 12;
+			this.menuScan.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuSelectDevice,
+			this.menuScanMusic});
+			this.menuScan.Text = "&Scan";
+			// 
+			// menuSelectDevice
+			// 
+			this.menuSelectDevice.Enabled = false;
+			this.menuSelectDevice.Index = 0;
+			this.menuSelectDevice.Text = "Select &Device";
+			this.menuSelectDevice.Click += new System.EventHandler(this.OnSelectDevice);
+			// 
+			// menuScanMusic
+			// 
+			this.menuScanMusic.Enabled = false;
+			this.menuScanMusic.Index = 1;
+			this.menuScanMusic.Text = "&Scan Music";
+			this.menuScanMusic.Click += new System.EventHandler(this.OnScanMusic);
+			// 
+			// menuPreferences
+			// 
+			this.menuPreferences.Index = 13;
+			this.menuPreferences.Text = "Preferences ...";
+			this.menuPreferences.Click += new System.EventHandler(this.OnPreferences);
+			// 
+			// menuFileSep4
+			// 
+			this.menuFileSep4.Index = 14;
+			this.menuFileSep4.Text = "-";
+			// 
+			// menuOpenMusicFile
+			// 
+			this.menuOpenMusicFile.Enabled = false;
+			this.menuOpenMusicFile.Index = 15;
+			this.menuOpenMusicFile.Text = "Open Music File ...";
+			this.menuOpenMusicFile.Click += new System.EventHandler(this.OnOpenMusicFile);
+			// 
+			// menuFileSep5
+			// 
+			this.menuFileSep5.Index = 16;
+			this.menuFileSep5.Text = "-";
+			// 
+			// menuExit
+			// 
+			this.menuExit.Index = 17;
+			this.menuExit.Text = "E&xit";
+			this.menuExit.Click += new System.EventHandler(this.OnExit);
+			// 
+			// menuEdit
+			// 
+			this.menuEdit.Index = 1;
+			this.menuEdit.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuTakeSnapshot,
+			this.menuEditSep1,
+			this.menuEditSnapshots,
+			this.menuPreviousSnapshot,
+			this.menuNextSnapshot,
+			this.menuEditSep2,
+			this.menuInsertAbove,
+			this.menuInsertBelow,
+			this.menuEditSep3,
+			this.menuDeleteSnapshot,
+			this.menuClearLastSnapshot,
+			this.menuClearAllSnapshots,
+			this.menuEditSep4,
+			this.menuSetStartPosition,
+			this.menuEditSep5,
+			this.menuAnnotateScore,
+			this.menuHideAnnotations,
+			this.menuDeleteAnnotations,
+			this.menuUndoAnnotation});
+			this.menuEdit.Text = "Edit";
+			// 
+			// menuTakeSnapshot
+			// 
+			this.menuTakeSnapshot.Index = 0;
+			this.menuTakeSnapshot.Text = "Take Snapshot (Space)";
+			this.menuTakeSnapshot.Click += new System.EventHandler(this.OnTakeSnapshot);
+			// 
+			// menuEditSep1
+			// 
+			this.menuEditSep1.Index = 1;
+			this.menuEditSep1.Text = "-";
+			// 
+			// menuEditSnapshots
+			// 
+			this.menuEditSnapshots.Index = 2;
+			this.menuEditSnapshots.Text = "Edit Snapshots (F2)";
+			this.menuEditSnapshots.Click += new System.EventHandler(this.OnEditSnapshots);
+			// 
+			// menuPreviousSnapshot
+			// 
+			this.menuPreviousSnapshot.Index = 3;
+			this.menuPreviousSnapshot.Text = "Previous Snapshot (Pg Up)";
+			this.menuPreviousSnapshot.Click += new System.EventHandler(this.OnPreviousSnapshot);
+			// 
+			// menuNextSnapshot
+			// 
+			this.menuNextSnapshot.Index = 4;
+			this.menuNextSnapshot.Text = "Next Snapshot (Pg Down)";
+			this.menuNextSnapshot.Click += new System.EventHandler(this.OnNextSnapshot);
+			// 
+			// menuEditSep2
+			// 
+			this.menuEditSep2.Index = 5;
+			this.menuEditSep2.Text = "-";
+			// 
+			// menuInsertAbove
+			// 
+			this.menuInsertAbove.Index = 6;
+			this.menuInsertAbove.Text = "Insert Above (F11)";
+			this.menuInsertAbove.Click += new System.EventHandler(this.OnInsertAbove);
+			// 
+			// menuInsertBelow
+			// 
+			this.menuInsertBelow.Index = 7;
+			this.menuInsertBelow.Text = "Insert Below (F12)";
+			this.menuInsertBelow.Click += new System.EventHandler(this.OnInsertBelow);
+			// 
+			// menuEditSep3
+			// 
+			this.menuEditSep3.Index = 8;
+			this.menuEditSep3.Text = "-";
+			// 
+			// menuDeleteSnapshot
+			// 
+			this.menuDeleteSnapshot.Index = 9;
+			this.menuDeleteSnapshot.Text = "Delete Snapshot (Del)";
+			this.menuDeleteSnapshot.Click += new System.EventHandler(this.OnDeleteSnapshot);
+			// 
+			// menuClearLastSnapshot
+			// 
+			this.menuClearLastSnapshot.Index = 10;
+			this.menuClearLastSnapshot.Text = "Clear Last Snapshot (Ctrl-Z)";
+			this.menuClearLastSnapshot.Click += new System.EventHandler(this.OnClearLastSnapshot);
+			// 
+			// menuClearAllSnapshots
+			// 
+			this.menuClearAllSnapshots.Index = 11;
+			this.menuClearAllSnapshots.Text = "Clear All Snapshots";
+			this.menuClearAllSnapshots.Click += new System.EventHandler(this.OnClearAllSnapshots);
+			// 
+			// menuEditSep4
+			// 
+			this.menuEditSep4.Index = 12;
+			this.menuEditSep4.Text = "-";
+			// 
+			// menuSetStartPosition
+			// 
+			this.menuSetStartPosition.Index = 13;
+			this.menuSetStartPosition.Text = "Set Start Position (Enter)";
+			this.menuSetStartPosition.Click += new System.EventHandler(this.OnSetStartPosition);
+			// 
+			// menuEditSep5
+			// 
+			this.menuEditSep5.Index = 14;
+			this.menuEditSep5.Text = "-";
+			// 
+			// menuAnnotateScore
+			// 
+			this.menuAnnotateScore.Enabled = false;
+			this.menuAnnotateScore.Index = 15;
+			this.menuAnnotateScore.Text = "Annotate Score";
+			this.menuAnnotateScore.Click += new System.EventHandler(this.OnAnnotateScore);
+			// 
+			// menuHideAnnotations
+			// 
+			this.menuHideAnnotations.Enabled = false;
+			this.menuHideAnnotations.Index = 16;
+			this.menuHideAnnotations.Text = "Hide Annotations";
+			this.menuHideAnnotations.Click += new System.EventHandler(this.OnHideAnnotations);
+			// 
+			// menuDeleteAnnotations
+			// 
+			this.menuDeleteAnnotations.Enabled = false;
+			this.menuDeleteAnnotations.Index = 17;
+			this.menuDeleteAnnotations.Text = "Delete Annotations";
+			this.menuDeleteAnnotations.Click += new System.EventHandler(this.OnDeleteAnnotations);
+			// 
+			// menuUndoAnnotation
+			// 
+			this.menuUndoAnnotation.Enabled = false;
+			this.menuUndoAnnotation.Index = 18;
+			this.menuUndoAnnotation.Text = "Undo Last Annotation";
+			this.menuUndoAnnotation.Click += new System.EventHandler(this.OnUndoAnnotation);
+			// 
+			// menuView
+			// 
+			this.menuView.Index = 2;
+			this.menuView.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuZoomIn,
+			this.menuZoomOut});
+			this.menuView.Text = "View";
+			// 
+			// menuZoomIn
+			// 
+			this.menuZoomIn.Index = 0;
+			this.menuZoomIn.Text = "Zoom In";
+			this.menuZoomIn.Click += new System.EventHandler(this.OnZoomIn);
+			// 
+			// menuZoomOut
+			// 
+			this.menuZoomOut.Index = 1;
+			this.menuZoomOut.Text = "Zoom Out";
+			this.menuZoomOut.Click += new System.EventHandler(this.OnZoomOut);
+			// 
+			// menuPlay
+			// 
+			this.menuPlay.Index = 3;
+			this.menuPlay.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuManualScroll,
+			this.menuAutoScroll,
+			this.menuScrollSpeed,
+			this.menuMetronome});
+			this.menuPlay.Text = "Play";
+			// 
+			// menuManualScroll
+			// 
+			this.menuManualScroll.Enabled = false;
+			this.menuManualScroll.Index = 0;
+			this.menuManualScroll.Text = "Manual Scroll (F5)";
+			this.menuManualScroll.Click += new System.EventHandler(this.OnManualScroll);
+			// 
+			// menuAutoScroll
+			// 
+			this.menuAutoScroll.Enabled = false;
+			this.menuAutoScroll.Index = 1;
+			this.menuAutoScroll.Text = "Auto Scroll (F6)";
+			this.menuAutoScroll.Click += new System.EventHandler(this.OnAutoScroll);
+			// 
+			// menuScrollSpeed
+			// 
+			this.menuScrollSpeed.Enabled = false;
+			this.menuScrollSpeed.Index = 2;
+			this.menuScrollSpeed.Text = "Scroll Speed ...";
+			this.menuScrollSpeed.Click += new System.EventHandler(this.OnScrollSpeed);
+			// 
+			// menuMetronome
+			// 
+			this.menuMetronome.Enabled = false;
+			this.menuMetronome.Index = 3;
+			this.menuMetronome.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuMetronomeSetup,
+			this.menuMetronomeEnable});
+			this.menuMetronome.Text = "Metronome";
+			// 
+			// menuMetronomeSetup
+			// 
+			this.menuMetronomeSetup.Index = 0;
+			this.menuMetronomeSetup.Text = "Setup ...";
+			this.menuMetronomeSetup.Click += new System.EventHandler(this.OnMetronomeSetup);
+			// 
+			// menuMetronomeEnable
+			// 
+			this.menuMetronomeEnable.Index = 1;
+			this.menuMetronomeEnable.Text = "Enable";
+			this.menuMetronomeEnable.Click += new System.EventHandler(this.OnMetronomeEnable);
+			// 
+			// menuRecording
+			// 
+			this.menuRecording.Index = 4;
+			this.menuRecording.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuRecordTiming,
+			this.menuClearAutoScroll});
+			this.menuRecording.Text = "Recording";
+			// 
+			// menuRecordTiming
+			// 
+			this.menuRecordTiming.Enabled = false;
+			this.menuRecordTiming.Index = 0;
+			this.menuRecordTiming.Text = "Record Timing";
+			this.menuRecordTiming.Click += new System.EventHandler(this.OnRecordTiming);
+			// 
+			// menuClearAutoScroll
+			// 
+			this.menuClearAutoScroll.Enabled = false;
+			this.menuClearAutoScroll.Index = 1;
+			this.menuClearAutoScroll.Text = "Clear Auto-Scroll Timings";
+			this.menuClearAutoScroll.Click += new System.EventHandler(this.OnClearAutoScrollData);
+			// 
+			// menuHelp
+			// 
+			this.menuHelp.Index = 5;
+			this.menuHelp.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuHelpTopics,
+			this.menuImportLicense,
+			this.menuHelpSep,
+			this.menuAbout});
+			this.menuHelp.Text = "&Help";
+			// 
+			// menuHelpTopics
+			// 
+			this.menuHelpTopics.Index = 0;
+			this.menuHelpTopics.Text = "Help (F1)";
+			this.menuHelpTopics.Click += new System.EventHandler(this.OnHelp);
+			// 
+			// menuImportLicense
+			// 
+			this.menuImportLicense.Index = 1;
+			this.menuImportLicense.Text = "Import License";
+			this.menuImportLicense.Click += new System.EventHandler(this.a95b24);
+			// 
+			// menuHelpSep
+			// 
+			this.menuHelpSep.Index = 2;
+			this.menuHelpSep.Text = "-";
+			// 
+			// menuAbout
+			// 
+			this.menuAbout.Index = 3;
+			this.menuAbout.Text = "A&bout";
+			this.menuAbout.Click += new System.EventHandler(this.OnAbout);
+			// 
+			// statusBar
+			// 
+			this.statusBar.Location = new System.Drawing.Point(0, 584);
+			this.statusBar.Name = "statusBar";
+			this.statusBar.Size = new System.Drawing.Size(824, 22);
+			this.statusBar.TabIndex = 1;
+			this.statusBar.Text = "Welcome to the Virtual Music Stand";
+			this.statusBar.PanelClick += new System.Windows.Forms.StatusBarPanelClickEventHandler(this.OnStatusBarPanelClick);
+			// 
+			// toolBarImages
+			// 
+			this.toolBarImages.ImageSize = new System.Drawing.Size(16, 16);
+			this.toolBarImages.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("toolBarImages.ImageStream")));
+			this.toolBarImages.TransparentColor = System.Drawing.Color.Magenta;
+			// 
+			// timer
+			// 
+			this.timer.Interval = 5000;
+			// 
+			// defineSuiteDialog
+			// 
+			this.defineSuiteDialog.Multiselect = true;
+			this.defineSuiteDialog.Title = "Define Suite";
+			// 
+			// openSuiteDialog
+			// 
+			this.openSuiteDialog.Filter = "Suites (*.sui)|*.sui";
+			this.openSuiteDialog.Title = "Open Suite";
+			// 
+			// importPdfDialog
+			// 
+			this.importPdfDialog.Filter = "PDF files (*.pdf)|*.pdf|All files (*.*)|*.*";
+			this.importPdfDialog.Title = "Import PDF File";
+			// 
+			// toolBarNew
+			// 
+			this.toolBarNew.ImageIndex = 0;
+			this.toolBarNew.ToolTipText = "Create new score";
+			// 
+			// toolBarOpen
+			// 
+			this.toolBarOpen.ImageIndex = 1;
+			this.toolBarOpen.ToolTipText = "Open new score";
+			// 
+			// toolBarSave
+			// 
+			this.toolBarSave.Enabled = false;
+			this.toolBarSave.ImageIndex = 2;
+			this.toolBarSave.ToolTipText = "Save score (Ctrl-S)";
+			// 
+			// toolBarSep1
+			// 
+			this.toolBarSep1.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
+			// 
+			// toolBarSnapshot
+			// 
+			this.toolBarSnapshot.Enabled = false;
+			this.toolBarSnapshot.ImageIndex = 4;
+			this.toolBarSnapshot.ToolTipText = "Take snapshot (Space)";
+			// 
+			// toolBarPlay
+			// 
+			this.toolBarPlay.Enabled = false;
+			this.toolBarPlay.ImageIndex = 3;
+			this.toolBarPlay.ToolTipText = "Play score (F5)";
+			// 
+			// toolBarAutoPlay
+			// 
+			this.toolBarAutoPlay.Enabled = false;
+			this.toolBarAutoPlay.ImageIndex = 7;
+			this.toolBarAutoPlay.ToolTipText = "Auto play score (F6)";
+			// 
+			// toolBarSep2
+			// 
+			this.toolBarSep2.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
+			// 
+			// toolBarScan
+			// 
+			this.toolBarScan.Enabled = false;
+			this.toolBarScan.ImageIndex = 5;
+			this.toolBarScan.ToolTipText = "Scan music";
+			// 
+			// toolBarSep3
+			// 
+			this.toolBarSep3.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
+			// 
+			// toolBarEditSnapshots
+			// 
+			this.toolBarEditSnapshots.Enabled = false;
+			this.toolBarEditSnapshots.ImageIndex = 8;
+			this.toolBarEditSnapshots.Style = System.Windows.Forms.ToolBarButtonStyle.ToggleButton;
+			this.toolBarEditSnapshots.ToolTipText = "Edit Snapshots (F2)";
+			// 
+			// toolBarPreviousSnapshot
+			// 
+			this.toolBarPreviousSnapshot.Enabled = false;
+			this.toolBarPreviousSnapshot.ImageIndex = 9;
+			this.toolBarPreviousSnapshot.ToolTipText = "Previous Snapshot (Pg-Up)";
+			// 
+			// toolBarNextSnapshot
+			// 
+			this.toolBarNextSnapshot.Enabled = false;
+			this.toolBarNextSnapshot.ImageIndex = 10;
+			this.toolBarNextSnapshot.ToolTipText = "Next Snapshot (Pg-Down)";
+			// 
+			// toolBarDeleteSnapshot
+			// 
+			this.toolBarDeleteSnapshot.Enabled = false;
+			this.toolBarDeleteSnapshot.ImageIndex = 14;
+			this.toolBarDeleteSnapshot.ToolTipText = "Delete Snapshot (Del)";
+			// 
+			// toolBarStartPoint
+			// 
+			this.toolBarStartPoint.Enabled = false;
+			this.toolBarStartPoint.ImageIndex = 11;
+			this.toolBarStartPoint.ToolTipText = "Set Start Point (Enter)";
+			// 
+			// toolBarSep4
+			// 
+			this.toolBarSep4.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
+			// 
+			// toolBarZoomIn
+			// 
+			this.toolBarZoomIn.Enabled = false;
+			this.toolBarZoomIn.ImageIndex = 12;
+			this.toolBarZoomIn.ToolTipText = "Zoom In";
+			// 
+			// toolBarZoomOut
+			// 
+			this.toolBarZoomOut.Enabled = false;
+			this.toolBarZoomOut.ImageIndex = 13;
+			this.toolBarZoomOut.ToolTipText = "Zoom Out";
+			// 
+			// toolBar
+			// 
+			this.toolBar.Buttons.AddRange(new System.Windows.Forms.ToolBarButton[] {
+			this.toolBarNew,
+			this.toolBarOpen,
+			this.toolBarSave,
+			this.toolBarSep1,
+			this.toolBarSnapshot,
+			this.toolBarPlay,
+			this.toolBarAutoPlay,
+			this.toolBarSep2,
+			this.toolBarScan,
+			this.toolBarSep3,
+			this.toolBarEditSnapshots,
+			this.toolBarPreviousSnapshot,
+			this.toolBarNextSnapshot,
+			this.toolBarDeleteSnapshot,
+			this.toolBarStartPoint,
+			this.toolBarSep4,
+			this.toolBarZoomIn,
+			this.toolBarZoomOut,
+			this.toolBarSep5,
+			this.toolBarAnnotate,
+			this.toolBarSep6,
+			this.toolBarPen,
+			this.toolBarTextBorder,
+			this.toolBarText,
+			this.toolBarEraser,
+			this.toolBarDropper,
+			this.toolBarSep7,
+			this.toolBarFont});
+			this.toolBar.ButtonSize = new System.Drawing.Size(16, 16);
+			this.toolBar.DropDownArrows = true;
+			this.toolBar.ImageList = this.toolBarImages;
+			this.toolBar.Location = new System.Drawing.Point(0, 0);
+			this.toolBar.Name = "toolBar";
+			this.toolBar.ShowToolTips = true;
+			this.toolBar.Size = new System.Drawing.Size(824, 28);
+			this.toolBar.TabIndex = 3;
+			this.toolBar.ButtonClick +=new ToolBarButtonClickEventHandler(OnToolBarButtonClick);
+			this.toolBar.MouseEnter +=new EventHandler(OnToolBarMouseEnter);
+			this.toolBar.MouseLeave +=new EventHandler(OnToolBarMouseLeave);
+			// 
+			// toolBarSep5
+			// 
+			this.toolBarSep5.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
+			// 
+			// toolBarAnnotate
+			// 
+			this.toolBarAnnotate.Enabled = false;
+			this.toolBarAnnotate.ImageIndex = 15;
+			this.toolBarAnnotate.Style = System.Windows.Forms.ToolBarButtonStyle.ToggleButton;
+			this.toolBarAnnotate.ToolTipText = "Annotate Score";
+			// 
+			// toolBarSep6
+			// 
+			this.toolBarSep6.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
+			// 
+			// toolBarPen
+			// 
+			this.toolBarPen.ImageIndex = 18;
+			this.toolBarPen.Pushed = true;
+			this.toolBarPen.Style = System.Windows.Forms.ToolBarButtonStyle.ToggleButton;
+			this.toolBarPen.ToolTipText = "Pen";
+			this.toolBarPen.Visible = false;
+			// 
+			// toolBarTextBorder
+			// 
+			this.toolBarTextBorder.ImageIndex = 22;
+			this.toolBarTextBorder.Style = System.Windows.Forms.ToolBarButtonStyle.ToggleButton;
+			this.toolBarTextBorder.Visible = false;
+			// 
+			// toolBarText
+			// 
+			this.toolBarText.ImageIndex = 17;
+			this.toolBarText.Style = System.Windows.Forms.ToolBarButtonStyle.ToggleButton;
+			this.toolBarText.ToolTipText = "Text";
+			this.toolBarText.Visible = false;
+			// 
+			// toolBarEraser
+			// 
+			this.toolBarEraser.ImageIndex = 19;
+			this.toolBarEraser.Style = System.Windows.Forms.ToolBarButtonStyle.ToggleButton;
+			this.toolBarEraser.ToolTipText = "Eraser";
+			this.toolBarEraser.Visible = false;
+			// 
+			// toolBarDropper
+			// 
+			this.toolBarDropper.ImageIndex = 16;
+			this.toolBarDropper.Style = System.Windows.Forms.ToolBarButtonStyle.ToggleButton;
+			this.toolBarDropper.ToolTipText = "Dropper";
+			this.toolBarDropper.Visible = false;
+			// 
+			// toolBarSep7
+			// 
+			this.toolBarSep7.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
+			// 
+			// toolBarFont
+			// 
+			this.toolBarFont.ImageIndex = 21;
+			this.toolBarFont.ToolTipText = "Font";
+			this.toolBarFont.Visible = false;
+			// 
+			// ctrlLineSize
+			// 
+			this.a240b24.Location = new System.Drawing.Point(616, 5);
+			this.a240b24.Name = "ctrlLineSize";
+			this.a240b24.Size = new System.Drawing.Size(48, 20);
+			this.a240b24.TabIndex = 5;
+			this.a240b24.Value = new decimal(new int[] {
+			1,
+			0,
+			0,
+			0});
+			this.a240b24.Visible = false;
+			this.a240b24.ValueChanged +=new EventHandler(OnLineSizeChanged);
+			// 
+			// lblLineSize
+			// 
+			this.lblLineSize.Location = new System.Drawing.Point(552, 8);
+			this.lblLineSize.Name = "lblLineSize";
+			this.lblLineSize.Size = new System.Drawing.Size(64, 16);
+			this.lblLineSize.TabIndex = 6;
+			this.lblLineSize.Text = "Line Width:";
+			this.lblLineSize.Visible = false;
+			// 
+			// panelColour
+			// 
+			this.panelColour.BackColor = System.Drawing.Color.Black;
+			this.panelColour.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+			this.panelColour.Location = new System.Drawing.Point(672, 6);
+			this.panelColour.Name = "panelColour";
+			this.panelColour.Size = new System.Drawing.Size(18, 18);
+			this.panelColour.TabIndex = 8;
+			this.panelColour.Visible = false;
+			this.panelColour.Click +=new EventHandler(this.OnColourClick);
+			// 
+			// frmVMSMain
+			// 
+			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("$this.BackgroundImage")));
+			this.ClientSize = new System.Drawing.Size(824, 606);
+			this.Controls.Add(this.panelColour);
+			this.Controls.Add(this.lblLineSize);
+			this.Controls.Add(this.a240b24);
+			this.Controls.Add(this.toolBar);
+			this.Controls.Add(this.statusBar);
+			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+			this.IsMdiContainer = true;
+			this.KeyPreview = true;
+			this.Menu = this.mainMenu;
+			this.Name = "frmVMSMain";
+			this.Text = "Virtual Music Stand";
+			this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
+			this.Resize +=new EventHandler(OnFormResize);
+			this.Closing +=new System.ComponentModel.CancelEventHandler(this.OnFormClosing);
+			this.Load +=new EventHandler(OnFormLoad);
+			this.KeyUp +=new KeyEventHandler(this.OnFormKeyUp);
+			((System.ComponentModel.ISupportInitialize)(this.a240b24)).EndInit();
+			this.ResumeLayout(false);
+
+		}
+		#endregion
+
+		private void OnFormLoad(object sender, System.EventArgs e)
+		{
+			CheckLicense();
+			// CheckLicense must run before this test, since it is what may set usage to "Full".
+			if(Usage == "Eval")
+			{
+				this.Text = "Virtual Music Stand - Evaluation";
+				A6 welcome = new A6();
+				welcome.fi.Text = "Welcome to the Virtual Music Stand from Calbetec." + 
+					"\r\n\r\nThis is an evaluation copy and is restricted to 2 pages of " + 
+					"music in any score." + 
+					"\r\n\r\nTo lift this restriction, please use the 'Get License' button" + 
+					" below and follow the 'Purchase' link.\r\n\r\n" +
+					"If you already have a license file, please use the 'Import License' " + 
+					"button to validate your license.";
+				welcome.fi.Select(0,0);
+				welcome.ShowDialog();
+			}
+			else
+				this.Text = "Virtual Music Stand";
+			//Try to get configurable values from registry for external controls (pedal devices).
+			RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser;
+			RegistryKey RegKey1 = RegKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand", true);
+			if(RegKey1 != null)
+			{
+				if(RegKey1.GetValue("ForwardControl") != null)
+					I24 = (string)RegKey1.GetValue("ForwardControl");
+				if(RegKey1.GetValue("BackControl") != null)
+					J24 = (string)RegKey1.GetValue("BackControl");
+				// The cast needs a DWORD value, which is what OnPreferences writes from an int.
+				// H24 ignores values of 0 or less.
+				if(RegKey1.GetValue("AntiBounceTimeout") != null)
+					H24 = (int)RegKey1.GetValue("AntiBounceTimeout");
+			}
+			// Lets the form paint before the network check, which can block for the request
+			// timeout.
+			Application.DoEvents();
+                        CheckForUpdates();
+			R24();
+			if(startupSuiteFile != null)
+			{
+				OpenSuite(startupSuiteFile);
+			}
+			else if(startupScoreFile != null)
+			{
+				LoadScore(startupScoreFile);	// Load a score given on command line
+			}
+		}
+
+		private void OnFormResize(object sender, System.EventArgs e)
+		{
+			for(int i=0; i<scores.Count; i++)
+			{
+				O6 score = (O6)scores[i];
+				score.B17();
+				this.Refresh();
+			}
+		}
+
+		// Adding a new tab
+		private void AddScoreTab(string name, string folder)
+		{
+			// The tab control stays hidden while no score is open and is shown for the first one.
+			if(B24 == 0)
+				_filler.Show();
+			// Create a score
+			O6 score = new O6(name, folder);
+			Crownwood.Magic.Controls.TabPage page = new Crownwood.Magic.Controls.TabPage(name, score);
+			(_filler.TabPages).Add(page);
+			scores.Add(score);
+			score.B17();
+			B24 = B24 + 1;
+			menuCloseScore.Enabled = true;
+			menuImportImages.Enabled = true;
+			menuImportPdf.Enabled = true;
+			menuImportTablature.Enabled = true;
+			if(scanner.C19())
+			{
+				menuScan.Enabled = true;
+				menuSelectDevice.Enabled = true;
+			}
+			// Selecting the page makes C24 return this score before R24 runs.
+			page.Selected = true;
+			score.H17 = "undefined"+untitledCounter.ToString();
+			untitledCounter++;
+			// fileIndex maps a file path, or an "undefinedN" placeholder for an unsaved score, to
+			// its position in scores and TabPages. This assumes the new score was appended last to
+			// both.
+			fileIndex[score.H17] = scores.Count-1;
+			R24();
+		}
+			
+      /// <summary>
+      /// Running page total; Q24 subtracts a closing score's pages.
+      /// </summary>
+      public int A24
+      {
+         get { return totalPages; }
+         set { totalPages = value; }
+      }
+
+		// Set the title of the current selected score from a tablature import.
+		public void SetScoreTitle( string title )
+		{
+			// SelectedIndex is -1 when no tab exists, so a score must be selected.
+			_filler.TabPages[_filler.SelectedIndex].Title = title;
+		}
+
+		public string GetScoreTitle()
+		{
+			return _filler.TabPages[_filler.SelectedIndex].Title;
+		}
+		// Creating a new score
+		private void OnNewScore(object sender, System.EventArgs e)
+		{
+			CreateNewScore();
+		}
+
+		public bool CreateScoreFolders(string rootFolder, string scoreName)
+		{
+			bool created = true;
+			if(!System.IO.Directory.Exists((string)rootFolder))
+			{
+				System.IO.Directory.CreateDirectory((string)rootFolder);
+			}
+			if(!System.IO.Directory.Exists((string)rootFolder + "\\" + scoreName))
+			{
+				System.IO.Directory.CreateDirectory((string)rootFolder + "\\" + scoreName);
+			}
+			// The existence checks run again after creating. CreateDirectory throws on a bad path
+			// rather than returning, so these messages only cover a folder that still does not
+			// exist.
+			if(!System.IO.Directory.Exists((string)rootFolder))
+			{
+				MessageBox.Show("Unabled to create root folder");
+				created = false;
+			}
+			if(!System.IO.Directory.Exists((string)rootFolder + "\\" + scoreName))
+			{
+				MessageBox.Show("Unable to create score folder");
+				created = false;
+			}
+			return created;
+		}
+
+        private void CreateNewScore()
+        {
+            // New Score
+            H6 dialog = new H6();
+            dialog.StartPosition = FormStartPosition.CenterScreen;
+            if(dialog.ShowDialog() == DialogResult.OK)
+            {
+                // Both names are required. A slash or backslash in the score name is refused
+                // because it would place the file outside the chosen folder.
+                if(dialog.FolderName != null && dialog.FolderName != "" && dialog.ScoreName != null && dialog.ScoreName != "")
+                {
+                    string scoreFile = dialog.FolderName + "\\" + dialog.ScoreName + ".vms";
+                    char[] invalidChars = { '\\' , '/' };
+                    if(dialog.ScoreName.IndexOfAny(invalidChars) != -1)
+                    {
+                        MessageBox.Show("Invalid score name", "ERROR");
+                        return;
+                    }
+                    // An existing .vms in the folder is never overwritten.
+                    if(System.IO.File.Exists(scoreFile))
+                    {
+                        MessageBox.Show("Score already exists", "WARNING");
+                        return;
+                    }
+                    currentFolder = dialog.FolderName;
+                    currentScoreName = dialog.ScoreName;
+                    AddScoreTab(dialog.ScoreName, dialog.FolderName);
+                    menuSaveScore.Enabled = true;
+                    menuSaveScoreAs.Enabled = true;
+                    // Save
+                    toolBar.Buttons[2].Enabled = true;
+                    menuOpenMusicFile.Enabled = true;
+                    RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser;
+                    RegistryKey RegKey1 = RegKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand", true);
+                    if(RegKey1 == null)
+                    {
+                        RegKey1 = RegKey.CreateSubKey("Software\\Calbetec\\Virtual Music Stand");
+                    }
+                    // RootFolder enables the suite menus in R24 and is the fallback for RootDir.
+                    RegKey1.SetValue("RootFolder", dialog.FolderName);
+                }
+                else
+                {
+                    MessageBox.Show("Invalid folder or score name.", "ERROR");
+                }
+            }
+        }
+
+		// Quitting the Application.
+		private void OnExit(object sender, System.EventArgs e)
+		{
+			foreach( O6 aScore in scores )
+			{
+			    // Answering No discards that score's changes. There is no cancel; the application
+			    // exits after the loop.
+			    if( aScore.B17 )
+			    {
+			        if( MessageBox.Show( "Save changes to '" + aScore.ScoreName + "'?", "Unsaved Changes", MessageBoxButtons.YesNo ) == DialogResult.Yes )
+			        {
+			            aScore.P17();
+			            MessageBox.Show( "Score saved" );
+			        }
+			    }
+			}
+
+			if(debugMode)
+			{
+                            debugWriter.Close();
+			}
+			Application.Exit();
+		}
+
+		// Closing the current tab
+		private void OnCloseScore(object sender, System.EventArgs e)
+		{
+            // Q24 renumbers fileIndex after each close, so each suite file's index is looked up
+            // inside the loop rather than up front.
+            j6 suite = C24.a21b17();
+			if(suite != null)
+			{
+				if(MessageBox.Show(this, "This score is part of a suite. Close suite?" , "Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
+				{
+					foreach(string filename in suite.F39())
+					{
+						if(fileIndex.ContainsKey(filename))
+						{
+							int index = (int)fileIndex[filename];
+							_filler.SelectedIndex = index;
+							Q24(true);
+						}
+					}
+				}
+			}
+			else
+			{
+				Q24(true);
+			}
+		}
+
+		public void Q24(bool fromMenu)
+		{
+			// This acts on the selected tab; OnCloseScore selects each suite member before calling
+			// it. Cancel in the save prompt resets X17 and leaves the tab open.
+			if(_filler.TabPages.Count > 0)
+            { 
+                // Exiting the score
+                C24.X17 = true;
+                // Setting L24 also sets C24.R17, so it must run while this score is still
+                // selected.
+                L24 = false;
+				if(C24.B17)
+				{
+					DialogResult result = MessageBox.Show("You have unsaved changes. Do you want to save your score?", "WARNING", MessageBoxButtons.YesNoCancel);
+					if(result == DialogResult.Yes){
+						C24.P17();
+						MessageBox.Show("Score Saved");
+					}
+					else if(result == DialogResult.Cancel){
+				        C24.X17 = false;
+				        return;
+						// No point in exiting the score
+					}
+				}
+                O6 score = (O6)scores[_filler.SelectedIndex];
+                // Read C24 and its key before any removal, because after RemoveAt C24 resolves to
+                // a different score.
+                int removeIndex = (int)fileIndex[C24.H17];
+                fileIndex.Remove(C24.H17);
+                // Collect the keys first, because a Hashtable cannot be changed while its Keys are
+                // being enumerated. Every index above the removed one drops by one: with keys at
+                // 0, 1 and 2 and tab 1 closing, the key at 2 becomes 1.
+                ArrayList newFileIndex = new ArrayList();
+                foreach(string key in fileIndex.Keys)
+                {
+                    int value = (int)fileIndex[key];
+                    if(value > removeIndex)
+                    {
+                        newFileIndex.Add(key);
+                    }
+                }
+                foreach(string key in newFileIndex)
+                {
+                    fileIndex[key] = (int)fileIndex[key] - 1;
+                }
+
+				if(fromMenu){
+                                    C24.t17(false);
+                                    score.Close();
+                C24.t17(true);
+                                }
+				// The page count has to be subtracted while C24 still resolves to the closing
+				// score; after the two RemoveAt calls it points at another tab.
+				A24 = A24 - C24.NumberOfPages;
+				// scores and _filler.TabPages are parallel lists indexed by SelectedIndex. Both
+				// must lose the same entry, or C24 and fileIndex no longer match the tabs.
+				scores.RemoveAt(_filler.SelectedIndex);
+				_filler.TabPages.RemoveAt(_filler.SelectedIndex);
+				B24 = B24 - 1;
+				previewWindow.D11();
+                if(_filler.TabPages.Count > 0)
+                { 
+                    previewWindow.E11();
+                }
+				R24();
+			}
+		}
+
+		/// <summary>
+		/// R24 recomputes every menu and toolbar state from the selected score. Call it after any
+		/// change to open scores, pages, snapshots or timings. Toolbar indexes follow the AddRange
+		/// order in InitializeComponent: 2 Save, 4 Snapshot, 5 Play, 6 AutoPlay, 8 Scan, 10 Edit
+		/// Snapshots, 11 Previous, 12 Next, 13 Delete, 14 Start Point, 16 Zoom In, 17 Zoom Out.
+		/// Adding or removing a button shifts these numbers.
+		/// </summary>
+		public void R24()
+		{
+			if(B24 == 0)
+			{
+				_filler.Hide();
+				menuCloseScore.Enabled = false;
+				menuImportImages.Enabled = false;
+				menuImportPdf.Enabled = false;
+				menuImportTablature.Enabled = false;
+				menuManualScroll.Enabled = false;
+				toolBar.Buttons[4].Enabled = false;
+				toolBar.Buttons[5].Enabled = false;
+				menuSaveScore.Enabled = false;
+				menuOpenMusicFile.Enabled = false;
+				menuSaveScoreAs.Enabled = false;
+				toolBar.Buttons[2].Enabled = false;
+				menuScan.Enabled = false;
+				menuSelectDevice.Enabled = false;
+				menuScanMusic.Enabled = false;
+				toolBar.Buttons[8].Enabled = false;
+				a83b24(false);
+				menuTakeSnapshot.Enabled = false;
+				menuRecordTiming.Enabled = false;
+				menuClearLastSnapshot.Enabled = false;
+				menuClearAllSnapshots.Enabled = false;
+				a125b24(false);
+				toolBar.Buttons[10].Enabled = false;
+				menuEditSnapshots.Enabled = false;
+				toolBar.Buttons[11].Enabled = false;
+				menuPreviousSnapshot.Enabled = false;
+				toolBar.Buttons[12].Enabled = false;
+				menuNextSnapshot.Enabled = false;
+				toolBar.Buttons[13].Enabled = false;
+				menuDeleteSnapshot.Enabled = false;
+				toolBar.Buttons[14].Enabled = false;
+				menuSetStartPosition.Enabled = false;
+				toolBar.Buttons[16].Enabled = false;
+				toolBar.Buttons[17].Enabled = false;
+				menuZoomIn.Enabled = false;
+				menuZoomOut.Enabled = false;
+				menuInsertAbove.Enabled = false;
+				menuInsertBelow.Enabled = false;
+				menuAnnotateScore.Enabled = false;
+				toolBarAnnotate.Enabled = false;
+				toolBarPen.Visible = false;
+				toolBarText.Visible = false;
+				toolBarEraser.Visible = false;
+				toolBarDropper.Visible = false;
+				toolBarTextBorder.Visible = false;
+				toolBarFont.Visible = false;
+				panelColour.Visible = false;
+				a240b24.Visible = false;
+				lblLineSize.Visible = false;
+				menuDeleteAnnotations.Enabled = false;
+				menuHideAnnotations.Enabled = false;
+				menuUndoAnnotation.Enabled = false;
+				menuAnnotateScore.Enabled = false;
+				menuMetronome.Enabled = false;
+				menuScrollSpeed.Enabled = false;
+			}
+			else
+			{
+				menuScrollSpeed.Enabled = true;
+				menuMetronome.Enabled = true;
+				menuCloseScore.Enabled = true;
+				menuImport.Enabled = true;
+				menuImportImages.Enabled = true;
+				menuImportPdf.Enabled = true;
+				menuImportTablature.Enabled = true;
+				menuManualScroll.Enabled = C24.c17();
+				toolBar.Buttons[4].Enabled = true;
+				toolBar.Buttons[5].Enabled = C24.c17();
+				menuSaveScore.Enabled = true;
+				menuOpenMusicFile.Enabled = true;
+				menuSaveScoreAs.Enabled = true;
+				toolBar.Buttons[2].Enabled = true;
+				menuScan.Enabled = true;
+				menuSelectDevice.Enabled = true;
+				if(usage == "Eval")
+				{
+					// In evaluation mode, scanning stays available while either the suite total
+					// A39 (summed page counts, see OpenSuite) or this score's page count is below
+					// 2.
+					if((C24.a21b17() != null && C24.a21b17().A39() < 2) || (C24.NumberOfPages < 2))
+					{
+						if(deviceSelected)
+						{
+							toolBar.Buttons[8].Enabled = scanner.C19();
+							menuScanMusic.Enabled = scanner.C19();
+						}
+						else
+						{
+							toolBar.Buttons[8].Enabled = false;
+							menuScanMusic.Enabled = false;
+						}
+					}
+					else
+					{
+						toolBar.Buttons[8].Enabled = false;
+						menuScanMusic.Enabled = false;
+					}
+				}
+				else
+				{
+					if(deviceSelected)
+					{
+						menuScanMusic.Enabled = scanner.C19();
+						toolBar.Buttons[8].Enabled = scanner.C19();
+					}
+					else
+					{
+						toolBar.Buttons[8].Enabled = false;
+						menuScanMusic.Enabled = false;
+					}
+				}
+				this.a83b24(C24.d17());
+				menuClearAutoScroll.Enabled = C24.d17();
+				if(C24.NumberOfPages > 0)
+				{
+					menuTakeSnapshot.Enabled = true;
+					C24.a6b17();
+					menuAnnotateScore.Enabled = true;
+					toolBarAnnotate.Enabled = true;
+					toolBarPen.Visible = toolBarAnnotate.Pushed;
+					toolBarText.Visible = toolBarAnnotate.Pushed;
+					toolBarEraser.Visible = toolBarAnnotate.Pushed;
+					toolBarDropper.Visible = toolBarAnnotate.Pushed;
+					toolBarTextBorder.Visible = toolBarAnnotate.Pushed;
+					toolBarFont.Visible = toolBarAnnotate.Pushed;
+					panelColour.Visible = toolBarAnnotate.Pushed;
+					a240b24.Visible = toolBarAnnotate.Pushed;
+					lblLineSize.Visible = toolBarAnnotate.Pushed;
+					menuDeleteAnnotations.Enabled = true;
+					menuHideAnnotations.Enabled = true;
+					menuUndoAnnotation.Enabled = true;
+					menuAnnotateScore.Enabled = true;
+				}
+				else
+				{
+					menuTakeSnapshot.Enabled = false;
+					toolBar.Buttons[16].Enabled = false;
+					menuZoomIn.Enabled = false;
+					toolBar.Buttons[17].Enabled = false;
+					menuZoomOut.Enabled = false;
+					menuAnnotateScore.Enabled = false;
+					toolBarAnnotate.Enabled = false;
+					toolBarPen.Visible = false;
+					toolBarText.Visible = false;
+					toolBarEraser.Visible = false;
+					toolBarDropper.Visible = false;
+					toolBarTextBorder.Visible = false;
+					toolBarFont.Visible = false;
+					panelColour.Visible = false;
+					a240b24.Visible = false;
+					lblLineSize.Visible = false;
+					menuDeleteAnnotations.Enabled = false;
+					menuHideAnnotations.Enabled = false;
+					menuUndoAnnotation.Enabled = false;
+					menuAnnotateScore.Enabled = false;
+				}
+				menuRecordTiming.Enabled = true;
+				if(C24.c17())
+				{
+					if(C24.g17())
+					{
+						menuClearLastSnapshot.Enabled = true;
+					}
+					else
+					{
+						menuClearLastSnapshot.Enabled = false;
+					}
+					menuClearAllSnapshots.Enabled = true;
+					toolBar.Buttons[10].Enabled = true;
+					menuEditSnapshots.Enabled = true;
+					if(toolBar.Buttons[10].Pushed)
+					{
+						toolBar.Buttons[11].Enabled = false;
+						menuPreviousSnapshot.Enabled = false;
+						toolBar.Buttons[13].Enabled = false;
+						menuDeleteSnapshot.Enabled = false;
+						if(C24.y17() > 1)
+						{
+							toolBar.Buttons[12].Enabled = true;
+							menuNextSnapshot.Enabled = true;
+						}
+						else
+						{
+							toolBar.Buttons[12].Enabled = false;
+							menuNextSnapshot.Enabled = false;
+						}
+						toolBar.Buttons[14].Enabled = true;
+						menuSetStartPosition.Enabled = true;
+					}
+				}
+				else
+				{
+					menuClearLastSnapshot.Enabled = false;
+					menuClearAllSnapshots.Enabled = false;
+					//Set toolbar button value to false
+					a125b24(false);
+					toolBar.Buttons[10].Enabled = false;
+					menuEditSnapshots.Enabled = false;
+					toolBar.Buttons[11].Enabled = false;
+					menuPreviousSnapshot.Enabled = false;
+					toolBar.Buttons[12].Enabled = false;
+					menuNextSnapshot.Enabled = false;
+					toolBar.Buttons[13].Enabled = false;
+					menuDeleteSnapshot.Enabled = false;
+					toolBar.Buttons[14].Enabled = false;
+					menuSetStartPosition.Enabled = false;
+				}
+				if(C24.d17() && C24.NumberOfPages > 0)
+				{
+					menuClearAutoScroll.Enabled = true;
+					toolBarAutoPlay.Enabled = true;
+					menuAutoScroll.Enabled = true;
+				}
+				else
+				{
+					menuClearAutoScroll.Enabled = false;
+					toolBarAutoPlay.Enabled = false;
+					menuAutoScroll.Enabled = false;
+				}
+				if(C24.D17)
+				{
+					menuInsertAbove.Enabled = true;
+					menuInsertBelow.Enabled = true;
+				}
+				else
+				{
+					menuInsertAbove.Enabled = false;
+					menuInsertBelow.Enabled = false;
+				}
+			}
+			RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser;
+			RegistryKey RegKey1 = RegKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand", true);
+			// The suite menus depend on a RootFolder value, which CreateNewScore writes.
+			if(RegKey1.GetValue("RootFolder") == null)
+			{
+				this.menuNewSuite.Enabled = false;
+				this.menuOpenSuite.Enabled = false;
+			}
+			else
+			{
+				this.menuNewSuite.Enabled = true;
+				this.menuOpenSuite.Enabled = true;
+			}
+			menuPreferences.Enabled = true;
+		}
+
+
+                public F6 MetronomeDialog
+                {
+                  get
+                  {
+					  return metronomeDialog;
+                  }
+                }
+
+		// Arrange score windows
+		private void OnCascade(object sender, System.EventArgs e)
+		{
+			LayoutMdi(MdiLayout.Cascade);
+		}
+
+		private void OnTileHorizontal(object sender, System.EventArgs e)
+		{
+			LayoutMdi(MdiLayout.TileHorizontal);
+		}
+
+		private void OnTileVertical(object sender, System.EventArgs e)
+		{
+			LayoutMdi(MdiLayout.TileVertical);
+		}
+
+		// Help->About
+		private void OnAbout(object sender, System.EventArgs e)
+		{
+            frmAbout msg;
+            msg = new frmAbout();
+                msg.ShowDialog();
+		}
+
+		/// <summary>
+		/// Count of open score tabs. AddScoreTab and R24 test it for 0.
+		/// </summary>
+		public int B24
+		{
+			get {return scoreCount;}
+			set {scoreCount = value;}
+		}
+
+		// File->Open
+		private void OnOpenScore(object sender, System.EventArgs e)
+		{
+			OpenScore();
+		}
+
+        private void OpenScore()
+        {
+            // Open Score
+            openScoreDialog = new System.Windows.Forms.OpenFileDialog();
+            openScoreDialog.Multiselect = false;
+            openScoreDialog.Title = "VMS Scores";
+            openScoreDialog.Filter = "VMS score files (*.vms)|*.vms";
+            if( openScoreDialog.ShowDialog() == DialogResult.OK )
+            {
+                string str = openScoreDialog.FileName;
+                LoadScore(str);
+                R24();
+            }
+        }
+
+        private void LoadScore(string file)
+        {
+            //Need to change the current working dir to the file location so that BITMAP loading doesn't fail.
+            System.Environment.CurrentDirectory = Path.GetDirectoryName(file);
+
+            // An already open file is only reselected. Hashtable keys compare case-sensitively, so
+            // a differently spelled path to the same file opens another tab.
+            if(fileIndex.ContainsKey(file))
+            {
+                this._filler.SelectedIndex = (int)fileIndex[file];
+                return;
+            }
+            if(System.IO.File.Exists(file))
+            {
+                int index = file.LastIndexOf("\\");
+                // This strips the folder and the 4-character extension. Example: "C:\m\Song.vms"
+                // has its last backslash at 4 and length 13, so Substring(5, 4) gives "Song".
+                string name = file.Substring(index+1, file.Length-index-5);
+                string folder = file.Substring(0, index);
+                currentFolder = folder;
+                currentScoreName = name;
+                musicFileDialog.i7();
+                AddScoreTab(name, folder);
+                fileIndex[file] = scores.Count - 1;
+				// AddScoreTab registered the tab under "undefined" + (untitledCounter - 1). A
+				// loaded score is keyed by its path instead, so that placeholder is removed.
+				int lastUntitled = untitledCounter-1;
+				fileIndex.Remove("undefined" + lastUntitled.ToString());
+                previewWindow.D11();
+                C24.S17(file);
+                C24.G17(0);
+                previewWindow.C11(C24.A17);
+                previewWindow.R11(true);
+                previewWindow.E11();
+                previewWindow.K11(0);
+                R24();
+                C24.T17();
+                // This is cleared after all load steps so the new tab starts with no unsaved
+                // changes.
+                C24.B17 = false;
+            }
+        }
+
+		public Crownwood.Magic.Controls.TabControl ScoreDisplayControl
+		{
+		    get{ return _filler; }
+		}
+
+		// Currently selected score
+		public O6 C24
+		{
+			get 
+			{
+                // Returns null when nothing is selected or no score is open. Handlers that
+                // dereference it rely on R24 having disabled their menus and buttons when B24 is
+                // 0.
+                if(_filler.SelectedIndex < 0 || scores.Count == 0)
+                    return null;
+				return (O6)scores[_filler.SelectedIndex];
+			}
+			set{}
+		}
+
+		public VMS.K6 PreviewWindow
+		{
+			get{return previewWindow;}
+		}
+
+		// Manual scroll
+		private void OnManualScroll(object sender, System.EventArgs e)
+		{
+			if(C24.y17() > 0)
+			{
+				//Stop preview.
+				if(PreviewWindow.T11())
+				{
+					PreviewWindow.S11(false);
+					a125b24(false);
+					C24.D17 = false;
+				}	
+				i24();
+			}
+		}
+
+		// Start a manual scroll
+		public void i24()
+		{
+			int i = C24.X17(PreviewWindow.b11()).A15;
+			C24.G17(i);
+			scrollForm = new VMS.C6(false, PreviewWindow.b11());
+			scrollForm.Show();
+		}
+
+		// Start an automatic scroll
+		public void j24()
+		{
+			// Auto scroll does not record timing: recording is turned off and the metronome on
+			// before the scroll form opens.
+			F24 = false;
+			E24 = true;
+			scrollForm = new VMS.C6(true, PreviewWindow.b11());
+			scrollForm.Show();
+		}
+
+		// Clear current snapshot
+		private void OnClearLastSnapshot(object sender, System.EventArgs e)
+		{
+					C24.f17();
+		}
+
+		public void l24(bool enable)
+		{
+			menuClearLastSnapshot.Enabled = enable;
+		}
+
+		// Clear all snapshots
+		private void OnClearAllSnapshots(object sender, System.EventArgs e)
+		{
+			if(MessageBox.Show("Are you sure?", "Clear All Snapshots", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
+			{
+				C24.e17();
+			}
+		}
+
+		public void n24( bool enabled )
+		{
+			menuManualScroll.Enabled = enabled;
+			toolBar.Buttons[5].Enabled = enabled;
+			menuClearLastSnapshot.Enabled = enabled;
+			menuClearAllSnapshots.Enabled = enabled;
+		}
+
+		// Save score
+		private void OnSaveScore(object sender, System.EventArgs e)
+		{
+			// H17 is read before P17 so the placeholder key can be removed. The score is then
+			// re-registered under H17 as it stands after saving, at the current tab index.
+			if(C24.H17.StartsWith("undefined"))
+			{
+				fileIndex.Remove( C24.H17 );
+			}
+			C24.P17();
+			fileIndex[C24.H17] = _filler.SelectedIndex;
+        }
+		protected override void Dispose( bool disposing )
+		{
+			if(disposing)
+			{
+				scanner.H19();
+			}
+
+			base.Dispose( disposing );
+        }
+
+		private void OnSaveDockingConfig(object sender, System.EventArgs e)
+		{
+			_dockingManager.SaveConfigToFile("C:\\Program Files\\Calbetec\\Virtual Music Stand\\bin\\new.xml", System.Text.Encoding.ASCII);
+		}
+
+		// Click on the status bar
+		private void OnStatusBarPanelClick(object sender, System.Windows.Forms.StatusBarPanelClickEventArgs e)
+		{
+			
+		}
+
+		// Toolbar button clicks
+		private void OnToolBarButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
+		{
+			if(e.Button == toolBarNew)
+			{
+				// New score
+				CreateNewScore();
+			}
+			else if(e.Button == toolBarOpen)
+			{
+				// Open score
+				OpenScore();
+			}
+			else if(e.Button == toolBarSave)
+			{
+				// Save
+				if(C24.H17.StartsWith("undefined"))
+				{
+					// Same key handling as OnSaveScore.
+					fileIndex.Remove(C24.H17);
+				}
+				C24.P17();
+				fileIndex[C24.H17] = _filler.SelectedIndex;
+			}
+			else if(e.Button == toolBarPlay)
+			{
+				//Play manually
+				if(C24.y17() > 0)
+				{
+					// Stop preview.
+					if(PreviewWindow.T11())
+					{
+						PreviewWindow.S11(false);
+						a125b24(false);
+						C24.D17 = false;
+					}	
+					i24();
+				}
+			}
+			else if(e.Button == toolBarSnapshot)
+			{
+				// Take snapshot
+				C24.L17();
+			}
+			else if(e.Button == toolBarScan)
+			{
+				// Scan
+				ScanMusic();
+			}
+			else if(e.Button == toolBarAutoPlay)
+			{
+				// Play automatically
+                if (C24.AutoScrollData.Count > 0)
+                {
+					//Stop preview.
+					if(PreviewWindow.T11())
+					{
+						PreviewWindow.S11(false);
+						a125b24(false);
+						C24.D17 = false;
+					}
+                   j24();
+                }
+			}
+			else if(e.Button == toolBarEditSnapshots)
+			{
+				// Edit snapshots
+				C24.x17();
+				PreviewWindow.S11(e.Button.Pushed);
+				menuEditSnapshots.Checked = e.Button.Pushed;
+			}
+			else if(e.Button == toolBarNextSnapshot)
+			{
+				// Next snapshot
+				PreviewWindow.W11();
+			}
+			else if(e.Button == toolBarPreviousSnapshot)
+			{
+				// Previous snapshot
+				PreviewWindow.X11();
+			}
+			else if(e.Button == toolBarDeleteSnapshot)
+			{
+				// Delete snapshot
+				PreviewWindow.d11();
+			}
+			else if(e.Button == toolBarStartPoint)
+			{
+				// Set start position
+				PreviewWindow.Y11();
+			}
+			else if(e.Button == toolBarZoomIn)
+			{
+				// Zoom in
+				C24.a1b17();
+			}
+			else if(e.Button == toolBarZoomOut)
+			{
+				// Zoom out
+				C24.a2b17();
+			}
+			else if(e.Button == toolBarAnnotate)
+			{
+				// Annotate
+				if(toolBarAnnotate.Pushed)
+				{
+					this.L24 = true;
+					if(C24.S17)
+						this.Cursor = penCursor;
+					else if(C24.W17)
+						this.Cursor = Cursors.IBeam;
+					else if(C24.V17)
+						this.Cursor = eraserCursor;
+					else if(C24.U17)
+						this.Cursor = dropperCursor;
+					else
+						this.Cursor = Cursors.Default;
+					// savedCursor is what the toolbar and tab MouseLeave handlers restore.
+					savedCursor = this.Cursor;
+				}
+				else
+				{
+					this.L24 = false;
+					this.Cursor = Cursors.Default;
+					savedCursor = this.Cursor;
+				}
+			}
+			else if(e.Button == toolBarPen)
+			{
+				// Pen
+				toolBarPen.Pushed = true;
+				toolBarText.Pushed = false;
+				toolBarEraser.Pushed = false;
+				toolBarDropper.Pushed = false;
+				toolBarTextBorder.Pushed = false;
+				this.Cursor = penCursor;
+				savedCursor = this.Cursor;
+				C24.P17 = lineWidth;
+				// ValueChanged fires only if the value differs, and the handler writes the same
+				// width back, so this does not loop.
+				a240b24.Value =  lineWidth;
+				C24.O17 = penColour;
+				M24 = penColour;
+				C24.S17 = true;
+			}
+			else if(e.Button == toolBarText)
+			{
+				//Text
+				toolBarPen.Pushed = false;
+				toolBarText.Pushed = true;
+				toolBarEraser.Pushed = false;
+				toolBarDropper.Pushed = false;
+				toolBarTextBorder.Pushed = false;
+				this.Cursor = Cursors.IBeam;
+				savedCursor = this.Cursor;
+				C24.W17 = true;
+				C24.P17 = lineWidth;
+				a240b24.Value = lineWidth;
+				C24.O17 = penColour;
+				M24 = penColour;
+			}
+			else if(e.Button == toolBarEraser)
+			{
+				//Annotation Eraser
+				int previousWidth = C24.P17;
+				// The current colour is kept in penColour before the eraser switches to white.
+				penColour = C24.O17;
+				toolBarPen.Pushed = false;
+				toolBarText.Pushed = false;
+				toolBarEraser.Pushed = true;
+				toolBarDropper.Pushed = false;
+				toolBarTextBorder.Pushed = false;
+				this.Cursor = eraserCursor;
+				savedCursor = this.Cursor;
+				C24.P17 = 6;
+				// Assigning a240b24.Value raises OnLineSizeChanged, which copies the new width
+				// into lineWidth. Restoring lineWidth afterwards keeps the pen width for when the
+				// pen is chosen again. Example: pen at 3, the eraser sets 6, and lineWidth returns
+				// to 3.
+				a240b24.Value = 6;
+				lineWidth = previousWidth;
+				C24.O17 = Color.White;
+				panelColour.BackColor = Color.White;
+				C24.V17 = true;
+			}
+			else if(e.Button == toolBarDropper)
+			{
+				// Dropper
+				toolBarPen.Pushed = false;
+				toolBarText.Pushed = false;
+				toolBarEraser.Pushed = false;
+				toolBarDropper.Pushed = true;
+				toolBarTextBorder.Pushed = false;
+				int previousWidth = C24.P17;
+				this.Cursor = dropperCursor;
+				savedCursor = this.Cursor;
+				C24.P17 = 1;
+				// As with the eraser, the dropper uses width 1 and lineWidth is restored after the
+				// ValueChanged handler has overwritten it.
+				a240b24.Value = 1;
+				lineWidth = previousWidth;
+				C24.U17 = true;
+			}
+			else if(e.Button == toolBarTextBorder)
+			{
+				//Text border
+				toolBarPen.Pushed = false;
+				toolBarText.Pushed = false;
+				toolBarEraser.Pushed = false;
+				toolBarDropper.Pushed = false;
+				toolBarTextBorder.Pushed = true;
+				this.Cursor = Cursors.Cross;
+				C24.T17 = true;
+				C24.P17 = lineWidth;
+				a240b24.Value = lineWidth;
+				C24.O17 = penColour;
+				M24 = penColour;
+			}
+			else if(e.Button == toolBarFont)
+			{
+				// Edit font
+				if(fontDialog.ShowDialog(this) == DialogResult.OK)
+				{
+					C24.Q17 = fontDialog.Font;
+				}
+			}
+		}
+
+		public System.Drawing.Color D24
+		{
+			get{return penColour;}
+			set{penColour = value;}
+		}
+
+		private void EditMetronomeSettings()
+		{
+			// Edit settings
+			if(metronomeDialog.ShowDialog() == DialogResult.OK)
+			{
+				if(metronomeDialog.C6 || metronomeDialog.D6)
+				{
+					if(!metronomeEnabled)
+					{
+						metronomeEnabled = true;
+						menuMetronomeEnable.Checked = true;
+						E24 = true;
+					}
+				}
+				C24.J17 = metronomeDialog.A6;
+				C24.I17 = metronomeDialog.B6;
+				C24.M17 = metronomeDialog.E6;
+				C24.L17 = metronomeDialog.D6;
+				C24.K17 = metronomeDialog.C6;
+				// Marks the score as changed, so closing or exiting prompts to save it.
+				C24.B17 = true;
+			}
+		}
+
+		// Edit metronome
+		private void OnMetronomeSetup(object sender, System.EventArgs e)
+		{
+			EditMetronomeSettings();
+		}
+
+		// Enable/Disable metronome
+		private void OnMetronomeEnable(object sender, System.EventArgs e)
+		{
+			metronomeEnabled = !metronomeEnabled;
+			((MenuItem)sender).Checked = metronomeEnabled;
+		}
+
+		public bool E24
+		{
+			get {return metronomeEnabled;}
+			set 
+			{
+				metronomeEnabled = value;
+				menuMetronomeEnable.Checked = metronomeEnabled;
+			}
+		}
+
+		// Start/Stop recording
+		private void OnRecordTiming(object sender, System.EventArgs e)
+		{
+			((MenuItem)sender).Checked = !((MenuItem)sender).Checked;
+			recordTiming = ((MenuItem)sender).Checked;
+			// Starting recording with the metronome off opens its setup first.
+			if(!metronomeEnabled)
+			{
+				EditMetronomeSettings();
+			}
+		}
+
+		// Start automatic scroll
+		private void OnAutoScroll(object sender, System.EventArgs e)
+		{
+			if (C24.AutoScrollData.Count > 0)
+			{
+				//Stop preview.
+				if(PreviewWindow.T11())
+				{
+					PreviewWindow.S11(false);
+					a125b24(false);
+					C24.D17 = false;
+				}
+				j24();
+			}
+		}
+
+		public bool F24
+		{
+			get{return recordTiming;}
+			set
+			{
+				recordTiming = value;
+				menuRecordTiming.Checked = recordTiming;
+			}
+		}
+
+		public void a83b24(bool enable)
+		{
+			menuAutoScroll.Enabled = enable;
+			menuClearAutoScroll.Enabled = enable;
+			toolBar.Buttons[6].Enabled = enable;
+		}
+		
+		private void ScanMusic()
+		{
+			// Evaluation copies refuse to scan once the score has 2 pages.
+			if(Usage == "Eval" && C24.NumberOfPages >= 2)
+			{
+				MessageBox.Show( "This version of Virtual Music Stand is an evaluation version.\r\nIt is limited to two pages of music per score or suite.\r\nTo purchase an unlimited version, please visit www.scoreviewer.example");
+				return;
+			}
+			if(!CreateScoreFolders(currentFolder, currentScoreName))
+			{
+				return;
+			}
+
+			toolBar.Buttons[8].Enabled = false;
+			menuScanMusic.Enabled = false;
+			// true selects the flatbed; ScanFromFeeder passes false.
+			useFlatbed = true;//To indicate that we want flatbed not adf scanning.
+			if(!messageFilterActive)
+			{
+				// messageFilterActive keeps the filter from being added twice. EndScan removes it,
+				// clears the flag and re-enables the form.
+				Enabled = false;
+				messageFilterActive = true;
+				Application.AddMessageFilter(this);
+			}
+			scanner.D19(useFlatbed);
+			Enabled = true;
+		}
+		// Scan music
+		private void OnScanMusic(object sender, System.EventArgs e)
+		{
+			ScanMusic();
+		}
+
+		// Select scanning device
+		private void OnSelectDevice(object sender, System.EventArgs e)
+		{
+			DebugLog("Selecting device ...");
+			scanner.B19();
+			if(scanner.C19() && C24 != null)
+			{
+				deviceSelected = true;
+				DebugLog("Device Selected");
+			}
+			else
+			{
+				MessageBox.Show("Unable to find a scanner");
+			}
+			R24();
+		}
+
+		// Resize image for auto-scroll
+		private Bitmap ResizeForAutoScroll(System.Drawing.Image img)
+		{
+			double d = Math.Sqrt(2);
+			Bitmap bitmap;
+			System.Drawing.Brush brush = new SolidBrush(Color.White);
+			float scale;
+			Size size;
+			int pageHeight;
+			Graphics graphics;
+			int pageWidth;
+			float scale1;
+			Graphics graphics1;
+			Size size1;
+			// Pages are normalised to a portrait sheet with height = width × √2. An image shorter
+			// than that is scaled to the working-area width and padded with white below. Example:
+			// with a width of 1280, a 1000×1000 image scales by 1.28 to 1280×1280 on a 1280×1810
+			// page.
+			if(img.Height < img.Width*d)
+			{
+				scale = (float)(SystemInformation.WorkingArea.Width/Convert.ToDouble(img.Width));
+				size = new Size(SystemInformation.WorkingArea.Width, Convert.ToInt32(img.Height*scale));
+				pageHeight = Convert.ToInt32(size.Width*d);
+				bitmap = new Bitmap(size.Width, pageHeight);
+				graphics = Graphics.FromImage(bitmap);
+				graphics.FillRectangle(brush, 0, 0, size.Width, pageHeight);
+				graphics.DrawImage(img, 0, 0, size.Width, size.Height);
+				graphics.Dispose();
+			}
+			else
+			{
+				// For a taller image, the page width is height / √2 and the whole page is scaled
+				// to the working-area width with the image centred. Example: with a width of 1280,
+				// a 1000×2000 image gives page width 1414 and scale about 0.905. The bitmap is
+				// 1280×1810 and the image, 905×1810, is drawn at x = 640 - 453 = 187.
+				pageWidth = Convert.ToInt32(img.Height/d);
+				scale1 = (float)(SystemInformation.WorkingArea.Width/Convert.ToDouble(pageWidth));
+				bitmap = new Bitmap(SystemInformation.WorkingArea.Width, Convert.ToInt32(img.Height*scale1));
+				graphics1 = Graphics.FromImage(bitmap);
+				graphics1.FillRectangle(brush, 0, 0, bitmap.Width, bitmap.Height);
+				size1 = new Size(Convert.ToInt32(img.Width*scale1), Convert.ToInt32(img.Height*scale1));
+				graphics1.DrawImage(img, Convert.ToInt32((double)SystemInformation.WorkingArea.Width/2d) - Convert.ToInt32(img.Width*scale1/2d), 0, size1.Width, size1.Height);
+				graphics1.Dispose();
+			}
+			return bitmap;
+		}
+		
+		public void a89b24(System.Object sender, System.EventArgs e)
+		{
+			a87b24();
+		}
+		
+		private void EndScan()
+		{
+			DebugLog("EndingScan called");
+			if(this.messageFilterActive)
+			{
+				DebugLog(" msgfilter = true");
+				Application.RemoveMessageFilter(this);
+				messageFilterActive = false;
+				Enabled = true;
+				Activate();
+			}
+			R24();
+			DebugLog("EndingScan complete");
+		}
+
+		private void ScanFromFeeder()
+		{
+			if(!CreateScoreFolders(currentFolder, currentScoreName))
+			{
+				return;
+			}
+
+			toolBar.Buttons[8].Enabled = false;
+			menuScanMusic.Enabled = false;
+			useFlatbed = false;
+			if(!messageFilterActive)
+			{
+				Enabled = false;
+				messageFilterActive = true;
+				Application.AddMessageFilter(this);
+			}
+			scanner.D19(useFlatbed);
+			Enabled = true;
+			R24();
+        }
+
+		private void OnScanFromFeeder(object sender, System.EventArgs e)
+		{
+			ScanFromFeeder();
+		}
+
+		protected IntPtr GetPixelInfo(IntPtr bmiPtr)
+		{
+			// This overwrites bitmapInfo and imageBounds as a side effect; imageBounds takes B26
+			// and C26 as its size.
+			bitmapInfo = new X6();
+			Marshal.PtrToStructure(bmiPtr, bitmapInfo);
+			imageBounds.X = imageBounds.Y = 0;
+			imageBounds.Width = bitmapInfo.B26;
+			imageBounds.Height = bitmapInfo.C26;
+
+			if (bitmapInfo.G26 == 0)
+			{
+				// When G26 is 0 it is derived from the other fields. B26 * E26 bits per row are
+				// rounded up to a whole 32-bit word and turned into bytes, then multiplied by C26
+				// rows. Example: B26 = 100 and E26 = 1 give 131 & ~31 = 128 bits, or 16 bytes per
+				// row; with C26 = 200 that is 3200.
+				bitmapInfo.G26 = (((bitmapInfo.B26 * bitmapInfo.E26 + 31)&~31) >> 3) * bitmapInfo.C26;
+			}
+
+			int num1 = bitmapInfo.J26;
+			// A J26 of 0 with E26 at 8 or below means the full table of 1 << E26 entries is
+			// counted, for example 256 entries for E26 = 8. Above 8, a J26 of 0 counts no entries.
+			if ((num1 == 0) && (bitmapInfo.E26 <= 8))
+			{
+				num1 = 1 << bitmapInfo.E26;
+			}
+			// The returned address is bmiPtr plus A26 bytes plus 4 bytes per table entry. Example:
+			// 256 entries add 1024 bytes on top of A26.
+			num1 = (num1 * 4) + bitmapInfo.A26 + (int) bmiPtr;
+			return (IntPtr) num1;
+		}
+
+		private void OnSaveScoreAs(object sender, System.EventArgs e)
+		{
+			C24.O17();
+		}
+
+		// Open music file
+		private void OnOpenMusicFile(object sender, System.EventArgs e)
+		{
+			musicFileRequested = true;
+			musicFileDialog.ShowDialog();
+		}
+
+		//License stuff
+		public void a95b24(System.Object sender, System.EventArgs e)
+		{
+			a97b24();
+		}
+
+		private void CheckLicense()
+		{
+			RegistryKey RegKey = Microsoft.Win32.Registry.LocalMachine;
+			// License details are read from HKEY_LOCAL_MACHINE, while preferences use
+			// HKEY_CURRENT_USER. A missing key ends the application.
+			RegistryKey RegKey1 = RegKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand");
+			if(RegKey1 != null)
+			{
+				string name = RegKey1.GetValue("UserName") as string;
+				string email = RegKey1.GetValue("UserEmail") as string;
+				string file = RegKey1.GetValue("LicenseFile") as string;
+				string vstr = Application.ProductVersion;
+                                //Remove second and third sections of version.
+				int firstPos = vstr.IndexOf(".");
+				vstr = vstr.Substring(0, firstPos);
+				RegKey1.Close();
+				RegKey.Close();
+				ValidateLicense(name, email, file, vstr);
+			}
+			else{
+                            MessageBox.Show("Installation Error. Please re-install.");
+                            Application.Exit();
+                        }
+		}
+                
+		public void a97b24()
+		{
+			D6 licenseDialog = new D6();
+			if(licenseDialog.ShowDialog() == DialogResult.OK)
+			{
+				string vstr = Application.ProductVersion;
+                                //Remove second and third sections of version
+				int firstPos = vstr.IndexOf(".");
+				vstr = vstr.Substring(0, firstPos);
+				RegistryKey RegKey = Microsoft.Win32.Registry.LocalMachine;
+				RegistryKey RegKey1 = RegKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand", true);
+				if(RegKey1 != null){
+					try{
+						// Writing under HKEY_LOCAL_MACHINE needs write access. A failure is
+						// reported, but validation below still runs with the entered values.
+						RegKey1.SetValue("UserName", licenseDialog.G4.Text);
+						RegKey1.SetValue("UserEmail", licenseDialog.H4.Text);
+						RegKey1.SetValue("LicenseFile", licenseDialog.I4.Text);
+						RegKey1.Close();
+					}
+					catch(Exception e)
+					{
+						MessageBox.Show(e.Message);
+					}
+                                }
+                                else{
+                                    MessageBox.Show("Installation error. Please re-install.");
+                                }
+                                RegKey.Close();	
+				ValidateLicense(licenseDialog.G4.Text, licenseDialog.H4.Text, licenseDialog.I4.Text, vstr);
+				// usage becomes "Full" only inside ValidateLicense, on a full match.
+				if(Usage == "Full")
+				{
+					MessageBox.Show("Congratulations!\nYour copy of Virtual Music Stand is now fully licensed.", "License Success");
+					this.Text = "Virtual Music Stand";
+				}
+			}
+		}
+
+		private void ValidateLicense(string name, string email, string file, string vstr)
+		{
+			// Any empty field returns without changing usage, so the copy stays in evaluation
+			// mode.
+			if(String.IsNullOrEmpty(name) || String.IsNullOrEmpty(email) || String.IsNullOrEmpty(file) || String.IsNullOrEmpty(vstr))
+				return;
+			string licFile = file;
+			
+			int firstPos = licFile.LastIndexOf(".lic");
+			string outFile = licFile.Substring(0, firstPos);
+			outFile += ".xml";
+
+			// The key depends on the first and last characters of name. The empty check above
+			// keeps these Substring calls in range.
+			string key = "LICENSE_KEY_PART_1"+name.Substring(0,1)+"LICENSE_KEY_PART_2"+name.Substring(name.Length-1, 1)+"LICENSE_KEY_PART_3";
+		    A4.C4 progress = new A4.C4(OnLicenseProgress);
+            try
+            {
+                string appName = null;
+                string appVer = null;
+                string userName = null;
+				string userEmail = null;
+				string aspectRatio = null;
+                A4.B4.E1(licFile, outFile, key, progress);
+                ReadLicense( outFile, ref appName, ref appVer, ref userName, ref userEmail, ref aspectRatio);
+                // All four must match: the application name, the version against the major version
+                // passed in, and the name and e-mail as entered. Only then is the aspect limit
+                // taken from the license.
+                if ( appName == "Virtual Music Stand" && appVer == vstr && userName == name && userEmail == email ){
+					maxAspectRatio = aspectRatio;
+					usage = "Full";
+                }
+                else
+                {
+                    System.Windows.Forms.MessageBox.Show("Incorrect details or invalid license.", "License Error");
+                }
+            }
+            catch(System.Exception)
+            {
+                System.Windows.Forms.MessageBox.Show("Incorrect details or invalid license.", "License Error");					
+                // On failure the .xml output is deleted here; on the normal path ReadLicense
+                // deletes it.
+                System.IO.File.Delete(outFile);
+            }
+        }
+
+		private void OnLicenseProgress(int min, int max, int value){}
+                
+        private void ReadLicense(string licFile, ref string appName, ref string appVer, ref string userName, ref string userEmail, ref string aspectRatio)
+        {
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            // With no resolver, DTDs and external entities referenced by the file are not fetched.
+            doc.XmlResolver = null;
+            doc.Load(licFile);
+            System.Xml.XmlNodeList nl = doc.GetElementsByTagName("Application");
+            // Only the first Application and User elements count. A missing element leaves its ref
+            // values null, which fails the match in ValidateLicense.
+            if(nl.Count > 0)
+            {
+                System.Xml.XmlElement e = (System.Xml.XmlElement)nl[0];
+                appName = e.GetAttribute("Name");
+                appVer = e.GetAttribute("Version");
+            }
+            nl = doc.GetElementsByTagName("User");
+            if(nl.Count > 0)
+            {
+                System.Xml.XmlElement e = (System.Xml.XmlElement)nl[0];
+                userName = e.GetAttribute("Name");
+                userEmail = e.GetAttribute("Email");
+                aspectRatio = e.GetAttribute("AspectRatio");
+            }
+            System.IO.File.Delete(licFile);
+        }
+
+		// Show preferences
+		private void OnPreferences(object sender, System.EventArgs e)
+		{
+			if(preferencesDialog.ShowDialog() == DialogResult.OK)
+			{
+				if(preferencesDialog.H10.Text == preferencesDialog.I10.Text)
+				{
+					MessageBox.Show("Forwards and Backwards controls cannot be the same", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
+					return;
+				}
+                                // The timeout is validated before the control names are stored, so
+                                // an invalid number leaves all three settings unchanged.
+                                string temp = preferencesDialog.G10.Text;
+                                try{
+				    // H24 ignores values of 0 or less and keeps the previous timeout; that
+				    // retained value is what gets written below.
+				    this.H24 = System.Convert.ToInt32(temp);
+                                }catch{ 
+					MessageBox.Show("Invalid timeout value", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error); 
+					return; 
+				}
+				I24 = preferencesDialog.H10.Text;
+				J24 = preferencesDialog.I10.Text;
+				RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser;
+				RegistryKey RegKey1 = RegKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand", true);
+				if(RegKey1 == null)
+				{
+					RegKey1 = RegKey.CreateSubKey("Software\\Calbetec\\Virtual Music Stand");
+				}
+				RegKey1.SetValue("ForwardControl", I24);
+				RegKey1.SetValue("BackControl", J24);
+				RegKey1.SetValue("AntiBounceTimeout", H24);
+				RegKey1.Close();
+			}
+		}
+
+		// Import tablature
+		private void OnImportTablature(object sender, System.EventArgs e)
+		{
+			if(tablatureDialog.ShowDialog() == DialogResult.OK)
+			{
+				tablatureImporter.B40(tablatureDialog.A22);
+				if(CreateScoreFolders(currentFolder, currentScoreName))
+				{
+					tablatureImporter.C40(tablatureDialog.TextEntryFont, currentFolder + "\\" + currentScoreName);
+					this.R24();
+				}
+			}
+		}
+
+		// Take snapshot
+		private void OnTakeSnapshot(object sender, System.EventArgs e)
+		{
+			C24.L17();
+		}
+
+		// Clear auto-scroll timing
+		private void OnClearAutoScrollData(object sender, System.EventArgs e)
+		{
+			if(MessageBox.Show("Are you sure?", "Clear Auto-Scroll Data", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
+			{
+				C24.p17();
+				menuClearAutoScroll.Enabled = false;
+			}
+		}
+
+		//Check if load suite button was pressed
+		public bool G24
+		{
+			get{return musicFileRequested;}
+			set{musicFileRequested = value;}
+		}
+
+		public string RootDir
+		{
+			get
+			{
+				if(currentFolder == null)
+				{
+					RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser;
+					RegistryKey RegKey1 = RegKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand", true);
+					// Falls back to the RootFolder saved by CreateNewScore.
+					currentFolder = (string)RegKey1.GetValue("RootFolder");
+				}
+				return currentFolder;
+			}
+		}
+
+		public string Usage
+		{
+			get{return usage;}
+		}
+
+		//Properties for external controls (pedals)
+
+		//Anti Bounce Timeout
+		public int H24
+		{
+			get
+			{
+				return antiBounceTimeout;
+			}
+			set
+			{
+				if(value > 0)
+				{
+					antiBounceTimeout = value;
+				}
+			}
+		}
+
+		//Forward Control Name
+		public string I24
+		{
+			get
+			{
+				return forwardControl;
+			}
+			set
+			{
+				forwardControl = value;
+			}
+		}
+
+		//Backward Control Name
+		public string J24
+		{
+			get
+			{
+				return backControl;
+			}
+			set
+			{
+				backControl = value;
+			}
+		}
+
+		public string K24
+		{
+			get
+			{
+				return maxAspectRatio;
+			}
+			set
+			{
+				maxAspectRatio = value;
+			}
+		}
+
+		/// <summary>
+		/// Returns true when the longer side divided by the shorter stays within maxAspectRatio, or
+		/// within 1.5 when that string does not parse. Example with 1.5: 1000×1400 (1.4) fits and
+		/// 1000×1600 (1.6) does not. One zero side gives infinity and fails; 0×0 gives NaN, which
+		/// compares false, so it fits.
+		/// </summary>
+		public bool a117b24(int width, int height)
+		{
+			bool fits = true;
+
+			double ratio = 1.5;
+			try{
+				ratio = System.Double.Parse(maxAspectRatio);
+			}
+			catch{ ratio = 1.5; }
+			
+			float limit = (float)ratio;
+			if(height > width)
+			{
+				if((float)height/(float)width > limit)
+				{
+					fits = false;
+				}
+			}
+			else
+			{
+				if((float)width/(float)height > limit)
+				{
+					fits = false;
+				}
+			}
+			return fits;
+		}
+
+		public void a118b24()
+		{
+			string installDir = A0.A0.C0;
+			// InstDir is concatenated directly, so it must end with a backslash.
+			System.Diagnostics.Process.Start(installDir+"bin\\BeltelioHelp.exe", "\"" + installDir + "Help\"");
+		}
+
+		private void OnHelp(System.Object sender, System.EventArgs e)
+		{
+			a118b24();
+		}
+
+		private void OnFormClosing(object sender, System.ComponentModel.CancelEventArgs e)
+		{
+                        // Prompt the user about quitting the app.
+                        foreach( O6 aScore in scores )
+                        {
+                            // Same prompt as OnExit; closing cannot be cancelled here.
+                            if( aScore.B17 )
+                            {
+                                if( MessageBox.Show( "Save changes to '" + aScore.ScoreName + "'?", "Unsaved Changes", MessageBoxButtons.YesNo ) == DialogResult.Yes )
+                                {
+                                    aScore.P17();
+                                    MessageBox.Show( "Score saved" );
+                                }
+                            }
+                        }
+
+			if(debugMode)
+			{
+				debugWriter.Close();
+			}
+		}
+		public void a121b24(bool enable)
+		{
+			toolBar.Buttons[11].Enabled = enable;
+			menuPreviousSnapshot.Enabled = enable;
+		}
+
+		public void a122b24(bool enable)
+		{
+			toolBar.Buttons[12].Enabled = enable;
+			menuNextSnapshot.Enabled = enable;
+		}
+
+		public void a123b24(bool enable)
+		{
+			toolBar.Buttons[13].Enabled = enable;
+			menuDeleteSnapshot.Enabled = enable;
+		}
+
+		public void a124b24(bool enable)
+		{
+			toolBar.Buttons[14].Enabled = enable;
+			menuSetStartPosition.Enabled = enable;
+		}
+
+		public void a125b24(bool push)
+		{
+			toolBar.Buttons[10].Pushed = push;
+			menuEditSnapshots.Checked = push;
+		}
+		
+		private void OnZoomIn(object sender, System.EventArgs e)
+		{
+			C24.a1b17();
+		}
+		
+		private void OnZoomOut(object sender, System.EventArgs e)
+		{
+			C24.a2b17();
+		}
+
+		public void a128b24(bool enable)
+		{
+			this.menuZoomIn.Enabled = enable;
+			this.toolBar.Buttons[16].Enabled = enable;
+		}
+
+		public void a129b24(bool enable)
+		{
+			this.menuZoomOut.Enabled = enable;
+			this.toolBar.Buttons[17].Enabled = enable;
+		}
+		
+		private void OnEditSnapshots(object sender, System.EventArgs e)
+		{
+			C24.x17();
+		}
+		
+		private void OnPreviousSnapshot(object sender, System.EventArgs e)
+		{
+			PreviewWindow.X11();
+		}
+		
+		private void OnNextSnapshot(object sender, System.EventArgs e)
+		{
+			PreviewWindow.W11();
+		}
+		
+		private void OnDeleteSnapshot(object sender, System.EventArgs e)
+		{
+			PreviewWindow.d11();
+		}
+		
+		private void OnSetStartPosition(object sender, System.EventArgs e)
+		{
+			PreviewWindow.Y11();
+		}
+		
+		private void OnInsertAbove(object sender, System.EventArgs e)
+		{
+			C24.a17();
+		}
+		
+		private void OnInsertBelow(object sender, System.EventArgs e)
+		{
+			C24.b17();
+		}
+		
+		public void a137b24()
+		{
+			C24.a15b17(musicFileDialog);
+		}
+
+		private void OnFormKeyUp(object sender, KeyEventArgs e)
+		{
+			// F1 opens help while no score is open
+			if(scores.Count == 0 && e.KeyCode.ToString() == "F1"){
+				// With no score open, F1 is handled here; KeyPreview lets the form see keys before
+				// its controls do.
+				a118b24();
+			}
+		}
+
+		private void OnTabKeyUp(object sender, KeyEventArgs e)
+		{		
+			// F1 opens help while no score is open
+			if(scores.Count == 0 && e.KeyCode.ToString() == "F1"){
+				a118b24();
+			}
+		}
+		private void DebugLog(string msg)
+		{
+			if(debugMode){
+				debugWriter.WriteLine(msg);
+			}
+		}
+		
+		private void OnNewSuite(System.Object sender, System.EventArgs e)
+		{
+			B6 suiteDialog = new B6();
+            j6 suite;
+			suite = new j6();
+			suiteDialog.E2(suite);
+			suiteDialog.ShowDialog();
+		}
+		
+		private void OpenSuite(string filename)
+		{
+			j6 suite = new j6();
+			suite.I39( filename );
+			int tabIndex = _filler.TabPages.Count;
+			int firstIndex = tabIndex;
+			// LoadScore either appends a tab or, for a file already open, only selects it;
+			// tabIndex assumes each file was appended.
+			foreach(string file in suite.F39())
+			{
+				LoadScore(file);
+				C24.a22b17(suite, tabIndex);
+				tabIndex++;
+				// A39 accumulates the page counts of the suite's scores. The evaluation checks in
+				// R24 and OnImportPdf compare it with 2.
+				suite.B39(suite.A39()+C24.NumberOfPages);
+			}
+			suites.Add(suite);
+			// This leaves the first score of the suite selected.
+			_filler.SelectedIndex = firstIndex;
+		}
+
+		private void OnOpenSuite(System.Object sender, System.EventArgs e)
+		{
+			if(openSuiteDialog.ShowDialog() == DialogResult.OK)
+			{
+				OpenSuite(openSuiteDialog.FileName);
+			}
+		}
+		
+		private void OnEditSuite(System.Object sender, System.EventArgs e)
+		{
+			if(openSuiteDialog.ShowDialog() == DialogResult.OK)
+			{
+				j6 suite = new j6();
+                suite.I39(openSuiteDialog.FileName);
+				B6 editor = new B6();
+                editor.E2(suite);
+                editor.Text = "Edit Suite";
+                editor.ShowDialog();
+			}
+		}
+
+        public bool NextScoreExists()
+        {
+            bool exists = false;
+            j6 suite = C24.a21b17();
+            if(suite != null && !suite.LastScore())
+            {
+                exists = true;
+            }
+			return exists;
+        }
+
+        /// <summary>
+        /// On return, startIndex is -1 when there is no suite or the next file is not open. It is
+        /// 0, with false returned, when the next score has no pages or c17() (manual) or d17()
+        /// (auto) is false. Otherwise it is the preview position, with true returned.
+        /// </summary>
+        public bool a145b24(ref int startIndex, bool autoPlay)
+        {
+            j6 suite = C24.a21b17();
+			bool result = false;
+            if(suite != null)
+            {
+                string nextFile = suite.E39();
+                if(nextFile != null && fileIndex.ContainsKey(nextFile))
+                {
+                    // switchingScore is true only for the duration of the tab change.
+                    switchingScore = true;
+                    _filler.SelectedIndex = (int)fileIndex[nextFile];
+                    switchingScore = false;
+                    if(autoPlay == false)
+                    {
+                        if(C24.NumberOfPages > 0 && C24.c17())
+                        {
+                            startIndex = PreviewWindow.b11();
+                            result = true;
+                        }
+                        else
+                        {
+                            startIndex = 0;
+                            result = false;
+                        }
+                    }
+                    else
+                    {
+                        if(C24.NumberOfPages > 0 && C24.d17())
+                        {
+                            startIndex = PreviewWindow.b11();
+                            result = true;
+                        }
+                        else
+                        {
+                            startIndex = 0;
+                            result = false;
+                        }
+                    }
+                }
+                else
+                {
+                    startIndex = -1;
+                    result = false;
+                }
+            }
+            else
+            {
+                startIndex = -1;
+                result = false;
+            }
+            return result;
+        }
+
+			private void OnImportPdf(System.Object sender, System.EventArgs e)
+			{
+				// Import PDF
+				ArrayList files = new ArrayList();
+				if(importPdfDialog.ShowDialog() == DialogResult.OK)
+				{
+					// This notice is shown on every evaluation import. The import is then refused
+					// once the suite total A39, or the score's page count outside a suite, reaches
+					// 2.
+					if(Usage == "Eval")
+					{
+						MessageBox.Show("The evaluation version of Virtual Music Stand can import up to two images per score or suite.\nThere are no limits on fully licensed copies.", "Evaluation Version");
+						if(C24.a21b17() == null)
+						{
+							if(C24.NumberOfPages >= 2)
+								return;
+						}
+						else if(C24.a21b17().A39() >= 2)
+							return;
+					}
+					if(!CreateScoreFolders(currentFolder, currentScoreName))
+					{
+						return;
+					}
+					this.Cursor = Cursors.WaitCursor;
+					Y6 importer = new Y6(files);
+
+					if(!importer.U27())
+					{
+						this.Cursor = Cursors.Default;
+						return;
+					}
+
+					I6 progress = new I6();
+					importer.L27(importPdfDialog.FileName);
+					importer.N27(currentFolder + "\\" + currentScoreName);
+					importer.P27(currentScoreName);
+					importer.S27(progress);
+					importer.Show();
+					if(progress.ShowDialog() == DialogResult.Cancel)
+					{
+						// After a cancel, this waits in 200 ms steps while T27() returns true,
+						// before files is read.
+						while(importer.T27())
+						{
+							System.Threading.Thread.Sleep(200);
+						}
+					}
+					// files is the list given to the Y6 constructor. It is sorted so pages are
+					// added in name order.
+					files.Sort();
+					foreach(string file in files)
+					{ 
+						C24.F17(file);
+					}
+					C24.G17(0);
+					previewWindow.C11(C24.A17);
+					previewWindow.E11();
+					previewWindow.K11(0);
+					this.Cursor = Cursors.Default;
+					R24();
+					this.BringToFront();//If any annotation dialogs are still floating around, bring VMS to front.
+				}
+			}
+		private void OnAnnotateScore(object sender, System.EventArgs e)
+		{
+			L24 = !menuAnnotateScore.Checked;
+		}
+
+		private void OnLineSizeChanged(object sender, System.EventArgs e)
+		{
+			C24.P17 = System.Convert.ToInt32(a240b24.Value);
+			lineWidth = C24.P17;
+		}
+		private void OnToolBarMouseEnter(object sender, System.EventArgs e)
+		{
+			savedCursor = this.Cursor;
+			this.Cursor = Cursors.Default;
+		}
+
+		private void OnToolBarMouseLeave(object sender, System.EventArgs e)
+		{
+			this.Cursor = savedCursor;
+		}
+		private void OnColourClick(object sender, EventArgs e)
+		{
+			if(colorDialog.ShowDialog(this) == DialogResult.OK)
+			{
+				C24.O17 = colorDialog.Color;
+				penColour = colorDialog.Color;
+				panelColour.BackColor = colorDialog.Color;
+			}
+		}
+
+		public void EnableAnnotation(bool enable)
+		{
+			if(enable)
+			{
+				toolBarAnnotate.Enabled = true;
+			}
+			else
+			{
+				toolBarAnnotate.Pushed = false;
+				toolBarAnnotate.Enabled = false;
+			}
+		}
+
+		public bool L24
+		{
+		    get{ return menuAnnotateScore.Checked; }
+		    set
+		    {
+		        menuAnnotateScore.Checked = value;
+		        toolBarAnnotate.Pushed = value;
+		        // C24 must not be null when this is set.
+		        C24.R17 = value;
+				toolBarPen.Visible = value;
+				toolBarText.Visible = value;
+				toolBarEraser.Visible = value;
+				toolBarDropper.Visible = value;
+				toolBarTextBorder.Visible = value;
+				toolBarFont.Visible = value;
+				panelColour.Visible = value;
+				a240b24.Visible = value;
+				lblLineSize.Visible = value;
+				if(!value)
+					this.Cursor = Cursors.Default;
+		    }
+		}
+
+		public System.Drawing.Color M24
+		{
+			set{panelColour.BackColor = value;}
+		}
+
+		public void a156b24(bool enabled)
+		{
+			if(!enabled)
+			{
+				PreviewWindow.S11(enabled);
+				a125b24(enabled);
+				C24.D17 = enabled;
+				toolBarSnapshot.Enabled = enabled;
+				toolBarPlay.Enabled = enabled;
+				toolBarAutoPlay.Enabled = enabled;
+				toolBarScan.Enabled = enabled;
+				toolBarEditSnapshots.Enabled = enabled;
+				menuImport.Enabled = enabled;
+				menuScan.Enabled = enabled;
+				menuPreferences.Enabled = enabled;
+				menuOpenMusicFile.Enabled = enabled;
+				menuEditSnapshots.Enabled = enabled;
+				menuTakeSnapshot.Enabled = enabled;
+				menuPreviousSnapshot.Enabled = enabled;
+				menuNextSnapshot.Enabled = enabled;
+				menuInsertAbove.Enabled = enabled;
+				menuInsertBelow.Enabled = enabled;
+				menuDeleteSnapshot.Enabled = enabled;
+				menuClearLastSnapshot.Enabled = enabled;
+				menuClearAllSnapshots.Enabled = enabled;
+				menuSetStartPosition.Enabled = enabled;
+				// The annotation menu is the one item left enabled. Enabling defers entirely to
+				// R24.
+				menuAnnotateScore.Enabled = !enabled;
+				menuManualScroll.Enabled = enabled;
+				menuAutoScroll.Enabled = enabled;
+				menuMetronome.Enabled = enabled;
+				menuRecordTiming.Enabled = enabled;
+				menuClearAutoScroll.Enabled = enabled;
+			}
+			else
+			{
+				R24();
+			}
+		}
+
+		private void OnTabMouseEnter(object sender, EventArgs e)
+		{
+			savedCursor = this.Cursor;
+			this.Cursor = Cursors.Default;
+		}
+
+		private void OnTabMouseLeave(object sender, EventArgs e)
+		{
+			this.Cursor = savedCursor;
+		}
+		
+		private void OnHideAnnotations(object sender, EventArgs e)
+		{
+			((MenuItem)sender).Checked = !((MenuItem)sender).Checked;
+			this.C24.Z17 = ((MenuItem)sender).Checked;
+			this.C24.T17();
+		}
+		
+		private void OnDeleteAnnotations(object sender, EventArgs e)
+		{
+			if(MessageBox.Show("Are you sure?", "Clear All Annotations", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+			{
+				this.C24.j17();
+			}
+		}
+		
+		private void OnUndoAnnotation(object sender, EventArgs e)
+		{
+			this.C24.k17();
+		}
+
+		private void OnScrollSpeed(object sender, EventArgs e)
+		{
+			if(scrollSpeedDialog.ShowDialog(this) == DialogResult.OK)
+			{
+				C24.a17 = scrollSpeedDialog.C18();
+			}
+		}
+
+		public delegate void W6(object obj, System.EventArgs args);
+	}
+}
