@@ -186,7 +186,7 @@ namespace VMS
       int height = SystemInformation.WorkingArea.Height;
 
       // get the height and width of the control panel
-      Crownwood.Magic.Controls.TabControl tBut = A0.A0.h.d24();
+      Crownwood.Magic.Controls.TabControl tBut = A0.A0.h.ScoreDisplayControl;
 			int pblWidth = tBut.Width;
 			int pblHeight = tBut.Height;
 
@@ -278,7 +278,7 @@ namespace VMS
 
 				// take out the page from the ArrayList
 				pages.RemoveAt(pageToDelete);
-        A0.A0.h.H24(A0.A0.h.G24()-1);
+        A0.A0.h.A24 = A0.A0.h.A24-1;
 				if (GetAnnotationDisplay() != null)
 				{
 					GetAnnotationDisplay().B39(GetAnnotationDisplay().A39()-1);
@@ -335,7 +335,7 @@ namespace VMS
 				h6 page = new h6(file);
 				pages.Add(page);
 
-        A0.A0.h.H24(A0.A0.h.G24()+1);
+        A0.A0.h.A24 = A0.A0.h.A24+1;
 				if (GetAnnotationDisplay() != null)
 				{
 					GetAnnotationDisplay().B39(GetAnnotationDisplay().A39()+1);
@@ -394,7 +394,7 @@ namespace VMS
 
 		private void InfoPanelFocus(object sender, System.EventArgs e)
 		{
-			if (!A0.A0.h.a105b24())
+			if (!A0.A0.h.G24)
 			{
 				scrollablePanel.Focus();
 			}
@@ -408,8 +408,8 @@ namespace VMS
 			
 			if (snapshotsShown)
 			{
-				ReplaceSnapshot(A0.A0.h.g24().a11(), currentPage, Convert.ToInt16(originY * fromHeightToWidth));
-				A0.A0.h.g24().Refresh();
+				ReplaceSnapshot(A0.A0.h.PreviewWindow.a11(), currentPage, Convert.ToInt16(originY * fromHeightToWidth));
+				A0.A0.h.PreviewWindow.Refresh();
 			}
 			else
 			{
@@ -464,7 +464,7 @@ namespace VMS
 
 				rootFolder = folder;
 				scoreName = n;
-        A0.A0.h.I24(n);
+        A0.A0.h.SetScoreTitle(n);
 				// save as new file
         FileStream fs = new FileStream(file, FileMode.Create, FileAccess.Write);
 				SaveAsFile(fs);
@@ -511,7 +511,7 @@ namespace VMS
 			}
 
 			// starting snapshot
-      sw.WriteLine(A0.A0.h.g24().b11().ToString());
+      sw.WriteLine(A0.A0.h.PreviewWindow.b11().ToString());
 
       sw.WriteLine(scoreData.P16.ToString());
 
@@ -657,21 +657,21 @@ namespace VMS
 			// now load up the score pages
 			foreach (string sf in scoreData.A16)
 			{
-        if(A0.A0.h.a108b24() != "Eval" || A0.A0.h.a108b24() == "Eval" && A0.A0.h.G24()<2)
+        if(A0.A0.h.Usage != "Eval" || A0.A0.h.Usage == "Eval" && A0.A0.h.A24<2)
           InsertPage(sf);
 			}
 			
-			A0.A0.h.g24().c11(scoreData.E16);
+			A0.A0.h.PreviewWindow.c11(scoreData.E16);
 			IntOption1 = scoreData.F16;
 			IntOption2 = scoreData.G16;
 			BoolOption1 = scoreData.H16;
 			BoolOption2 = scoreData.I16;
 			IntOption3 = scoreData.J16;
-      A0.A0.h.S24().D6(IntOption2);
-      A0.A0.h.S24().F6(IntOption1);
-      A0.A0.h.S24().J6(BoolOption1);
-      A0.A0.h.S24().H6(BoolOption2);
-      A0.A0.h.S24().L6(IntOption3);
+      A0.A0.h.MetronomeDialog.A6 = IntOption2;
+      A0.A0.h.MetronomeDialog.B6 = IntOption1;
+      A0.A0.h.MetronomeDialog.D6 = BoolOption1;
+      A0.A0.h.MetronomeDialog.C6 = BoolOption2;
+      A0.A0.h.MetronomeDialog.E6 = IntOption3;
       
       if (scoreData.K16!="")
       {
@@ -686,7 +686,7 @@ namespace VMS
       
       displayScale = scoreData.N16;
 
-			A0.A0.h.g24().c11(scoreData.E16);
+			A0.A0.h.PreviewWindow.c11(scoreData.E16);
 			
 			if (scoreData.B16.Count > 0)
 			{
@@ -722,9 +722,9 @@ namespace VMS
 		
 		for (int i = 0; i < count; i++)
 		{
-      if(A0.A0.h.a108b24() != "Eval" || A0.A0.h.a108b24() == "Eval" && i<2)
+      if(A0.A0.h.Usage != "Eval" || A0.A0.h.Usage == "Eval" && i<2)
       {
-        if (A0.A0.h.a108b24() != "Eval" || A0.A0.h.a108b24() == "Eval" && A0.A0.h.G24()<2)
+        if (A0.A0.h.Usage != "Eval" || A0.A0.h.Usage == "Eval" && A0.A0.h.A24<2)
 			    InsertPage(sr.ReadLine());
         else
           sr.ReadLine();
@@ -758,12 +758,12 @@ namespace VMS
 		}
 		if (version=="1.3")
     {
-      A0.A0.h.g24().c11(Convert.ToInt32(sr.ReadLine()));
+      A0.A0.h.PreviewWindow.c11(Convert.ToInt32(sr.ReadLine()));
       scoreData.P16 = Convert.ToInt32(sr.ReadLine());
     }
     else
     {
-      A0.A0.h.g24().c11(0);
+      A0.A0.h.PreviewWindow.c11(0);
       scoreData.P16 = 0;
     }
 
@@ -776,7 +776,7 @@ namespace VMS
 		loadingScore = false;
 		if (version=="1.1" || version=="1.2")
 		{
-			A0.A0.h.g24().c11(Convert.ToInt32(sr.ReadLine()));
+			A0.A0.h.PreviewWindow.c11(Convert.ToInt32(sr.ReadLine()));
 		}
 		
 		IntOption1 = Convert.ToInt32(sr.ReadLine());
@@ -786,11 +786,11 @@ namespace VMS
 		BoolOption2 = Convert.ToBoolean(Convert.ToInt16(sr.ReadLine()));
 		IntOption3 = Convert.ToInt32(sr.ReadLine());
 
-    A0.A0.h.S24().D6(IntOption2);
-    A0.A0.h.S24().F6(IntOption1);
-    A0.A0.h.S24().J6(BoolOption1);
-    A0.A0.h.S24().H6(BoolOption2);
-    A0.A0.h.S24().L6(IntOption3);
+    A0.A0.h.MetronomeDialog.A6 = IntOption2;
+    A0.A0.h.MetronomeDialog.B6 = IntOption1;
+    A0.A0.h.MetronomeDialog.D6 = BoolOption1;
+    A0.A0.h.MetronomeDialog.C6 = BoolOption2;
+    A0.A0.h.MetronomeDialog.E6 = IntOption3;
 
     audioFile = sr.ReadLine();
     bool opacityRead = false;
@@ -910,7 +910,7 @@ namespace VMS
 				int originY = scrollablePanel.AutoScrollPosition.Y;
 				double fromHeightToWidth = SystemInformation.WorkingArea.Height / Convert.ToDouble(scrollablePanel.Height);
 			
-				int sdIndex = A0.A0.h.g24().a11();
+				int sdIndex = A0.A0.h.PreviewWindow.a11();
 
 				ScrollData tempar = new ScrollData();
 
@@ -919,7 +919,7 @@ namespace VMS
 				tempar.A15 = currentPage;
 
 				scoreData.B16.Insert(sdIndex, tempar);
-				A0.A0.h.g24().Refresh();
+				A0.A0.h.PreviewWindow.Refresh();
         i6.A38(A0.A0.C0 + "\\Sounds\\shutter.wav");
         snapshotUndoList.Add(sdIndex);
 
@@ -952,7 +952,7 @@ namespace VMS
 				tempar.A15 = currentPage;
 
 				// get the sortedlist index
-				int sdIndex = A0.A0.h.g24().a11();
+				int sdIndex = A0.A0.h.PreviewWindow.a11();
 				
 				// if the current index equals the number of snaps
 				// then we should just add it instead of insert it
@@ -967,9 +967,9 @@ namespace VMS
 					snapshotUndoList.Add(sdIndex+1);
 				}
 
-				A0.A0.h.g24().Refresh();
+				A0.A0.h.PreviewWindow.Refresh();
         i6.A38(A0.A0.C0 + "\\Sounds\\shutter.wav");
-        A0.A0.h.g24().W11();
+        A0.A0.h.PreviewWindow.W11();
 
 				Modified = true;
 			}
@@ -991,7 +991,7 @@ namespace VMS
       A0.A0.h.n24(false);
 			if (snapshotsShown)
 			{
-        A0.A0.h.g24().S11(false);
+        A0.A0.h.PreviewWindow.S11(false);
         A0.A0.h.a125b24(false);
         snapshotsShown = false;
       }
@@ -1013,7 +1013,7 @@ namespace VMS
 
 					if (snapshotsShown)
 					{
-            A0.A0.h.g24().S11(false);
+            A0.A0.h.PreviewWindow.S11(false);
             A0.A0.h.a125b24(false);
             snapshotsShown = false;
           }
@@ -1021,7 +1021,7 @@ namespace VMS
 				}
 				else
 				{
-					A0.A0.h.g24().Refresh();
+					A0.A0.h.PreviewWindow.Refresh();
 				}
 
 				Modified = true;
@@ -1144,7 +1144,7 @@ namespace VMS
 				{
 					if (snapshotsShown)
 					{
-            A0.A0.h.g24().S11(false);
+            A0.A0.h.PreviewWindow.S11(false);
             A0.A0.h.a125b24(false);
             snapshotsShown = false;
           }
@@ -1158,7 +1158,7 @@ namespace VMS
 				{
 					if (snapshotsShown)
 					{
-            A0.A0.h.g24().S11(false);
+            A0.A0.h.PreviewWindow.S11(false);
             A0.A0.h.a125b24(false);
 					}
 
@@ -1188,16 +1188,16 @@ namespace VMS
 			{
 				if (HasSnapshots())
 				{
-					A0.A0.h.g24().X11();
+					A0.A0.h.PreviewWindow.X11();
 				}
 			}
 			else if (e.KeyCode.ToString() == "Next" && HasSnapshots())
 			{
-				A0.A0.h.g24().W11();
+				A0.A0.h.PreviewWindow.W11();
 			}
 			else if (e.KeyCode.ToString() == "Enter" && HasSnapshots())
 			{
-				A0.A0.h.g24().Y11();
+				A0.A0.h.PreviewWindow.Y11();
 			}
 			else if (e.KeyCode.ToString() == "Escape")
 			{
@@ -1210,7 +1210,7 @@ namespace VMS
 				}
 				else if (snapshotsShown)
 				{
-					A0.A0.h.g24().S11(false);
+					A0.A0.h.PreviewWindow.S11(false);
           A0.A0.h.a125b24(false);
 					snapshotsShown = false;
 				}
@@ -1219,7 +1219,7 @@ namespace VMS
 			{
 				if (snapshotsShown)
 				{
-					A0.A0.h.g24().d11();
+					A0.A0.h.PreviewWindow.d11();
 				}
         else if (editingEnabled && selectionActive)
         {
@@ -1262,9 +1262,9 @@ namespace VMS
       // starting snapshot number
       if (scoreData.P16 == -1)
       {
-        scoreData.P16 = A0.A0.h.g24().b11();
+        scoreData.P16 = A0.A0.h.PreviewWindow.b11();
       }
-      else if (scoreData.P16 != A0.A0.h.g24().b11() && !loadingScore)
+      else if (scoreData.P16 != A0.A0.h.PreviewWindow.b11() && !loadingScore)
       {// compare the target number for a mismatch
         MessageBox.Show("The starting snapshot has changed since auto-scroll data was recorded.\r\n" +
           "Auto scroll point ignored.", "WARNING");
@@ -1331,16 +1331,16 @@ namespace VMS
 				if(modified!=value)
 				{
 					modified = value;
-					String caption = A0.A0.h.J24();
+					String caption = A0.A0.h.GetScoreTitle();
 					if (modified)
 					{
 						// unsaved changes indicated by '*'
-						A0.A0.h.I24(caption+"*");
+						A0.A0.h.SetScoreTitle(caption+"*");
 					}
 					else
 					{
 						String newCaption = caption.Substring(0, caption.Length-1);
-						A0.A0.h.I24(newCaption);
+						A0.A0.h.SetScoreTitle(newCaption);
 					}
 				}
 			}
@@ -1348,15 +1348,15 @@ namespace VMS
 
 		public void ToggleSnapshots()
 		{
-			if (A0.A0.h.g24().T11())
+			if (A0.A0.h.PreviewWindow.T11())
 			{
-        A0.A0.h.g24().S11(false);// hide snaps
+        A0.A0.h.PreviewWindow.S11(false);// hide snaps
         A0.A0.h.a125b24(false);
         snapshotsShown = false;
 			}
 			else
 			{
-        A0.A0.h.g24().S11(true); // show snaps
+        A0.A0.h.PreviewWindow.S11(true); // show snaps
         A0.A0.h.a125b24(true);
         snapshotsShown = true;
       }
@@ -1421,7 +1421,7 @@ namespace VMS
         A0.A0.h.a129b24(true);
         
 				if (snapshotsShown)
-					A0.A0.h.g24().Refresh();
+					A0.A0.h.PreviewWindow.Refresh();
 			
 				Modified = true;
 			}
@@ -1467,7 +1467,7 @@ namespace VMS
 
 				A0.A0.h.a128b24(true);
 				if (snapshotsShown)
-					A0.A0.h.g24().Refresh();
+					A0.A0.h.PreviewWindow.Refresh();
 
 				Modified = true;
 			}
@@ -1530,7 +1530,7 @@ namespace VMS
 
 
 				if (snapshotsShown)
-					A0.A0.h.g24().Refresh();
+					A0.A0.h.PreviewWindow.Refresh();
 			}
 		}
 
@@ -1576,7 +1576,7 @@ namespace VMS
 
 		private void OnFormMouseEnter(object sender, System.EventArgs e)
 		{
-			if (!A0.A0.h.a105b24())
+			if (!A0.A0.h.G24)
 			{
 				scrollablePanel.Focus();
 			}
@@ -1612,18 +1612,18 @@ namespace VMS
 			set { scoreData.P16 = value; }
 		}
 
-		public void LoadSectionData(VMS.G6 mplayer)
+		public void LoadSectionData(VMS.frmMusicPlayer mplayer)
 		{
-			mplayer.i7();
+			mplayer.Reset();
 
 			if (audioFile!=null)
 			{
-				mplayer.h7(audioFile);
+				mplayer.MediaFile = audioFile;
 			}
 
 			if (sections!=null && sections.Count > 0)
 			{
-				mplayer.f7(sections);
+				mplayer.Sections = sections;
 			}
 		}
 

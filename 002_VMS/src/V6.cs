@@ -65,7 +65,7 @@ namespace VMS
 		private bool useFlatbed;
 		private System.Windows.Forms.MenuItem menuOpenMusicFile;
 		private System.Windows.Forms.MenuItem menuFileSep5;
-		G6 musicFileDialog;
+		frmMusicPlayer musicFileDialog;
 		bool musicFileRequested;
 		private System.Windows.Forms.MenuItem menuHelpSep;
 		private System.Windows.Forms.MenuItem menuImportLicense;
@@ -246,7 +246,7 @@ namespace VMS
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
-                        musicFileDialog = new G6();
+                        musicFileDialog = new frmMusicPlayer();
                         RegistryKey currentUser = Microsoft.Win32.Registry.CurrentUser;
 
                         
@@ -1324,7 +1324,7 @@ namespace VMS
 			for(int i=0; i<scores.Count; i++)
 			{
 				O6 score = (O6)scores[i];
-				score.B17();
+				score.DoResize();
 				this.Refresh();
 			}
 		}
@@ -1340,7 +1340,7 @@ namespace VMS
 			Crownwood.Magic.Controls.TabPage page = new Crownwood.Magic.Controls.TabPage(name, score);
 			(_filler.TabPages).Add(page);
 			scores.Add(score);
-			score.B17();
+			score.DoResize();
 			B24 = B24 + 1;
 			menuCloseScore.Enabled = true;
 			menuImportImages.Enabled = true;
@@ -1353,12 +1353,12 @@ namespace VMS
 			}
 			// Selecting the page makes C24 return this score before R24 runs.
 			page.Selected = true;
-			score.H17 = "undefined"+untitledCounter.ToString();
+			score.FilePath = "undefined"+untitledCounter.ToString();
 			untitledCounter++;
 			// fileIndex maps a file path, or an "undefinedN" placeholder for an unsaved score, to
 			// its position in scores and TabPages. This assumes the new score was appended last to
 			// both.
-			fileIndex[score.H17] = scores.Count-1;
+			fileIndex[score.FilePath] = scores.Count-1;
 			R24();
 		}
 			
@@ -1470,11 +1470,11 @@ namespace VMS
 			{
 			    // Answering No discards that score's changes. There is no cancel; the application
 			    // exits after the loop.
-			    if( aScore.B17 )
+			    if( aScore.Modified )
 			    {
 			        if( MessageBox.Show( "Save changes to '" + aScore.ScoreName + "'?", "Unsaved Changes", MessageBoxButtons.YesNo ) == DialogResult.Yes )
 			        {
-			            aScore.P17();
+			            aScore.Save();
 			            MessageBox.Show( "Score saved" );
 			        }
 			    }
@@ -1492,7 +1492,7 @@ namespace VMS
 		{
             // Q24 renumbers fileIndex after each close, so each suite file's index is looked up
             // inside the loop rather than up front.
-            j6 suite = C24.a21b17();
+            j6 suite = C24.GetAnnotationDisplay();
 			if(suite != null)
 			{
 				if(MessageBox.Show(this, "This score is part of a suite. Close suite?" , "Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
@@ -1521,19 +1521,19 @@ namespace VMS
 			if(_filler.TabPages.Count > 0)
             { 
                 // Exiting the score
-                C24.X17 = true;
-                // Setting L24 also sets C24.R17, so it must run while this score is still
+                C24.KeepDisplay = true;
+                // Setting L24 also sets C24.EditingEnabled, so it must run while this score is still
                 // selected.
                 L24 = false;
-				if(C24.B17)
+				if(C24.Modified)
 				{
 					DialogResult result = MessageBox.Show("You have unsaved changes. Do you want to save your score?", "WARNING", MessageBoxButtons.YesNoCancel);
 					if(result == DialogResult.Yes){
-						C24.P17();
+						C24.Save();
 						MessageBox.Show("Score Saved");
 					}
 					else if(result == DialogResult.Cancel){
-				        C24.X17 = false;
+				        C24.KeepDisplay = false;
 				        return;
 						// No point in exiting the score
 					}
@@ -1541,8 +1541,8 @@ namespace VMS
                 O6 score = (O6)scores[_filler.SelectedIndex];
                 // Read C24 and its key before any removal, because after RemoveAt C24 resolves to
                 // a different score.
-                int removeIndex = (int)fileIndex[C24.H17];
-                fileIndex.Remove(C24.H17);
+                int removeIndex = (int)fileIndex[C24.FilePath];
+                fileIndex.Remove(C24.FilePath);
                 // Collect the keys first, because a Hashtable cannot be changed while its Keys are
                 // being enumerated. Every index above the removed one drops by one: with keys at
                 // 0, 1 and 2 and tab 1 closing, the key at 2 becomes 1.
@@ -1561,9 +1561,9 @@ namespace VMS
                 }
 
 				if(fromMenu){
-                                    C24.t17(false);
+                                    C24.SetCloseTrigger(false);
                                     score.Close();
-                C24.t17(true);
+                C24.SetCloseTrigger(true);
                                 }
 				// The page count has to be subtracted while C24 still resolves to the closing
 				// score; after the two RemoveAt calls it points at another tab.
@@ -1658,9 +1658,9 @@ namespace VMS
 				menuImportImages.Enabled = true;
 				menuImportPdf.Enabled = true;
 				menuImportTablature.Enabled = true;
-				menuManualScroll.Enabled = C24.c17();
+				menuManualScroll.Enabled = C24.HasSnapshots();
 				toolBar.Buttons[4].Enabled = true;
-				toolBar.Buttons[5].Enabled = C24.c17();
+				toolBar.Buttons[5].Enabled = C24.HasSnapshots();
 				menuSaveScore.Enabled = true;
 				menuOpenMusicFile.Enabled = true;
 				menuSaveScoreAs.Enabled = true;
@@ -1672,7 +1672,7 @@ namespace VMS
 					// In evaluation mode, scanning stays available while either the suite total
 					// A39 (summed page counts, see OpenSuite) or this score's page count is below
 					// 2.
-					if((C24.a21b17() != null && C24.a21b17().A39() < 2) || (C24.NumberOfPages < 2))
+					if((C24.GetAnnotationDisplay() != null && C24.GetAnnotationDisplay().A39() < 2) || (C24.NumberOfPages < 2))
 					{
 						if(deviceSelected)
 						{
@@ -1704,12 +1704,12 @@ namespace VMS
 						menuScanMusic.Enabled = false;
 					}
 				}
-				this.a83b24(C24.d17());
-				menuClearAutoScroll.Enabled = C24.d17();
+				this.a83b24(C24.HasAutoScrollData());
+				menuClearAutoScroll.Enabled = C24.HasAutoScrollData();
 				if(C24.NumberOfPages > 0)
 				{
 					menuTakeSnapshot.Enabled = true;
-					C24.a6b17();
+					C24.UpdateZoomButtons();
 					menuAnnotateScore.Enabled = true;
 					toolBarAnnotate.Enabled = true;
 					toolBarPen.Visible = toolBarAnnotate.Pushed;
@@ -1750,9 +1750,9 @@ namespace VMS
 					menuAnnotateScore.Enabled = false;
 				}
 				menuRecordTiming.Enabled = true;
-				if(C24.c17())
+				if(C24.HasSnapshots())
 				{
-					if(C24.g17())
+					if(C24.CanUndoSnapshot())
 					{
 						menuClearLastSnapshot.Enabled = true;
 					}
@@ -1769,7 +1769,7 @@ namespace VMS
 						menuPreviousSnapshot.Enabled = false;
 						toolBar.Buttons[13].Enabled = false;
 						menuDeleteSnapshot.Enabled = false;
-						if(C24.y17() > 1)
+						if(C24.SnapshotCount() > 1)
 						{
 							toolBar.Buttons[12].Enabled = true;
 							menuNextSnapshot.Enabled = true;
@@ -1800,7 +1800,7 @@ namespace VMS
 					toolBar.Buttons[14].Enabled = false;
 					menuSetStartPosition.Enabled = false;
 				}
-				if(C24.d17() && C24.NumberOfPages > 0)
+				if(C24.HasAutoScrollData() && C24.NumberOfPages > 0)
 				{
 					menuClearAutoScroll.Enabled = true;
 					toolBarAutoPlay.Enabled = true;
@@ -1812,7 +1812,7 @@ namespace VMS
 					toolBarAutoPlay.Enabled = false;
 					menuAutoScroll.Enabled = false;
 				}
-				if(C24.D17)
+				if(C24.SnapshotsVisible)
 				{
 					menuInsertAbove.Enabled = true;
 					menuInsertBelow.Enabled = true;
@@ -1923,7 +1923,7 @@ namespace VMS
                 string folder = file.Substring(0, index);
                 currentFolder = folder;
                 currentScoreName = name;
-                musicFileDialog.i7();
+                musicFileDialog.Reset();
                 AddScoreTab(name, folder);
                 fileIndex[file] = scores.Count - 1;
 				// AddScoreTab registered the tab under "undefined" + (untitledCounter - 1). A
@@ -1931,17 +1931,17 @@ namespace VMS
 				int lastUntitled = untitledCounter-1;
 				fileIndex.Remove("undefined" + lastUntitled.ToString());
                 previewWindow.D11();
-                C24.S17(file);
-                C24.G17(0);
-                previewWindow.C11(C24.A17);
+                C24.LoadFile(file);
+                C24.DisplayThisPage(0);
+                previewWindow.C11(C24.GetFilesList());
                 previewWindow.R11(true);
                 previewWindow.E11();
                 previewWindow.K11(0);
                 R24();
-                C24.T17();
+                C24.ApplyAnnotations();
                 // This is cleared after all load steps so the new tab starts with no unsaved
                 // changes.
-                C24.B17 = false;
+                C24.Modified = false;
             }
         }
 
@@ -1973,14 +1973,14 @@ namespace VMS
 		// Manual scroll
 		private void OnManualScroll(object sender, System.EventArgs e)
 		{
-			if(C24.y17() > 0)
+			if(C24.SnapshotCount() > 0)
 			{
 				//Stop preview.
 				if(PreviewWindow.T11())
 				{
 					PreviewWindow.S11(false);
 					a125b24(false);
-					C24.D17 = false;
+					C24.SnapshotsVisible = false;
 				}	
 				i24();
 			}
@@ -1989,8 +1989,8 @@ namespace VMS
 		// Start a manual scroll
 		public void i24()
 		{
-			int i = C24.X17(PreviewWindow.b11()).A15;
-			C24.G17(i);
+			int i = C24.GetScrollData(PreviewWindow.b11()).A15;
+			C24.DisplayThisPage(i);
 			scrollForm = new VMS.C6(false, PreviewWindow.b11());
 			scrollForm.Show();
 		}
@@ -2009,7 +2009,7 @@ namespace VMS
 		// Clear current snapshot
 		private void OnClearLastSnapshot(object sender, System.EventArgs e)
 		{
-					C24.f17();
+					C24.UndoSnapshot();
 		}
 
 		public void l24(bool enable)
@@ -2022,7 +2022,7 @@ namespace VMS
 		{
 			if(MessageBox.Show("Are you sure?", "Clear All Snapshots", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
 			{
-				C24.e17();
+				C24.ClearSnapshots();
 			}
 		}
 
@@ -2039,12 +2039,12 @@ namespace VMS
 		{
 			// H17 is read before P17 so the placeholder key can be removed. The score is then
 			// re-registered under H17 as it stands after saving, at the current tab index.
-			if(C24.H17.StartsWith("undefined"))
+			if(C24.FilePath.StartsWith("undefined"))
 			{
-				fileIndex.Remove( C24.H17 );
+				fileIndex.Remove( C24.FilePath );
 			}
-			C24.P17();
-			fileIndex[C24.H17] = _filler.SelectedIndex;
+			C24.Save();
+			fileIndex[C24.FilePath] = _filler.SelectedIndex;
         }
 		protected override void Dispose( bool disposing )
 		{
@@ -2083,25 +2083,25 @@ namespace VMS
 			else if(e.Button == toolBarSave)
 			{
 				// Save
-				if(C24.H17.StartsWith("undefined"))
+				if(C24.FilePath.StartsWith("undefined"))
 				{
 					// Same key handling as OnSaveScore.
-					fileIndex.Remove(C24.H17);
+					fileIndex.Remove(C24.FilePath);
 				}
-				C24.P17();
-				fileIndex[C24.H17] = _filler.SelectedIndex;
+				C24.Save();
+				fileIndex[C24.FilePath] = _filler.SelectedIndex;
 			}
 			else if(e.Button == toolBarPlay)
 			{
 				//Play manually
-				if(C24.y17() > 0)
+				if(C24.SnapshotCount() > 0)
 				{
 					// Stop preview.
 					if(PreviewWindow.T11())
 					{
 						PreviewWindow.S11(false);
 						a125b24(false);
-						C24.D17 = false;
+						C24.SnapshotsVisible = false;
 					}	
 					i24();
 				}
@@ -2109,7 +2109,7 @@ namespace VMS
 			else if(e.Button == toolBarSnapshot)
 			{
 				// Take snapshot
-				C24.L17();
+				C24.TakeSnapshot();
 			}
 			else if(e.Button == toolBarScan)
 			{
@@ -2126,7 +2126,7 @@ namespace VMS
 					{
 						PreviewWindow.S11(false);
 						a125b24(false);
-						C24.D17 = false;
+						C24.SnapshotsVisible = false;
 					}
                    j24();
                 }
@@ -2134,7 +2134,7 @@ namespace VMS
 			else if(e.Button == toolBarEditSnapshots)
 			{
 				// Edit snapshots
-				C24.x17();
+				C24.ToggleSnapshots();
 				PreviewWindow.S11(e.Button.Pushed);
 				menuEditSnapshots.Checked = e.Button.Pushed;
 			}
@@ -2161,12 +2161,12 @@ namespace VMS
 			else if(e.Button == toolBarZoomIn)
 			{
 				// Zoom in
-				C24.a1b17();
+				C24.ZoomIn();
 			}
 			else if(e.Button == toolBarZoomOut)
 			{
 				// Zoom out
-				C24.a2b17();
+				C24.ZoomOut();
 			}
 			else if(e.Button == toolBarAnnotate)
 			{
@@ -2174,13 +2174,13 @@ namespace VMS
 				if(toolBarAnnotate.Pushed)
 				{
 					this.L24 = true;
-					if(C24.S17)
+					if(C24.PenEnabled)
 						this.Cursor = penCursor;
-					else if(C24.W17)
+					else if(C24.TextEnabled)
 						this.Cursor = Cursors.IBeam;
-					else if(C24.V17)
+					else if(C24.EraserEnabled)
 						this.Cursor = eraserCursor;
-					else if(C24.U17)
+					else if(C24.DropperEnabled)
 						this.Cursor = dropperCursor;
 					else
 						this.Cursor = Cursors.Default;
@@ -2204,13 +2204,13 @@ namespace VMS
 				toolBarTextBorder.Pushed = false;
 				this.Cursor = penCursor;
 				savedCursor = this.Cursor;
-				C24.P17 = lineWidth;
+				C24.PenWidth = lineWidth;
 				// ValueChanged fires only if the value differs, and the handler writes the same
 				// width back, so this does not loop.
 				a240b24.Value =  lineWidth;
-				C24.O17 = penColour;
+				C24.PenColor = penColour;
 				M24 = penColour;
-				C24.S17 = true;
+				C24.PenEnabled = true;
 			}
 			else if(e.Button == toolBarText)
 			{
@@ -2222,18 +2222,18 @@ namespace VMS
 				toolBarTextBorder.Pushed = false;
 				this.Cursor = Cursors.IBeam;
 				savedCursor = this.Cursor;
-				C24.W17 = true;
-				C24.P17 = lineWidth;
+				C24.TextEnabled = true;
+				C24.PenWidth = lineWidth;
 				a240b24.Value = lineWidth;
-				C24.O17 = penColour;
+				C24.PenColor = penColour;
 				M24 = penColour;
 			}
 			else if(e.Button == toolBarEraser)
 			{
 				//Annotation Eraser
-				int previousWidth = C24.P17;
+				int previousWidth = C24.PenWidth;
 				// The current colour is kept in penColour before the eraser switches to white.
-				penColour = C24.O17;
+				penColour = C24.PenColor;
 				toolBarPen.Pushed = false;
 				toolBarText.Pushed = false;
 				toolBarEraser.Pushed = true;
@@ -2241,16 +2241,16 @@ namespace VMS
 				toolBarTextBorder.Pushed = false;
 				this.Cursor = eraserCursor;
 				savedCursor = this.Cursor;
-				C24.P17 = 6;
+				C24.PenWidth = 6;
 				// Assigning a240b24.Value raises OnLineSizeChanged, which copies the new width
 				// into lineWidth. Restoring lineWidth afterwards keeps the pen width for when the
 				// pen is chosen again. Example: pen at 3, the eraser sets 6, and lineWidth returns
 				// to 3.
 				a240b24.Value = 6;
 				lineWidth = previousWidth;
-				C24.O17 = Color.White;
+				C24.PenColor = Color.White;
 				panelColour.BackColor = Color.White;
-				C24.V17 = true;
+				C24.EraserEnabled = true;
 			}
 			else if(e.Button == toolBarDropper)
 			{
@@ -2260,15 +2260,15 @@ namespace VMS
 				toolBarEraser.Pushed = false;
 				toolBarDropper.Pushed = true;
 				toolBarTextBorder.Pushed = false;
-				int previousWidth = C24.P17;
+				int previousWidth = C24.PenWidth;
 				this.Cursor = dropperCursor;
 				savedCursor = this.Cursor;
-				C24.P17 = 1;
+				C24.PenWidth = 1;
 				// As with the eraser, the dropper uses width 1 and lineWidth is restored after the
 				// ValueChanged handler has overwritten it.
 				a240b24.Value = 1;
 				lineWidth = previousWidth;
-				C24.U17 = true;
+				C24.DropperEnabled = true;
 			}
 			else if(e.Button == toolBarTextBorder)
 			{
@@ -2279,10 +2279,10 @@ namespace VMS
 				toolBarDropper.Pushed = false;
 				toolBarTextBorder.Pushed = true;
 				this.Cursor = Cursors.Cross;
-				C24.T17 = true;
-				C24.P17 = lineWidth;
+				C24.SelectEnabled = true;
+				C24.PenWidth = lineWidth;
 				a240b24.Value = lineWidth;
-				C24.O17 = penColour;
+				C24.PenColor = penColour;
 				M24 = penColour;
 			}
 			else if(e.Button == toolBarFont)
@@ -2290,7 +2290,7 @@ namespace VMS
 				// Edit font
 				if(fontDialog.ShowDialog(this) == DialogResult.OK)
 				{
-					C24.Q17 = fontDialog.Font;
+					C24.TextFont = fontDialog.Font;
 				}
 			}
 		}
@@ -2315,13 +2315,13 @@ namespace VMS
 						E24 = true;
 					}
 				}
-				C24.J17 = metronomeDialog.A6;
-				C24.I17 = metronomeDialog.B6;
-				C24.M17 = metronomeDialog.E6;
-				C24.L17 = metronomeDialog.D6;
-				C24.K17 = metronomeDialog.C6;
+				C24.IntOption2 = metronomeDialog.A6;
+				C24.IntOption1 = metronomeDialog.B6;
+				C24.IntOption3 = metronomeDialog.E6;
+				C24.BoolOption1 = metronomeDialog.D6;
+				C24.BoolOption2 = metronomeDialog.C6;
 				// Marks the score as changed, so closing or exiting prompts to save it.
-				C24.B17 = true;
+				C24.Modified = true;
 			}
 		}
 
@@ -2370,7 +2370,7 @@ namespace VMS
 				{
 					PreviewWindow.S11(false);
 					a125b24(false);
-					C24.D17 = false;
+					C24.SnapshotsVisible = false;
 				}
 				j24();
 			}
@@ -2571,7 +2571,7 @@ namespace VMS
 
 		private void OnSaveScoreAs(object sender, System.EventArgs e)
 		{
-			C24.O17();
+			C24.SaveAs();
 		}
 
 		// Open music file
@@ -2778,7 +2778,7 @@ namespace VMS
 		// Take snapshot
 		private void OnTakeSnapshot(object sender, System.EventArgs e)
 		{
-			C24.L17();
+			C24.TakeSnapshot();
 		}
 
 		// Clear auto-scroll timing
@@ -2786,7 +2786,7 @@ namespace VMS
 		{
 			if(MessageBox.Show("Are you sure?", "Clear Auto-Scroll Data", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
 			{
-				C24.p17();
+				C24.ClearAutoScrollData();
 				menuClearAutoScroll.Enabled = false;
 			}
 		}
@@ -2926,11 +2926,11 @@ namespace VMS
                         foreach( O6 aScore in scores )
                         {
                             // Same prompt as OnExit; closing cannot be cancelled here.
-                            if( aScore.B17 )
+                            if( aScore.Modified )
                             {
                                 if( MessageBox.Show( "Save changes to '" + aScore.ScoreName + "'?", "Unsaved Changes", MessageBoxButtons.YesNo ) == DialogResult.Yes )
                                 {
-                                    aScore.P17();
+                                    aScore.Save();
                                     MessageBox.Show( "Score saved" );
                                 }
                             }
@@ -2973,12 +2973,12 @@ namespace VMS
 		
 		private void OnZoomIn(object sender, System.EventArgs e)
 		{
-			C24.a1b17();
+			C24.ZoomIn();
 		}
 		
 		private void OnZoomOut(object sender, System.EventArgs e)
 		{
-			C24.a2b17();
+			C24.ZoomOut();
 		}
 
 		public void a128b24(bool enable)
@@ -2995,7 +2995,7 @@ namespace VMS
 		
 		private void OnEditSnapshots(object sender, System.EventArgs e)
 		{
-			C24.x17();
+			C24.ToggleSnapshots();
 		}
 		
 		private void OnPreviousSnapshot(object sender, System.EventArgs e)
@@ -3020,17 +3020,17 @@ namespace VMS
 		
 		private void OnInsertAbove(object sender, System.EventArgs e)
 		{
-			C24.a17();
+			C24.InsertSnapshotBefore();
 		}
 		
 		private void OnInsertBelow(object sender, System.EventArgs e)
 		{
-			C24.b17();
+			C24.InsertSnapshotAfter();
 		}
 		
 		public void a137b24()
 		{
-			C24.a15b17(musicFileDialog);
+			C24.LoadSectionData(musicFileDialog);
 		}
 
 		private void OnFormKeyUp(object sender, KeyEventArgs e)
@@ -3077,7 +3077,7 @@ namespace VMS
 			foreach(string file in suite.F39())
 			{
 				LoadScore(file);
-				C24.a22b17(suite, tabIndex);
+				C24.DisplayAnnotation(suite, tabIndex);
 				tabIndex++;
 				// A39 accumulates the page counts of the suite's scores. The evaluation checks in
 				// R24 and OnImportPdf compare it with 2.
@@ -3112,7 +3112,7 @@ namespace VMS
         public bool NextScoreExists()
         {
             bool exists = false;
-            j6 suite = C24.a21b17();
+            j6 suite = C24.GetAnnotationDisplay();
             if(suite != null && !suite.LastScore())
             {
                 exists = true;
@@ -3127,7 +3127,7 @@ namespace VMS
         /// </summary>
         public bool a145b24(ref int startIndex, bool autoPlay)
         {
-            j6 suite = C24.a21b17();
+            j6 suite = C24.GetAnnotationDisplay();
 			bool result = false;
             if(suite != null)
             {
@@ -3140,7 +3140,7 @@ namespace VMS
                     switchingScore = false;
                     if(autoPlay == false)
                     {
-                        if(C24.NumberOfPages > 0 && C24.c17())
+                        if(C24.NumberOfPages > 0 && C24.HasSnapshots())
                         {
                             startIndex = PreviewWindow.b11();
                             result = true;
@@ -3153,7 +3153,7 @@ namespace VMS
                     }
                     else
                     {
-                        if(C24.NumberOfPages > 0 && C24.d17())
+                        if(C24.NumberOfPages > 0 && C24.HasAutoScrollData())
                         {
                             startIndex = PreviewWindow.b11();
                             result = true;
@@ -3191,12 +3191,12 @@ namespace VMS
 					if(Usage == "Eval")
 					{
 						MessageBox.Show("The evaluation version of Virtual Music Stand can import up to two images per score or suite.\nThere are no limits on fully licensed copies.", "Evaluation Version");
-						if(C24.a21b17() == null)
+						if(C24.GetAnnotationDisplay() == null)
 						{
 							if(C24.NumberOfPages >= 2)
 								return;
 						}
-						else if(C24.a21b17().A39() >= 2)
+						else if(C24.GetAnnotationDisplay().A39() >= 2)
 							return;
 					}
 					if(!CreateScoreFolders(currentFolder, currentScoreName))
@@ -3232,10 +3232,10 @@ namespace VMS
 					files.Sort();
 					foreach(string file in files)
 					{ 
-						C24.F17(file);
+						C24.InsertPage(file);
 					}
-					C24.G17(0);
-					previewWindow.C11(C24.A17);
+					C24.DisplayThisPage(0);
+					previewWindow.C11(C24.GetFilesList());
 					previewWindow.E11();
 					previewWindow.K11(0);
 					this.Cursor = Cursors.Default;
@@ -3250,8 +3250,8 @@ namespace VMS
 
 		private void OnLineSizeChanged(object sender, System.EventArgs e)
 		{
-			C24.P17 = System.Convert.ToInt32(a240b24.Value);
-			lineWidth = C24.P17;
+			C24.PenWidth = System.Convert.ToInt32(a240b24.Value);
+			lineWidth = C24.PenWidth;
 		}
 		private void OnToolBarMouseEnter(object sender, System.EventArgs e)
 		{
@@ -3267,7 +3267,7 @@ namespace VMS
 		{
 			if(colorDialog.ShowDialog(this) == DialogResult.OK)
 			{
-				C24.O17 = colorDialog.Color;
+				C24.PenColor = colorDialog.Color;
 				penColour = colorDialog.Color;
 				panelColour.BackColor = colorDialog.Color;
 			}
@@ -3294,7 +3294,7 @@ namespace VMS
 		        menuAnnotateScore.Checked = value;
 		        toolBarAnnotate.Pushed = value;
 		        // C24 must not be null when this is set.
-		        C24.R17 = value;
+		        C24.EditingEnabled = value;
 				toolBarPen.Visible = value;
 				toolBarText.Visible = value;
 				toolBarEraser.Visible = value;
@@ -3320,7 +3320,7 @@ namespace VMS
 			{
 				PreviewWindow.S11(enabled);
 				a125b24(enabled);
-				C24.D17 = enabled;
+				C24.SnapshotsVisible = enabled;
 				toolBarSnapshot.Enabled = enabled;
 				toolBarPlay.Enabled = enabled;
 				toolBarAutoPlay.Enabled = enabled;
@@ -3369,28 +3369,28 @@ namespace VMS
 		private void OnHideAnnotations(object sender, EventArgs e)
 		{
 			((MenuItem)sender).Checked = !((MenuItem)sender).Checked;
-			this.C24.Z17 = ((MenuItem)sender).Checked;
-			this.C24.T17();
+			this.C24.DefaultDisplay = ((MenuItem)sender).Checked;
+			this.C24.ApplyAnnotations();
 		}
 		
 		private void OnDeleteAnnotations(object sender, EventArgs e)
 		{
 			if(MessageBox.Show("Are you sure?", "Clear All Annotations", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 			{
-				this.C24.j17();
+				this.C24.ClearAllAnnotations();
 			}
 		}
 		
 		private void OnUndoAnnotation(object sender, EventArgs e)
 		{
-			this.C24.k17();
+			this.C24.UndoDrawing();
 		}
 
 		private void OnScrollSpeed(object sender, EventArgs e)
 		{
 			if(scrollSpeedDialog.ShowDialog(this) == DialogResult.OK)
 			{
-				C24.a17 = scrollSpeedDialog.C18();
+				C24.ScrollSpeed = scrollSpeedDialog.C18();
 			}
 		}
 

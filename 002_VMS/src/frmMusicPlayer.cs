@@ -489,7 +489,7 @@ namespace VMS
 				// exact, case-sensitive string match.
 				string dirPath=file.Substring(0,lastSlash);
 
-				string script_path=A0.A0.h.a107b24()+"\\"+A0.A0.h.e24().ScoreName;
+				string script_path=A0.A0.h.RootDir+"\\"+A0.A0.h.C24.ScoreName;
 
 				if(dirPath!=script_path){
 					if(MessageBox.Show("Do you want to copy this file to your VMS project folder?",
@@ -501,7 +501,7 @@ namespace VMS
 							// The copy happens only when this call returns true. File.Copy throws
 							// if the target already exists, and the catch then leaves file
 							// pointing at the original.
-							if(A0.A0.h.L24(A0.A0.h.a107b24(),A0.A0.h.e24().ScoreName)==true){
+							if(A0.A0.h.CreateScoreFolders(A0.A0.h.RootDir,A0.A0.h.C24.ScoreName)==true){
 								newFilePath=script_path+"\\"+name;
 								File.Copy(file,newFilePath);
 								file=newFilePath;
@@ -524,7 +524,7 @@ namespace VMS
 
 				// This runs after the copy, so the score stores the copy's path when the copy
 				// succeeded.
-				A0.A0.h.e24().G17=file;
+				A0.A0.h.C24.AudioFile=file;
 				this.mediaPlayer.URL=file;
 			}
 		}
@@ -608,7 +608,7 @@ namespace VMS
 		{
 			// This is the close button labeled "Close".
 			// Close the music player form.
-			A0.A0.h.a106b24(false);
+			A0.A0.h.G24 = false;
 			// The form is hidden, not disposed, so the same instance with its sections and file
 			// can be shown again.
 			this.Hide();
@@ -815,7 +815,7 @@ namespace VMS
 				// because removing the selected item changes SelectedIndex. This order keeps
 				// sections, the score and the list box aligned by index.
 				this.sections.RemoveAt(this.lbSections.SelectedIndex);
-				A0.A0.h.e24().a19b17(this.lbSections.SelectedIndex);
+				A0.A0.h.C24.SectionRemove(this.lbSections.SelectedIndex);
 				this.lbSections.Items.RemoveAt(this.lbSections.SelectedIndex);
 
 				this.btnSecPlay.Enabled=false;
@@ -876,7 +876,7 @@ namespace VMS
 				if(dialog.ShowDialog() == DialogResult.OK){
 					((Section)this.sections[index]).C37=dialog.C19();
 					this.lbSections.Items[index]=dialog.C19();
-					A0.A0.h.e24().a20b17(index,dialog.C19());
+					A0.A0.h.C24.SectionNameChanged(index,dialog.C19());
 				}
 			}
 		}
@@ -1083,7 +1083,7 @@ namespace VMS
 				string item=String.Concat(n1," : ",n2);				
 
 				this.lbSections.Items.Add(item);
-				A0.A0.h.e24().a18b17(this.currentSection);	
+				A0.A0.h.C24.SectionAdd(this.currentSection);	
 			}
 		}
 	}

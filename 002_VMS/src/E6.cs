@@ -1,0 +1,11 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace VMS
+{
+	public class E6 : Form
+	{
+	}
+}
