@@ -35,7 +35,7 @@ namespace Crownwood.Magic.Docking
 		Control container;
 		public ArrayList Contents = new ArrayList();
 		public Control InnerControl;
-		public Control OuterControl;
+		Control outerControl;
 
 		public DockingManager(Control container, VisualStyle style)
 		{
@@ -60,8 +60,22 @@ namespace Crownwood.Magic.Docking
 				caption.ForeColor = SystemColors.ActiveCaptionText;
 				c.host.Controls.Add(caption);
 			}
-			// Added after the inner control, so it docks before it and the inner control fills the rest.
 			container.Controls.Add(c.host);
+		}
+
+		// The contents dock inside the outer control's edge and around the inner control: the inner
+		// control goes to the front of the z-order (docked last, filling the rest), the contents next.
+		public Control OuterControl
+		{
+			get { return outerControl; }
+			set
+			{
+				outerControl = value;
+				container.Controls.SetChildIndex(InnerControl, 0);
+				foreach(Content c in Contents)
+					if(c.host != null)
+						container.Controls.SetChildIndex(c.host, 1);
+			}
 		}
 
 		public void SaveConfigToFile(string file, Encoding encoding)

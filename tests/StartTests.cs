@@ -1,0 +1,29 @@
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace VMS.Tests
+{
+	public class StartTests
+	{
+		[Fact]
+		public void OpensAsEvaluationCopyWithMenusToolbarAndPreview()
+		{
+			Ui.Reset();
+			Ui.Run(delegate
+			{
+				V6 main = Ui.Main;
+				Assert.Equal("Virtual Music Stand - Evaluation", main.Text);
+				Assert.Equal(new[] { "File", "Edit", "View", "Play", "Recording", "Help" },
+					main.Menu.MenuItems.Cast<MenuItem>().Select(m => m.Text.Replace("&", "")));
+				Assert.False(Ui.FindMenu("File", "Save Score").Enabled);
+				ToolBar toolBar = Ui.Field<ToolBar>(main, "toolBar");
+				Assert.Equal(DockStyle.Top, toolBar.Dock);
+				Control preview = main.PreviewWindow.Parent;
+				Assert.Equal(DockStyle.Right, preview.Dock);
+				Assert.True(preview.Visible);
+				Assert.True(preview.Top >= toolBar.Bottom && preview.Left > main.ClientSize.Width / 2);
+			});
+		}
+	}
+}
