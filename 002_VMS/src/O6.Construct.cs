@@ -10,6 +10,7 @@ namespace VMS
 		public O6(string name, string folder)
 		{
 			InitializeComponent();
+			// shown inside a tab page of the main window
 			TopLevel = false;
 			pages = new ArrayList();
 			scoreData = new ScoreData();
@@ -23,6 +24,9 @@ namespace VMS
 			editZoom = 1;
 			rootFolder = folder;
 			scoreName = name;
+			textFont = new Font("Arial", 12);
+			penColor = Color.Black;
+			penWidth = 1;
 		}
 	}
 }

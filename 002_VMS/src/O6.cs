@@ -445,7 +445,7 @@ namespace VMS
 			{
 				string file = saveFileDialog.FileName;
 				
-				int index = file.LastIndexOf("\\");
+				int index = file.LastIndexOf(Path.DirectorySeparatorChar);
 				string n = file.Substring(index+1, file.Length-index-5);
 
 				string folder = Directory.GetParent(file).FullName;
@@ -455,7 +455,7 @@ namespace VMS
 				foreach (h6 p in pages)
 				{
 					string pf = p.C36();
-					index = pf.LastIndexOf("\\");
+					index = pf.LastIndexOf(Path.DirectorySeparatorChar);
 					string pn = pf.Substring(index+1, pf.Length-index-1);
 					string newFileName = folder + "\\" + n + "\\" + pn;
 					p.D36(newFileName);
@@ -464,10 +464,10 @@ namespace VMS
 
 				rootFolder = folder;
 				scoreName = n;
-        A0.A0.h.SetScoreTitle(n);
 				// save as new file
         FileStream fs = new FileStream(file, FileMode.Create, FileAccess.Write);
 				SaveAsFile(fs);
+        A0.A0.h.SetScoreTitle(n);
 
 				// inform user of successfull save
 				MessageBox.Show("Score saved as '" + n + "'");
@@ -476,7 +476,7 @@ namespace VMS
 
 		public void Save()
 		{
-			filePath = rootFolder + "\\" + scoreName + ".vms";
+			filePath = Path.Combine(rootFolder, scoreName + ".vms");
 
 			FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write);
 			
@@ -642,7 +642,7 @@ namespace VMS
 			{
 				MessageBox.Show(e.Message);
 
-				filePath = rootFolder + "\\" + scoreName+".vms";
+				filePath = Path.Combine(rootFolder, scoreName + ".vms");
 
 				fs.Close();
 				return;
@@ -693,7 +693,7 @@ namespace VMS
 				A0.A0.h.n24(true);
 			}
 
-			filePath = rootFolder + "\\" + scoreName + ".vms";
+			filePath = Path.Combine(rootFolder, scoreName + ".vms");
 		}
 		
 	public void LoadTextFile(string file)
@@ -846,7 +846,7 @@ namespace VMS
 			A0.A0.h.n24(true);
 		}
 
-		filePath = rootFolder + "\\" + scoreName+".vms";
+		filePath = Path.Combine(rootFolder, scoreName + ".vms");
 	}
 	#endregion
 

@@ -1466,20 +1466,7 @@ namespace VMS
 		// Quitting the Application.
 		private void OnExit(object sender, System.EventArgs e)
 		{
-			foreach( O6 aScore in scores )
-			{
-			    // Answering No discards that score's changes. There is no cancel; the application
-			    // exits after the loop.
-			    if( aScore.Modified )
-			    {
-			        if( MessageBox.Show( "Save changes to '" + aScore.ScoreName + "'?", "Unsaved Changes", MessageBoxButtons.YesNo ) == DialogResult.Yes )
-			        {
-			            aScore.Save();
-			            MessageBox.Show( "Score saved" );
-			        }
-			    }
-			}
-
+			// Application.Exit raises Closing, where OnFormClosing asks to save each changed score.
 			if(debugMode)
 			{
                             debugWriter.Close();
@@ -1541,7 +1528,7 @@ namespace VMS
                 O6 score = (O6)scores[_filler.SelectedIndex];
                 // Read C24 and its key before any removal, because after RemoveAt C24 resolves to
                 // a different score.
-                int removeIndex = (int)fileIndex[C24.FilePath];
+                int removeIndex = _filler.SelectedIndex;
                 fileIndex.Remove(C24.FilePath);
                 // Collect the keys first, because a Hashtable cannot be changed while its Keys are
                 // being enumerated. Every index above the removed one drops by one: with keys at
@@ -1916,7 +1903,7 @@ namespace VMS
             }
             if(System.IO.File.Exists(file))
             {
-                int index = file.LastIndexOf("\\");
+                int index = file.LastIndexOf(Path.DirectorySeparatorChar);
                 // This strips the folder and the 4-character extension. Example: "C:\m\Song.vms"
                 // has its last backslash at 4 and length 13, so Substring(5, 4) gives "Song".
                 string name = file.Substring(index+1, file.Length-index-5);
@@ -2565,8 +2552,8 @@ namespace VMS
 			}
 			// The returned address is bmiPtr plus A26 bytes plus 4 bytes per table entry. Example:
 			// 256 entries add 1024 bytes on top of A26.
-			num1 = (num1 * 4) + bitmapInfo.A26 + (int) bmiPtr;
-			return (IntPtr) num1;
+			num1 = (num1 * 4) + bitmapInfo.A26;
+			return bmiPtr + num1;
 		}
 
 		private void OnSaveScoreAs(object sender, System.EventArgs e)

@@ -1,20 +1,74 @@
 using System;
-using System.Collections;
 using System.Drawing;
-using System.Windows.Forms;
+using System.IO;
 
 namespace VMS
 {
+	/// <summary>
+	/// One page of a score: the picture of its file and the copy shown, on which annotations are drawn.
+	/// </summary>
 	public class h6
 	{
-		public h6(string file) { throw new NotImplementedException(); }
-		public string C36() { throw new NotImplementedException(); }
-		public void D36(string path) { throw new NotImplementedException(); }
-		public int B36() { throw new NotImplementedException(); }
-		public int E36() { throw new NotImplementedException(); }
-		public int F36() { throw new NotImplementedException(); }
-		public Image H36() { throw new NotImplementedException(); }
-		public void A36() { throw new NotImplementedException(); }
-		public void Dispose() { }
+		private string path;
+		private Bitmap image;
+		private Bitmap shown;
+
+		public h6(string file)
+		{
+			D36(file);
+			// a copy, so that the file is not kept locked
+			using(FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
+			using(Image loaded = Image.FromStream(fs))
+			{
+				image = new Bitmap(loaded);
+			}
+			shown = new Bitmap(image);
+		}
+
+		public string C36()
+		{
+			return path;
+		}
+
+		public void D36(string file)
+		{
+			path = file.Replace('\\', Path.DirectorySeparatorChar);
+		}
+
+		public int B36()
+		{
+			return image.Width;
+		}
+
+		public int E36()
+		{
+			return image.Height;
+		}
+
+		public int F36()
+		{
+			return A0.A0.B0;
+		}
+
+		public Image H36()
+		{
+			return shown;
+		}
+
+		// puts the file's picture back on the shown copy, without its annotations
+		public void A36()
+		{
+			using(Graphics g = Graphics.FromImage(shown))
+			{
+				g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
+				g.DrawImage(image, new Rectangle(0, 0, image.Width, image.Height));
+			}
+		}
+
+		public void Dispose()
+		{
+			image.Dispose();
+			shown.Dispose();
+		}
 	}
 }
