@@ -1,0 +1,222 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Xunit;
+
+namespace VMS.Tests
+{
+	public class SnapshotTests
+	{
+		static V6 M { get { return Ui.Main; } }
+		static O6 S { get { return Ui.Run(() => M.C24); } }
+		static K6 P { get { return M.PreviewWindow; } }
+		static ListView List { get { return Ui.Field<ListView>(P, "list"); } }
+
+		// Writes a version 1.3 score file (pages, snapshots as page/position pairs, timings) and opens it.
+		static string Open(string name, int pages, int[] snaps, params uint[] timings)
+		{
+			string dir = Path.Combine(Ui.Temp, "snap" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(dir, name));
+			ArrayList l = new ArrayList { "1.3", pages.ToString() };
+			for(int i = 0; i < pages; i++)
+				l.Add(Ui.Image(Path.Combine(dir, name, "p" + i + ".png"), 400, 1600));
+			l.Add((snaps.Length / 2).ToString());
+			foreach(int v in snaps)
+				l.Add(v.ToString());
+			l.AddRange(new string[] { "0", timings.Length > 0 ? "0" : "-1", timings.Length.ToString() });
+			foreach(uint t in timings)
+				l.Add(t.ToString());
+			l.AddRange(new string[] { "0", "0", "0", "0", "0", "", "1" });
+			string file = Path.Combine(dir, name + ".vms");
+			File.WriteAllLines(file, (string[])l.ToArray(typeof(string)));
+			Ui.Call(M, "LoadScore", file);
+			return file;
+		}
+
+		static void Press(O6 s, Keys k)
+		{
+			typeof(O6).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(object), typeof(KeyEventArgs) }, null).Invoke(s, new object[] { s, new KeyEventArgs(k) });
+		}
+
+		static void Key(Keys k) { O6 s = S; Ui.Run(() => Press(s, k)); }
+
+		static void Tool(string name, bool toggle)
+		{
+			ToolBarButton b = Ui.Field<ToolBarButton>(M, name);
+			Ui.Run(() => { if(toggle) b.Pushed = !b.Pushed; });
+			Ui.Call(M, "OnToolBarButtonClick", b.Parent, new ToolBarButtonClickEventArgs(b));
+		}
+
+		static bool On(params string[] menu) { return Ui.Run(() => Ui.FindMenu(menu).Enabled); }
+		static int Count { get { return Ui.Run(() => S.SnapshotCount()); } }
+		static int Selected { get { return Ui.Run(() => P.a11()); } }
+
+		[Fact]
+		public void TakeSnapshotBySpaceMenuAndToolbar()
+		{
+			Ui.Reset();
+			Open("take", 1, new int[0]);
+			Ui.Run(() => S.ScrollTo(-200));
+			Key(Keys.Space);
+			Ui.Menu("Edit", "Take Snapshot");
+			Tool("toolBarSnapshot", false);
+			Assert.Equal(3, Count);
+			Assert.True(Ui.Run(() => S.GetScrollData(0).B15 < -100));
+			Assert.True(Ui.Run(() => S.Modified));
+			Assert.True(On("Edit", "Clear Last"));
+		}
+
+		[Fact]
+		public void EditSnapshotsByF2MenuAndToolbar()
+		{
+			Ui.Reset();
+			Open("edit", 2, new int[] { 0, 0, 1, -300 });
+			Key(Keys.F2);
+			Assert.True(Ui.Run(() => P.T11() && Ui.FindMenu("Edit", "Edit Snapshots").Checked && List.Items.Count == 2));
+			Assert.Equal("Snapshot 2 (page 2)", Ui.Run(() => List.Items[1].Text));
+			Assert.True(On("Edit", "Next") && !On("Edit", "Previous"));
+			Ui.Menu("Edit", "Edit Snapshots");
+			Assert.False(Ui.Run(() => P.T11() || S.SnapshotsVisible) || On("Edit", "Next"));
+			Assert.Equal("Page 2", Ui.Run(() => List.Items[1].Text));
+			Tool("toolBarEditSnapshots", true);
+			Assert.True(Ui.Run(() => P.T11() && S.SnapshotsVisible));
+		}
+
+		[Fact]
+		public void NextAndPreviousShowTheSnapshot()
+		{
+			Ui.Reset();
+			Open("nav", 2, new int[] { 0, 0, 1, -400, 1, -800 });
+			Key(Keys.F2);
+			Key(Keys.Next);
+			Assert.Equal(1, Selected);
+			Assert.Equal(1, Ui.Field<int>(S, "displayedPage"));
+			Assert.True(On("Edit", "Next") && On("Edit", "Previous") && On("Edit", "Delete"));
+			Key(Keys.Next);
+			Key(Keys.Next);
+			Assert.Equal(2, Selected);
+			Assert.False(On("Edit", "Next"));
+			Key(Keys.Prior);
+			Ui.Menu("Edit", "Previous");
+			Assert.Equal(0, Selected);
+			Assert.Equal(0, Ui.Field<int>(S, "displayedPage"));
+			Key(Keys.Space);
+			Assert.Equal(3, Count);
+		}
+
+		[Fact]
+		public void InsertAboveAndBelowWarnAboutTimings()
+		{
+			Ui.Reset();
+			Open("ins", 1, new int[] { 0, 0, 0, -300 }, 10, 20);
+			O6 s = S;
+			Key(Keys.F2);
+			Task t = Ui.Start(() => Press(s, Keys.F11));
+			Assert.Contains("invalidate your auto-scroll timings", Ui.Answer("No"));
+			Ui.Wait(t);
+			Assert.Equal(2, Count);
+			t = Ui.Start(() => Press(s, Keys.F12));
+			Ui.Answer("Yes");
+			Ui.Wait(t);
+			Assert.Equal(3, Count);
+			Assert.Equal(1, Selected);
+			Assert.Equal(3, Ui.Run(() => List.Items.Count));
+		}
+
+		[Fact]
+		public void DeleteMendsTimingsAndStart()
+		{
+			Ui.Reset();
+			Open("del", 1, new int[] { 0, 0, 0, -200, 0, -400 }, 10, 20, 30);
+			Key(Keys.F2);
+			Key(Keys.Next);
+			Key(Keys.Next);
+			Key(Keys.Enter);
+			Key(Keys.Prior);
+			Key(Keys.Delete);
+			Assert.Equal(2, Count);
+			Assert.Equal(1, Ui.Run(() => P.b11()));
+			Assert.Equal(new uint[] { 20, 30 }, Ui.Run(() => (uint[])S.AutoScrollData.ToArray(typeof(uint))));
+			Key(Keys.Delete);
+			Key(Keys.Delete);
+			Assert.Equal(0, Count);
+			Assert.False(Ui.Run(() => P.T11()) || On("Edit", "Edit Snapshots") || On("Edit", "Delete"));
+		}
+
+		[Fact]
+		public void ClearLastSnapshot()
+		{
+			Ui.Reset();
+			Open("undo", 1, new int[0]);
+			O6 s = S;
+			Key(Keys.Space);
+			Key(Keys.Space);
+			Task t = Ui.Start(() => Press(s, Keys.Z | Keys.Control));
+			Assert.Equal("Last snapshot deleted", Ui.Answer("OK"));
+			Ui.Wait(t);
+			Assert.Equal(1, Count);
+		}
+
+		[Fact]
+		public void ClearAllSnapshotsLeavesEditMode()
+		{
+			Ui.Reset();
+			Open("clear", 1, new int[] { 0, 0, 0, -100 });
+			Key(Keys.F2);
+			Task t = Ui.Start(() => Ui.FindMenu("Edit", "Clear All").PerformClick());
+			Assert.Equal("Are you sure?", Ui.Answer("Yes"));
+			Ui.Wait(t);
+			Assert.Equal(0, Count);
+			Assert.False(Ui.Run(() => P.T11() || Ui.FindMenu("Edit", "Edit Snapshots").Checked));
+			Assert.Equal("Page 1", Ui.Run(() => List.Items[0].Text));
+		}
+
+		[Fact]
+		public void StartPositionSurvivesSaveAndOpen()
+		{
+			Ui.Reset();
+			string file = Open("keep", 2, new int[] { 0, 0, 1, -300 });
+			Key(Keys.F2);
+			Key(Keys.Next);
+			Key(Keys.Enter);
+			Assert.True(Ui.Run(() => P.b11() == 1 && S.Modified && List.Items[1].Text.EndsWith("- start")));
+			Ui.Menu("File", "Save Score");
+			Ui.Reset();
+			Ui.Call(M, "LoadScore", file);
+			Assert.Equal(1, Ui.Run(() => P.b11()));
+			Assert.Equal(2, Count);
+			Assert.Equal(-300, Ui.Run(() => S.GetScrollData(1).B15));
+			Key(Keys.F2);
+			Ui.Menu("Edit", "Set Start");
+			Assert.Equal(0, Ui.Run(() => P.b11()));
+		}
+
+		[Fact]
+		public void ChoosingAPageShowsIt()
+		{
+			Ui.Reset();
+			Open("pages", 2, new int[0]);
+			Assert.Equal(0, Ui.Run(() => List.SelectedIndices[0]));
+			Ui.Run(() => List.Items[1].Selected = true);
+			Assert.Equal(1, Ui.Field<int>(S, "displayedPage"));
+		}
+
+		[Fact]
+		public void SwitchingTabsShowsTheOtherScore()
+		{
+			Ui.Reset();
+			Open("first", 1, new int[] { 0, 0 });
+			Key(Keys.F2);
+			Open("second", 1, new int[0]);
+			Assert.False(Ui.Run(() => P.T11()));
+			Ui.Run(() => M.ScoreDisplayControl.SelectedIndex = 0);
+			Assert.Equal("first", Ui.Field<string>(M, "currentScoreName"));
+			Assert.True(Ui.Run(() => P.T11() && List.Items[0].Text.StartsWith("Snapshot 1")));
+			Ui.Reset();
+			Assert.Equal(0, Ui.Run(() => List.Items.Count));
+		}
+	}
+}
