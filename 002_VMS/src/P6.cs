@@ -5,8 +5,53 @@ using System.Windows.Forms;
 
 namespace VMS
 {
+	/// <summary>
+	/// Scroll speed of the play form: 0 jumps to the next snapshot, 1 to 30 slide slow to fast.
+	/// </summary>
 	public class P6 : Form
 	{
-		public int C18() { return 0; }
+		private NumericUpDown speed;
+
+		public P6()
+		{
+			Label label = new Label();
+			label.Text = "Scroll speed (0 = jump, 30 = fastest):";
+			label.SetBounds(12, 14, 200, 20);
+			speed = new NumericUpDown();
+			speed.Minimum = 0;
+			speed.Maximum = 30;
+			speed.SetBounds(215, 12, 60, 20);
+			Button ok = new Button();
+			ok.Text = "OK";
+			ok.DialogResult = DialogResult.OK;
+			ok.SetBounds(119, 46, 75, 23);
+			Button cancel = new Button();
+			cancel.Text = "Cancel";
+			cancel.DialogResult = DialogResult.Cancel;
+			cancel.SetBounds(200, 46, 75, 23);
+			this.Controls.AddRange(new Control[] {label, speed, ok, cancel});
+			this.AcceptButton = ok;
+			this.CancelButton = cancel;
+			this.ClientSize = new Size(287, 81);
+			this.FormBorderStyle = FormBorderStyle.FixedDialog;
+			this.MaximizeBox = false;
+			this.MinimizeBox = false;
+			this.ShowInTaskbar = false;
+			this.StartPosition = FormStartPosition.CenterParent;
+			this.Text = "Scroll Speed";
+		}
+
+		// Opens with the selected score's speed.
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			if(Visible)
+				speed.Value = A0.A0.h.C24.ScrollSpeed;
+			base.OnVisibleChanged(e);
+		}
+
+		public int C18()
+		{
+			return (int)speed.Value;
+		}
 	}
 }

@@ -1,17 +1,71 @@
 using System;
 using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
+using System.IO;
 
 namespace VMS
 {
+	/// <summary>
+	/// A suite: score files played one after another, kept in a .sui text file (one path a line).
+	/// </summary>
 	public class j6
 	{
-		public void I39(string file) { }
-		public ArrayList F39() { return new ArrayList(); }
-		public string E39() { return null; }
-		public bool LastScore() { return true; }
-		public int A39() { return 0; }
-		public void B39(int n) { }
+		private ArrayList files = new ArrayList();
+		private int selected;
+		private int pageTotal;
+
+		public void I39(string file)
+		{
+			files.Clear();
+			foreach(string line in File.ReadAllLines(file))
+			{
+				if(line.Trim() != "")
+					files.Add(line.Trim());
+			}
+			selected = 0;
+		}
+
+		public ArrayList F39()
+		{
+			return files;
+		}
+
+		// The score after the selected one, which becomes the selected one; null after the last.
+		public string E39()
+		{
+			selected = Selected() + 1;
+			return selected < files.Count ? (string)files[selected] : null;
+		}
+
+		public bool LastScore()
+		{
+			return Selected() >= files.Count - 1;
+		}
+
+		// The selected score is the one the main window shows, when it is in this suite.
+		private int Selected()
+		{
+			string current = Normal(A0.A0.h.C24.FilePath);
+			for(int i = 0; i < files.Count; i++)
+			{
+				if(Normal((string)files[i]) == current)
+					return i;
+			}
+			return selected;
+		}
+
+		private static string Normal(string path)
+		{
+			return path.Replace('\\', Path.DirectorySeparatorChar);
+		}
+
+		public int A39()
+		{
+			return pageTotal;
+		}
+
+		public void B39(int n)
+		{
+			pageTotal = n;
+		}
 	}
 }

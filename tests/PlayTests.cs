@@ -1,0 +1,309 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using Xunit;
+
+namespace VMS.Tests
+{
+	public class PlayTests
+	{
+		static V6 M { get { return Ui.Main; } }
+		static O6 S { get { return Ui.Run(() => M.C24); } }
+
+		// Writes a version 1.3 score of one page with three snapshots (0, -300, -600), these timings
+		// and metronome options (beats per bar 4, tempo 120, seen, heard, no count-in).
+		static string Write(string name, params uint[] timings)
+		{
+			string dir = Path.Combine(Ui.Temp, "play" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			ArrayList l = new ArrayList { "1.3", "1", Ui.Image(Path.Combine(dir, name + ".png"), 400, 1600),
+				"3", "0", "0", "0", "-300", "0", "-600", "0", timings.Length > 0 ? "0" : "-1", timings.Length.ToString() };
+			foreach(uint t in timings)
+				l.Add(t.ToString());
+			l.AddRange(new string[] { "4", "120", "0", "1", "0", "", "1" });
+			string file = Path.Combine(dir, name + ".vms");
+			File.WriteAllLines(file, (string[])l.ToArray(typeof(string)));
+			return file;
+		}
+
+		static void Open(string name, params uint[] timings)
+		{
+			Ui.Reset();
+			Ui.Run(() => M.F24 = false);
+			Ui.Call(M, "LoadScore", Write(name, timings));
+		}
+
+		// Opens the play form by the menu and stops its timer before it ticks: the test ticks it.
+		static C6 Play(string item)
+		{
+			return Ui.Run(() =>
+			{
+				Ui.FindMenu("Play", item).PerformClick();
+				C6 f = null;
+				foreach(Form x in Application.OpenForms)
+					if(x is C6)
+						f = (C6)x;
+				Ui.Field<Timer>(f, "timer").Stop();
+				return f;
+			});
+		}
+
+		static void Tick(C6 f, int n)
+		{
+			MethodInfo m = typeof(C6).GetMethod("OnTick", BindingFlags.NonPublic | BindingFlags.Instance);
+			Ui.Run(() => { for(int i = 0; i < n; i++) m.Invoke(f, new object[] { f, EventArgs.Empty }); });
+		}
+
+		static void Click(C6 f, MouseButtons b) { Ui.Call(f, "OnMouseDown", f, new MouseEventArgs(b, 1, 5, 5, 0)); }
+		static void Key(C6 f, Keys k) { Ui.Call(f, "OnKeyDown", f, new KeyEventArgs(k)); }
+		static int At(C6 f) { return Ui.Run(() => Ui.Field<int>(f, "index")); }
+
+		// Clicks a button of the dialog that opens a file dialog.
+		static Task Press(Form d, string text)
+		{
+			return Ui.Start(() => { foreach(Control c in d.Controls) if(c.Text == text) ((Button)c).PerformClick(); });
+		}
+
+		// Chooses a file in a Mono file dialog by typing its path.
+		static void Pick(FileDialog d, string title, string file)
+		{
+			Ui.Dialog(title);
+			Ui.Run(() => { Ui.Field<ComboBox>(d, "fileNameComboBox").Text = file; Ui.Field<Button>(d, "openSaveButton").PerformClick(); });
+		}
+
+		[Fact]
+		public void ManualScrollForwardAndBackWithAntiBounceAndEscape()
+		{
+			Open("manual");
+			C6 f = Play("Manual Scroll");
+			Click(f, MouseButtons.Left);
+			Assert.Equal(-300f, Ui.Run(() => Ui.Field<float>(f, "shownY")));
+			Click(f, MouseButtons.Left);
+			Assert.Equal(1, At(f));
+			Tick(f, 25);
+			Click(f, MouseButtons.Left);
+			Tick(f, 25);
+			Click(f, MouseButtons.Left);
+			Assert.Equal(2, At(f));
+			Tick(f, 25);
+			Click(f, MouseButtons.Right);
+			Assert.Equal(1, At(f));
+			Assert.Equal(0, Ui.Run(() => S.AutoScrollData.Count));
+			Key(f, Keys.Escape);
+			Assert.True(Ui.Run(() => f.IsDisposed));
+		}
+
+		[Fact]
+		public void RecordTimingThenAutoScrollReplaysIt()
+		{
+			Open("record");
+			Ui.Run(() => M.E24 = false);
+			Task t = Ui.Start(() => Ui.FindMenu("Recording", "Record Timing").PerformClick());
+			Ui.Click(Ui.Dialog("F6"), "OK");
+			Ui.Wait(t);
+			Assert.True(Ui.Run(() => M.F24 && M.E24));
+			C6 f = Play("Manual Scroll");
+			Tick(f, 30);
+			Click(f, MouseButtons.Left);
+			Tick(f, 40);
+			Click(f, MouseButtons.Left);
+			Assert.Equal(new uint[] { 30, 70 }, Ui.Run(() => S.AutoScrollData.ToArray(typeof(uint))));
+			Assert.True(Ui.Run(() => Ui.FindMenu("Play", "Auto Scroll").Enabled && S.Modified));
+			Key(f, Keys.Escape);
+			f = Play("Auto Scroll");
+			Assert.False(Ui.Run(() => M.F24));
+			Click(f, MouseButtons.Left);
+			Tick(f, 29);
+			Assert.Equal(0, At(f));
+			Tick(f, 1);
+			Assert.Equal(1, At(f));
+			Tick(f, 40);
+			Assert.Equal(2, At(f));
+			Assert.True(Ui.Run(() => Ui.Field<bool>(f, "finished")));
+			Assert.Equal(2, Ui.Run(() => S.AutoScrollData.Count));
+			Key(f, Keys.Escape);
+		}
+
+		[Fact]
+		public void ClearAutoScrollTimings()
+		{
+			Open("clear", 10, 20);
+			Task t = Ui.Start(() => Ui.FindMenu("Recording", "Clear Auto").PerformClick());
+			Assert.Equal("Are you sure?", Ui.Answer("Yes"));
+			Ui.Wait(t);
+			Assert.Equal(0, Ui.Run(() => S.AutoScrollData.Count));
+			Assert.False(Ui.Run(() => Ui.FindMenu("Play", "Auto Scroll").Enabled || Ui.FindMenu("Recording", "Clear Auto").Enabled));
+		}
+
+		[Fact]
+		public void MetronomeSetupCountInBeatsAndEnable()
+		{
+			Open("metronome");
+			Ui.Run(() => M.E24 = false);
+			Task t = Ui.Start(() => Ui.FindMenu("Play", "Metronome", "Setup").PerformClick());
+			Form d = Ui.Dialog("F6");
+			Assert.Equal(120, Ui.Run(() => ((F6)d).A6));
+			Ui.Run(() =>
+			{
+				Ui.Field<NumericUpDown>(d, "tempo").Value = 100;
+				Ui.Field<NumericUpDown>(d, "beats").Value = 3;
+				Ui.Field<NumericUpDown>(d, "countIn").Value = 1;
+				Ui.Field<CheckBox>(d, "heard").Checked = false;
+				Ui.Field<CheckBox>(d, "seen").Checked = true;
+			});
+			Ui.Click(d, "OK");
+			Ui.Wait(t);
+			Assert.True(Ui.Run(() => S.IntOption2 == 100 && S.IntOption1 == 3 && S.IntOption3 == 1 && S.BoolOption1 && !S.BoolOption2 && S.Modified));
+			Assert.True(Ui.Run(() => M.E24 && Ui.FindMenu("Play", "Metronome", "Enable").Checked));
+			C6 f = Play("Manual Scroll");
+			Tick(f, 1);
+			Assert.Equal(System.Drawing.Color.Red, Ui.Run(() => Ui.Field<System.Drawing.Color>(f, "flashColor")));
+			Tick(f, 30);
+			Assert.Equal(System.Drawing.Color.White, Ui.Run(() => Ui.Field<System.Drawing.Color>(f, "flashColor")));
+			// 1 bar of 3 beats at 100 bpm = 90 counts of 20 ms before the timing counts
+			Tick(f, 59);
+			Assert.Equal(0u, Ui.Run(() => Ui.Field<uint>(f, "count")));
+			Tick(f, 1);
+			Assert.Equal(1u, Ui.Run(() => Ui.Field<uint>(f, "count")));
+			Ui.Menu("Play", "Metronome", "Enable");
+			Assert.False(Ui.Run(() => M.E24));
+			Tick(f, 45);
+			Assert.Equal(0, Ui.Run(() => Ui.Field<int>(f, "flash")));
+			Key(f, Keys.Escape);
+		}
+
+		[Fact]
+		public void ScrollSpeedSlidesToTheNextSnapshot()
+		{
+			Open("speed");
+			Task t = Ui.Start(() => Ui.FindMenu("Play", "Scroll Speed").PerformClick());
+			Form d = Ui.Dialog("P6");
+			Ui.Run(() => Ui.Field<NumericUpDown>(d, "speed").Value = 30);
+			Ui.Click(d, "OK");
+			Ui.Wait(t);
+			Assert.Equal(30, Ui.Run(() => S.ScrollSpeed));
+			C6 f = Play("Manual Scroll");
+			Click(f, MouseButtons.Left);
+			Assert.Equal(0f, Ui.Run(() => Ui.Field<float>(f, "shownY")));
+			Tick(f, 1);
+			Assert.Equal(-150f, Ui.Run(() => Ui.Field<float>(f, "shownY")));
+			Tick(f, 1);
+			Assert.Equal(-300f, Ui.Run(() => Ui.Field<float>(f, "shownY")));
+			Key(f, Keys.Escape);
+		}
+
+		static string Preferences(string forward, string back, string timeout, string answer)
+		{
+			Task t = Ui.Start(() => Ui.FindMenu("File", "Preferences").PerformClick());
+			Form d = Ui.Dialog("J6");
+			Ui.Run(() => { J6 p = (J6)d; p.H10.Text = forward; p.I10.Text = back; p.G10.Text = timeout; });
+			Ui.Click(d, "OK");
+			string message = answer == null ? null : Ui.Answer(answer);
+			Ui.Wait(t);
+			return message;
+		}
+
+		[Fact]
+		public void PreferencesRefuseSameControlsAndBadTimeoutThenKeysScroll()
+		{
+			Open("prefs");
+			try
+			{
+				Assert.Equal("Forwards and Backwards controls cannot be the same", Preferences("Page Up", "Page Up", "100", "OK"));
+				Assert.Equal("Invalid timeout value", Preferences("Page Down", "Page Up", "abc", "OK"));
+				Assert.Equal("Left Mouse Button", Ui.Run(() => M.I24));
+				Assert.Null(Preferences("Page Down", "Page Up", "100", null));
+				Assert.True(Ui.Run(() => M.I24 == "Page Down" && M.J24 == "Page Up" && M.H24 == 100));
+				Assert.Equal("Page Down", Registry.CurrentUser.OpenSubKey(Ui.Key).GetValue("ForwardControl"));
+				C6 f = Play("Manual Scroll");
+				Key(f, Keys.PageDown);
+				Tick(f, 5);
+				Key(f, Keys.PageDown);
+				Click(f, MouseButtons.Left);
+				Assert.Equal(2, At(f));
+				Tick(f, 5);
+				Key(f, Keys.PageUp);
+				Assert.Equal(1, At(f));
+				Key(f, Keys.Escape);
+			}
+			finally
+			{
+				Ui.Run(() => { M.I24 = "Left Mouse Button"; M.J24 = "Right Mouse Button"; M.H24 = 500; });
+			}
+		}
+
+		[Fact]
+		public void NewAndEditSuiteSaveTheChosenScoresInOrder()
+		{
+			Ui.Reset();
+			string a = Write("a"), b = Write("b");
+			string first = Path.Combine(Ui.Temp, Guid.NewGuid().ToString("N") + ".sui"), second = first.Replace(".sui", "2.sui");
+			Task t = Ui.Start(() => Ui.FindMenu("File", "New Suite").PerformClick());
+			B6 d = (B6)Ui.Dialog("New Suite");
+			OpenFileDialog add = Ui.Field<OpenFileDialog>(d, "openDialog");
+			foreach(string file in new string[] { a, b })
+			{
+				Task t2 = Press(d, "Add ...");
+				Pick(add, "Add Scores", file);
+				Ui.Wait(t2);
+			}
+			Ui.Run(() => Ui.Field<ListBox>(d, "list").SelectedIndex = 0);
+			Ui.Click(d, "Remove");
+			Task t3 = Press(d, "Add ...");
+			Pick(add, "Add Scores", a);
+			Ui.Wait(t3);
+			Press(d, "Save ...");
+			Pick(Ui.Field<SaveFileDialog>(d, "saveDialog"), "Save Suite", first);
+			Ui.Wait(t);
+			Assert.Equal(new string[] { b, a }, File.ReadAllLines(first));
+			t = Ui.Start(() => Ui.FindMenu("File", "Edit Suite").PerformClick());
+			Pick(Ui.Field<OpenFileDialog>(M, "openSuiteDialog"), "Open Suite", first);
+			d = (B6)Ui.Dialog("Edit Suite");
+			Ui.Run(() => Ui.Field<ListBox>(d, "list").SelectedIndex = 1);
+			Ui.Click(d, "Up");
+			Press(d, "Save ...");
+			Pick(Ui.Field<SaveFileDialog>(d, "saveDialog"), "Save Suite", second);
+			Ui.Wait(t);
+			Assert.Equal(new string[] { a, b }, File.ReadAllLines(second));
+		}
+
+		[Fact]
+		public void OpenSuiteThenPlayGoesOnIntoTheNextScoreAndCloseClosesTheSuite()
+		{
+			Ui.Reset();
+			string a = Write("sa"), b = Write("sb"), suite = Path.Combine(Ui.Temp, Guid.NewGuid().ToString("N") + ".sui");
+			File.WriteAllLines(suite, new string[] { a, "", b });
+			Task t = Ui.Start(() => Ui.FindMenu("File", "Open Suite").PerformClick());
+			Pick(Ui.Field<OpenFileDialog>(M, "openSuiteDialog"), "Open Suite", suite);
+			Ui.Wait(t);
+			Assert.Equal("sa", Ui.Run(() => S.ScoreName));
+			Assert.Equal(2, Ui.Run(() => S.GetAnnotationDisplay().A39()));
+			for(int round = 0; round < 2; round++)
+			{
+				C6 f = Play("Manual Scroll");
+				for(int i = 0; i < 4; i++)
+				{
+					Click(f, MouseButtons.Left);
+					Tick(f, 25);
+				}
+				Assert.True(Ui.Run(() => Ui.Field<O6>(f, "score") == M.C24 && M.C24.ScoreName == "sb"));
+				Assert.Equal(1, At(f));
+				Click(f, MouseButtons.Left);
+				Assert.Equal(2, At(f));
+				Tick(f, 25);
+				Click(f, MouseButtons.Left);
+				Assert.True(Ui.Run(() => !f.IsDisposed && S.ScoreName == "sb"));
+				Key(f, Keys.Escape);
+				Ui.Run(() => M.ScoreDisplayControl.SelectedIndex = 0);
+			}
+			t = Ui.Start(() => Ui.FindMenu("File", "Close Score").PerformClick());
+			Assert.Equal("This score is part of a suite. Close suite?", Ui.Answer("Yes"));
+			Ui.Wait(t);
+			Assert.Null(Ui.Run(() => M.C24));
+		}
+	}
+}
