@@ -1,18 +1,122 @@
 using System;
 using System.Collections;
-using System.Drawing;
+using System.Diagnostics;
+using System.IO;
+using System.Text.RegularExpressions;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace VMS
 {
+	// Turns the pages of a PDF into PNG page images with poppler's pdftoppm, on a worker thread.
+	// The form is never shown: it only carries the progress updates back to the UI thread.
 	public class Y6 : Form
 	{
-		public Y6(ArrayList files) { }
-		public bool U27() { return false; }
-		public void L27(string pdf) { }
-		public void N27(string folder) { }
-		public void P27(string name) { }
-		public void S27(I6 progress) { }
-		public bool T27() { return false; }
+		private ArrayList files;
+		private string pdf;
+		private string folder;
+		private string name;
+		private I6 progress;
+		private Thread worker;
+
+		public Y6(ArrayList files)
+		{
+			this.files = files;
+		}
+
+		public bool U27()
+		{
+			try
+			{
+				Run("pdftoppm", "-v");
+				return true;
+			}
+			catch(Exception)
+			{
+				MessageBox.Show("Unable to start the PDF converter pdftoppm (package poppler-utils).", "Import PDF");
+				return false;
+			}
+		}
+
+		public void L27(string pdf)
+		{
+			this.pdf = pdf;
+		}
+
+		public void N27(string folder)
+		{
+			this.folder = folder.Replace('\\', Path.DirectorySeparatorChar);
+		}
+
+		public void P27(string name)
+		{
+			this.name = name;
+		}
+
+		public void S27(I6 progress)
+		{
+			this.progress = progress;
+		}
+
+		public new void Show()
+		{
+			CreateHandle();
+			int allowed = A0.A0.h.PagesAllowed();
+			worker = new Thread(delegate() { ConvertPages(allowed); });
+			worker.IsBackground = true;
+			worker.Start();
+		}
+
+		public bool T27()
+		{
+			return worker != null && worker.IsAlive;
+		}
+
+		private void ConvertPages(int allowed)
+		{
+			Match m = Regex.Match(Run("pdfinfo", Quote(pdf)), @"^Pages:\s+(\d+)", RegexOptions.Multiline);
+			int count = Math.Min(m.Success ? int.Parse(m.Groups[1].Value) : 0, allowed);
+			BeginInvoke((MethodInvoker)delegate { progress.progressBar.Maximum = Math.Max(count, 1); });
+			int number = 1;
+			// Cancel is seen after the page being converted.
+			for(int page = 1; page <= count && (page == 1 || progress.DialogResult != DialogResult.Cancel); page++)
+			{
+				string file;
+				while(File.Exists(file = Path.Combine(folder, name + "_" + number.ToString("000") + ".png")))
+					number++;
+				Run("pdftoppm", "-png -r 100 -singlefile -f " + page + " -l " + page + " " + Quote(pdf) + " " + Quote(file.Substring(0, file.Length - 4)));
+				if(File.Exists(file))
+					files.Add(file);
+				int done = page;
+				BeginInvoke((MethodInvoker)delegate { progress.progressBar.Value = done; });
+			}
+			BeginInvoke((MethodInvoker)delegate
+			{
+				if(progress.DialogResult != DialogResult.Cancel)
+					progress.DialogResult = DialogResult.OK;
+				Dispose();
+			});
+		}
+
+		private static string Quote(string s)
+		{
+			return "\"" + s.Replace("\"", "\\\"") + "\"";
+		}
+
+		private static string Run(string program, string arguments)
+		{
+			ProcessStartInfo info = new ProcessStartInfo(program, arguments);
+			info.UseShellExecute = false;
+			info.CreateNoWindow = true;
+			info.RedirectStandardOutput = true;
+			info.RedirectStandardError = true;
+			using(Process p = Process.Start(info))
+			{
+				p.BeginErrorReadLine();
+				string output = p.StandardOutput.ReadToEnd();
+				p.WaitForExit();
+				return output;
+			}
+		}
 	}
 }
