@@ -1,12 +1,8 @@
-using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-
 using System.Runtime.InteropServices;
 
 namespace VMS
 {
+	// BITMAPINFOHEADER
 	[StructLayout(LayoutKind.Sequential, Pack = 2)]
 	public class X6
 	{
