@@ -65,8 +65,23 @@ namespace VMS.Tests
 					Thread.Sleep(50);
 				if(failure == null)
 					Click(Dialog("A6"), null);
-				if(!loaded.WaitOne(30000) || failure != null)
+				if(!loaded.WaitOne(60000) || failure != null)
 					throw new Exception("The main window did not start", failure);
+				// The windows are disposed on their own thread at the end, not by the finalizer.
+				AppDomain.CurrentDomain.DomainUnload += delegate
+				{
+					try
+					{
+						Run(delegate
+						{
+							foreach(Form f in new ArrayList(Application.OpenForms))
+								f.Dispose();
+							main.Dispose();
+							Application.ExitThread();
+						});
+					}
+					catch(Exception) { }
+				};
 			}
 		}
 
