@@ -66,7 +66,7 @@ namespace VMS.Tests
 			Assert.Equal(3, Count);
 			Assert.True(Ui.Run(() => S.GetScrollData(0).B15 < -100));
 			Assert.True(Ui.Run(() => S.Modified));
-			Assert.True(On("Edit", "Clear Last"));
+			Assert.True(On("Edit", "Clear Last") && On("Edit", "Edit Snapshots"));
 		}
 
 		[Fact]

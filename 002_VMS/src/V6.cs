@@ -2019,6 +2019,8 @@ namespace VMS
 			toolBar.Buttons[5].Enabled = enabled;
 			menuClearLastSnapshot.Enabled = enabled;
 			menuClearAllSnapshots.Enabled = enabled;
+			menuEditSnapshots.Enabled = enabled;
+			toolBar.Buttons[10].Enabled = enabled;
 		}
 
 		// Save score
