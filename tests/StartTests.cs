@@ -25,5 +25,21 @@ namespace VMS.Tests
 				Assert.True(preview.Top >= toolBar.Bottom && preview.Left > main.ClientSize.Width / 2);
 			});
 		}
+
+		[Fact]
+		public void TabCloseButtonClosesTheScore()
+		{
+			Ui.Reset();
+			Ui.NewScore("closing");
+			Ui.Run(delegate
+			{
+				Crownwood.Magic.Controls.TabControl tabs = Ui.Main.ScoreDisplayControl;
+				Assert.Equal("closing", tabs.TabPages[0].Title);
+				Ui.Field<Button>(tabs, "closeButton").PerformClick();
+				Assert.Equal(0, tabs.TabPages.Count);
+				Assert.Null(Ui.Main.C24);
+				Assert.False(tabs.Visible);
+			});
+		}
 	}
 }

@@ -153,7 +153,8 @@ namespace Crownwood.Magic.Controls
 			tabs.MouseEnter += delegate(object s, EventArgs e) { OnMouseEnter(e); };
 			tabs.MouseLeave += delegate(object s, EventArgs e) { OnMouseLeave(e); };
 			closeButton.Text = "x";
-			closeButton.Size = new Size(18, 18);
+			closeButton.Size = new Size(20, 20);
+			closeButton.Font = new Font(FontFamily.GenericSansSerif, 7);
 			closeButton.Anchor = AnchorStyles.Top | AnchorStyles.Right;
 			closeButton.FlatStyle = FlatStyle.Flat;
 			closeButton.Click += delegate(object s, EventArgs e) { if(ClosePressed != null) ClosePressed(this, EventArgs.Empty); };
