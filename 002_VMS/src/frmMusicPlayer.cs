@@ -483,13 +483,13 @@ namespace VMS
 				// filename is then stored with the score.
 
 				// Find the folder of the selected file.
-				int lastSlash=file.LastIndexOf("\\");
-				// OpenFileDialog returns a full path, so a backslash is present. For example,
+				int lastSlash=file.LastIndexOf(Path.DirectorySeparatorChar);
+				// OpenFileDialog returns a full path, so a separator is present. For example,
 				// C:\music\a.mp3 gives C:\music. The comparison with the project folder is an
 				// exact, case-sensitive string match.
 				string dirPath=file.Substring(0,lastSlash);
 
-				string script_path=A0.A0.h.RootDir+"\\"+A0.A0.h.C24.ScoreName;
+				string script_path=Path.Combine(A0.A0.h.RootDir,A0.A0.h.C24.ScoreName);
 
 				if(dirPath!=script_path){
 					if(MessageBox.Show("Do you want to copy this file to your VMS project folder?",
@@ -502,7 +502,7 @@ namespace VMS
 							// if the target already exists, and the catch then leaves file
 							// pointing at the original.
 							if(A0.A0.h.CreateScoreFolders(A0.A0.h.RootDir,A0.A0.h.C24.ScoreName)==true){
-								newFilePath=script_path+"\\"+name;
+								newFilePath=Path.Combine(script_path,name);
 								File.Copy(file,newFilePath);
 								file=newFilePath;
 								this.txtFile.Text=file;
@@ -574,6 +574,8 @@ namespace VMS
 		private void btnStop_Click(object sender, System.EventArgs e)
 		{
 			// Stop button clicked.
+			// A pause is released first, so that Play after Stop starts afresh from the slider.
+			this.btnPause.Checked=false;
 			this.sectionPlaying=false;
 			this.mediaPlayer.Ctlcontrols.stop();
 			this.positionTimer.Stop();
@@ -616,7 +618,7 @@ namespace VMS
 
 		private void imgLED_Click(object sender, System.EventArgs e)
 		{
-			string onImgName=A0.A0.C0+"\\bin\\redled_on2.png";
+			string onImgName=Path.Combine(A0.A0.C0,"bin","redled_on2.png");
 
 			// Click the rec LED.
 			if(this.recording == true){
@@ -700,6 +702,13 @@ namespace VMS
 				return;
 			}
 
+			// Stop track if it's currently playing. Stopping a playing section ends it in
+			// mediaPlayer_PlayStateChange, so the new one is marked as playing after that.
+			if(this.mediaPlayer.playState == WMPLib.WMPPlayState.wmppsPlaying){
+				this.mediaPlayer.Ctlcontrols.stop();
+			}
+			this.sectionPlaying=true;
+
 			// Disable main track controls.
 			this.btnPlay.Enabled=false;
 			this.btnStop.Enabled=false;
@@ -707,11 +716,6 @@ namespace VMS
 			this.btnSecPause.Enabled=true;
 			this.imgLED.Enabled=false;
 			this.trackBarFilePos.Enabled=true;
-
-			// Stop track if it's currently playing.
-			if(this.mediaPlayer.playState == WMPLib.WMPPlayState.wmppsPlaying){
-				this.mediaPlayer.Ctlcontrols.stop();
-			}
 
 			int i=this.lbSections.SelectedIndex;
 
@@ -894,12 +898,14 @@ namespace VMS
 			if(this.sectionPaused==true){
 				this.mediaPlayer.Ctlcontrols.play();
 				this.positionTimer.Start();
+				this.sectionTimer.Start();
 				this.sectionPaused=false;
 				this.imgLED.Enabled=true;
 			}
 			else{
 				this.mediaPlayer.Ctlcontrols.pause();
 				this.positionTimer.Stop();
+				this.sectionTimer.Stop();
 				this.sectionPaused=true;
 				this.imgLED.Enabled=false;
 			}			
@@ -981,7 +987,12 @@ namespace VMS
 		/// </summary>
 		public void Reset()
 		{
+			// A pause or a recording left from the previous score ends here, not in the next one.
+			this.btnPause.Checked=false;
 			this.mediaPlayer.Ctlcontrols.stop();
+			this.recording=false;
+			this.lblRec.Visible=false;
+			this.imgLED.Image=Image.FromFile(Path.Combine(A0.A0.C0,"bin","redled_off2.png"));
 			this.txtFile.Clear();
 			this.lbSections.Items.Clear();
 			this.lbSections.SelectedIndex=-1;
@@ -1022,6 +1033,8 @@ namespace VMS
 				this.btnPlay.Enabled=true;
 				this.btnStop.Enabled=true;
 				this.btnPause.Enabled=false;
+				// A paused section is released, so that the next section play starts it afresh.
+				this.btnSecPause.Checked=false;
 				this.mediaPlayer.Ctlcontrols.stop();
 				this.sectionTimer.Stop();
 				this.positionTimer.Stop();
@@ -1047,7 +1060,7 @@ namespace VMS
 
 		// Called when the recording of a section ends.
 		private void EndSection(bool endAtDuration){	
-			string offImgName=A0.A0.C0+"\\bin\\redled_off2.png";
+			string offImgName=Path.Combine(A0.A0.C0,"bin","redled_off2.png");
 			this.imgLED.Image=Image.FromFile(offImgName);
 			this.lblRec.Visible=false;
 			this.recording=false;
