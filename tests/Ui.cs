@@ -72,13 +72,13 @@ namespace VMS.Tests
 				{
 					try
 					{
-						Run(delegate
+						main.BeginInvoke((MethodInvoker)delegate
 						{
 							foreach(Form f in new ArrayList(Application.OpenForms))
 								f.Dispose();
 							main.Dispose();
 							Application.ExitThread();
-						});
+						}).AsyncWaitHandle.WaitOne(10000);
 					}
 					catch(Exception) { }
 				};
