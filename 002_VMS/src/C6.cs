@@ -194,7 +194,7 @@ namespace VMS
 			bool first = beat++ % Math.Max(1, score.IntOption1) == 0;
 			if(!A0.A0.h.E24)
 				return;
-			if(score.BoolOption2)
+			if(score.BoolOption2 && i6.DeviceExists)
 				(first ? SystemSounds.Exclamation : SystemSounds.Beep).Play();
 			if(score.BoolOption1)
 			{

@@ -7,9 +7,14 @@ namespace VMS
 	/// <summary>Sounds of the program.</summary>
 	public class i6
 	{
+		// Mono's player spins for ever on a machine with no sound device, so sounds are played only where one is.
+		internal static readonly bool DeviceExists = Environment.OSVersion.Platform != PlatformID.Unix || Directory.Exists("/dev/snd");
+
 		// plays a WAV file without waiting for it; a sound that can't be played is left out
 		public static void A38(string wavFile)
 		{
+			if(!DeviceExists)
+				return;
 			try
 			{
 				new SoundPlayer(wavFile.Replace('\\', Path.DirectorySeparatorChar)).Play();
