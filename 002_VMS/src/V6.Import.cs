@@ -18,6 +18,15 @@ namespace VMS
 			return 2 - (suite == null ? C24.NumberOfPages : suite.A39());
 		}
 
+		// Shows a page of the selected score that an import added, and its pages in the preview.
+		internal void ShowImportedPage(int index)
+		{
+			C24.DisplayThisPage(index);
+			previewWindow.C11(C24.GetFilesList());
+			previewWindow.E11();
+			previewWindow.K11(index);
+		}
+
 		// Import images
 		private void c24(object sender, EventArgs e)
 		{
@@ -52,10 +61,7 @@ namespace VMS
 						File.Copy((string)files[i], file, true);
 					C24.InsertPage(file);
 				}
-				C24.DisplayThisPage(0);
-				previewWindow.C11(C24.GetFilesList());
-				previewWindow.E11();
-				previewWindow.K11(0);
+				ShowImportedPage(0);
 				this.Cursor = Cursors.Default;
 				R24();
 				this.BringToFront();

@@ -43,10 +43,7 @@ namespace VMS
 			using(Bitmap page = ResizeForAutoScroll(dib))
 				page.Save(file, ImageFormat.Png);
 			C24.InsertPage(file);
-			C24.DisplayThisPage(C24.NumberOfPages - 1);
-			previewWindow.C11(C24.GetFilesList());
-			previewWindow.E11();
-			previewWindow.K11(C24.NumberOfPages - 1);
+			ShowImportedPage(C24.NumberOfPages - 1);
 			EndScan();
 		}
 	}

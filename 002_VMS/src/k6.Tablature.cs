@@ -92,10 +92,7 @@ namespace VMS
 				}
 				score.InsertPage(file);
 			}
-			score.DisplayThisPage(0);
-			A0.A0.h.PreviewWindow.C11(score.GetFilesList());
-			A0.A0.h.PreviewWindow.E11();
-			A0.A0.h.PreviewWindow.K11(0);
+			A0.A0.h.ShowImportedPage(0);
 		}
 	}
 }
