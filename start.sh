@@ -1,7 +1,7 @@
 #!/bin/bash
 # Starts the program on the current DISPLAY: builds it, lays out the install folder and the registry
 # values it reads (an evaluation copy: no licence values), then runs it under Mono.
-# Usage: ./start.sh [score.vms | -suite file.sui] [-d]
+# Usage: ./start.sh [score.vms [-d] | -suite file.sui]
 set -e
 args=()
 for a in "$@"; do [ -e "$a" ] && a=$(realpath "$a"); args+=("$a"); done

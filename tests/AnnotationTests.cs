@@ -100,6 +100,16 @@ namespace VMS.Tests
 		}
 
 		[Fact]
+		public void ANewScoreDrawsWithThePenColourAndWidthTheToolbarShows()
+		{
+			Open();
+			Pen(5);
+			Ui.Run(delegate { Ui.Main.D24 = Color.Blue; });
+			Ui.NewScore("next");
+			Assert.True(Ui.Run(() => Ui.Main.C24.PenColor == Color.Blue && Ui.Main.C24.PenWidth == 5));
+		}
+
+		[Fact]
 		public void TextToolWritesTheTypedText()
 		{
 			Open();

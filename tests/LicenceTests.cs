@@ -68,6 +68,8 @@ namespace VMS.Tests
 			{
 				Task t = Ui.Start(() => Ui.Menu("Help", "Import License"));
 				D6 dialog = (D6)Ui.Dialog("D6");
+				// The licence file is taken only through Browse (*.lic): a typed path is not.
+				Assert.True(Ui.Run(() => dialog.I4.ReadOnly));
 				Ui.Run(delegate
 				{
 					dialog.G4.Text = "Ann Player";

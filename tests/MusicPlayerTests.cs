@@ -147,6 +147,8 @@ namespace VMS.Tests
 			Ui.Reset();
 			Open(Wav("record.wav", 2));
 			Assert.False(On("imgLED"));
+			// A player shows the (off) LED from its resources before any score hands it a track.
+			Assert.True(Ui.Run(() => { using(frmMusicPlayer fresh = new frmMusicPlayer()) return Ui.Field<PictureBox>(fresh, "imgLED").Image != null; }));
 			Click("btnPlay");
 			Until(() => Pos > 0.3);
 			Led();

@@ -54,8 +54,8 @@ namespace VMS.Tests
 
 		static void Tick(C6 f, int n)
 		{
-			MethodInfo m = typeof(C6).GetMethod("OnTick", BindingFlags.NonPublic | BindingFlags.Instance);
-			Ui.Run(() => { for(int i = 0; i < n; i++) m.Invoke(f, new object[] { f, EventArgs.Empty }); });
+			MethodInfo m = typeof(C6).GetMethod("Step", BindingFlags.NonPublic | BindingFlags.Instance);
+			Ui.Run(() => { for(int i = 0; i < n; i++) m.Invoke(f, null); });
 		}
 
 		static void Click(C6 f, MouseButtons b) { Ui.Call(f, "OnMouseDown", f, new MouseEventArgs(b, 1, 5, 5, 0)); }
@@ -84,8 +84,11 @@ namespace VMS.Tests
 			Assert.Equal(-300f, Ui.Run(() => Ui.Field<float>(f, "shownY")));
 			Click(f, MouseButtons.Left);
 			Assert.Equal(1, At(f));
-			Tick(f, 25);
+			// The anti-bounce timeout of 500 ms runs by the clock, however seldom the timer ticks.
+			System.Threading.Thread.Sleep(520);
+			Ui.Call(f, "OnTick", f, EventArgs.Empty);
 			Click(f, MouseButtons.Left);
+			Assert.Equal(2, At(f));
 			Tick(f, 25);
 			Click(f, MouseButtons.Left);
 			Assert.Equal(2, At(f));
@@ -107,21 +110,22 @@ namespace VMS.Tests
 			Ui.Wait(t);
 			Assert.True(Ui.Run(() => M.F24 && M.E24));
 			C6 f = Play("Manual Scroll");
-			Tick(f, 30);
 			Click(f, MouseButtons.Left);
 			Tick(f, 40);
 			Click(f, MouseButtons.Left);
-			Assert.Equal(new uint[] { 30, 70 }, Ui.Run(() => S.AutoScrollData.ToArray(typeof(uint))));
+			Assert.Equal(new uint[] { 0, 40 }, Ui.Run(() => S.AutoScrollData.ToArray(typeof(uint))));
 			Assert.True(Ui.Run(() => Ui.FindMenu("Play", "Auto Scroll").Enabled && S.Modified));
 			Key(f, Keys.Escape);
 			f = Play("Auto Scroll");
 			Assert.False(Ui.Run(() => M.F24));
 			Click(f, MouseButtons.Left);
-			Tick(f, 29);
 			Assert.Equal(0, At(f));
+			// A press before the first count (as in a count-in) is replayed at the first count.
 			Tick(f, 1);
 			Assert.Equal(1, At(f));
-			Tick(f, 40);
+			Tick(f, 39);
+			Assert.Equal(1, At(f));
+			Tick(f, 1);
 			Assert.Equal(2, At(f));
 			Assert.True(Ui.Run(() => Ui.Field<bool>(f, "finished")));
 			Assert.Equal(2, Ui.Run(() => S.AutoScrollData.Count));
@@ -182,6 +186,7 @@ namespace VMS.Tests
 			Open("speed");
 			Task t = Ui.Start(() => Ui.FindMenu("Play", "Scroll Speed").PerformClick());
 			Form d = Ui.Dialog("P6");
+			Assert.True(Ui.Run(() => { foreach(Control c in d.Controls) if(c is Label && c.PreferredSize.Width > c.Width) return false; return true; }));
 			Ui.Run(() => Ui.Field<NumericUpDown>(d, "speed").Value = 30);
 			Ui.Click(d, "OK");
 			Ui.Wait(t);

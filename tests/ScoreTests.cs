@@ -210,6 +210,10 @@ namespace VMS.Tests
 			Assert.Equal("Copy" + S + "p2.png", File.ReadAllLines(Path.Combine(target, "Copy.vms"))[3]);
 			Assert.Equal("Copy", Title);
 			Assert.Equal(Path.Combine(target, "Copy", "p1.png"), Ui.Run(() => ((h6)Main.C24.GetFilesList()[0]).C36()));
+			// The main window goes on with the saved file: its folder and name, and opening it reselects the tab.
+			Assert.Equal(target + "|Copy", Ui.Field<string>(Main, "currentFolder") + "|" + Ui.Field<string>(Main, "currentScoreName"));
+			Ui.Call(Main, "LoadScore", Path.Combine(target, "Copy.vms"));
+			Assert.Equal(1, Ui.Run(() => Main.B24));
 		}
 
 		[Fact]

@@ -43,6 +43,13 @@ namespace VMS.Tests
 
 		static void Key(Keys k) { O6 s = S; Ui.Run(() => Press(s, k)); }
 
+		// A key on the page's scrollable panel, which has the focus once the mouse comes over the page.
+		static void PanelKey(Keys k)
+		{
+			Panel panel = Ui.Field<Panel>(S, "scrollablePanel");
+			Ui.Run(() => typeof(Control).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { new KeyEventArgs(k) }));
+		}
+
 		static void Tool(string name, bool toggle)
 		{
 			ToolBarButton b = Ui.Field<ToolBarButton>(M, name);
@@ -60,13 +67,40 @@ namespace VMS.Tests
 			Ui.Reset();
 			Open("take", 1, new int[0]);
 			Ui.Run(() => S.ScrollTo(-200));
-			Key(Keys.Space);
+			PanelKey(Keys.Space);
 			Ui.Menu("Edit", "Take Snapshot");
 			Tool("toolBarSnapshot", false);
 			Assert.Equal(3, Count);
 			Assert.True(Ui.Run(() => S.GetScrollData(0).B15 < -100));
 			Assert.True(Ui.Run(() => S.Modified));
 			Assert.True(On("Edit", "Clear Last") && On("Edit", "Edit Snapshots"));
+		}
+
+		[Fact]
+		public void ASnapshotPlaysTheRowsTheEditorShowedAtItsTop()
+		{
+			Ui.Reset();
+			Open("rows", 1, new int[0]);
+			O6 s = S;
+			double shown = Ui.Run(() =>
+			{
+				Panel panel = Ui.Field<Panel>(s, "scrollablePanel");
+				panel.AutoScrollPosition = new System.Drawing.Point(0, 500);
+				return -panel.AutoScrollPosition.Y * (double)s.CurrentImage.Height / Ui.Field<Control>(s, "scoreView").Height;
+			});
+			Ui.Run(() => s.TakeSnapshot());
+			double played = Ui.Run(() =>
+			{
+				Ui.FindMenu("Play", "Manual Scroll").PerformClick();
+				foreach(Form f in new ArrayList(Application.OpenForms))
+					if(f is C6)
+					{
+						f.Close();
+						return -Ui.Field<float>(f, "shownY") * s.CurrentImage.Width / (f.ClientSize.Width * s.ScoreScale);
+					}
+				return 0;
+			});
+			Assert.InRange(played / shown, 0.97, 1.03);
 		}
 
 		[Fact]
@@ -215,6 +249,11 @@ namespace VMS.Tests
 			Ui.Run(() => M.ScoreDisplayControl.SelectedIndex = 0);
 			Assert.Equal("first", Ui.Field<string>(M, "currentScoreName"));
 			Assert.True(Ui.Run(() => P.T11() && List.Items[0].Text.StartsWith("Snapshot 1")));
+			// Closing the selected first tab shows the score that takes its place.
+			Ui.Run(() => S.Modified = false);
+			Ui.Menu("File", "Close Score");
+			Assert.Equal("second", Ui.Field<string>(M, "currentScoreName"));
+			Assert.True(Ui.Run(() => M.ScoreDisplayControl.TabPages[0].Visible && !P.T11() && List.Items[0].Text == "Page 1"));
 			Ui.Reset();
 			Assert.Equal(0, Ui.Run(() => List.Items.Count));
 		}

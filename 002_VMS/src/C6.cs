@@ -11,9 +11,10 @@ namespace VMS
 	/// </summary>
 	public class C6 : Form
 	{
-		// One count of the timer in ms; recorded and replayed auto-scroll points count in it.
+		// One count in ms of the clock; recorded and replayed auto-scroll points count in it.
 		private const int Unit = 20;
 		private Timer timer;
+		private System.Diagnostics.Stopwatch clock = new System.Diagnostics.Stopwatch();
 		private bool autoScroll;
 		private O6 score;
 		private int index;
@@ -56,6 +57,7 @@ namespace VMS
 			timer.Interval = Unit;
 			timer.Tick += new EventHandler(OnTick);
 			Begin(startSnapshot);
+			clock.Start();
 			timer.Start();
 		}
 
@@ -154,7 +156,14 @@ namespace VMS
 				Input(false);
 		}
 
+		// The timer ticks late and unevenly: steps of one count are taken as the clock has gone on.
 		private void OnTick(object sender, EventArgs e)
+		{
+			while(!IsDisposed && ticks < clock.ElapsedMilliseconds / Unit)
+				Step();
+		}
+
+		private void Step()
 		{
 			ticks++;
 			if(beatTicks > 0 && ticks >= nextBeat)
@@ -177,11 +186,12 @@ namespace VMS
 			}
 			if(ticks <= countIn)
 				return;
-			count++;
+			// A press in the count-in is recorded as 0: each count is compared before counting on.
+			UInt32 now = count++;
 			if(!autoScroll || finished)
 				return;
-			bool last = score.IsLastAutoScrollPoint(count);
-			if(last || score.IsEarlierAutoScrollPoint(count))
+			bool last = score.IsLastAutoScrollPoint(now);
+			if(last || score.IsEarlierAutoScrollPoint(now))
 			{
 				O6 playing = score;
 				Forward();

@@ -51,6 +51,8 @@ namespace VMS
 			fileLabel.Text = "License file:";
 			I4.Location = new Point(95, 72);
 			I4.Size = new Size(210, 20);
+			// The licence file is chosen only through Browse, whose filter takes .lic files.
+			I4.ReadOnly = true;
 			browseButton.Location = new Point(310, 70);
 			browseButton.Size = new Size(75, 24);
 			browseButton.Text = "Browse...";

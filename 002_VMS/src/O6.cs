@@ -120,6 +120,7 @@ namespace VMS
 			this.scrollablePanel.Name = "ScrollablePanel";
 			this.scrollablePanel.Size = new System.Drawing.Size(310, 286);
 			this.scrollablePanel.TabIndex = 0;
+			this.scrollablePanel.KeyUp += new KeyEventHandler(OnKeyUp);
 			// 
 			// pictureBox
 			// 
@@ -464,6 +465,7 @@ namespace VMS
 
 				rootFolder = folder;
 				scoreName = n;
+				filePath = file;
 				// save as new file
         FileStream fs = new FileStream(file, FileMode.Create, FileAccess.Write);
 				SaveAsFile(fs);

@@ -16,23 +16,23 @@ namespace VMS
 		{
 			Label label = new Label();
 			label.Text = "Scroll speed (0 = jump, 30 = fastest):";
-			label.SetBounds(12, 14, 200, 20);
+			label.SetBounds(12, 14, 250, 20);
 			speed = new NumericUpDown();
 			speed.Minimum = 0;
 			speed.Maximum = 30;
-			speed.SetBounds(215, 12, 60, 20);
+			speed.SetBounds(265, 12, 60, 20);
 			Button ok = new Button();
 			ok.Text = "OK";
 			ok.DialogResult = DialogResult.OK;
-			ok.SetBounds(119, 46, 75, 23);
+			ok.SetBounds(169, 46, 75, 23);
 			Button cancel = new Button();
 			cancel.Text = "Cancel";
 			cancel.DialogResult = DialogResult.Cancel;
-			cancel.SetBounds(200, 46, 75, 23);
+			cancel.SetBounds(250, 46, 75, 23);
 			this.Controls.AddRange(new Control[] {label, speed, ok, cancel});
 			this.AcceptButton = ok;
 			this.CancelButton = cancel;
-			this.ClientSize = new Size(287, 81);
+			this.ClientSize = new Size(337, 81);
 			this.FormBorderStyle = FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;

@@ -1337,6 +1337,9 @@ namespace VMS
 				_filler.Show();
 			// Create a score
 			O6 score = new O6(name, folder);
+			// The new score draws with the pen colour and width the toolbar shows.
+			score.PenColor = penColour;
+			score.PenWidth = lineWidth;
 			Crownwood.Magic.Controls.TabPage page = new Crownwood.Magic.Controls.TabPage(name, score);
 			(_filler.TabPages).Add(page);
 			scores.Add(score);
@@ -2560,7 +2563,12 @@ namespace VMS
 
 		private void OnSaveScoreAs(object sender, System.EventArgs e)
 		{
+			// The main window goes on with the score under its new folder, name and file.
+			fileIndex.Remove(C24.FilePath);
 			C24.SaveAs();
+			fileIndex[C24.FilePath] = _filler.SelectedIndex;
+			currentFolder = C24.RootFolder;
+			currentScoreName = C24.ScoreName;
 		}
 
 		// Open music file

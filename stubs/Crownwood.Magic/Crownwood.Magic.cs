@@ -106,7 +106,7 @@ namespace Crownwood.Magic.Controls
 				form.TopLevel = false;
 				form.FormBorderStyle = FormBorderStyle.None;
 			}
-			control.Dock = DockStyle.Fill;
+			// The control keeps the size it gives itself (a score sizes its form to the screen's proportions).
 			Controls.Add(control);
 			control.Visible = true;
 		}
@@ -201,8 +201,16 @@ namespace Crownwood.Magic.Controls
 			public void RemoveAt(int index)
 			{
 				System.Windows.Forms.TabPage page = owner.tabs.TabPages[index];
+				bool selected = owner.tabs.SelectedIndex == index;
 				owner.tabs.TabPages.RemoveAt(index);
 				page.Dispose();
+				// Mono keeps the index of a removed selected page (but the last) without showing the
+				// page that takes its place or raising SelectedIndexChanged: the stand-in does both.
+				if(selected && owner.tabs.SelectedIndex == index)
+				{
+					owner.tabs.SelectedTab.Show();
+					owner.OnSelectionChanged();
+				}
 			}
 		}
 	}
