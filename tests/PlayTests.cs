@@ -38,7 +38,7 @@ namespace VMS.Tests
 		}
 
 		// Opens the play form by the menu and stops its timer before it ticks: the test ticks it.
-		static C6 Play(string item)
+		internal static C6 Play(string item)
 		{
 			return Ui.Run(() =>
 			{

@@ -89,16 +89,11 @@ namespace VMS.Tests
 				return -panel.AutoScrollPosition.Y * (double)s.CurrentImage.Height / Ui.Field<Control>(s, "scoreView").Height;
 			});
 			Ui.Run(() => s.TakeSnapshot());
+			C6 f = PlayTests.Play("Manual Scroll");
 			double played = Ui.Run(() =>
 			{
-				Ui.FindMenu("Play", "Manual Scroll").PerformClick();
-				foreach(Form f in new ArrayList(Application.OpenForms))
-					if(f is C6)
-					{
-						f.Close();
-						return -Ui.Field<float>(f, "shownY") * s.CurrentImage.Width / (f.ClientSize.Width * s.ScoreScale);
-					}
-				return 0;
+				f.Close();
+				return -Ui.Field<float>(f, "shownY") * s.CurrentImage.Width / (f.ClientSize.Width * s.ScoreScale);
 			});
 			Assert.InRange(played / shown, 0.97, 1.03);
 		}
