@@ -109,6 +109,9 @@ namespace VMS.Tests
 		{
 			Ui.Reset();
 			Open(Wav("play.wav", 2));
+			// a score with no track stored hands over none
+			Ui.Run(() => ((frmMusicPlayer)p).MediaFile = null);
+			Assert.True(On("btnPlay"));
 			Assert.False(On("btnPause"));
 			Click("btnPlay");
 			Assert.Equal(3, State);

@@ -193,19 +193,31 @@ namespace VMS.Tests
 			Assert.Equal(new object[] { 120, 4, true, true, 2 }, Ui.Run(() => new object[] { s.IntOption1, s.IntOption2, s.BoolOption1, s.BoolOption2, s.IntOption3 }));
 			Assert.Equal(0.81, Ui.Run(() => s.ScoreScale));
 			Assert.Equal(new ArrayList { 900u }, Ui.Run(() => s.AutoScrollData));
+			// a binary score holding any other kind of object is refused
+			d.C16.Add(new Version(1, 0));
+			file = Path.Combine(folder, "Other.vms");
+			using(FileStream fs = File.Create(file))
+				new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(fs, d);
+			Task t = Ui.Start(() => Ui.Call(Main, "LoadScore", file));
+			Assert.Contains("System.Version", Ui.Answer("OK"));
+			Ui.Wait(t);
+			Assert.Empty(Ui.Run(() => Score.AutoScrollData));
 		}
 
 		[Fact]
 		public void SaveAsCopiesThePagesToTheNewFolder()
 		{
-			NewScore("First", 2);
+			string folder = NewScore("First", 2);
 			string target = Path.Combine(Ui.Temp, "saveas");
-			Directory.CreateDirectory(target);
+			// a page file of the same name already in the folder is replaced
+			Directory.CreateDirectory(Path.Combine(target, "Copy"));
+			Ui.Image(Path.Combine(target, "Copy", "p1.png"), 10, 10);
 			Task t = Ui.Start(() => Ui.Menu("File", "Save Score As"));
 			PickFile(() => Ui.Field<SaveFileDialog>(Main.C24, "saveFileDialog"), "Save Score As", Path.Combine(target, "Copy.vms"));
 			Assert.Equal("Score saved as 'Copy'", Ui.Answer("OK"));
 			Ui.Wait(t);
 			Assert.True(File.Exists(Path.Combine(target, "Copy", "p1.png")));
+			Assert.Equal(File.ReadAllBytes(Path.Combine(folder, "First", "p1.png")), File.ReadAllBytes(Path.Combine(target, "Copy", "p1.png")));
 			Assert.True(File.Exists(Path.Combine(target, "Copy", "p2.png")));
 			Assert.Equal("Copy" + S + "p2.png", File.ReadAllLines(Path.Combine(target, "Copy.vms"))[3]);
 			Assert.Equal("Copy", Title);
@@ -214,6 +226,15 @@ namespace VMS.Tests
 			Assert.Equal(target + "|Copy", Ui.Field<string>(Main, "currentFolder") + "|" + Ui.Field<string>(Main, "currentScoreName"));
 			Ui.Call(Main, "LoadScore", Path.Combine(target, "Copy.vms"));
 			Assert.Equal(1, Ui.Run(() => Main.B24));
+			// Save As the same name again keeps the pages
+			t = Ui.Start(() => Ui.Menu("File", "Save Score As"));
+			Ui.Dialog("Save Score As");
+			Task click = Ui.Start(() => PickFile(() => Ui.Field<SaveFileDialog>(Main.C24, "saveFileDialog"), "Save Score As", Path.Combine(target, "Copy.vms")));
+			Assert.Contains("already exists", Ui.Answer("OK"));
+			Ui.Wait(click);
+			Assert.Equal("Score saved as 'Copy'", Ui.Answer("OK"));
+			Ui.Wait(t);
+			Assert.Equal(File.ReadAllBytes(Path.Combine(folder, "First", "p1.png")), File.ReadAllBytes(Path.Combine(target, "Copy", "p1.png")));
 		}
 
 		[Fact]

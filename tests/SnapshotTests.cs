@@ -179,14 +179,57 @@ namespace VMS.Tests
 		public void ClearLastSnapshot()
 		{
 			Ui.Reset();
-			Open("undo", 1, new int[0]);
+			Open("undo", 1, new int[] { 0, 0 });
 			O6 s = S;
 			Key(Keys.Space);
 			Key(Keys.Space);
 			Task t = Ui.Start(() => Press(s, Keys.Z | Keys.Control));
 			Assert.Equal("Last snapshot deleted", Ui.Answer("OK"));
 			Ui.Wait(t);
+			Assert.Equal(2, Count);
+			// a snapshot replaced in edit mode comes back
+			Key(Keys.F2);
+			Ui.Run(() => s.ScrollTo(-200));
+			Key(Keys.Space);
+			Assert.True(Ui.Run(() => s.GetScrollData(0).B15 < -100));
+			t = Ui.Start(() => Press(s, Keys.Z | Keys.Control));
+			Assert.Equal("Last snapshot restored", Ui.Answer("OK"));
+			Ui.Wait(t);
+			Assert.Equal(0, Ui.Run(() => s.GetScrollData(0).B15));
+			// a deleted snapshot takes its undo with it, not the snapshot of the file
+			Key(Keys.Next);
+			Key(Keys.Delete);
+			t = Ui.Start(() => Press(s, Keys.Z | Keys.Control));
+			Assert.True(t.Wait(3000));
 			Assert.Equal(1, Count);
+		}
+
+		[Fact]
+		public void AutoScrollByF6LeavesSnapshotEditMode()
+		{
+			Ui.Reset();
+			Open("f6", 1, new int[] { 0, 0 }, 10);
+			Key(Keys.F2);
+			Key(Keys.F6);
+			Ui.Run(() => { foreach(Form f in new ArrayList(Application.OpenForms)) if(f is C6) f.Close(); });
+			Key(Keys.Space);
+			Assert.Equal(2, Count);
+		}
+
+		[Fact]
+		public void SnapshotsAndAnnotationsFollowMovedAndDeletedPages()
+		{
+			Ui.Reset();
+			Open("move", 2, new int[] { 0, 0, 1, -300 });
+			O6 s = S;
+			Annotation.PageAnnotationList notes = Ui.Field<ScoreData>(s, "scoreData").O16;
+			Annotation.PageAnnotation second = Ui.Run(() => notes.B4(1));
+			Ui.Run(() => s.MovePage(2, 0));
+			Assert.Same(second, Ui.Run(() => notes.B4(0)));
+			Assert.Equal(new[] { 1, 0 }, Ui.Run(() => new[] { s.GetScrollData(0).A15, s.GetScrollData(1).A15 }));
+			Ui.Run(() => s.DeletePage(((h6)s.GetFilesList()[0]).C36()));
+			Assert.Equal(1, Count);
+			Assert.Equal(new[] { 0, 0 }, Ui.Run(() => new[] { s.GetScrollData(0).A15, s.GetScrollData(0).B15 }));
 		}
 
 		[Fact]

@@ -27,6 +27,22 @@ namespace VMS.Tests
 		}
 
 		[Fact]
+		public void TheDebugSwitchAloneOpensNoScore()
+		{
+			Ui.Reset();
+			Ui.Run(delegate
+			{
+				A0.A0.E0 = new System.Collections.ArrayList { "-d" };
+				using(V6 started = new V6())
+				{
+					Assert.Null(Ui.Field<string>(started, "startupScoreFile"));
+					Assert.True(Ui.Field<bool>(started, "debugMode"));
+				}
+				A0.A0.E0 = new System.Collections.ArrayList();
+			});
+		}
+
+		[Fact]
 		public void TabCloseButtonClosesTheScore()
 		{
 			Ui.Reset();

@@ -116,5 +116,6 @@ namespace VMS.Annotation
 		public void A4(PageAnnotation pa) { pages.Add(pa); }
 		public PageAnnotation B4(int i) { return (PageAnnotation)pages[i]; }
 		public void D4(int i) { pages.RemoveAt(i); }
+		public void Insert(int i, PageAnnotation pa) { pages.Insert(i, pa); }
 	}
 }

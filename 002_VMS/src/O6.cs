@@ -288,7 +288,8 @@ namespace VMS
 				Modified = true;
 
 				// check the snapshots to see if any point to
-				// the page that was deleted
+				// the page that was deleted; those on later
+				// pages move up one page
 				ArrayList deleteList = new ArrayList();
 				int x = 0;
 				foreach(ScrollData sd in scoreData.B16)
@@ -296,6 +297,10 @@ namespace VMS
 					if (sd.A15==pageToDelete)
 					{
 						deleteList.Add(x);
+					}
+					else if (sd.A15>pageToDelete)
+					{
+						--sd.A15;
 					}
 					++x;
 				}
@@ -409,16 +414,19 @@ namespace VMS
 			
 			if (snapshotsShown)
 			{
+				// undo puts the replaced snapshot back in place of its replacement
+				ScrollData replaced = GetScrollData(A0.A0.h.PreviewWindow.a11());
 				ReplaceSnapshot(A0.A0.h.PreviewWindow.a11(), currentPage, Convert.ToInt16(originY * fromHeightToWidth));
+				snapshotUndoList.Add(new ScrollData[] { replaced, GetScrollData(A0.A0.h.PreviewWindow.a11()) });
 				A0.A0.h.PreviewWindow.Refresh();
 			}
 			else
 			{
 				AddSnapshot(currentPage, Convert.ToInt16(originY * fromHeightToWidth));
+				snapshotUndoList.Add(SnapshotCount()-1);
 			}
       i6.A38(A0.A0.C0 + "\\Sounds\\shutter.wav");
       A0.A0.h.n24(true);
-			snapshotUndoList.Add(SnapshotCount()-1);
 
 			Modified = true;
 		}
@@ -458,9 +466,13 @@ namespace VMS
 					string pf = p.C36();
 					index = pf.LastIndexOf(Path.DirectorySeparatorChar);
 					string pn = pf.Substring(index+1, pf.Length-index-1);
-					string newFileName = folder + "\\" + n + "\\" + pn;
+					string newFileName = Path.Combine(folder, n, pn);
+					// the same name again keeps the files; page files already in the folder are replaced
+					if (Path.GetFullPath(pf) != newFileName)
+					{
+						File.Copy(pf, newFileName, true);
+					}
 					p.D36(newFileName);
-					File.Copy(pf, newFileName);
 				}
 
 				rootFolder = folder;
@@ -564,9 +576,13 @@ namespace VMS
 			{
 				LoadTextFile(file);
 			}
-			catch
+			catch (InvalidDataException)
 			{
 				LoadBinaryFile(file);
+			}
+			catch (Exception e)
+			{
+				MessageBox.Show("The score could not be read in full: " + e.Message);
 			}
 		}
 
@@ -588,6 +604,7 @@ namespace VMS
 
 					// fill
 					scoreData.O16.B4(currentPage).B5(pageG);
+					pageG.Dispose();
 					// show it!
 					scoreView.Refresh();
 				}
@@ -618,6 +635,7 @@ namespace VMS
 
 					// fill
 					scoreData.O16.B4(currentPage).B5(pageG);
+					pageG.Dispose();
 					// show it!
 					scoreView.Refresh();
 				}
@@ -635,6 +653,7 @@ namespace VMS
 			FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read);
 			
 			System.Runtime.Serialization.Formatters.Binary.BinaryFormatter b = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+			b.Binder = new ScoreData.Binder();
 
 			try
 			{
@@ -715,9 +734,12 @@ namespace VMS
 		{
 			sr.Close();
 			fs.Close();
+			throw new InvalidDataException("Not a text score");
 		}
 		
 		M6 loadP = new M6();
+		try
+		{
 		loadP.C13(count);
 		loadP.B13("Loading score ...");
 		loadP.Show();
@@ -839,8 +861,12 @@ namespace VMS
         ScoreScale = 1;
       }
     }
-
-		fs.Close();
+		}
+		finally
+		{
+			loadP.Dispose();
+			fs.Close();
+		}
 
 		if (scoreData.B16.Count > 0)
 		{
@@ -990,6 +1016,7 @@ namespace VMS
 		public void ClearSnapshots()
 		{
 			scoreData.B16.Clear();
+			snapshotUndoList.Clear();
       A0.A0.h.n24(false);
 			if (snapshotsShown)
 			{
@@ -1006,7 +1033,16 @@ namespace VMS
 		{
 			if (snapshotUndoList.Count > 0)
 			{
-				scoreData.B16.RemoveAt((int)snapshotUndoList[snapshotUndoList.Count-1]);
+				object last = snapshotUndoList[snapshotUndoList.Count-1];
+				if (last is int)
+				{
+					scoreData.B16.RemoveAt((int)last);
+				}
+				else
+				{
+					ScrollData[] replacement = (ScrollData[])last;
+					scoreData.B16[scoreData.B16.IndexOf(replacement[1])] = replacement[0];
+				}
 				snapshotUndoList.RemoveAt(snapshotUndoList.Count-1);
 
 				if (scoreData.B16.Count == 0)
@@ -1037,7 +1073,7 @@ namespace VMS
           A0.A0.h.l24(true);
 				}
 
-				MessageBox.Show("Last snapshot deleted", "VMS");
+				MessageBox.Show(last is int ? "Last snapshot deleted" : "Last snapshot restored", "VMS");
 			}
 		}
 
@@ -1052,6 +1088,7 @@ namespace VMS
 			if (pageToMove != afterPage+1)
 			{
 				int lastPageIndex = pages.Count-1;
+				ArrayList before = new ArrayList(pages);
 				h6 temp = (h6)pages[pageToMove-1];
 				pages.RemoveAt(pageToMove-1);
 				if (afterPage>lastPageIndex)
@@ -1068,6 +1105,15 @@ namespace VMS
 					{
 						pages.Insert(afterPage-1, temp);
 					}
+				}
+
+				// the page's annotations and the snapshots follow the pages
+				Annotation.PageAnnotation moved = scoreData.O16.B4(pageToMove-1);
+				scoreData.O16.D4(pageToMove-1);
+				scoreData.O16.Insert(pages.IndexOf(temp), moved);
+				foreach (ScrollData sd in scoreData.B16)
+				{
+					sd.A15 = pages.IndexOf(before[sd.A15]);
 				}
 
 				success = true;
@@ -1109,6 +1155,7 @@ namespace VMS
 			pageG.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 			// fill
 			scoreData.O16.B4(currentPage).B5(pageG);
+			pageG.Dispose();
 
       scoreView.BlockPaint = false;
 			scoreView.Invalidate();
@@ -1162,6 +1209,7 @@ namespace VMS
 					{
             A0.A0.h.PreviewWindow.S11(false);
             A0.A0.h.a125b24(false);
+            snapshotsShown = false;
 					}
 
 					A0.A0.h.j24();
@@ -1501,9 +1549,16 @@ namespace VMS
 
         for (int i=0; i<snapshotUndoList.Count; i++)
         {
-          if (index==(int)snapshotUndoList[i])
+          if (!(snapshotUndoList[i] is int))
+          {// a replacement that was deleted can't be undone any more
+            if (!scoreData.B16.Contains(((ScrollData[])snapshotUndoList[i])[1]))
+            {
+              snapshotUndoList.RemoveAt(i--);
+            }
+          }
+          else if (index==(int)snapshotUndoList[i])
           {
-            snapshotUndoList[i] = SnapshotCount()-1;
+            snapshotUndoList.RemoveAt(i--);
           }
           else if(index<(int)snapshotUndoList[i])
           {

@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Drawing;
+using System.Runtime.Serialization;
 
 namespace VMS
 {
@@ -43,6 +45,22 @@ namespace VMS
 			B16.Clear();
 			C16.Clear();
 			M16.Clear();
+		}
+
+		// Lets BinaryFormatter make only the types a score holds, so a score file can't make any other object.
+		public class Binder : SerializationBinder
+		{
+			static readonly Type[] types = { typeof(ScoreData), typeof(ScrollData), typeof(Section), typeof(ArrayList),
+				typeof(Annotation.PageAnnotationList), typeof(Annotation.PageAnnotation), typeof(Annotation.Shape),
+				typeof(Point), typeof(FontStyle), typeof(GraphicsUnit), typeof(object), typeof(string), typeof(UInt32) };
+
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				Type t = Array.Find(types, x => x.FullName == typeName.Replace("[]", ""));
+				if(t == null)
+					throw new SerializationException("A score file holds no " + typeName);
+				return typeName.EndsWith("[]") ? t.MakeArrayType() : t;
+			}
 		}
 	}
 }

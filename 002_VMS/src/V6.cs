@@ -305,7 +305,7 @@ namespace VMS
 			if(A0.A0.E0 != null && A0.A0.E0.Count ==2 && ((string)A0.A0.E0[0]) == "-suite"){
 				startupSuiteFile = (string)VMS.A0.A0.E0[1];
 			}
-			else if(A0.A0.E0 != null && A0.A0.E0.Count > 0){
+			else if(A0.A0.E0 != null && A0.A0.E0.Count > 0 && (string)A0.A0.E0[0] != "-d"){
 				startupScoreFile = A0.A0.E0[0] as string;
 			}
                         String debugfile = System.Environment.GetFolderPath (Environment.SpecialFolder.Personal);
@@ -331,10 +331,12 @@ namespace VMS
 						(System.Net.HttpWebRequest)System.Net.WebRequest.Create("http://www.scoreviewer.example");
 				// Two-second timeout. Any exception or non-OK status counts as unreachable.
 				request.Timeout = 2000;
-				System.Net.HttpWebResponse webresponse = (System.Net.HttpWebResponse)request.GetResponse();
+				using(System.Net.HttpWebResponse webresponse = (System.Net.HttpWebResponse)request.GetResponse())
+				{
 				// no exception stands for OK status 
 				if(webresponse.StatusCode.ToString().Equals("OK"))
 					return true;
+				}
 				return false;
 			}
 			catch(Exception)
@@ -399,7 +401,9 @@ namespace VMS
                      double shownVersion = 1f;
                      try
                      {
-                        shownVersion = double.Parse(s2);
+                        // with no value stored the dialog has never been shown
+                        if(s2 != null)
+                           shownVersion = double.Parse(s2);
 						//if last installed version is below the newer version show dialog.
                         if(v2 > shownVersion)
                         {
@@ -1826,6 +1830,7 @@ namespace VMS
 				this.menuNewSuite.Enabled = true;
 				this.menuOpenSuite.Enabled = true;
 			}
+			RegKey1.Close();
 			menuPreferences.Enabled = true;
 		}
 
@@ -2223,9 +2228,11 @@ namespace VMS
 			else if(e.Button == toolBarEraser)
 			{
 				//Annotation Eraser
-				int previousWidth = C24.PenWidth;
-				// The current colour is kept in penColour before the eraser switches to white.
-				penColour = C24.PenColor;
+				int previousWidth = lineWidth;
+				// The current colour is kept in penColour before the eraser switches to white,
+				// but not the eraser's own white when the eraser is chosen again.
+				if(C24.PenColor != Color.White)
+					penColour = C24.PenColor;
 				toolBarPen.Pushed = false;
 				toolBarText.Pushed = false;
 				toolBarEraser.Pushed = true;
@@ -2252,7 +2259,7 @@ namespace VMS
 				toolBarEraser.Pushed = false;
 				toolBarDropper.Pushed = true;
 				toolBarTextBorder.Pushed = false;
-				int previousWidth = C24.PenWidth;
+				int previousWidth = lineWidth;
 				this.Cursor = dropperCursor;
 				savedCursor = this.Cursor;
 				C24.PenWidth = 1;
@@ -2480,6 +2487,7 @@ namespace VMS
 				graphics1.DrawImage(img, Convert.ToInt32((double)SystemInformation.WorkingArea.Width/2d) - Convert.ToInt32(img.Width*scale1/2d), 0, size1.Width, size1.Height);
 				graphics1.Dispose();
 			}
+			brush.Dispose();
 			return bitmap;
 		}
 		

@@ -555,8 +555,8 @@ namespace VMS
 
 				// Enable pausing and clear the section selection.
 				this.btnPause.Enabled=true;
-				// Clearing the selection raises SelectedIndexChanged, which enables the section
-				// buttons. The disables below must come after this line.
+				// Clearing the selection raises SelectedIndexChanged, which may enable Prev and
+				// Next. The disables below must come after this line.
 				this.lbSections.SelectedIndex=-1;
 
 				// Disable the section track controls.
@@ -629,6 +629,7 @@ namespace VMS
 				// A section is not being recorded. Start a new 
 				// section using the current playback position 
 				// as the start point.
+				((PictureBox)sender).Image.Dispose();
 				((PictureBox)sender).Image=Image.FromFile(onImgName);
 				this.lblRec.Visible=true;
 				this.recording=true;
@@ -652,9 +653,10 @@ namespace VMS
 			// selection.
 			int num=this.lbSections.Items.Count;
 			
-			this.btnSecPlay.Enabled=true;
-			this.btnSecStop.Enabled=true;
-			this.btnSecPause.Enabled=true;
+			// With no section selected (-1) there is nothing to play, stop or pause.
+			this.btnSecPlay.Enabled=this.lbSections.SelectedIndex>=0;
+			this.btnSecStop.Enabled=this.lbSections.SelectedIndex>=0;
+			this.btnSecPause.Enabled=this.lbSections.SelectedIndex>=0;
 
 			// If not on the first list item, activate prev control.
 			if(this.lbSections.SelectedIndex != 0)
@@ -959,7 +961,7 @@ namespace VMS
 			} 
 			set {
 				string s=value;
-				s=s.Trim();
+				if(s!=null) s=s.Trim();
 				// The file is loaded only when the trimmed path names an existing file. Otherwise
 				// the player and the controls are left unchanged.
 				if(s!="" && s!=null){
@@ -989,9 +991,13 @@ namespace VMS
 		{
 			// A pause or a recording left from the previous score ends here, not in the next one.
 			this.btnPause.Checked=false;
+			this.btnSecPause.Checked=false;
 			this.mediaPlayer.Ctlcontrols.stop();
+			this.sectionTimer.Stop();
+			this.positionTimer.Stop();
 			this.recording=false;
 			this.lblRec.Visible=false;
+			this.imgLED.Image.Dispose();
 			this.imgLED.Image=Image.FromFile(Path.Combine(A0.A0.C0,"bin","redled_off2.png"));
 			this.txtFile.Clear();
 			this.lbSections.Items.Clear();
@@ -1061,6 +1067,7 @@ namespace VMS
 		// Called when the recording of a section ends.
 		private void EndSection(bool endAtDuration){	
 			string offImgName=Path.Combine(A0.A0.C0,"bin","redled_off2.png");
+			this.imgLED.Image.Dispose();
 			this.imgLED.Image=Image.FromFile(offImgName);
 			this.lblRec.Visible=false;
 			this.recording=false;
