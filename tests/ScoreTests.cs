@@ -154,6 +154,8 @@ namespace VMS.Tests
 			O6 s = Score;
 			Assert.Equal("Full", Title);
 			Assert.Equal(2, Ui.Run(() => s.NumberOfPages));
+			// pages are kept by their full path, not by one the working folder of the next score opened changes
+			Assert.Equal(Path.Combine(folder, "Full", "p1.png"), Ui.Run(() => ((h6)s.GetFilesList()[0]).C36()));
 			Assert.Equal(1, Ui.Run(() => s.SnapshotCount()));
 			Assert.Equal(1, Ui.Run(() => s.GetScrollData(0).A15));
 			Assert.Equal(225, Ui.Run(() => s.GetScrollData(0).B15));

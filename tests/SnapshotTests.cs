@@ -237,11 +237,14 @@ namespace VMS.Tests
 		{
 			Ui.Reset();
 			Open("clear", 1, new int[] { 0, 0, 0, -100 });
+			Key(Keys.Space);
 			Key(Keys.F2);
 			Task t = Ui.Start(() => Ui.FindMenu("Edit", "Clear All").PerformClick());
 			Assert.Equal("Are you sure?", Ui.Answer("Yes"));
 			Ui.Wait(t);
 			Assert.Equal(0, Count);
+			// nothing is left to undo
+			Key(Keys.Z | Keys.Control);
 			Assert.False(Ui.Run(() => P.T11() || Ui.FindMenu("Edit", "Edit Snapshots").Checked));
 			Assert.Equal("Page 1", Ui.Run(() => List.Items[0].Text));
 		}

@@ -749,7 +749,7 @@ namespace VMS
       if(A0.A0.h.Usage != "Eval" || A0.A0.h.Usage == "Eval" && i<2)
       {
         if (A0.A0.h.Usage != "Eval" || A0.A0.h.Usage == "Eval" && A0.A0.h.A24<2)
-			    InsertPage(sr.ReadLine());
+			    InsertPage(Path.Combine(rootFolder, sr.ReadLine()));
         else
           sr.ReadLine();
       }
