@@ -16,7 +16,7 @@ namespace VMS.Tests
 		void Open()
 		{
 			Ui.Reset();
-			Ui.Run(delegate { Ui.Main.D24 = Color.Black; });
+			Ui.Run(delegate { Ui.Main.PenColour = Color.Black; });
 			string page = Path.Combine(Ui.NewScore("notes"), "p.png");
 			using(Bitmap b = new Bitmap(400, 600))
 			using(Graphics g = Graphics.FromImage(b))
@@ -25,7 +25,7 @@ namespace VMS.Tests
 				g.FillRectangle(Brushes.Red, 300, 500, 80, 80);
 				b.Save(page, ImageFormat.Png);
 			}
-			score = Ui.Run(() => { O6 s = Ui.Main.C24; s.InsertPage(page); s.DisplayThisPage(0); Ui.Main.R24(); return s; });
+			score = Ui.Run(() => { O6 s = Ui.Main.SelectedScore; s.InsertPage(page); s.DisplayThisPage(0); Ui.Main.UpdateMenus(); return s; });
 			Tool("toolBarAnnotate");
 			Assert.True(Ui.Run(() => score.EditingEnabled));
 		}
@@ -70,7 +70,7 @@ namespace VMS.Tests
 
 		int Shapes()
 		{
-			return Ui.Run(() => Ui.Field<ArrayList>(Ui.Field<ScoreData>(score, "scoreData").O16.B4(0), "shapes").Count);
+			return Ui.Run(() => Ui.Field<ArrayList>(Ui.Field<ScoreData>(score, "scoreData").O16.Get(0), "shapes").Count);
 		}
 
 		Color Pixel(int x, int y)
@@ -84,7 +84,7 @@ namespace VMS.Tests
 		void Pen(int width)
 		{
 			Tool("toolBarPen");
-			Ui.Run(delegate { Ui.Main.a240b24.Value = width; });
+			Ui.Run(delegate { Ui.Main.ctrlLineSize.Value = width; });
 		}
 
 		[Fact]
@@ -104,9 +104,9 @@ namespace VMS.Tests
 		{
 			Open();
 			Pen(5);
-			Ui.Run(delegate { Ui.Main.D24 = Color.Blue; });
+			Ui.Run(delegate { Ui.Main.PenColour = Color.Blue; });
 			Ui.NewScore("next");
-			Assert.True(Ui.Run(() => Ui.Main.C24.PenColor == Color.Blue && Ui.Main.C24.PenWidth == 5));
+			Assert.True(Ui.Run(() => Ui.Main.SelectedScore.PenColor == Color.Blue && Ui.Main.SelectedScore.PenWidth == 5));
 		}
 
 		[Fact]
@@ -147,7 +147,7 @@ namespace VMS.Tests
 			Open();
 			Tool("toolBarDropper");
 			Mouse("OnPictureMouseUp", 340, 540);
-			Assert.Equal(Color.Red.ToArgb(), Ui.Run(() => Ui.Main.D24.ToArgb()));
+			Assert.Equal(Color.Red.ToArgb(), Ui.Run(() => Ui.Main.PenColour.ToArgb()));
 			Assert.Equal(Color.Red.ToArgb(), Ui.Run(() => Ui.Field<Panel>(Ui.Main, "panelColour").BackColor.ToArgb()));
 			Pen(5);
 			Drag(50, 90, 250, 90);
@@ -224,7 +224,7 @@ namespace VMS.Tests
 			Pen(5);
 			Drag(50, 90, 250, 90);
 			Ui.Menu("Edit", "Annotate Score");
-			Assert.False(Ui.Run(() => score.EditingEnabled || Ui.Main.L24));
+			Assert.False(Ui.Run(() => score.EditingEnabled || Ui.Main.Annotating));
 			Drag(50, 200, 250, 200);
 			Assert.Equal(1, Shapes());
 			Assert.True(White(Pixel(150, 200)));

@@ -64,7 +64,7 @@ namespace VMS.Tests
 
 		static int Pages()
 		{
-			return Ui.Run(() => Ui.Main.C24.NumberOfPages);
+			return Ui.Run(() => Ui.Main.SelectedScore.NumberOfPages);
 		}
 
 		[Fact]
@@ -84,7 +84,7 @@ namespace VMS.Tests
 			Assert.True(File.Exists(Path.Combine(folder, "images", "p1.png")));
 			Assert.True(File.Exists(Path.Combine(folder, "images", "p2.png")));
 			Assert.False(File.Exists(Path.Combine(folder, "images", "p3.png")));
-			Assert.NotNull(Ui.Run(() => Ui.Main.C24.CurrentImage));
+			Assert.NotNull(Ui.Run(() => Ui.Main.SelectedScore.CurrentImage));
 
 			t = Ui.Start(() => Ui.Menu("File", "Import", "Images"));
 			Pick("Import Images", "\"" + Path.Combine(source, "p3.png") + "\"");
@@ -106,7 +106,7 @@ namespace VMS.Tests
 			Ui.Wait(t);
 			Assert.Equal(2, Pages());
 			string first = Path.Combine(folder, "pdf", "pdf_001.png");
-			Assert.Equal(first, Ui.Run(() => Ui.Main.C24.FileName(0).C36()));
+			Assert.Equal(first, Ui.Run(() => Ui.Main.SelectedScore.GetPage(0).GetPath()));
 			using(Bitmap b = new Bitmap(first))
 				Assert.Equal(827, b.Width);
 			Assert.True(File.Exists(Path.Combine(folder, "pdf", "pdf_002.png")));
@@ -145,8 +145,8 @@ namespace VMS.Tests
 			Assert.Equal(2, Pages());
 			Assert.Equal("Greensleeves*", Ui.Run(() => Ui.Main.GetScoreTitle()));
 			string page = Path.Combine(folder, "tab", "tablature_001.png");
-			Assert.Equal(page, Ui.Run(() => Ui.Main.C24.FileName(0).C36()));
-			Assert.NotNull(Ui.Run(() => Ui.Main.C24.CurrentImage));
+			Assert.Equal(page, Ui.Run(() => Ui.Main.SelectedScore.GetPage(0).GetPath()));
+			Assert.NotNull(Ui.Run(() => Ui.Main.SelectedScore.CurrentImage));
 			using(Bitmap b = new Bitmap(page))
 			{
 				int dark = 0;

@@ -52,7 +52,7 @@ namespace VMS.Tests
 			string file = Path.Combine(folder, "Three.vms");
 			File.WriteAllText(file, vms.ToString());
 			Ui.Call(Ui.Main, "LoadScore", file);
-			Assert.Equal(2, Ui.Run(() => Ui.Main.C24.NumberOfPages));
+			Assert.Equal(2, Ui.Run(() => Ui.Main.SelectedScore.NumberOfPages));
 			Assert.Equal(2, Ui.Run(() => Ui.Main.A24));
 		}
 

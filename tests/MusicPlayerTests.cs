@@ -34,10 +34,10 @@ namespace VMS.Tests
 			string folder = Ui.NewScore("Song");
 			Ui.Run(delegate
 			{
-				Ui.Main.C24.AudioFile = wav;
+				Ui.Main.SelectedScore.AudioFile = wav;
 				for(int i = 0; i + 1 < sections.Length; i += 2)
-					Ui.Main.C24.SectionAdd(new Section { A37 = sections[i], B37 = sections[i + 1] });
-				Ui.Main.a137b24();
+					Ui.Main.SelectedScore.SectionAdd(new Section { A37 = sections[i], B37 = sections[i + 1] });
+				Ui.Main.LoadMusicSections();
 			});
 			Show();
 			return folder;
@@ -63,7 +63,7 @@ namespace VMS.Tests
 		void Click(string name) { Ui.Run(() => F<Button>(name).PerformClick()); }
 		void Toggle(string name) { Ui.Run(() => { CheckBox c = F<CheckBox>(name); c.Checked = !c.Checked; }); }
 		void Led() { Assert.True(On("imgLED")); Ui.Call(p, "imgLED_Click", F<PictureBox>("imgLED"), EventArgs.Empty); }
-		ArrayList ScoreSections { get { return Ui.Run(() => Ui.Field<ArrayList>(Ui.Main.C24, "sections")); } }
+		ArrayList ScoreSections { get { return Ui.Run(() => Ui.Field<ArrayList>(Ui.Main.SelectedScore, "sections")); } }
 		string[] Items { get { return Ui.Run(() => { ListBox l = F<ListBox>("lbSections"); string[] s = new string[l.Items.Count]; l.Items.CopyTo(s, 0); return s; }); } }
 
 		static void Until(Func<bool> done, int ms = 5000)
@@ -97,7 +97,7 @@ namespace VMS.Tests
 					Assert.Contains("copy this file", Ui.Answer("Yes"));
 				Ui.Wait(b);
 				Assert.True(File.Exists(copy));
-				Assert.Equal(copy, Ui.Run(() => Ui.Main.C24.AudioFile));
+				Assert.Equal(copy, Ui.Run(() => Ui.Main.SelectedScore.AudioFile));
 				Assert.Equal(copy, Ui.Run(() => M.URL));
 				Assert.True(On("btnPlay"));
 			}
@@ -226,7 +226,7 @@ namespace VMS.Tests
 			Ui.Wait(t);
 			Assert.Equal(new[] { "Intro", "1 : 1.5" }, Items);
 			Assert.Equal("Intro", ((Section)ScoreSections[0]).C37);
-			Assert.True(Ui.Run(() => Ui.Main.C24.Modified));
+			Assert.True(Ui.Run(() => Ui.Main.SelectedScore.Modified));
 			Ui.Run(() => F<MenuItem>("menuDelete").PerformClick());
 			Assert.Equal(new[] { "1 : 1.5" }, Items);
 			Assert.Equal(1.0, ((Section)ScoreSections[0]).A37);
@@ -241,7 +241,7 @@ namespace VMS.Tests
 			string wav = Wav("saved.wav", 2);
 			string a = Path.Combine(Open(wav, 0.5, 1.25), "Song.vms");
 			Close();
-			Ui.Run(() => Ui.Main.C24.SectionNameChanged(0, "Intro"));
+			Ui.Run(() => Ui.Main.SelectedScore.SectionNameChanged(0, "Intro"));
 			Ui.Menu("File", "Save Score");
 			Ui.Reset();
 			string b = Path.Combine(Open(Wav("other.wav", 2)), "Song.vms");

@@ -12,7 +12,7 @@ namespace VMS.Tests
 	public class PlayTests
 	{
 		static V6 M { get { return Ui.Main; } }
-		static O6 S { get { return Ui.Run(() => M.C24); } }
+		static O6 S { get { return Ui.Run(() => M.SelectedScore); } }
 
 		// Writes a version 1.3 score of one page with three snapshots (0, -300, -600), these timings
 		// and metronome options (beats per bar 4, tempo 120, seen, heard, no count-in).
@@ -33,7 +33,7 @@ namespace VMS.Tests
 		static void Open(string name, params uint[] timings)
 		{
 			Ui.Reset();
-			Ui.Run(() => M.F24 = false);
+			Ui.Run(() => M.RecordTiming = false);
 			Ui.Call(M, "LoadScore", Write(name, timings));
 		}
 
@@ -104,11 +104,11 @@ namespace VMS.Tests
 		public void RecordTimingThenAutoScrollReplaysIt()
 		{
 			Open("record");
-			Ui.Run(() => M.E24 = false);
+			Ui.Run(() => M.MetronomeEnabled = false);
 			Task t = Ui.Start(() => Ui.FindMenu("Recording", "Record Timing").PerformClick());
 			Ui.Click(Ui.Dialog("F6"), "OK");
 			Ui.Wait(t);
-			Assert.True(Ui.Run(() => M.F24 && M.E24));
+			Assert.True(Ui.Run(() => M.RecordTiming && M.MetronomeEnabled));
 			C6 f = Play("Manual Scroll");
 			Click(f, MouseButtons.Left);
 			Tick(f, 40);
@@ -117,7 +117,7 @@ namespace VMS.Tests
 			Assert.True(Ui.Run(() => Ui.FindMenu("Play", "Auto Scroll").Enabled && S.Modified));
 			Key(f, Keys.Escape);
 			f = Play("Auto Scroll");
-			Assert.False(Ui.Run(() => M.F24));
+			Assert.False(Ui.Run(() => M.RecordTiming));
 			Click(f, MouseButtons.Left);
 			Assert.Equal(0, At(f));
 			// A press before the first count (as in a count-in) is replayed at the first count.
@@ -147,10 +147,10 @@ namespace VMS.Tests
 		public void MetronomeSetupCountInBeatsAndEnable()
 		{
 			Open("metronome");
-			Ui.Run(() => M.E24 = false);
+			Ui.Run(() => M.MetronomeEnabled = false);
 			Task t = Ui.Start(() => Ui.FindMenu("Play", "Metronome", "Setup").PerformClick());
 			Form d = Ui.Dialog("F6");
-			Assert.Equal(120, Ui.Run(() => ((F6)d).A6));
+			Assert.Equal(120, Ui.Run(() => ((F6)d).Tempo));
 			Ui.Run(() =>
 			{
 				Ui.Field<NumericUpDown>(d, "tempo").Value = 100;
@@ -161,8 +161,8 @@ namespace VMS.Tests
 			});
 			Ui.Click(d, "OK");
 			Ui.Wait(t);
-			Assert.True(Ui.Run(() => S.IntOption2 == 100 && S.IntOption1 == 3 && S.IntOption3 == 1 && S.BoolOption1 && !S.BoolOption2 && S.Modified));
-			Assert.True(Ui.Run(() => M.E24 && Ui.FindMenu("Play", "Metronome", "Enable").Checked));
+			Assert.True(Ui.Run(() => S.MetronomeTempo == 100 && S.MetronomeBeats == 3 && S.MetronomeCountIn == 1 && S.MetronomeSeen && !S.MetronomeHeard && S.Modified));
+			Assert.True(Ui.Run(() => M.MetronomeEnabled && Ui.FindMenu("Play", "Metronome", "Enable").Checked));
 			C6 f = Play("Manual Scroll");
 			Tick(f, 1);
 			Assert.Equal(System.Drawing.Color.Red, Ui.Run(() => Ui.Field<System.Drawing.Color>(f, "flashColor")));
@@ -174,7 +174,7 @@ namespace VMS.Tests
 			Tick(f, 1);
 			Assert.Equal(1u, Ui.Run(() => Ui.Field<uint>(f, "count")));
 			Ui.Menu("Play", "Metronome", "Enable");
-			Assert.False(Ui.Run(() => M.E24));
+			Assert.False(Ui.Run(() => M.MetronomeEnabled));
 			Tick(f, 45);
 			Assert.Equal(0, Ui.Run(() => Ui.Field<int>(f, "flash")));
 			Key(f, Keys.Escape);
@@ -205,7 +205,7 @@ namespace VMS.Tests
 		{
 			Task t = Ui.Start(() => Ui.FindMenu("File", "Preferences").PerformClick());
 			Form d = Ui.Dialog("J6");
-			Ui.Run(() => { J6 p = (J6)d; p.H10.Text = forward; p.I10.Text = back; p.G10.Text = timeout; });
+			Ui.Run(() => { J6 p = (J6)d; p.ForwardControlBox.Text = forward; p.BackControlBox.Text = back; p.TimeoutBox.Text = timeout; });
 			Ui.Click(d, "OK");
 			string message = answer == null ? null : Ui.Answer(answer);
 			Ui.Wait(t);
@@ -220,9 +220,9 @@ namespace VMS.Tests
 			{
 				Assert.Equal("Forwards and Backwards controls cannot be the same", Preferences("Page Up", "Page Up", "100", "OK"));
 				Assert.Equal("Invalid timeout value", Preferences("Page Down", "Page Up", "abc", "OK"));
-				Assert.Equal("Left Mouse Button", Ui.Run(() => M.I24));
+				Assert.Equal("Left Mouse Button", Ui.Run(() => M.ForwardControl));
 				Assert.Null(Preferences("Page Down", "Page Up", "100", null));
-				Assert.True(Ui.Run(() => M.I24 == "Page Down" && M.J24 == "Page Up" && M.H24 == 100));
+				Assert.True(Ui.Run(() => M.ForwardControl == "Page Down" && M.BackControl == "Page Up" && M.AntiBounceTimeout == 100));
 				Assert.Equal("Page Down", Registry.CurrentUser.OpenSubKey(Ui.Key).GetValue("ForwardControl"));
 				C6 f = Play("Manual Scroll");
 				Key(f, Keys.PageDown);
@@ -237,7 +237,7 @@ namespace VMS.Tests
 			}
 			finally
 			{
-				Ui.Run(() => { M.I24 = "Left Mouse Button"; M.J24 = "Right Mouse Button"; M.H24 = 500; });
+				Ui.Run(() => { M.ForwardControl = "Left Mouse Button"; M.BackControl = "Right Mouse Button"; M.AntiBounceTimeout = 500; });
 			}
 		}
 
@@ -286,7 +286,7 @@ namespace VMS.Tests
 			Pick(Ui.Field<OpenFileDialog>(M, "openSuiteDialog"), "Open Suite", suite);
 			Ui.Wait(t);
 			Assert.Equal("sa", Ui.Run(() => S.ScoreName));
-			Assert.Equal(2, Ui.Run(() => S.GetAnnotationDisplay().A39()));
+			Assert.Equal(2, Ui.Run(() => S.GetSuite().A39()));
 			for(int round = 0; round < 2; round++)
 			{
 				C6 f = Play("Manual Scroll");
@@ -295,7 +295,7 @@ namespace VMS.Tests
 					Click(f, MouseButtons.Left);
 					Tick(f, 25);
 				}
-				Assert.True(Ui.Run(() => Ui.Field<O6>(f, "score") == M.C24 && M.C24.ScoreName == "sb"));
+				Assert.True(Ui.Run(() => Ui.Field<O6>(f, "score") == M.SelectedScore && M.SelectedScore.ScoreName == "sb"));
 				Assert.Equal(1, At(f));
 				Click(f, MouseButtons.Left);
 				Assert.Equal(2, At(f));
@@ -308,7 +308,7 @@ namespace VMS.Tests
 			t = Ui.Start(() => Ui.FindMenu("File", "Close Score").PerformClick());
 			Assert.Equal("This score is part of a suite. Close suite?", Ui.Answer("Yes"));
 			Ui.Wait(t);
-			Assert.Null(Ui.Run(() => M.C24));
+			Assert.Null(Ui.Run(() => M.SelectedScore));
 		}
 	}
 }

@@ -22,9 +22,9 @@ namespace VMS.Tests
 			Assert.True(Ui.Run(() => Ui.FindMenu("File", "Scan", "Scan Music").Enabled));
 			Ui.Menu("File", "Scan", "Scan Music");
 			DateTime end = DateTime.Now.AddSeconds(20);
-			while(Ui.Run(() => Ui.Main.C24.NumberOfPages) < pages && DateTime.Now < end)
+			while(Ui.Run(() => Ui.Main.SelectedScore.NumberOfPages) < pages && DateTime.Now < end)
 				Thread.Sleep(100);
-			Assert.Equal(pages, Ui.Run(() => Ui.Main.C24.NumberOfPages));
+			Assert.Equal(pages, Ui.Run(() => Ui.Main.SelectedScore.NumberOfPages));
 		}
 
 		[Fact]
@@ -57,8 +57,8 @@ namespace VMS.Tests
 			SelectDevice();
 			Scan(1);
 			string file = Path.Combine(folder, "scanned", "scanned_scan1.png");
-			Assert.Equal(file, Ui.Run(() => ((h6)Ui.Main.C24.GetFilesList()[0]).C36()));
-			Assert.Equal(0, Ui.Field<int>(Ui.Main.C24, "displayedPage"));
+			Assert.Equal(file, Ui.Run(() => ((h6)Ui.Main.SelectedScore.GetFilesList()[0]).GetPath()));
+			Assert.Equal(0, Ui.Field<int>(Ui.Main.SelectedScore, "displayedPage"));
 			using(Bitmap page = new Bitmap(file))
 			{
 				Assert.Equal(Ui.Run(() => SystemInformation.WorkingArea.Width), page.Width);
@@ -85,7 +85,7 @@ namespace VMS.Tests
 			Assert.Contains("evaluation version", Ui.Answer("OK"));
 			Ui.Wait(t);
 			Thread.Sleep(500);
-			Assert.Equal(2, Ui.Run(() => Ui.Main.C24.NumberOfPages));
+			Assert.Equal(2, Ui.Run(() => Ui.Main.SelectedScore.NumberOfPages));
 			Assert.Equal(2, Directory.GetFiles(Path.Combine(folder, "eval")).Length);
 		}
 	}

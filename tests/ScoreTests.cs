@@ -11,7 +11,7 @@ namespace VMS.Tests
 	public class ScoreTests
 	{
 		static V6 Main { get { return Ui.Main; } }
-		static O6 Score { get { return Ui.Run(() => Main.C24); } }
+		static O6 Score { get { return Ui.Run(() => Main.SelectedScore); } }
 		static string Title { get { return Ui.Run(() => Main.GetScoreTitle()); } }
 		static char S = Path.DirectorySeparatorChar;
 
@@ -30,10 +30,10 @@ namespace VMS.Tests
 		{
 			Ui.Run(delegate
 			{
-				Main.C24.InsertPage(file);
-				Main.C24.DisplayThisPage(0);
-				Main.PreviewWindow.C11(Main.C24.GetFilesList());
-				Main.R24();
+				Main.SelectedScore.InsertPage(file);
+				Main.SelectedScore.DisplayThisPage(0);
+				Main.PreviewWindow.SetPages(Main.SelectedScore.GetFilesList());
+				Main.UpdateMenus();
 			});
 		}
 
@@ -50,7 +50,7 @@ namespace VMS.Tests
 
 		static string NewScoreRefused(string folder, string name)
 		{
-			int open = Ui.Run(() => Main.B24);
+			int open = Ui.Run(() => Main.ScoreCount);
 			Task t = Ui.Start(() => Ui.Menu("File", "New Score"));
 			Form dialog = Ui.Dialog("H6");
 			Ui.Run(delegate
@@ -61,7 +61,7 @@ namespace VMS.Tests
 			Ui.Click(dialog, "OK");
 			string message = Ui.Answer("OK");
 			Ui.Wait(t);
-			Assert.Equal(open, Ui.Run(() => Main.B24));
+			Assert.Equal(open, Ui.Run(() => Main.ScoreCount));
 			return message;
 		}
 
@@ -72,10 +72,10 @@ namespace VMS.Tests
 			File.WriteAllText(Path.Combine(folder, "song.wav"), "x");
 			Ui.Run(delegate
 			{
-				O6 s = Main.C24;
+				O6 s = Main.SelectedScore;
 				s.AddSnapshot(1, 250);
 				s.AddAutoScrollPoint(1500);
-				s.IntOption1 = 3; s.IntOption2 = 90; s.BoolOption1 = true; s.BoolOption2 = false; s.IntOption3 = 2;
+				s.MetronomeBeats = 3; s.MetronomeTempo = 90; s.MetronomeSeen = true; s.MetronomeHeard = false; s.MetronomeCountIn = 2;
 				s.AudioFile = Path.Combine(folder, "song.wav");
 				s.SectionAdd(new Section { C37 = "Intro", A37 = 1.5, B37 = 12.25 });
 			});
@@ -87,7 +87,7 @@ namespace VMS.Tests
 		{
 			Ui.Reset();
 			string folder = Ui.NewScore("Song");
-			Assert.Equal(1, Ui.Run(() => Main.B24));
+			Assert.Equal(1, Ui.Run(() => Main.ScoreCount));
 			Assert.Equal("Song", Title);
 			Assert.Equal(folder, Score.RootFolder);
 			Assert.Equal(0, Ui.Run(() => Score.NumberOfPages));
@@ -99,7 +99,7 @@ namespace VMS.Tests
 		{
 			Ui.Reset();
 			string folder = Ui.NewScore("Old");
-			Ui.Run(() => Main.C24.Save());
+			Ui.Run(() => Main.SelectedScore.Save());
 			Assert.Equal("Invalid folder or score name.", NewScoreRefused("", "Song"));
 			Assert.Equal("Invalid folder or score name.", NewScoreRefused(folder, ""));
 			Assert.Equal("Invalid score name", NewScoreRefused(folder, "a/b"));
@@ -125,7 +125,7 @@ namespace VMS.Tests
 			Assert.True(File.Exists(Path.Combine(folder, "Keys.vms")));
 			Assert.False(Ui.Run(() => Score.Modified));
 			Ui.Menu("File", "Close Score");
-			Assert.Equal(0, Ui.Run(() => Main.B24));
+			Assert.Equal(0, Ui.Run(() => Main.ScoreCount));
 		}
 
 		[Fact]
@@ -143,7 +143,7 @@ namespace VMS.Tests
 		public void OpenScoreReadsBackWhatSaveWrote()
 		{
 			string folder = FullScore();
-			Ui.Run(() => Main.PreviewWindow.c11(1));
+			Ui.Run(() => Main.PreviewWindow.SetStartSnapshot(1));
 			Ui.Menu("View", "Zoom Out");
 			Ui.Menu("File", "Save Score");
 			Ui.Reset();
@@ -155,15 +155,15 @@ namespace VMS.Tests
 			Assert.Equal("Full", Title);
 			Assert.Equal(2, Ui.Run(() => s.NumberOfPages));
 			// pages are kept by their full path, not by one the working folder of the next score opened changes
-			Assert.Equal(Path.Combine(folder, "Full", "p1.png"), Ui.Run(() => ((h6)s.GetFilesList()[0]).C36()));
+			Assert.Equal(Path.Combine(folder, "Full", "p1.png"), Ui.Run(() => ((h6)s.GetFilesList()[0]).GetPath()));
 			Assert.Equal(1, Ui.Run(() => s.SnapshotCount()));
 			Assert.Equal(1, Ui.Run(() => s.GetScrollData(0).A15));
 			Assert.Equal(225, Ui.Run(() => s.GetScrollData(0).B15));
-			Assert.Equal(1, Ui.Run(() => Main.PreviewWindow.b11()));
+			Assert.Equal(1, Ui.Run(() => Main.PreviewWindow.GetStartSnapshot()));
 			Assert.Equal(0, Ui.Run(() => s.StartingSnapshot));
 			Assert.Equal(new ArrayList { 1500u }, Ui.Run(() => s.AutoScrollData));
-			Assert.Equal(new object[] { 3, 90, true, false, 2 }, Ui.Run(() => new object[] { s.IntOption1, s.IntOption2, s.BoolOption1, s.BoolOption2, s.IntOption3 }));
-			Assert.Equal(new object[] { 90, 3, false, true, 2 }, Ui.Run(() => new object[] { Main.MetronomeDialog.A6, Main.MetronomeDialog.B6, Main.MetronomeDialog.C6, Main.MetronomeDialog.D6, Main.MetronomeDialog.E6 }));
+			Assert.Equal(new object[] { 3, 90, true, false, 2 }, Ui.Run(() => new object[] { s.MetronomeBeats, s.MetronomeTempo, s.MetronomeSeen, s.MetronomeHeard, s.MetronomeCountIn }));
+			Assert.Equal(new object[] { 90, 3, false, true, 2 }, Ui.Run(() => new object[] { Main.MetronomeDialog.Tempo, Main.MetronomeDialog.Beats, Main.MetronomeDialog.Heard, Main.MetronomeDialog.Seen, Main.MetronomeDialog.CountIn }));
 			Assert.Equal(Path.Combine(folder, "song.wav"), Ui.Run(() => s.AudioFile));
 			Section intro = (Section)Ui.Field<ArrayList>(s, "sections")[0];
 			Assert.Equal(new object[] { "Intro", 1.5, 12.25 }, new object[] { intro.C37, intro.A37, intro.B37 });
@@ -192,7 +192,7 @@ namespace VMS.Tests
 			// an evaluation copy loads two pages
 			Assert.Equal(2, Ui.Run(() => s.NumberOfPages));
 			Assert.Equal(40, Ui.Run(() => s.GetScrollData(0).B15));
-			Assert.Equal(new object[] { 120, 4, true, true, 2 }, Ui.Run(() => new object[] { s.IntOption1, s.IntOption2, s.BoolOption1, s.BoolOption2, s.IntOption3 }));
+			Assert.Equal(new object[] { 120, 4, true, true, 2 }, Ui.Run(() => new object[] { s.MetronomeBeats, s.MetronomeTempo, s.MetronomeSeen, s.MetronomeHeard, s.MetronomeCountIn }));
 			Assert.Equal(0.81, Ui.Run(() => s.ScoreScale));
 			Assert.Equal(new ArrayList { 900u }, Ui.Run(() => s.AutoScrollData));
 			// a binary score holding any other kind of object is refused
@@ -215,7 +215,7 @@ namespace VMS.Tests
 			Directory.CreateDirectory(Path.Combine(target, "Copy"));
 			Ui.Image(Path.Combine(target, "Copy", "p1.png"), 10, 10);
 			Task t = Ui.Start(() => Ui.Menu("File", "Save Score As"));
-			PickFile(() => Ui.Field<SaveFileDialog>(Main.C24, "saveFileDialog"), "Save Score As", Path.Combine(target, "Copy.vms"));
+			PickFile(() => Ui.Field<SaveFileDialog>(Main.SelectedScore, "saveFileDialog"), "Save Score As", Path.Combine(target, "Copy.vms"));
 			Assert.Equal("Score saved as 'Copy'", Ui.Answer("OK"));
 			Ui.Wait(t);
 			Assert.True(File.Exists(Path.Combine(target, "Copy", "p1.png")));
@@ -223,15 +223,15 @@ namespace VMS.Tests
 			Assert.True(File.Exists(Path.Combine(target, "Copy", "p2.png")));
 			Assert.Equal("Copy" + S + "p2.png", File.ReadAllLines(Path.Combine(target, "Copy.vms"))[3]);
 			Assert.Equal("Copy", Title);
-			Assert.Equal(Path.Combine(target, "Copy", "p1.png"), Ui.Run(() => ((h6)Main.C24.GetFilesList()[0]).C36()));
+			Assert.Equal(Path.Combine(target, "Copy", "p1.png"), Ui.Run(() => ((h6)Main.SelectedScore.GetFilesList()[0]).GetPath()));
 			// The main window goes on with the saved file: its folder and name, and opening it reselects the tab.
 			Assert.Equal(target + "|Copy", Ui.Field<string>(Main, "currentFolder") + "|" + Ui.Field<string>(Main, "currentScoreName"));
 			Ui.Call(Main, "LoadScore", Path.Combine(target, "Copy.vms"));
-			Assert.Equal(1, Ui.Run(() => Main.B24));
+			Assert.Equal(1, Ui.Run(() => Main.ScoreCount));
 			// Save As the same name again keeps the pages
 			t = Ui.Start(() => Ui.Menu("File", "Save Score As"));
 			Ui.Dialog("Save Score As");
-			Task click = Ui.Start(() => PickFile(() => Ui.Field<SaveFileDialog>(Main.C24, "saveFileDialog"), "Save Score As", Path.Combine(target, "Copy.vms")));
+			Task click = Ui.Start(() => PickFile(() => Ui.Field<SaveFileDialog>(Main.SelectedScore, "saveFileDialog"), "Save Score As", Path.Combine(target, "Copy.vms")));
 			Assert.Contains("already exists", Ui.Answer("OK"));
 			Ui.Wait(click);
 			Assert.Equal("Score saved as 'Copy'", Ui.Answer("OK"));
@@ -246,12 +246,12 @@ namespace VMS.Tests
 			Task t = Ui.Start(() => Ui.Menu("File", "Close Score"));
 			Assert.Equal("You have unsaved changes. Do you want to save your score?", Ui.Answer("Cancel"));
 			Ui.Wait(t);
-			Assert.Equal(1, Ui.Run(() => Main.B24));
+			Assert.Equal(1, Ui.Run(() => Main.ScoreCount));
 			t = Ui.Start(() => Ui.Menu("File", "Close Score"));
 			Ui.Answer("Yes");
 			Assert.Equal("Score Saved", Ui.Answer("OK"));
 			Ui.Wait(t);
-			Assert.Equal(0, Ui.Run(() => Main.B24));
+			Assert.Equal(0, Ui.Run(() => Main.ScoreCount));
 			Assert.True(File.Exists(Path.Combine(folder, "Closing.vms")));
 		}
 
@@ -283,14 +283,14 @@ namespace VMS.Tests
 			// closed and opened again
 			Ui.Menu("File", "Close Score");
 			Ui.Call(Main, "LoadScore", file);
-			Assert.Equal(1, Ui.Run(() => Main.B24));
+			Assert.Equal(1, Ui.Run(() => Main.ScoreCount));
 		}
 
 		[Fact]
 		public void ZoomInAndOutScaleTheScoreAndItsSnapshots()
 		{
 			NewScore("Zoom", 1);
-			Ui.Run(() => Main.C24.AddSnapshot(0, 900));
+			Ui.Run(() => Main.SelectedScore.AddSnapshot(0, 900));
 			Ui.Menu("File", "Save Score");
 			Ui.Menu("View", "Zoom In");
 			Assert.Equal(1 / 0.9, Ui.Run(() => Score.ScoreScale), 6);

@@ -11,7 +11,7 @@ namespace VMS.Tests
 	public class SnapshotTests
 	{
 		static V6 M { get { return Ui.Main; } }
-		static O6 S { get { return Ui.Run(() => M.C24); } }
+		static O6 S { get { return Ui.Run(() => M.SelectedScore); } }
 		static K6 P { get { return M.PreviewWindow; } }
 		static ListView List { get { return Ui.Field<ListView>(P, "list"); } }
 
@@ -59,7 +59,7 @@ namespace VMS.Tests
 
 		static bool On(params string[] menu) { return Ui.Run(() => Ui.FindMenu(menu).Enabled); }
 		static int Count { get { return Ui.Run(() => S.SnapshotCount()); } }
-		static int Selected { get { return Ui.Run(() => P.a11()); } }
+		static int Selected { get { return Ui.Run(() => P.SelectedSnapshot()); } }
 
 		[Fact]
 		public void TakeSnapshotBySpaceMenuAndToolbar()
@@ -104,14 +104,14 @@ namespace VMS.Tests
 			Ui.Reset();
 			Open("edit", 2, new int[] { 0, 0, 1, -300 });
 			Key(Keys.F2);
-			Assert.True(Ui.Run(() => P.T11() && Ui.FindMenu("Edit", "Edit Snapshots").Checked && List.Items.Count == 2));
+			Assert.True(Ui.Run(() => P.IsSnapshotMode() && Ui.FindMenu("Edit", "Edit Snapshots").Checked && List.Items.Count == 2));
 			Assert.Equal("Snapshot 2 (page 2)", Ui.Run(() => List.Items[1].Text));
 			Assert.True(On("Edit", "Next") && !On("Edit", "Previous"));
 			Ui.Menu("Edit", "Edit Snapshots");
-			Assert.False(Ui.Run(() => P.T11() || S.SnapshotsVisible) || On("Edit", "Next"));
+			Assert.False(Ui.Run(() => P.IsSnapshotMode() || S.SnapshotsVisible) || On("Edit", "Next"));
 			Assert.Equal("Page 2", Ui.Run(() => List.Items[1].Text));
 			Tool("toolBarEditSnapshots", true);
-			Assert.True(Ui.Run(() => P.T11() && S.SnapshotsVisible));
+			Assert.True(Ui.Run(() => P.IsSnapshotMode() && S.SnapshotsVisible));
 		}
 
 		[Fact]
@@ -167,12 +167,12 @@ namespace VMS.Tests
 			Key(Keys.Prior);
 			Key(Keys.Delete);
 			Assert.Equal(2, Count);
-			Assert.Equal(1, Ui.Run(() => P.b11()));
+			Assert.Equal(1, Ui.Run(() => P.GetStartSnapshot()));
 			Assert.Equal(new uint[] { 20, 30 }, Ui.Run(() => (uint[])S.AutoScrollData.ToArray(typeof(uint))));
 			Key(Keys.Delete);
 			Key(Keys.Delete);
 			Assert.Equal(0, Count);
-			Assert.False(Ui.Run(() => P.T11()) || On("Edit", "Edit Snapshots") || On("Edit", "Delete"));
+			Assert.False(Ui.Run(() => P.IsSnapshotMode()) || On("Edit", "Edit Snapshots") || On("Edit", "Delete"));
 		}
 
 		[Fact]
@@ -223,11 +223,11 @@ namespace VMS.Tests
 			Open("move", 2, new int[] { 0, 0, 1, -300 });
 			O6 s = S;
 			Annotation.PageAnnotationList notes = Ui.Field<ScoreData>(s, "scoreData").O16;
-			Annotation.PageAnnotation second = Ui.Run(() => notes.B4(1));
+			Annotation.PageAnnotation second = Ui.Run(() => notes.Get(1));
 			Ui.Run(() => s.MovePage(2, 0));
-			Assert.Same(second, Ui.Run(() => notes.B4(0)));
+			Assert.Same(second, Ui.Run(() => notes.Get(0)));
 			Assert.Equal(new[] { 1, 0 }, Ui.Run(() => new[] { s.GetScrollData(0).A15, s.GetScrollData(1).A15 }));
-			Ui.Run(() => s.DeletePage(((h6)s.GetFilesList()[0]).C36()));
+			Ui.Run(() => s.DeletePage(((h6)s.GetFilesList()[0]).GetPath()));
 			Assert.Equal(1, Count);
 			Assert.Equal(new[] { 0, 0 }, Ui.Run(() => new[] { s.GetScrollData(0).A15, s.GetScrollData(0).B15 }));
 		}
@@ -245,7 +245,7 @@ namespace VMS.Tests
 			Assert.Equal(0, Count);
 			// nothing is left to undo
 			Key(Keys.Z | Keys.Control);
-			Assert.False(Ui.Run(() => P.T11() || Ui.FindMenu("Edit", "Edit Snapshots").Checked));
+			Assert.False(Ui.Run(() => P.IsSnapshotMode() || Ui.FindMenu("Edit", "Edit Snapshots").Checked));
 			Assert.Equal("Page 1", Ui.Run(() => List.Items[0].Text));
 		}
 
@@ -257,16 +257,16 @@ namespace VMS.Tests
 			Key(Keys.F2);
 			Key(Keys.Next);
 			Key(Keys.Enter);
-			Assert.True(Ui.Run(() => P.b11() == 1 && S.Modified && List.Items[1].Text.EndsWith("- start")));
+			Assert.True(Ui.Run(() => P.GetStartSnapshot() == 1 && S.Modified && List.Items[1].Text.EndsWith("- start")));
 			Ui.Menu("File", "Save Score");
 			Ui.Reset();
 			Ui.Call(M, "LoadScore", file);
-			Assert.Equal(1, Ui.Run(() => P.b11()));
+			Assert.Equal(1, Ui.Run(() => P.GetStartSnapshot()));
 			Assert.Equal(2, Count);
 			Assert.Equal(-300, Ui.Run(() => S.GetScrollData(1).B15));
 			Key(Keys.F2);
 			Ui.Menu("Edit", "Set Start");
-			Assert.Equal(0, Ui.Run(() => P.b11()));
+			Assert.Equal(0, Ui.Run(() => P.GetStartSnapshot()));
 		}
 
 		[Fact]
@@ -286,15 +286,15 @@ namespace VMS.Tests
 			Open("first", 1, new int[] { 0, 0 });
 			Key(Keys.F2);
 			Open("second", 1, new int[0]);
-			Assert.False(Ui.Run(() => P.T11()));
+			Assert.False(Ui.Run(() => P.IsSnapshotMode()));
 			Ui.Run(() => M.ScoreDisplayControl.SelectedIndex = 0);
 			Assert.Equal("first", Ui.Field<string>(M, "currentScoreName"));
-			Assert.True(Ui.Run(() => P.T11() && List.Items[0].Text.StartsWith("Snapshot 1")));
+			Assert.True(Ui.Run(() => P.IsSnapshotMode() && List.Items[0].Text.StartsWith("Snapshot 1")));
 			// Closing the selected first tab shows the score that takes its place.
 			Ui.Run(() => S.Modified = false);
 			Ui.Menu("File", "Close Score");
 			Assert.Equal("second", Ui.Field<string>(M, "currentScoreName"));
-			Assert.True(Ui.Run(() => M.ScoreDisplayControl.TabPages[0].Visible && !P.T11() && List.Items[0].Text == "Page 1"));
+			Assert.True(Ui.Run(() => M.ScoreDisplayControl.TabPages[0].Visible && !P.IsSnapshotMode() && List.Items[0].Text == "Page 1"));
 			Ui.Reset();
 			Assert.Equal(0, Ui.Run(() => List.Items.Count));
 		}

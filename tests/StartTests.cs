@@ -32,13 +32,13 @@ namespace VMS.Tests
 			Ui.Reset();
 			Ui.Run(delegate
 			{
-				A0.A0.E0 = new System.Collections.ArrayList { "-d" };
+				A0.A0.Arguments = new System.Collections.ArrayList { "-d" };
 				using(V6 started = new V6())
 				{
 					Assert.Null(Ui.Field<string>(started, "startupScoreFile"));
 					Assert.True(Ui.Field<bool>(started, "debugMode"));
 				}
-				A0.A0.E0 = new System.Collections.ArrayList();
+				A0.A0.Arguments = new System.Collections.ArrayList();
 			});
 		}
 
@@ -53,7 +53,7 @@ namespace VMS.Tests
 				Assert.Equal("closing", tabs.TabPages[0].Title);
 				Ui.Field<Button>(tabs, "closeButton").PerformClick();
 				Assert.Equal(0, tabs.TabPages.Count);
-				Assert.Null(Ui.Main.C24);
+				Assert.Null(Ui.Main.SelectedScore);
 				Assert.False(tabs.Visible);
 			});
 		}

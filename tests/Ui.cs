@@ -49,9 +49,9 @@ namespace VMS.Tests
 				{
 					try
 					{
-						A0.A0.E0 = new ArrayList();
+						A0.A0.Arguments = new ArrayList();
 						V6 window = new V6();
-						A0.A0.h = window;
+						A0.A0.MainWindow = window;
 						window.Load += delegate { loaded.Set(); };
 						main = window;
 						Application.Run(window);
@@ -286,10 +286,10 @@ namespace VMS.Tests
 			Thread.Sleep(100);
 			Run(delegate
 			{
-				while(main.C24 != null)
+				while(main.SelectedScore != null)
 				{
-					main.C24.Modified = false;
-					main.Q24(true);
+					main.SelectedScore.Modified = false;
+					main.CloseSelectedScore(true);
 				}
 				main.A24 = 0;
 			});

@@ -10,21 +10,21 @@ namespace VMS.A0
 	public static class A0
 	{
 		// The main window.
-		public static V6 h;
+		public static V6 MainWindow;
 		// Install folder (InstDir from the registry), ending with the separator.
-		public static string C0;
+		public static string InstallFolder;
 		// Width the score pictures are laid out at.
-		public static int B0 = SystemInformation.WorkingArea.Width;
+		public static int LayoutWidth = SystemInformation.WorkingArea.Width;
 		// Command-line arguments: a score file, "-suite file", "-d".
-		public static ArrayList E0 = new ArrayList();
+		public static ArrayList Arguments = new ArrayList();
 
 		[STAThread]
 		public static void Main(string[] args)
 		{
-			E0 = new ArrayList(args);
+			Arguments = new ArrayList(args);
 			Application.EnableVisualStyles();
-			h = new V6();
-			Application.Run(h);
+			MainWindow = new V6();
+			Application.Run(MainWindow);
 		}
 	}
 }

@@ -64,7 +64,7 @@ namespace VMS
 		{
 			DialogResult = DialogResult.OK;
 			Hide();
-			A0.A0.h.a97b24();
+			A0.A0.MainWindow.a97b24();
 		}
 	}
 }

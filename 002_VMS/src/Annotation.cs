@@ -32,7 +32,7 @@ namespace VMS.Annotation
 	{
 		ArrayList shapes = new ArrayList();
 
-		public void B5(Graphics g)
+		public void Draw(Graphics g)
 		{
 			foreach(Shape s in shapes)
 			{
@@ -59,7 +59,7 @@ namespace VMS.Annotation
 			return p;
 		}
 
-		public void C5()
+		public void RemoveLast()
 		{
 			if(shapes.Count > 0)
 				shapes.RemoveAt(shapes.Count - 1);
@@ -113,9 +113,9 @@ namespace VMS.Annotation
 	public class PageAnnotationList
 	{
 		ArrayList pages = new ArrayList();
-		public void A4(PageAnnotation pa) { pages.Add(pa); }
-		public PageAnnotation B4(int i) { return (PageAnnotation)pages[i]; }
-		public void D4(int i) { pages.RemoveAt(i); }
+		public void Add(PageAnnotation pa) { pages.Add(pa); }
+		public PageAnnotation Get(int i) { return (PageAnnotation)pages[i]; }
+		public void RemoveAt(int i) { pages.RemoveAt(i); }
 		public void Insert(int i, PageAnnotation pa) { pages.Insert(i, pa); }
 	}
 }

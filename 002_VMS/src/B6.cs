@@ -59,9 +59,9 @@ namespace VMS
 		}
 
 		// Edits this suite's list of score files.
-		public void E2(j6 suite)
+		public void EditSuite(j6 suite)
 		{
-			files = suite.F39();
+			files = suite.GetScoreFiles();
 			Fill(0);
 		}
 

@@ -47,8 +47,8 @@ namespace VMS
 			this.ShowInTaskbar = false;
 			this.Text = "Play";
 			this.SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.OptimizedDoubleBuffer, true);
-			ReadControl(A0.A0.h.I24, out forwardButton, out forwardKey);
-			ReadControl(A0.A0.h.J24, out backButton, out backKey);
+			ReadControl(A0.A0.MainWindow.ForwardControl, out forwardButton, out forwardKey);
+			ReadControl(A0.A0.MainWindow.BackControl, out backButton, out backKey);
 			this.MouseDown += new MouseEventHandler(OnMouseDown);
 			this.KeyDown += new KeyEventHandler(OnKeyDown);
 			this.Paint += new PaintEventHandler(OnPaint);
@@ -75,13 +75,13 @@ namespace VMS
 		// Starts the selected score at this snapshot, with its metronome options and count-in.
 		private void Begin(int start)
 		{
-			score = A0.A0.h.C24;
+			score = A0.A0.MainWindow.SelectedScore;
 			count = 0;
 			finished = false;
 			beat = 0;
 			nextBeat = ticks;
-			beatTicks = score.IntOption2 > 0 ? 60000.0 / score.IntOption2 / Unit : 0;
-			countIn = ticks + (int)(score.IntOption3 * score.IntOption1 * beatTicks);
+			beatTicks = score.MetronomeTempo > 0 ? 60000.0 / score.MetronomeTempo / Unit : 0;
+			countIn = ticks + (int)(score.MetronomeCountIn * score.MetronomeBeats * beatTicks);
 			Goto(start, true);
 		}
 
@@ -109,11 +109,11 @@ namespace VMS
 				Record();
 				Goto(index + 1, false);
 			}
-			else if(A0.A0.h.NextScoreExists())
+			else if(A0.A0.MainWindow.NextScoreExists())
 			{
 				Record();
 				int start = 0;
-				if(A0.A0.h.a145b24(ref start, autoScroll))
+				if(A0.A0.MainWindow.GoToNextSuiteScore(ref start, autoScroll))
 					Begin(start);
 				else
 					Close();
@@ -122,14 +122,14 @@ namespace VMS
 
 		private void Record()
 		{
-			if(!autoScroll && A0.A0.h.F24)
+			if(!autoScroll && A0.A0.MainWindow.RecordTiming)
 				score.AddAutoScrollPoint(count);
 		}
 
 		// Forward / back from the pedal or mouse, ignored within the anti-bounce timeout.
 		private void Input(bool forward)
 		{
-			if((ticks - lastInput) * Unit < A0.A0.h.H24)
+			if((ticks - lastInput) * Unit < A0.A0.MainWindow.AntiBounceTimeout)
 				return;
 			lastInput = ticks;
 			if(forward)
@@ -201,12 +201,12 @@ namespace VMS
 
 		private void Beat()
 		{
-			bool first = beat++ % Math.Max(1, score.IntOption1) == 0;
-			if(!A0.A0.h.E24)
+			bool first = beat++ % Math.Max(1, score.MetronomeBeats) == 0;
+			if(!A0.A0.MainWindow.MetronomeEnabled)
 				return;
-			if(score.BoolOption2 && i6.DeviceExists)
+			if(score.MetronomeHeard && i6.DeviceExists)
 				(first ? SystemSounds.Exclamation : SystemSounds.Beep).Play();
-			if(score.BoolOption1)
+			if(score.MetronomeSeen)
 			{
 				flash = Math.Max(1, (int)(beatTicks / 2));
 				flashColor = first ? Color.Red : Color.White;
@@ -224,7 +224,7 @@ namespace VMS
 			ArrayList pages = score.GetFilesList();
 			if(page >= 0 && page < pages.Count)
 			{
-				Image image = ((h6)pages[page]).H36();
+				Image image = ((h6)pages[page]).GetImage();
 				float width = ClientSize.Width * (float)score.ScoreScale;
 				e.Graphics.DrawImage(image, (ClientSize.Width - width) / 2, shownY, width, image.Height * width / image.Width);
 			}

@@ -76,10 +76,10 @@ namespace VMS
 			n.Value = Math.Max(n.Minimum, Math.Min(n.Maximum, value));
 		}
 
-		public int A6 { get { return (int)tempo.Value; } set { Set(tempo, value); } }
-		public int B6 { get { return (int)beats.Value; } set { Set(beats, value); } }
-		public bool C6 { get { return heard.Checked; } set { heard.Checked = value; } }
-		public bool D6 { get { return seen.Checked; } set { seen.Checked = value; } }
-		public int E6 { get { return (int)countIn.Value; } set { Set(countIn, value); } }
+		public int Tempo { get { return (int)tempo.Value; } set { Set(tempo, value); } }
+		public int Beats { get { return (int)beats.Value; } set { Set(beats, value); } }
+		public bool Heard { get { return heard.Checked; } set { heard.Checked = value; } }
+		public bool Seen { get { return seen.Checked; } set { seen.Checked = value; } }
+		public int CountIn { get { return (int)countIn.Value; } set { Set(countIn, value); } }
 	}
 }

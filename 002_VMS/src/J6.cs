@@ -10,16 +10,16 @@ namespace VMS
 	/// </summary>
 	public class J6 : Form
 	{
-		public TextBox G10;
-		public ComboBox H10;
-		public ComboBox I10;
+		public TextBox TimeoutBox;
+		public ComboBox ForwardControlBox;
+		public ComboBox BackControlBox;
 
 		public J6()
 		{
-			H10 = Choice(12);
-			I10 = Choice(42);
-			G10 = new TextBox();
-			G10.SetBounds(170, 72, 160, 20);
+			ForwardControlBox = Choice(12);
+			BackControlBox = Choice(42);
+			TimeoutBox = new TextBox();
+			TimeoutBox.SetBounds(170, 72, 160, 20);
 			AddLabel("Forward control:", 12);
 			AddLabel("Back control:", 42);
 			AddLabel("Anti-bounce timeout (ms):", 72);
@@ -31,7 +31,7 @@ namespace VMS
 			cancel.Text = "Cancel";
 			cancel.DialogResult = DialogResult.Cancel;
 			cancel.SetBounds(255, 106, 75, 23);
-			this.Controls.AddRange(new Control[] {G10, ok, cancel});
+			this.Controls.AddRange(new Control[] {TimeoutBox, ok, cancel});
 			this.AcceptButton = ok;
 			this.CancelButton = cancel;
 			this.ClientSize = new Size(342, 141);
@@ -68,9 +68,9 @@ namespace VMS
 		{
 			if(Visible)
 			{
-				H10.Text = A0.A0.h.I24;
-				I10.Text = A0.A0.h.J24;
-				G10.Text = A0.A0.h.H24.ToString();
+				ForwardControlBox.Text = A0.A0.MainWindow.ForwardControl;
+				BackControlBox.Text = A0.A0.MainWindow.BackControl;
+				TimeoutBox.Text = A0.A0.MainWindow.AntiBounceTimeout.ToString();
 			}
 			base.OnVisibleChanged(e);
 		}

@@ -38,32 +38,32 @@ namespace VMS
 		}
 
 		// The pages of the selected score: makes their thumbnails.
-		public void C11(ArrayList pageList)
+		public void SetPages(ArrayList pageList)
 		{
 			pages = pageList;
 			thumbnails.Images.Clear();
 			foreach(h6 page in pages)
-				thumbnails.Images.Add(page.H36());
+				thumbnails.Images.Add(page.GetImage());
 		}
 
-		public void D11()
+		public void ClearList()
 		{
 			list.Items.Clear();
 		}
 
 		// Shows the pages, or the snapshots in snapshot edit mode.
-		public void E11()
+		public void ShowItems()
 		{
 			list.BeginUpdate();
 			list.Items.Clear();
 			if(snapshotMode)
 			{
-				O6 score = A0.A0.h.C24;
+				O6 score = A0.A0.MainWindow.SelectedScore;
 				for(int i = 0; i < score.SnapshotCount(); i++)
 				{
 					int page = score.GetScrollData(i).A15;
 					string text = "Snapshot " + (i + 1) + " (page " + (page + 1) + ")";
-					list.Items.Add(i == b11() ? text + " - start" : text, page);
+					list.Items.Add(i == GetStartSnapshot() ? text + " - start" : text, page);
 				}
 			}
 			else
@@ -74,99 +74,99 @@ namespace VMS
 			list.EndUpdate();
 		}
 
-		public void K11(int i)
+		public void SelectPage(int i)
 		{
 			if(!snapshotMode)
 				Mark(i);
 		}
 
-		public void R11(bool enable)
+		public void EnableList(bool enable)
 		{
 			list.Enabled = enable;
 		}
 
-		public void S11(bool on)
+		public void SetSnapshotMode(bool on)
 		{
 			snapshotMode = on;
-			E11();
+			ShowItems();
 			if(on && list.Items.Count > 0)
 			{
 				Choose(0, true);
 			}
 			else
 			{
-				V6 main = A0.A0.h;
-				main.a121b24(false);
-				main.a122b24(false);
-				main.a123b24(false);
-				main.a124b24(false);
+				V6 main = A0.A0.MainWindow;
+				main.EnablePreviousSnapshot(false);
+				main.EnableNextSnapshot(false);
+				main.EnableDeleteSnapshot(false);
+				main.EnableSetStartPosition(false);
 			}
 		}
 
-		public bool T11()
+		public bool IsSnapshotMode()
 		{
 			return snapshotMode;
 		}
 
-		public int a11()
+		public int SelectedSnapshot()
 		{
 			return selected;
 		}
 
-		public int b11()
+		public int GetStartSnapshot()
 		{
-			object start = A0.A0.h.C24 == null ? null : starts[A0.A0.h.C24];
+			object start = A0.A0.MainWindow.SelectedScore == null ? null : starts[A0.A0.MainWindow.SelectedScore];
 			return start == null ? 0 : (int)start;
 		}
 
-		public void c11(int i)
+		public void SetStartSnapshot(int i)
 		{
-			starts[A0.A0.h.C24] = i;
+			starts[A0.A0.MainWindow.SelectedScore] = i;
 		}
 
-		public void W11()
+		public void NextSnapshot()
 		{
 			if(snapshotMode && selected < list.Items.Count - 1)
 				Choose(selected + 1, true);
 		}
 
-		public void X11()
+		public void PreviousSnapshot()
 		{
 			if(snapshotMode && selected > 0)
 				Choose(selected - 1, true);
 		}
 
-		public void Y11()
+		public void MarkStartSnapshot()
 		{
 			if(!snapshotMode)
 				return;
-			c11(selected);
-			A0.A0.h.C24.Modified = true;
+			SetStartSnapshot(selected);
+			A0.A0.MainWindow.SelectedScore.Modified = true;
 			Refresh();
 		}
 
-		public void d11()
+		public void DeleteSelectedSnapshot()
 		{
 			if(!snapshotMode)
 				return;
-			V6 main = A0.A0.h;
-			O6 score = main.C24;
-			int start = b11();
+			V6 main = A0.A0.MainWindow;
+			O6 score = main.SelectedScore;
+			int start = GetStartSnapshot();
 			score.DeleteSnapshot(selected);
 			int count = score.SnapshotCount();
 			if(selected < start || start >= count)
-				c11(Math.Max(0, start - 1));
+				SetStartSnapshot(Math.Max(0, start - 1));
 			if(count == 0)
 			{
-				S11(false);
-				main.a125b24(false);
+				SetSnapshotMode(false);
+				main.PushEditSnapshots(false);
 				score.SnapshotsVisible = false;
-				main.R24();
+				main.UpdateMenus();
 			}
 			else
 			{
-				main.R24();
-				E11();
+				main.UpdateMenus();
+				ShowItems();
 				Choose(Math.Min(selected, count - 1), true);
 			}
 		}
@@ -176,7 +176,7 @@ namespace VMS
 		{
 			if(snapshotMode)
 			{
-				E11();
+				ShowItems();
 				if(list.Items.Count > 0)
 					Choose(Math.Min(selected, list.Items.Count - 1), false);
 			}
@@ -200,28 +200,28 @@ namespace VMS
 		{
 			selected = i;
 			Mark(i);
-			V6 main = A0.A0.h;
-			main.a121b24(i > 0);
-			main.a122b24(i < list.Items.Count - 1);
-			main.a123b24(true);
-			main.a124b24(true);
+			V6 main = A0.A0.MainWindow;
+			main.EnablePreviousSnapshot(i > 0);
+			main.EnableNextSnapshot(i < list.Items.Count - 1);
+			main.EnableDeleteSnapshot(true);
+			main.EnableSetStartPosition(true);
 			if(show)
 			{
-				ScrollData sd = main.C24.GetScrollData(i);
-				main.C24.DisplayThisPage(sd.A15);
-				main.C24.ScrollTo(sd.B15);
+				ScrollData sd = main.SelectedScore.GetScrollData(i);
+				main.SelectedScore.DisplayThisPage(sd.A15);
+				main.SelectedScore.ScrollTo(sd.B15);
 			}
 		}
 
 		private void OnChoose(object sender, EventArgs e)
 		{
-			if(choosing || list.SelectedIndices.Count == 0 || A0.A0.h.C24 == null)
+			if(choosing || list.SelectedIndices.Count == 0 || A0.A0.MainWindow.SelectedScore == null)
 				return;
 			int i = list.SelectedIndices[0];
 			if(snapshotMode)
 				Choose(i, true);
 			else
-				A0.A0.h.C24.DisplayThisPage(i);
+				A0.A0.MainWindow.SelectedScore.DisplayThisPage(i);
 		}
 	}
 }

@@ -30,17 +30,17 @@ namespace VMS
 			ResumeLayout(false);
 		}
 
-		public void C13(int max)
+		public void SetMaximum(int max)
 		{
 			progressBar.Maximum = max;
 		}
 
-		public void B13(string text)
+		public void SetText(string text)
 		{
 			label.Text = text;
 		}
 
-		public void D13(int value)
+		public void SetValue(int value)
 		{
 			progressBar.Value = value;
 			Update();

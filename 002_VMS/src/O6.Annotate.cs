@@ -44,7 +44,7 @@ namespace VMS
 
 		private void Redraw()
 		{
-			((h6)pages[currentPage]).A36();
+			((h6)pages[currentPage]).RestoreImage();
 			ReloadImage();
 			ApplyAnnotations();
 		}
@@ -85,7 +85,7 @@ namespace VMS
 		{
 			if(!editingEnabled || e.Button != MouseButtons.Left)
 				return;
-			Annotation.PageAnnotation pa = scoreData.O16.B4(currentPage);
+			Annotation.PageAnnotation pa = scoreData.O16.Get(currentPage);
 			Point p = ToImage(e.X, e.Y);
 			if(PenEnabled || EraserEnabled)
 			{
@@ -103,7 +103,7 @@ namespace VMS
 				using(textEditor = new S6())
 				{
 					textEditor.Location = scoreView.PointToScreen(e.Location);
-					if(textEditor.ShowDialog(A0.A0.h) == DialogResult.OK && textEditor.EnteredText != "")
+					if(textEditor.ShowDialog(A0.A0.MainWindow) == DialogResult.OK && textEditor.EnteredText != "")
 					{
 						pa.AddText(textEditor.EnteredText, textFont, penColor, p);
 						Modified = true;
@@ -116,8 +116,8 @@ namespace VMS
 				Bitmap page = (Bitmap)scoreView.Image;
 				Color c = page.GetPixel(Math.Max(0, Math.Min(page.Width - 1, p.X)), Math.Max(0, Math.Min(page.Height - 1, p.Y)));
 				penColor = c;
-				A0.A0.h.D24 = c;
-				A0.A0.h.M24 = c;
+				A0.A0.MainWindow.PenColour = c;
+				A0.A0.MainWindow.PanelColour = c;
 			}
 			else if(selecting)
 			{
@@ -155,7 +155,7 @@ namespace VMS
 		public void RemoveShapesAt(Point topLeft, Point bottomRight)
 		{
 			Rectangle r = ToImage(Rectangle.FromLTRB(topLeft.X, topLeft.Y, bottomRight.X, bottomRight.Y));
-			scoreData.O16.B4(currentPage).RemoveInside(Rectangle.Inflate(r, 1, 1));
+			scoreData.O16.Get(currentPage).RemoveInside(Rectangle.Inflate(r, 1, 1));
 			Modified = true;
 		}
 	}

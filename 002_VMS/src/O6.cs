@@ -36,14 +36,14 @@ namespace VMS
     private bool loadingScore;
     private string audioFile;
     private ArrayList sections;
-    private j6 annotationDisplay;
-    private int annotationIndex;
+    private j6 suite;
+    private int suiteIndex;
     private string filePath;
-    private int intOption3;
-    private bool boolOption1;
-    private bool boolOption2;
-    private int intOption2;
-    private int intOption1;
+    private int metronomeCountIn;
+    private bool metronomeSeen;
+    private bool metronomeHeard;
+    private int metronomeTempo;
+    private int metronomeBeats;
     private bool editingEnabled;
     private System.Drawing.Point lastPoint;
     private ArrayList pages;
@@ -71,7 +71,7 @@ namespace VMS
     private bool selecting;
     private bool keepDisplay;
     private int displayedPage;
-    private bool defaultDisplay;
+    private bool hideAnnotations;
     private double editZoom;
 
     #region Designer
@@ -187,7 +187,7 @@ namespace VMS
       int height = SystemInformation.WorkingArea.Height;
 
       // get the height and width of the control panel
-      Crownwood.Magic.Controls.TabControl tBut = A0.A0.h.ScoreDisplayControl;
+      Crownwood.Magic.Controls.TabControl tBut = A0.A0.MainWindow.ScoreDisplayControl;
 			int pblWidth = tBut.Width;
 			int pblHeight = tBut.Height;
 
@@ -222,7 +222,7 @@ namespace VMS
 				
         scoreView.Width = scrollablePanel.Width - 22;
         scoreView.Height = (int)(Convert.ToInt16(scoreView.Image.Height * scoreScale));
-        zoom = (Convert.ToDouble(scoreView.Height) / Convert.ToDouble(((h6)pages[currentPage]).E36()));
+        zoom = (Convert.ToDouble(scoreView.Height) / Convert.ToDouble(((h6)pages[currentPage]).GetHeight()));
         scoreView.Left = (Convert.ToInt32(scoreView.Width - scoreView.Width * displayScale) / 2);
 				scoreView.Scale((float)ScoreScale, (float)ScoreScale);
 				scoreView.Top = 0;
@@ -245,7 +245,7 @@ namespace VMS
 				if (fileIndex < pages.Count)
 				{
 					h6 page = (h6)pages[fileIndex];
-					if (page.C36() == file)
+					if (page.GetPath() == file)
 					{
 						found = true;
 					}
@@ -272,17 +272,17 @@ namespace VMS
 				h6 page = (h6)pages[pageToDelete];
 				
 				// remove the file from the score
-				scoreData.O16.D4(pageToDelete);
+				scoreData.O16.RemoveAt(pageToDelete);
 
-        int pictureWindowWidth = A0.A0.B0;
-				pagesHeight-=Convert.ToInt16(page.E36() * (pictureWindowWidth / Convert.ToDouble(page.B36())))+20;
+        int pictureWindowWidth = A0.A0.LayoutWidth;
+				pagesHeight-=Convert.ToInt16(page.GetHeight() * (pictureWindowWidth / Convert.ToDouble(page.GetWidth())))+20;
 
 				// take out the page from the ArrayList
 				pages.RemoveAt(pageToDelete);
-        A0.A0.h.A24 = A0.A0.h.A24-1;
-				if (GetAnnotationDisplay() != null)
+        A0.A0.MainWindow.A24 = A0.A0.MainWindow.A24-1;
+				if (GetSuite() != null)
 				{
-					GetAnnotationDisplay().B39(GetAnnotationDisplay().A39()-1);
+					GetSuite().B39(GetSuite().A39()-1);
 				}
 
 				Modified = true;
@@ -326,7 +326,7 @@ namespace VMS
 
 			
 				currentPage = 0;
-        A0.A0.h.R24();
+        A0.A0.MainWindow.UpdateMenus();
 			}
 		}
 
@@ -341,13 +341,13 @@ namespace VMS
 				h6 page = new h6(file);
 				pages.Add(page);
 
-        A0.A0.h.A24 = A0.A0.h.A24+1;
-				if (GetAnnotationDisplay() != null)
+        A0.A0.MainWindow.A24 = A0.A0.MainWindow.A24+1;
+				if (GetSuite() != null)
 				{
-					GetAnnotationDisplay().B39(GetAnnotationDisplay().A39()+1);
+					GetSuite().B39(GetSuite().A39()+1);
 				}
 				// get the page height 
-				pagesHeight+=Convert.ToInt16(page.E36() * (page.F36() / Convert.ToDouble(page.B36())))+20;
+				pagesHeight+=Convert.ToInt16(page.GetHeight() * (page.GetLayoutWidth() / Convert.ToDouble(page.GetWidth())))+20;
 			
 				AddPageAnnotation();
 
@@ -370,7 +370,7 @@ namespace VMS
 					PageFlag = false;
 				}
         scrollablePanel.AutoScrollPosition = new Point(0, 0);
-				scoreView.Image = ((h6)pages[index]).H36();
+				scoreView.Image = ((h6)pages[index]).GetImage();
 				ResizeScore();
         currentPage = index;
         ApplyAnnotations();
@@ -392,7 +392,7 @@ namespace VMS
 			return(pages);
 		}
 
-		public h6 FileName(int index)
+		public h6 GetPage(int index)
 		{
 			currentPage = index;
 			return (h6)pages[index];
@@ -400,7 +400,7 @@ namespace VMS
 
 		private void InfoPanelFocus(object sender, System.EventArgs e)
 		{
-			if (!A0.A0.h.G24)
+			if (!A0.A0.MainWindow.MusicFileRequested)
 			{
 				scrollablePanel.Focus();
 			}
@@ -415,18 +415,18 @@ namespace VMS
 			if (snapshotsShown)
 			{
 				// undo puts the replaced snapshot back in place of its replacement
-				ScrollData replaced = GetScrollData(A0.A0.h.PreviewWindow.a11());
-				ReplaceSnapshot(A0.A0.h.PreviewWindow.a11(), currentPage, Convert.ToInt16(originY * fromHeightToWidth));
-				snapshotUndoList.Add(new ScrollData[] { replaced, GetScrollData(A0.A0.h.PreviewWindow.a11()) });
-				A0.A0.h.PreviewWindow.Refresh();
+				ScrollData replaced = GetScrollData(A0.A0.MainWindow.PreviewWindow.SelectedSnapshot());
+				ReplaceSnapshot(A0.A0.MainWindow.PreviewWindow.SelectedSnapshot(), currentPage, Convert.ToInt16(originY * fromHeightToWidth));
+				snapshotUndoList.Add(new ScrollData[] { replaced, GetScrollData(A0.A0.MainWindow.PreviewWindow.SelectedSnapshot()) });
+				A0.A0.MainWindow.PreviewWindow.Refresh();
 			}
 			else
 			{
 				AddSnapshot(currentPage, Convert.ToInt16(originY * fromHeightToWidth));
 				snapshotUndoList.Add(SnapshotCount()-1);
 			}
-      i6.A38(A0.A0.C0 + "\\Sounds\\shutter.wav");
-      A0.A0.h.n24(true);
+      i6.Play(A0.A0.InstallFolder + "\\Sounds\\shutter.wav");
+      A0.A0.MainWindow.EnableSnapshotCommands(true);
 
 			Modified = true;
 		}
@@ -463,7 +463,7 @@ namespace VMS
 				// copy all files to new folder
 				foreach (h6 p in pages)
 				{
-					string pf = p.C36();
+					string pf = p.GetPath();
 					index = pf.LastIndexOf(Path.DirectorySeparatorChar);
 					string pn = pf.Substring(index+1, pf.Length-index-1);
 					string newFileName = Path.Combine(folder, n, pn);
@@ -472,7 +472,7 @@ namespace VMS
 					{
 						File.Copy(pf, newFileName, true);
 					}
-					p.D36(newFileName);
+					p.SetPath(newFileName);
 				}
 
 				rootFolder = folder;
@@ -481,7 +481,7 @@ namespace VMS
 				// save as new file
         FileStream fs = new FileStream(file, FileMode.Create, FileAccess.Write);
 				SaveAsFile(fs);
-        A0.A0.h.SetScoreTitle(n);
+        A0.A0.MainWindow.SetScoreTitle(n);
 
 				// inform user of successfull save
 				MessageBox.Show("Score saved as '" + n + "'");
@@ -509,7 +509,7 @@ namespace VMS
 			// list (in order) of paths to the images
 			foreach (h6 p in pages)
 			{
-        string s = this.ScoreName + System.IO.Path.DirectorySeparatorChar + System.IO.Path.GetFileName(p.C36());
+        string s = this.ScoreName + System.IO.Path.DirectorySeparatorChar + System.IO.Path.GetFileName(p.GetPath());
 				sw.WriteLine(s);
 			}
 
@@ -525,7 +525,7 @@ namespace VMS
 			}
 
 			// starting snapshot
-      sw.WriteLine(A0.A0.h.PreviewWindow.b11().ToString());
+      sw.WriteLine(A0.A0.MainWindow.PreviewWindow.GetStartSnapshot().ToString());
 
       sw.WriteLine(scoreData.P16.ToString());
 
@@ -535,14 +535,14 @@ namespace VMS
         sw.WriteLine(u.ToString());
       }
 
-      sw.WriteLine(IntOption1.ToString());
-      sw.WriteLine(IntOption2.ToString());
+      sw.WriteLine(MetronomeBeats.ToString());
+      sw.WriteLine(MetronomeTempo.ToString());
 
-      String g = (BoolOption1) ? "1" : "0";
-      String h = (BoolOption2) ? "1" : "0";
+      String g = (MetronomeSeen) ? "1" : "0";
+      String h = (MetronomeHeard) ? "1" : "0";
       sw.WriteLine(g);
       sw.WriteLine(h);
-      sw.WriteLine(IntOption3.ToString());
+      sw.WriteLine(MetronomeCountIn.ToString());
       
       if (audioFile!=null && File.Exists(audioFile))
       {
@@ -594,7 +594,7 @@ namespace VMS
 		{
 			if (scoreView.Image!=null)
 			{
-				if (!DefaultDisplay)
+				if (!HideAnnotations)
 				{
 					// get a handle to the graphic
 					Graphics pageG = Graphics.FromImage(scoreControl.Image);
@@ -603,7 +603,7 @@ namespace VMS
 					pageG.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 
 					// fill
-					scoreData.O16.B4(currentPage).B5(pageG);
+					scoreData.O16.Get(currentPage).Draw(pageG);
 					pageG.Dispose();
 					// show it!
 					scoreView.Refresh();
@@ -611,7 +611,7 @@ namespace VMS
 				else
 				{
 					// restore the display to default
-					((h6)pages[currentPage]).A36();
+					((h6)pages[currentPage]).RestoreImage();
 					ReloadImage();
 				}
 			}
@@ -625,7 +625,7 @@ namespace VMS
 		{
 			if (scoreView.Image!=null)
 			{
-				if (!DefaultDisplay)
+				if (!HideAnnotations)
 				{
 					// get a handle to the graphic
 					Graphics pageG = Graphics.FromImage(scoreView.Image);
@@ -634,7 +634,7 @@ namespace VMS
 					pageG.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 
 					// fill
-					scoreData.O16.B4(currentPage).B5(pageG);
+					scoreData.O16.Get(currentPage).Draw(pageG);
 					pageG.Dispose();
 					// show it!
 					scoreView.Refresh();
@@ -642,7 +642,7 @@ namespace VMS
 				else
 				{
 					// restore the display to default
-					((h6)pages[currentPage]).A36();
+					((h6)pages[currentPage]).RestoreImage();
 					ReloadImage();
 				}
 			}
@@ -678,27 +678,27 @@ namespace VMS
 			// now load up the score pages
 			foreach (string sf in scoreData.A16)
 			{
-        if(A0.A0.h.Usage != "Eval" || A0.A0.h.Usage == "Eval" && A0.A0.h.A24<2)
+        if(A0.A0.MainWindow.Usage != "Eval" || A0.A0.MainWindow.Usage == "Eval" && A0.A0.MainWindow.A24<2)
           InsertPage(sf);
 			}
 			
-			A0.A0.h.PreviewWindow.c11(scoreData.E16);
-			IntOption1 = scoreData.F16;
-			IntOption2 = scoreData.G16;
-			BoolOption1 = scoreData.H16;
-			BoolOption2 = scoreData.I16;
-			IntOption3 = scoreData.J16;
-      A0.A0.h.MetronomeDialog.A6 = IntOption2;
-      A0.A0.h.MetronomeDialog.B6 = IntOption1;
-      A0.A0.h.MetronomeDialog.D6 = BoolOption1;
-      A0.A0.h.MetronomeDialog.C6 = BoolOption2;
-      A0.A0.h.MetronomeDialog.E6 = IntOption3;
+			A0.A0.MainWindow.PreviewWindow.SetStartSnapshot(scoreData.E16);
+			MetronomeBeats = scoreData.F16;
+			MetronomeTempo = scoreData.G16;
+			MetronomeSeen = scoreData.H16;
+			MetronomeHeard = scoreData.I16;
+			MetronomeCountIn = scoreData.J16;
+      A0.A0.MainWindow.MetronomeDialog.Tempo = MetronomeTempo;
+      A0.A0.MainWindow.MetronomeDialog.Beats = MetronomeBeats;
+      A0.A0.MainWindow.MetronomeDialog.Seen = MetronomeSeen;
+      A0.A0.MainWindow.MetronomeDialog.Heard = MetronomeHeard;
+      A0.A0.MainWindow.MetronomeDialog.CountIn = MetronomeCountIn;
       
       if (scoreData.K16!="")
       {
         audioFile = scoreData.K16;
         sections = scoreData.M16;
-        A0.A0.h.a137b24();
+        A0.A0.MainWindow.LoadMusicSections();
       }
       else
       {
@@ -707,11 +707,11 @@ namespace VMS
       
       displayScale = scoreData.N16;
 
-			A0.A0.h.PreviewWindow.c11(scoreData.E16);
+			A0.A0.MainWindow.PreviewWindow.SetStartSnapshot(scoreData.E16);
 			
 			if (scoreData.B16.Count > 0)
 			{
-				A0.A0.h.n24(true);
+				A0.A0.MainWindow.EnableSnapshotCommands(true);
 			}
 
 			filePath = Path.Combine(rootFolder, scoreName + ".vms");
@@ -740,22 +740,22 @@ namespace VMS
 		M6 loadP = new M6();
 		try
 		{
-		loadP.C13(count);
-		loadP.B13("Loading score ...");
+		loadP.SetMaximum(count);
+		loadP.SetText("Loading score ...");
 		loadP.Show();
 		
 		for (int i = 0; i < count; i++)
 		{
-      if(A0.A0.h.Usage != "Eval" || A0.A0.h.Usage == "Eval" && i<2)
+      if(A0.A0.MainWindow.Usage != "Eval" || A0.A0.MainWindow.Usage == "Eval" && i<2)
       {
-        if (A0.A0.h.Usage != "Eval" || A0.A0.h.Usage == "Eval" && A0.A0.h.A24<2)
+        if (A0.A0.MainWindow.Usage != "Eval" || A0.A0.MainWindow.Usage == "Eval" && A0.A0.MainWindow.A24<2)
 			    InsertPage(Path.Combine(rootFolder, sr.ReadLine()));
         else
           sr.ReadLine();
       }
       else
         sr.ReadLine();
-			loadP.D13(i+1);
+			loadP.SetValue(i+1);
 		}
 
 		loadP.Hide();
@@ -782,12 +782,12 @@ namespace VMS
 		}
 		if (version=="1.3")
     {
-      A0.A0.h.PreviewWindow.c11(Convert.ToInt32(sr.ReadLine()));
+      A0.A0.MainWindow.PreviewWindow.SetStartSnapshot(Convert.ToInt32(sr.ReadLine()));
       scoreData.P16 = Convert.ToInt32(sr.ReadLine());
     }
     else
     {
-      A0.A0.h.PreviewWindow.c11(0);
+      A0.A0.MainWindow.PreviewWindow.SetStartSnapshot(0);
       scoreData.P16 = 0;
     }
 
@@ -800,21 +800,21 @@ namespace VMS
 		loadingScore = false;
 		if (version=="1.1" || version=="1.2")
 		{
-			A0.A0.h.PreviewWindow.c11(Convert.ToInt32(sr.ReadLine()));
+			A0.A0.MainWindow.PreviewWindow.SetStartSnapshot(Convert.ToInt32(sr.ReadLine()));
 		}
 		
-		IntOption1 = Convert.ToInt32(sr.ReadLine());
-		IntOption2 = Convert.ToInt32(sr.ReadLine());
+		MetronomeBeats = Convert.ToInt32(sr.ReadLine());
+		MetronomeTempo = Convert.ToInt32(sr.ReadLine());
 
-		BoolOption1 = Convert.ToBoolean(Convert.ToInt16(sr.ReadLine()));
-		BoolOption2 = Convert.ToBoolean(Convert.ToInt16(sr.ReadLine()));
-		IntOption3 = Convert.ToInt32(sr.ReadLine());
+		MetronomeSeen = Convert.ToBoolean(Convert.ToInt16(sr.ReadLine()));
+		MetronomeHeard = Convert.ToBoolean(Convert.ToInt16(sr.ReadLine()));
+		MetronomeCountIn = Convert.ToInt32(sr.ReadLine());
 
-    A0.A0.h.MetronomeDialog.A6 = IntOption2;
-    A0.A0.h.MetronomeDialog.B6 = IntOption1;
-    A0.A0.h.MetronomeDialog.D6 = BoolOption1;
-    A0.A0.h.MetronomeDialog.C6 = BoolOption2;
-    A0.A0.h.MetronomeDialog.E6 = IntOption3;
+    A0.A0.MainWindow.MetronomeDialog.Tempo = MetronomeTempo;
+    A0.A0.MainWindow.MetronomeDialog.Beats = MetronomeBeats;
+    A0.A0.MainWindow.MetronomeDialog.Seen = MetronomeSeen;
+    A0.A0.MainWindow.MetronomeDialog.Heard = MetronomeHeard;
+    A0.A0.MainWindow.MetronomeDialog.CountIn = MetronomeCountIn;
 
     audioFile = sr.ReadLine();
     bool opacityRead = false;
@@ -841,7 +841,7 @@ namespace VMS
         s.B37 = end;
         sections.Add(s);
       }
-      A0.A0.h.a137b24();
+      A0.A0.MainWindow.LoadMusicSections();
     }
     if (!opacityRead)
     {
@@ -871,7 +871,7 @@ namespace VMS
 		if (scoreData.B16.Count > 0)
 		{
 			// snapshot data collected
-			A0.A0.h.n24(true);
+			A0.A0.MainWindow.EnableSnapshotCommands(true);
 		}
 
 		filePath = Path.Combine(rootFolder, scoreName + ".vms");
@@ -881,7 +881,7 @@ namespace VMS
 		public void AddPageAnnotation()
 		{
 			Annotation.PageAnnotation pa = new Annotation.PageAnnotation();
-			scoreData.O16.A4(pa);
+			scoreData.O16.Add(pa);
 		}
     #endregion
 
@@ -938,7 +938,7 @@ namespace VMS
 				int originY = scrollablePanel.AutoScrollPosition.Y;
 				double fromHeightToWidth = SystemInformation.WorkingArea.Height / Convert.ToDouble(scrollablePanel.Height);
 			
-				int sdIndex = A0.A0.h.PreviewWindow.a11();
+				int sdIndex = A0.A0.MainWindow.PreviewWindow.SelectedSnapshot();
 
 				ScrollData tempar = new ScrollData();
 
@@ -947,8 +947,8 @@ namespace VMS
 				tempar.A15 = currentPage;
 
 				scoreData.B16.Insert(sdIndex, tempar);
-				A0.A0.h.PreviewWindow.Refresh();
-        i6.A38(A0.A0.C0 + "\\Sounds\\shutter.wav");
+				A0.A0.MainWindow.PreviewWindow.Refresh();
+        i6.Play(A0.A0.InstallFolder + "\\Sounds\\shutter.wav");
         snapshotUndoList.Add(sdIndex);
 
 				Modified = true;
@@ -980,7 +980,7 @@ namespace VMS
 				tempar.A15 = currentPage;
 
 				// get the sortedlist index
-				int sdIndex = A0.A0.h.PreviewWindow.a11();
+				int sdIndex = A0.A0.MainWindow.PreviewWindow.SelectedSnapshot();
 				
 				// if the current index equals the number of snaps
 				// then we should just add it instead of insert it
@@ -995,9 +995,9 @@ namespace VMS
 					snapshotUndoList.Add(sdIndex+1);
 				}
 
-				A0.A0.h.PreviewWindow.Refresh();
-        i6.A38(A0.A0.C0 + "\\Sounds\\shutter.wav");
-        A0.A0.h.PreviewWindow.W11();
+				A0.A0.MainWindow.PreviewWindow.Refresh();
+        i6.Play(A0.A0.InstallFolder + "\\Sounds\\shutter.wav");
+        A0.A0.MainWindow.PreviewWindow.NextSnapshot();
 
 				Modified = true;
 			}
@@ -1017,14 +1017,14 @@ namespace VMS
 		{
 			scoreData.B16.Clear();
 			snapshotUndoList.Clear();
-      A0.A0.h.n24(false);
+      A0.A0.MainWindow.EnableSnapshotCommands(false);
 			if (snapshotsShown)
 			{
-        A0.A0.h.PreviewWindow.S11(false);
-        A0.A0.h.a125b24(false);
+        A0.A0.MainWindow.PreviewWindow.SetSnapshotMode(false);
+        A0.A0.MainWindow.PushEditSnapshots(false);
         snapshotsShown = false;
       }
-			A0.A0.h.R24();
+			A0.A0.MainWindow.UpdateMenus();
 
 			Modified = true;
 		}
@@ -1047,30 +1047,30 @@ namespace VMS
 
 				if (scoreData.B16.Count == 0)
 				{
-          A0.A0.h.n24(false);
+          A0.A0.MainWindow.EnableSnapshotCommands(false);
 
 					if (snapshotsShown)
 					{
-            A0.A0.h.PreviewWindow.S11(false);
-            A0.A0.h.a125b24(false);
+            A0.A0.MainWindow.PreviewWindow.SetSnapshotMode(false);
+            A0.A0.MainWindow.PushEditSnapshots(false);
             snapshotsShown = false;
           }
-          A0.A0.h.R24();
+          A0.A0.MainWindow.UpdateMenus();
 				}
 				else
 				{
-					A0.A0.h.PreviewWindow.Refresh();
+					A0.A0.MainWindow.PreviewWindow.Refresh();
 				}
 
 				Modified = true;
         
 				if (snapshotUndoList.Count == 0)
 				{
-          A0.A0.h.l24(false);
+          A0.A0.MainWindow.EnableClearLastSnapshot(false);
 				}
 				else
 				{
-          A0.A0.h.l24(true);
+          A0.A0.MainWindow.EnableClearLastSnapshot(true);
 				}
 
 				MessageBox.Show(last is int ? "Last snapshot deleted" : "Last snapshot restored", "VMS");
@@ -1108,8 +1108,8 @@ namespace VMS
 				}
 
 				// the page's annotations and the snapshots follow the pages
-				Annotation.PageAnnotation moved = scoreData.O16.B4(pageToMove-1);
-				scoreData.O16.D4(pageToMove-1);
+				Annotation.PageAnnotation moved = scoreData.O16.Get(pageToMove-1);
+				scoreData.O16.RemoveAt(pageToMove-1);
 				scoreData.O16.Insert(pages.IndexOf(temp), moved);
 				foreach (ScrollData sd in scoreData.B16)
 				{
@@ -1124,7 +1124,7 @@ namespace VMS
 
 		private void ReloadImage()
 		{
-			scoreView.Image = ((h6)pages[currentPage]).H36();
+			scoreView.Image = ((h6)pages[currentPage]).GetImage();
 			scoreView.Refresh();
 		}
 
@@ -1132,8 +1132,8 @@ namespace VMS
     {
       for (int i=0; i<NumberOfPages; i++)
       {
-        scoreData.O16.B4(i).Dispose();
-        ((h6)pages[i]).A36();
+        scoreData.O16.Get(i).Dispose();
+        ((h6)pages[i]).RestoreImage();
       }
 
       ReloadImage();
@@ -1147,14 +1147,14 @@ namespace VMS
 
 				// manually revert
 				// to the last saved state
-			scoreData.O16.B4(currentPage).C5();
-			((h6)pages[currentPage]).A36();
+			scoreData.O16.Get(currentPage).RemoveLast();
+			((h6)pages[currentPage]).RestoreImage();
 			ReloadImage();
 			Graphics pageG = Graphics.FromImage(scoreView.Image);
 				//turn on anti-aliasing
 			pageG.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 			// fill
-			scoreData.O16.B4(currentPage).B5(pageG);
+			scoreData.O16.Get(currentPage).Draw(pageG);
 			pageG.Dispose();
 
       scoreView.BlockPaint = false;
@@ -1193,12 +1193,12 @@ namespace VMS
 				{
 					if (snapshotsShown)
 					{
-            A0.A0.h.PreviewWindow.S11(false);
-            A0.A0.h.a125b24(false);
+            A0.A0.MainWindow.PreviewWindow.SetSnapshotMode(false);
+            A0.A0.MainWindow.PushEditSnapshots(false);
             snapshotsShown = false;
           }
 					
-					A0.A0.h.i24();
+					A0.A0.MainWindow.StartManualScroll();
 				}
 			}
 			else if (e.KeyCode.ToString() == "F6")
@@ -1207,12 +1207,12 @@ namespace VMS
 				{
 					if (snapshotsShown)
 					{
-            A0.A0.h.PreviewWindow.S11(false);
-            A0.A0.h.a125b24(false);
+            A0.A0.MainWindow.PreviewWindow.SetSnapshotMode(false);
+            A0.A0.MainWindow.PushEditSnapshots(false);
             snapshotsShown = false;
 					}
 
-					A0.A0.h.j24();
+					A0.A0.MainWindow.StartAutoScroll();
 				}
 			}
 			else if (e.KeyCode.ToString() == "F2")
@@ -1224,7 +1224,7 @@ namespace VMS
 			}
 			else if (e.KeyCode.ToString() == "F1")
 			{
-				A0.A0.h.a118b24();
+				A0.A0.MainWindow.ShowHelp();
 			}
 			else if (e.KeyCode.ToString() == "F11")
 			{
@@ -1238,16 +1238,16 @@ namespace VMS
 			{
 				if (HasSnapshots())
 				{
-					A0.A0.h.PreviewWindow.X11();
+					A0.A0.MainWindow.PreviewWindow.PreviousSnapshot();
 				}
 			}
 			else if (e.KeyCode.ToString() == "Next" && HasSnapshots())
 			{
-				A0.A0.h.PreviewWindow.W11();
+				A0.A0.MainWindow.PreviewWindow.NextSnapshot();
 			}
 			else if (e.KeyCode.ToString() == "Enter" && HasSnapshots())
 			{
-				A0.A0.h.PreviewWindow.Y11();
+				A0.A0.MainWindow.PreviewWindow.MarkStartSnapshot();
 			}
 			else if (e.KeyCode.ToString() == "Escape")
 			{
@@ -1260,8 +1260,8 @@ namespace VMS
 				}
 				else if (snapshotsShown)
 				{
-					A0.A0.h.PreviewWindow.S11(false);
-          A0.A0.h.a125b24(false);
+					A0.A0.MainWindow.PreviewWindow.SetSnapshotMode(false);
+          A0.A0.MainWindow.PushEditSnapshots(false);
 					snapshotsShown = false;
 				}
 			}
@@ -1269,7 +1269,7 @@ namespace VMS
 			{
 				if (snapshotsShown)
 				{
-					A0.A0.h.PreviewWindow.d11();
+					A0.A0.MainWindow.PreviewWindow.DeleteSelectedSnapshot();
 				}
         else if (editingEnabled && selectionActive)
         {
@@ -1312,9 +1312,9 @@ namespace VMS
       // starting snapshot number
       if (scoreData.P16 == -1)
       {
-        scoreData.P16 = A0.A0.h.PreviewWindow.b11();
+        scoreData.P16 = A0.A0.MainWindow.PreviewWindow.GetStartSnapshot();
       }
-      else if (scoreData.P16 != A0.A0.h.PreviewWindow.b11() && !loadingScore)
+      else if (scoreData.P16 != A0.A0.MainWindow.PreviewWindow.GetStartSnapshot() && !loadingScore)
       {// compare the target number for a mismatch
         MessageBox.Show("The starting snapshot has changed since auto-scroll data was recorded.\r\n" +
           "Auto scroll point ignored.", "WARNING");
@@ -1322,7 +1322,7 @@ namespace VMS
       }
 			
 			scoreData.C16.Add(count);
-      A0.A0.h.a83b24(true);
+      A0.A0.MainWindow.EnableAutoScroll(true);
       
       Modified = true;
 		}
@@ -1330,7 +1330,7 @@ namespace VMS
     public void ClearAutoScrollData()
     {
       scoreData.C16.Clear();
-      A0.A0.h.a83b24(false);
+      A0.A0.MainWindow.EnableAutoScroll(false);
       scoreData.P16 = -1;
       Modified = true;
     }
@@ -1359,7 +1359,7 @@ namespace VMS
 		{
       if (closeTrigger)
       {
-        A0.A0.h.Q24(false);
+        A0.A0.MainWindow.CloseSelectedScore(false);
       }
 		}
 
@@ -1381,16 +1381,16 @@ namespace VMS
 				if(modified!=value)
 				{
 					modified = value;
-					String caption = A0.A0.h.GetScoreTitle();
+					String caption = A0.A0.MainWindow.GetScoreTitle();
 					if (modified)
 					{
 						// unsaved changes indicated by '*'
-						A0.A0.h.SetScoreTitle(caption+"*");
+						A0.A0.MainWindow.SetScoreTitle(caption+"*");
 					}
 					else
 					{
 						String newCaption = caption.Substring(0, caption.Length-1);
-						A0.A0.h.SetScoreTitle(newCaption);
+						A0.A0.MainWindow.SetScoreTitle(newCaption);
 					}
 				}
 			}
@@ -1398,19 +1398,19 @@ namespace VMS
 
 		public void ToggleSnapshots()
 		{
-			if (A0.A0.h.PreviewWindow.T11())
+			if (A0.A0.MainWindow.PreviewWindow.IsSnapshotMode())
 			{
-        A0.A0.h.PreviewWindow.S11(false);// hide snaps
-        A0.A0.h.a125b24(false);
+        A0.A0.MainWindow.PreviewWindow.SetSnapshotMode(false);// hide snaps
+        A0.A0.MainWindow.PushEditSnapshots(false);
         snapshotsShown = false;
 			}
 			else
 			{
-        A0.A0.h.PreviewWindow.S11(true); // show snaps
-        A0.A0.h.a125b24(true);
+        A0.A0.MainWindow.PreviewWindow.SetSnapshotMode(true); // show snaps
+        A0.A0.MainWindow.PushEditSnapshots(true);
         snapshotsShown = true;
       }
-			A0.A0.h.R24();
+			A0.A0.MainWindow.UpdateMenus();
 		}
 
 		public int SnapshotCount()
@@ -1438,15 +1438,15 @@ namespace VMS
 				if (editZoom <= 3)
 				{
 					scoreView.Scale((float)myScale, (float)myScale);
-          A0.A0.h.a128b24(true);
-          A0.A0.h.a129b24(true);
+          A0.A0.MainWindow.EnableZoomIn(true);
+          A0.A0.MainWindow.EnableZoomOut(true);
 				}
 				else
 				{
 					editZoom = 3;
 					scoreView.Scale((float)myScale, (float)myScale);
-          A0.A0.h.a128b24(false);
-          A0.A0.h.a129b24(true);
+          A0.A0.MainWindow.EnableZoomIn(false);
+          A0.A0.MainWindow.EnableZoomOut(true);
 				}
 			}
 			else 
@@ -1466,12 +1466,12 @@ namespace VMS
 				// disable the enlarge button
 				if (((double)(displayScale * myScale)) > 1.01) 
 				{
-					A0.A0.h.a128b24(false);
+					A0.A0.MainWindow.EnableZoomIn(false);
 				}
-        A0.A0.h.a129b24(true);
+        A0.A0.MainWindow.EnableZoomOut(true);
         
 				if (snapshotsShown)
-					A0.A0.h.PreviewWindow.Refresh();
+					A0.A0.MainWindow.PreviewWindow.Refresh();
 			
 				Modified = true;
 			}
@@ -1485,15 +1485,15 @@ namespace VMS
 				if (editZoom >= (1 / 3d))
 				{
 					scoreView.Scale((float)myScale, (float)myScale);
-          A0.A0.h.a128b24(true);
-          A0.A0.h.a129b24(true);
+          A0.A0.MainWindow.EnableZoomIn(true);
+          A0.A0.MainWindow.EnableZoomOut(true);
 				}
 				else
 				{
 					editZoom = (1 / 3d);
 					scoreView.Scale((float)myScale, (float)myScale);
-          A0.A0.h.a128b24(true);
-          A0.A0.h.a129b24(false);
+          A0.A0.MainWindow.EnableZoomIn(true);
+          A0.A0.MainWindow.EnableZoomOut(false);
 				}
 			}
 			else
@@ -1510,14 +1510,14 @@ namespace VMS
 
 
 				if ((double)(((System.Windows.Forms.Control) scoreView).Height*0.9) < ((System.Windows.Forms.Control) scrollablePanel).Height)
-					A0.A0.h.a129b24(false);
+					A0.A0.MainWindow.EnableZoomOut(false);
 				else
-					A0.A0.h.a129b24(true);
+					A0.A0.MainWindow.EnableZoomOut(true);
 
 
-				A0.A0.h.a128b24(true);
+				A0.A0.MainWindow.EnableZoomIn(true);
 				if (snapshotsShown)
-					A0.A0.h.PreviewWindow.Refresh();
+					A0.A0.MainWindow.PreviewWindow.Refresh();
 
 				Modified = true;
 			}
@@ -1587,7 +1587,7 @@ namespace VMS
 
 
 				if (snapshotsShown)
-					A0.A0.h.PreviewWindow.Refresh();
+					A0.A0.MainWindow.PreviewWindow.Refresh();
 			}
 		}
 
@@ -1600,19 +1600,19 @@ namespace VMS
 			}
       if (scoreView.Height*zoomer<scrollablePanel.Height)
       {
-        A0.A0.h.a129b24(false);
+        A0.A0.MainWindow.EnableZoomOut(false);
       }
       else
       {
-        A0.A0.h.a129b24(true);
+        A0.A0.MainWindow.EnableZoomOut(true);
       }
 
 			if (fixedScale)
 			{
 				if (displayScale == 1)
-					A0.A0.h.a128b24(false);
+					A0.A0.MainWindow.EnableZoomIn(false);
 				else
-					A0.A0.h.a128b24(true);
+					A0.A0.MainWindow.EnableZoomIn(true);
 			}
 			else
 			{
@@ -1620,11 +1620,11 @@ namespace VMS
 				// disable the enlarge button
 				if (((double)(zoomer)) > 1.01) 
 				{
-					A0.A0.h.a128b24(false);
+					A0.A0.MainWindow.EnableZoomIn(false);
 				}
 				else
 				{
-					A0.A0.h.a128b24(true);
+					A0.A0.MainWindow.EnableZoomIn(true);
 				}
 			}
 
@@ -1633,7 +1633,7 @@ namespace VMS
 
 		private void OnFormMouseEnter(object sender, System.EventArgs e)
 		{
-			if (!A0.A0.h.G24)
+			if (!A0.A0.MainWindow.MusicFileRequested)
 			{
 				scrollablePanel.Focus();
 			}
@@ -1647,7 +1647,7 @@ namespace VMS
 				snapshotsShown = value;
 				if (snapshotsShown)
 				{
-					A0.A0.h.EnableAnnotation(false);
+					A0.A0.MainWindow.EnableAnnotation(false);
 				}
 			}
 		}
@@ -1718,15 +1718,15 @@ namespace VMS
       }
     }
 
-    public j6 GetAnnotationDisplay()
+    public j6 GetSuite()
     {
-      return annotationDisplay;
+      return suite;
     }
 
-    public void DisplayAnnotation(j6 s, int index)
+    public void SetSuite(j6 s, int index)
     {
-      annotationDisplay = s;
-      annotationIndex = index;
+      suite = s;
+      suiteIndex = index;
     }
 
     #region event handlers
@@ -1789,34 +1789,34 @@ namespace VMS
 			set { filePath = value;}
 		}
 
-    public int IntOption1
+    public int MetronomeBeats
     {
-      get { return intOption1; }
-      set { intOption1 = value; }
+      get { return metronomeBeats; }
+      set { metronomeBeats = value; }
     }
 
-    public int IntOption2
+    public int MetronomeTempo
     {
-      get { return intOption2; }
-      set { intOption2 = value; }
+      get { return metronomeTempo; }
+      set { metronomeTempo = value; }
     }
 
-    public bool BoolOption2
+    public bool MetronomeHeard
     {
-      get { return boolOption2; }
-      set { boolOption2 = value; }
+      get { return metronomeHeard; }
+      set { metronomeHeard = value; }
     }
 
-    public bool BoolOption1
+    public bool MetronomeSeen
     {
-      get { return boolOption1; }
-      set { boolOption1 = value; }
+      get { return metronomeSeen; }
+      set { metronomeSeen = value; }
     }
 
-    public int IntOption3
+    public int MetronomeCountIn
     {
-      get { return intOption3; }
-      set { intOption3 = value; }
+      get { return metronomeCountIn; }
+      set { metronomeCountIn = value; }
     }
 
 		public Image CurrentImage
@@ -1856,9 +1856,9 @@ namespace VMS
 				editingEnabled = value;
 				if (editingEnabled)
 				{
-          A0.A0.h.a128b24(true);
-          A0.A0.h.a129b24(true);
-          A0.A0.h.a156b24(false);
+          A0.A0.MainWindow.EnableZoomIn(true);
+          A0.A0.MainWindow.EnableZoomOut(true);
+          A0.A0.MainWindow.EnableNonAnnotationCommands(false);
 					if (PenEnabled)
 					{
 						this.Cursor = penCursor;
@@ -1905,7 +1905,7 @@ namespace VMS
             scoreView.Scale((float)displayScale);
 						DisplayThisPage(currentPage);
 				  }
-          A0.A0.h.a156b24(true);
+          A0.A0.MainWindow.EnableNonAnnotationCommands(true);
           selectionActive = false;
 				}
 			}
@@ -2027,10 +2027,10 @@ namespace VMS
 			set { displayedPage = value;}
 		}
 
-		public bool DefaultDisplay
+		public bool HideAnnotations
 		{
-			get { return defaultDisplay;}
-			set { defaultDisplay = value;}
+			get { return hideAnnotations;}
+			set { hideAnnotations = value;}
 		}
     
 		public int ScrollSpeed

@@ -45,11 +45,11 @@ namespace VMS
 		protected override void OnVisibleChanged(EventArgs e)
 		{
 			if(Visible)
-				speed.Value = A0.A0.h.C24.ScrollSpeed;
+				speed.Value = A0.A0.MainWindow.SelectedScore.ScrollSpeed;
 			base.OnVisibleChanged(e);
 		}
 
-		public int C18()
+		public int Speed()
 		{
 			return (int)speed.Value;
 		}

@@ -122,22 +122,22 @@ namespace VMS
 			this.ResumeLayout(false);
 		}
 
-		public void F19(string file)
+		public void SetFile(string file)
 		{
 			this.lblFile.Text = file;
 		}
 
-		public void H19(string start)
+		public void SetStart(string start)
 		{
 			this.lblStart.Text = start;
 		}
 
-		public void J19(string end)
+		public void SetEnd(string end)
 		{
 			this.lblEnd.Text = end;
 		}
 
-		public string C19()
+		public string SectionName()
 		{
 			return this.txtName.Text;
 		}

@@ -64,7 +64,7 @@ namespace VMS
 			ResumeLayout(false);
 		}
 
-		public string A22
+		public string Tablature
 		{
 			get { return textBox.Text; }
 		}

@@ -5,46 +5,46 @@ using Twain;
 namespace VMS.A8
 {
 	// The scanner: a TWAIN client of the source manager, working with the main window. V6's message
-	// filter asks E19 about each window message while a scan runs and takes the image with F19.
+	// filter asks IsTransferReady about each window message while a scan runs and takes the image with Transfer.
 	public class T8
 	{
 		private SourceManager manager;
 		private string source;
 
-		public void A19(IntPtr hwnd)
+		public void Open(IntPtr hwnd)
 		{
 			manager = new SourceManager(hwnd);
 			source = manager.DefaultSource();
 		}
 
-		public void B19()
+		public void SelectSource()
 		{
 			source = manager.UserSelect();
 		}
 
-		public bool C19()
+		public bool HasSource()
 		{
 			return source != null;
 		}
 
 		// The source has one page whether it comes from the flatbed or the feeder.
-		public void D19(bool flatbed)
+		public void Acquire(bool flatbed)
 		{
 			manager.Acquire();
 		}
 
-		public bool E19(ref Message m)
+		public bool IsTransferReady(ref Message m)
 		{
 			return manager.XferReady(ref m);
 		}
 
 		// The transferred DIB: the caller frees it with Marshal.FreeHGlobal.
-		public IntPtr F19()
+		public IntPtr Transfer()
 		{
 			return manager.Transfer();
 		}
 
-		public void H19()
+		public void Close()
 		{
 			manager.Close();
 		}

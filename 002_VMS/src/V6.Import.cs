@@ -14,21 +14,21 @@ namespace VMS
 		{
 			if(Usage != "Eval")
 				return int.MaxValue;
-			j6 suite = C24.GetAnnotationDisplay();
-			return 2 - (suite == null ? C24.NumberOfPages : suite.A39());
+			j6 suite = SelectedScore.GetSuite();
+			return 2 - (suite == null ? SelectedScore.NumberOfPages : suite.A39());
 		}
 
 		// Shows a page of the selected score that an import added, and its pages in the preview.
 		internal void ShowImportedPage(int index)
 		{
-			C24.DisplayThisPage(index);
-			previewWindow.C11(C24.GetFilesList());
-			previewWindow.E11();
-			previewWindow.K11(index);
+			SelectedScore.DisplayThisPage(index);
+			previewWindow.SetPages(SelectedScore.GetFilesList());
+			previewWindow.ShowItems();
+			previewWindow.SelectPage(index);
 		}
 
 		// Import images
-		private void c24(object sender, EventArgs e)
+		private void OnImportImages(object sender, EventArgs e)
 		{
 			if(importImagesDialog == null)
 			{
@@ -59,11 +59,11 @@ namespace VMS
 					string file = Path.Combine(folder, Path.GetFileName((string)files[i]));
 					if(Path.GetFullPath(file) != Path.GetFullPath((string)files[i]))
 						File.Copy((string)files[i], file, true);
-					C24.InsertPage(file);
+					SelectedScore.InsertPage(file);
 				}
 				ShowImportedPage(0);
 				this.Cursor = Cursors.Default;
-				R24();
+				UpdateMenus();
 				this.BringToFront();
 			}
 		}

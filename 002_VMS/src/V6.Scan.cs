@@ -11,22 +11,22 @@ namespace VMS
 	{
 		public bool PreFilterMessage(ref Message m)
 		{
-			if(!scanner.E19(ref m))
+			if(!scanner.IsTransferReady(ref m))
 				return false;
-			a89b24(this, EventArgs.Empty);
+			OnScanTransfer(this, EventArgs.Empty);
 			return true;
 		}
 
 		// Adds the scanned page to the selected score.
-		private void a87b24()
+		private void AddScannedPage()
 		{
 			// The DIB comes in fixed memory, so its handle is its address.
-			bitmapHandle = scanner.F19();
+			bitmapHandle = scanner.Transfer();
 			infoPointer = bitmapHandle;
 			pixelPointer = GetPixelInfo(infoPointer);
 			// A BITMAPFILEHEADER in front of the DIB makes a .bmp the Bitmap class reads.
 			int offset = 14 + (int)((long)pixelPointer - (long)infoPointer);
-			byte[] bmp = new byte[offset + bitmapInfo.G26];
+			byte[] bmp = new byte[offset + bitmapInfo.biSizeImage];
 			bmp[0] = (byte)'B';
 			bmp[1] = (byte)'M';
 			BitConverter.GetBytes(bmp.Length).CopyTo(bmp, 2);
@@ -42,8 +42,8 @@ namespace VMS
 			using(Bitmap dib = new Bitmap(new MemoryStream(bmp)))
 			using(Bitmap page = ResizeForAutoScroll(dib))
 				page.Save(file, ImageFormat.Png);
-			C24.InsertPage(file);
-			ShowImportedPage(C24.NumberOfPages - 1);
+			SelectedScore.InsertPage(file);
+			ShowImportedPage(SelectedScore.NumberOfPages - 1);
 			EndScan();
 		}
 	}

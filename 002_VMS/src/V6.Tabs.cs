@@ -8,25 +8,25 @@ namespace VMS
 	public partial class V6
 	{
 		// The tab control's SelectionChanged: the Preview and the menus follow the selected score.
-		private void O24(object sender, EventArgs e)
+		private void OnTabSelectionChanged(object sender, EventArgs e)
 		{
 			// No score is selected when the last one closes, nor while a tab is added before its
 			// score is in scores.
-			O6 score = _filler.SelectedIndex >= 0 && _filler.SelectedIndex < scores.Count ? C24 : null;
+			O6 score = _filler.SelectedIndex >= 0 && _filler.SelectedIndex < scores.Count ? SelectedScore : null;
 			// A score left in snapshot edit mode shows its snapshots again; play moving on through
 			// a suite (switchingScore) turns edit mode off.
 			bool edit = score != null && score.SnapshotsVisible && !switchingScore;
-			previewWindow.D11();
-			previewWindow.C11(score == null ? new ArrayList() : score.GetFilesList());
-			previewWindow.S11(edit);
-			a125b24(edit);
-			previewWindow.K11(0);
+			previewWindow.ClearList();
+			previewWindow.SetPages(score == null ? new ArrayList() : score.GetFilesList());
+			previewWindow.SetSnapshotMode(edit);
+			PushEditSnapshots(edit);
+			previewWindow.SelectPage(0);
 			if(score == null)
 				return;
 			score.SnapshotsVisible = edit;
 			currentFolder = score.RootFolder;
 			currentScoreName = score.ScoreName;
-			R24();
+			UpdateMenus();
 		}
 	}
 }

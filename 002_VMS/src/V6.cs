@@ -149,7 +149,7 @@ namespace VMS
         private ToolBarButton toolBarDropper;
         private ToolBarButton toolBarSep7;
         private ToolBarButton toolBarFont;
-        public NumericUpDown a240b24;
+        public NumericUpDown ctrlLineSize;
         private Label lblLineSize;
         private ColorDialog colorDialog;
         private FontDialog fontDialog;
@@ -252,11 +252,11 @@ namespace VMS
                         
                         RegistryKey settingsKey = currentUser.OpenSubKey("Software\\Calbetec\\Virtual Music Stand");
 
-                        A0.A0.C0 = settingsKey != null ? (string)settingsKey.GetValue("InstDir") : null;
+                        A0.A0.InstallFolder = settingsKey != null ? (string)settingsKey.GetValue("InstDir") : null;
 
                         // If InstDir is empty here something went very wrong
                         // and it's better just to quit
-                        if( A0.A0.C0 == "" || A0.A0.C0 == null ){
+                        if( A0.A0.InstallFolder == "" || A0.A0.InstallFolder == null ){
                             MessageBox.Show( "Product incorrectly installed. Please re-install." );
                             Application.Exit();
                         }
@@ -269,7 +269,7 @@ namespace VMS
             _filler.IDEPixelBorder = true;
 			_filler.Dock = DockStyle.Fill;
 			_filler.ClosePressed +=new EventHandler(OnCloseScore);
-			_filler.SelectionChanged +=new EventHandler(O24);
+			_filler.SelectionChanged +=new EventHandler(OnTabSelectionChanged);
 			_filler.KeyUp +=new KeyEventHandler(OnTabKeyUp);
 			_filler.MouseEnter +=new EventHandler(OnTabMouseEnter);
 			_filler.MouseLeave +=new EventHandler(OnTabMouseLeave);
@@ -292,7 +292,7 @@ namespace VMS
             scanner = new A8.T8();
             // Reading Handle creates the form's window handle, so the scanner receives a valid
             // window before the form is shown.
-            scanner.A19(Handle);
+            scanner.Open(Handle);
 			_filler.Hide();
                         // Adding these controls again after _filler changes their z-order, which
                         // decides docking order. The bars keep their edges and _filler fills the
@@ -302,15 +302,15 @@ namespace VMS
 
 			_dockingManager.OuterControl = statusBar;
 
-			if(A0.A0.E0 != null && A0.A0.E0.Count ==2 && ((string)A0.A0.E0[0]) == "-suite"){
-				startupSuiteFile = (string)VMS.A0.A0.E0[1];
+			if(A0.A0.Arguments != null && A0.A0.Arguments.Count ==2 && ((string)A0.A0.Arguments[0]) == "-suite"){
+				startupSuiteFile = (string)VMS.A0.A0.Arguments[1];
 			}
-			else if(A0.A0.E0 != null && A0.A0.E0.Count > 0 && (string)A0.A0.E0[0] != "-d"){
-				startupScoreFile = A0.A0.E0[0] as string;
+			else if(A0.A0.Arguments != null && A0.A0.Arguments.Count > 0 && (string)A0.A0.Arguments[0] != "-d"){
+				startupScoreFile = A0.A0.Arguments[0] as string;
 			}
                         String debugfile = System.Environment.GetFolderPath (Environment.SpecialFolder.Personal);
                         debugfile += "\\vmsdebug.txt";
-			if(VMS.A0.A0.E0.IndexOf("-d") != -1){
+			if(VMS.A0.A0.Arguments.IndexOf("-d") != -1){
                             this.debugMode = true;
                             // The log goes to the Personal folder and is overwritten on each run.
                             this.debugWriter = new StreamWriter( debugfile, false);
@@ -524,12 +524,12 @@ namespace VMS
 			toolBarDropper = new System.Windows.Forms.ToolBarButton();
 			toolBarSep7 = new System.Windows.Forms.ToolBarButton();
 			toolBarFont = new System.Windows.Forms.ToolBarButton();
-			a240b24 = new System.Windows.Forms.NumericUpDown();
+			ctrlLineSize = new System.Windows.Forms.NumericUpDown();
 			lblLineSize = new System.Windows.Forms.Label();
 			colorDialog = new System.Windows.Forms.ColorDialog();
 			fontDialog = new System.Windows.Forms.FontDialog();
 			panelColour = new System.Windows.Forms.Panel();
-			((System.ComponentModel.ISupportInitialize)(this.a240b24)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.ctrlLineSize)).BeginInit();
 			this.SuspendLayout();
 			// 
 			// mainMenu
@@ -641,7 +641,7 @@ namespace VMS
 			// 
 			this.menuImportImages.Index = 0;
 			this.menuImportImages.Text = "Images ...";
-			this.menuImportImages.Click += new System.EventHandler(c24);
+			this.menuImportImages.Click += new System.EventHandler(OnImportImages);
 			// 
 			// menuImportPdf
 			// 
@@ -1215,17 +1215,17 @@ namespace VMS
 			// 
 			// ctrlLineSize
 			// 
-			this.a240b24.Location = new System.Drawing.Point(616, 5);
-			this.a240b24.Name = "ctrlLineSize";
-			this.a240b24.Size = new System.Drawing.Size(48, 20);
-			this.a240b24.TabIndex = 5;
-			this.a240b24.Value = new decimal(new int[] {
+			this.ctrlLineSize.Location = new System.Drawing.Point(616, 5);
+			this.ctrlLineSize.Name = "ctrlLineSize";
+			this.ctrlLineSize.Size = new System.Drawing.Size(48, 20);
+			this.ctrlLineSize.TabIndex = 5;
+			this.ctrlLineSize.Value = new decimal(new int[] {
 			1,
 			0,
 			0,
 			0});
-			this.a240b24.Visible = false;
-			this.a240b24.ValueChanged +=new EventHandler(OnLineSizeChanged);
+			this.ctrlLineSize.Visible = false;
+			this.ctrlLineSize.ValueChanged +=new EventHandler(OnLineSizeChanged);
 			// 
 			// lblLineSize
 			// 
@@ -1254,7 +1254,7 @@ namespace VMS
 			this.ClientSize = new System.Drawing.Size(824, 606);
 			this.Controls.Add(this.panelColour);
 			this.Controls.Add(this.lblLineSize);
-			this.Controls.Add(this.a240b24);
+			this.Controls.Add(this.ctrlLineSize);
 			this.Controls.Add(this.toolBar);
 			this.Controls.Add(this.statusBar);
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
@@ -1268,7 +1268,7 @@ namespace VMS
 			this.Closing +=new System.ComponentModel.CancelEventHandler(this.OnFormClosing);
 			this.Load +=new EventHandler(OnFormLoad);
 			this.KeyUp +=new KeyEventHandler(this.OnFormKeyUp);
-			((System.ComponentModel.ISupportInitialize)(this.a240b24)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.ctrlLineSize)).EndInit();
 			this.ResumeLayout(false);
 
 		}
@@ -1300,19 +1300,19 @@ namespace VMS
 			if(RegKey1 != null)
 			{
 				if(RegKey1.GetValue("ForwardControl") != null)
-					I24 = (string)RegKey1.GetValue("ForwardControl");
+					ForwardControl = (string)RegKey1.GetValue("ForwardControl");
 				if(RegKey1.GetValue("BackControl") != null)
-					J24 = (string)RegKey1.GetValue("BackControl");
+					BackControl = (string)RegKey1.GetValue("BackControl");
 				// The cast needs a DWORD value, which is what OnPreferences writes from an int.
-				// H24 ignores values of 0 or less.
+				// AntiBounceTimeout ignores values of 0 or less.
 				if(RegKey1.GetValue("AntiBounceTimeout") != null)
-					H24 = (int)RegKey1.GetValue("AntiBounceTimeout");
+					AntiBounceTimeout = (int)RegKey1.GetValue("AntiBounceTimeout");
 			}
 			// Lets the form paint before the network check, which can block for the request
 			// timeout.
 			Application.DoEvents();
                         CheckForUpdates();
-			R24();
+			UpdateMenus();
 			if(startupSuiteFile != null)
 			{
 				OpenSuite(startupSuiteFile);
@@ -1337,7 +1337,7 @@ namespace VMS
 		private void AddScoreTab(string name, string folder)
 		{
 			// The tab control stays hidden while no score is open and is shown for the first one.
-			if(B24 == 0)
+			if(ScoreCount == 0)
 				_filler.Show();
 			// Create a score
 			O6 score = new O6(name, folder);
@@ -1348,17 +1348,17 @@ namespace VMS
 			(_filler.TabPages).Add(page);
 			scores.Add(score);
 			score.DoResize();
-			B24 = B24 + 1;
+			ScoreCount = ScoreCount + 1;
 			menuCloseScore.Enabled = true;
 			menuImportImages.Enabled = true;
 			menuImportPdf.Enabled = true;
 			menuImportTablature.Enabled = true;
-			if(scanner.C19())
+			if(scanner.HasSource())
 			{
 				menuScan.Enabled = true;
 				menuSelectDevice.Enabled = true;
 			}
-			// Selecting the page makes C24 return this score before R24 runs.
+			// Selecting the page makes SelectedScore return this score before UpdateMenus runs.
 			page.Selected = true;
 			score.FilePath = "undefined"+untitledCounter.ToString();
 			untitledCounter++;
@@ -1366,11 +1366,11 @@ namespace VMS
 			// its position in scores and TabPages. This assumes the new score was appended last to
 			// both.
 			fileIndex[score.FilePath] = scores.Count-1;
-			R24();
+			UpdateMenus();
 		}
 			
       /// <summary>
-      /// Running page total; Q24 subtracts a closing score's pages.
+      /// Running page total; CloseSelectedScore subtracts a closing score's pages.
       /// </summary>
       public int A24
       {
@@ -1460,7 +1460,7 @@ namespace VMS
                     {
                         RegKey1 = RegKey.CreateSubKey("Software\\Calbetec\\Virtual Music Stand");
                     }
-                    // RootFolder enables the suite menus in R24 and is the fallback for RootDir.
+                    // RootFolder enables the suite menus in UpdateMenus and is the fallback for RootDir.
                     RegKey1.SetValue("RootFolder", dialog.FolderName);
                 }
                 else
@@ -1484,59 +1484,59 @@ namespace VMS
 		// Closing the current tab
 		private void OnCloseScore(object sender, System.EventArgs e)
 		{
-            // Q24 renumbers fileIndex after each close, so each suite file's index is looked up
+            // CloseSelectedScore renumbers fileIndex after each close, so each suite file's index is looked up
             // inside the loop rather than up front.
-            j6 suite = C24.GetAnnotationDisplay();
+            j6 suite = SelectedScore.GetSuite();
 			if(suite != null)
 			{
 				if(MessageBox.Show(this, "This score is part of a suite. Close suite?" , "Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
 				{
-					foreach(string filename in suite.F39())
+					foreach(string filename in suite.GetScoreFiles())
 					{
 						if(fileIndex.ContainsKey(filename))
 						{
 							int index = (int)fileIndex[filename];
 							_filler.SelectedIndex = index;
-							Q24(true);
+							CloseSelectedScore(true);
 						}
 					}
 				}
 			}
 			else
 			{
-				Q24(true);
+				CloseSelectedScore(true);
 			}
 		}
 
-		public void Q24(bool fromMenu)
+		public void CloseSelectedScore(bool fromMenu)
 		{
 			// This acts on the selected tab; OnCloseScore selects each suite member before calling
-			// it. Cancel in the save prompt resets X17 and leaves the tab open.
+			// it. Cancel in the save prompt resets KeepDisplay and leaves the tab open.
 			if(_filler.TabPages.Count > 0)
             { 
                 // Exiting the score
-                C24.KeepDisplay = true;
-                // Setting L24 also sets C24.EditingEnabled, so it must run while this score is still
+                SelectedScore.KeepDisplay = true;
+                // Setting Annotating also sets SelectedScore.EditingEnabled, so it must run while this score is still
                 // selected.
-                L24 = false;
-				if(C24.Modified)
+                Annotating = false;
+				if(SelectedScore.Modified)
 				{
 					DialogResult result = MessageBox.Show("You have unsaved changes. Do you want to save your score?", "WARNING", MessageBoxButtons.YesNoCancel);
 					if(result == DialogResult.Yes){
-						C24.Save();
+						SelectedScore.Save();
 						MessageBox.Show("Score Saved");
 					}
 					else if(result == DialogResult.Cancel){
-				        C24.KeepDisplay = false;
+				        SelectedScore.KeepDisplay = false;
 				        return;
 						// No point in exiting the score
 					}
 				}
                 O6 score = (O6)scores[_filler.SelectedIndex];
-                // Read C24 and its key before any removal, because after RemoveAt C24 resolves to
+                // Read SelectedScore and its key before any removal, because after RemoveAt SelectedScore resolves to
                 // a different score.
                 int removeIndex = _filler.SelectedIndex;
-                fileIndex.Remove(C24.FilePath);
+                fileIndex.Remove(SelectedScore.FilePath);
                 // Collect the keys first, because a Hashtable cannot be changed while its Keys are
                 // being enumerated. Every index above the removed one drops by one: with keys at
                 // 0, 1 and 2 and tab 1 closing, the key at 2 becomes 1.
@@ -1555,37 +1555,37 @@ namespace VMS
                 }
 
 				if(fromMenu){
-                                    C24.SetCloseTrigger(false);
+                                    SelectedScore.SetCloseTrigger(false);
                                     score.Close();
-                C24.SetCloseTrigger(true);
+                SelectedScore.SetCloseTrigger(true);
                                 }
-				// The page count has to be subtracted while C24 still resolves to the closing
+				// The page count has to be subtracted while SelectedScore still resolves to the closing
 				// score; after the two RemoveAt calls it points at another tab.
-				A24 = A24 - C24.NumberOfPages;
+				A24 = A24 - SelectedScore.NumberOfPages;
 				// scores and _filler.TabPages are parallel lists indexed by SelectedIndex. Both
-				// must lose the same entry, or C24 and fileIndex no longer match the tabs.
+				// must lose the same entry, or SelectedScore and fileIndex no longer match the tabs.
 				scores.RemoveAt(_filler.SelectedIndex);
 				_filler.TabPages.RemoveAt(_filler.SelectedIndex);
-				B24 = B24 - 1;
-				previewWindow.D11();
+				ScoreCount = ScoreCount - 1;
+				previewWindow.ClearList();
                 if(_filler.TabPages.Count > 0)
                 { 
-                    previewWindow.E11();
+                    previewWindow.ShowItems();
                 }
-				R24();
+				UpdateMenus();
 			}
 		}
 
 		/// <summary>
-		/// R24 recomputes every menu and toolbar state from the selected score. Call it after any
+		/// UpdateMenus recomputes every menu and toolbar state from the selected score. Call it after any
 		/// change to open scores, pages, snapshots or timings. Toolbar indexes follow the AddRange
 		/// order in InitializeComponent: 2 Save, 4 Snapshot, 5 Play, 6 AutoPlay, 8 Scan, 10 Edit
 		/// Snapshots, 11 Previous, 12 Next, 13 Delete, 14 Start Point, 16 Zoom In, 17 Zoom Out.
 		/// Adding or removing a button shifts these numbers.
 		/// </summary>
-		public void R24()
+		public void UpdateMenus()
 		{
-			if(B24 == 0)
+			if(ScoreCount == 0)
 			{
 				_filler.Hide();
 				menuCloseScore.Enabled = false;
@@ -1603,12 +1603,12 @@ namespace VMS
 				menuSelectDevice.Enabled = false;
 				menuScanMusic.Enabled = false;
 				toolBar.Buttons[8].Enabled = false;
-				a83b24(false);
+				EnableAutoScroll(false);
 				menuTakeSnapshot.Enabled = false;
 				menuRecordTiming.Enabled = false;
 				menuClearLastSnapshot.Enabled = false;
 				menuClearAllSnapshots.Enabled = false;
-				a125b24(false);
+				PushEditSnapshots(false);
 				toolBar.Buttons[10].Enabled = false;
 				menuEditSnapshots.Enabled = false;
 				toolBar.Buttons[11].Enabled = false;
@@ -1634,7 +1634,7 @@ namespace VMS
 				toolBarTextBorder.Visible = false;
 				toolBarFont.Visible = false;
 				panelColour.Visible = false;
-				a240b24.Visible = false;
+				ctrlLineSize.Visible = false;
 				lblLineSize.Visible = false;
 				menuDeleteAnnotations.Enabled = false;
 				menuHideAnnotations.Enabled = false;
@@ -1652,9 +1652,9 @@ namespace VMS
 				menuImportImages.Enabled = true;
 				menuImportPdf.Enabled = true;
 				menuImportTablature.Enabled = true;
-				menuManualScroll.Enabled = C24.HasSnapshots();
+				menuManualScroll.Enabled = SelectedScore.HasSnapshots();
 				toolBar.Buttons[4].Enabled = true;
-				toolBar.Buttons[5].Enabled = C24.HasSnapshots();
+				toolBar.Buttons[5].Enabled = SelectedScore.HasSnapshots();
 				menuSaveScore.Enabled = true;
 				menuOpenMusicFile.Enabled = true;
 				menuSaveScoreAs.Enabled = true;
@@ -1666,12 +1666,12 @@ namespace VMS
 					// In evaluation mode, scanning stays available while either the suite total
 					// A39 (summed page counts, see OpenSuite) or this score's page count is below
 					// 2.
-					if((C24.GetAnnotationDisplay() != null && C24.GetAnnotationDisplay().A39() < 2) || (C24.NumberOfPages < 2))
+					if((SelectedScore.GetSuite() != null && SelectedScore.GetSuite().A39() < 2) || (SelectedScore.NumberOfPages < 2))
 					{
 						if(deviceSelected)
 						{
-							toolBar.Buttons[8].Enabled = scanner.C19();
-							menuScanMusic.Enabled = scanner.C19();
+							toolBar.Buttons[8].Enabled = scanner.HasSource();
+							menuScanMusic.Enabled = scanner.HasSource();
 						}
 						else
 						{
@@ -1689,8 +1689,8 @@ namespace VMS
 				{
 					if(deviceSelected)
 					{
-						menuScanMusic.Enabled = scanner.C19();
-						toolBar.Buttons[8].Enabled = scanner.C19();
+						menuScanMusic.Enabled = scanner.HasSource();
+						toolBar.Buttons[8].Enabled = scanner.HasSource();
 					}
 					else
 					{
@@ -1698,12 +1698,12 @@ namespace VMS
 						menuScanMusic.Enabled = false;
 					}
 				}
-				this.a83b24(C24.HasAutoScrollData());
-				menuClearAutoScroll.Enabled = C24.HasAutoScrollData();
-				if(C24.NumberOfPages > 0)
+				this.EnableAutoScroll(SelectedScore.HasAutoScrollData());
+				menuClearAutoScroll.Enabled = SelectedScore.HasAutoScrollData();
+				if(SelectedScore.NumberOfPages > 0)
 				{
 					menuTakeSnapshot.Enabled = true;
-					C24.UpdateZoomButtons();
+					SelectedScore.UpdateZoomButtons();
 					menuAnnotateScore.Enabled = true;
 					toolBarAnnotate.Enabled = true;
 					toolBarPen.Visible = toolBarAnnotate.Pushed;
@@ -1713,7 +1713,7 @@ namespace VMS
 					toolBarTextBorder.Visible = toolBarAnnotate.Pushed;
 					toolBarFont.Visible = toolBarAnnotate.Pushed;
 					panelColour.Visible = toolBarAnnotate.Pushed;
-					a240b24.Visible = toolBarAnnotate.Pushed;
+					ctrlLineSize.Visible = toolBarAnnotate.Pushed;
 					lblLineSize.Visible = toolBarAnnotate.Pushed;
 					menuDeleteAnnotations.Enabled = true;
 					menuHideAnnotations.Enabled = true;
@@ -1736,7 +1736,7 @@ namespace VMS
 					toolBarTextBorder.Visible = false;
 					toolBarFont.Visible = false;
 					panelColour.Visible = false;
-					a240b24.Visible = false;
+					ctrlLineSize.Visible = false;
 					lblLineSize.Visible = false;
 					menuDeleteAnnotations.Enabled = false;
 					menuHideAnnotations.Enabled = false;
@@ -1744,9 +1744,9 @@ namespace VMS
 					menuAnnotateScore.Enabled = false;
 				}
 				menuRecordTiming.Enabled = true;
-				if(C24.HasSnapshots())
+				if(SelectedScore.HasSnapshots())
 				{
-					if(C24.CanUndoSnapshot())
+					if(SelectedScore.CanUndoSnapshot())
 					{
 						menuClearLastSnapshot.Enabled = true;
 					}
@@ -1763,7 +1763,7 @@ namespace VMS
 						menuPreviousSnapshot.Enabled = false;
 						toolBar.Buttons[13].Enabled = false;
 						menuDeleteSnapshot.Enabled = false;
-						if(C24.SnapshotCount() > 1)
+						if(SelectedScore.SnapshotCount() > 1)
 						{
 							toolBar.Buttons[12].Enabled = true;
 							menuNextSnapshot.Enabled = true;
@@ -1782,7 +1782,7 @@ namespace VMS
 					menuClearLastSnapshot.Enabled = false;
 					menuClearAllSnapshots.Enabled = false;
 					//Set toolbar button value to false
-					a125b24(false);
+					PushEditSnapshots(false);
 					toolBar.Buttons[10].Enabled = false;
 					menuEditSnapshots.Enabled = false;
 					toolBar.Buttons[11].Enabled = false;
@@ -1794,7 +1794,7 @@ namespace VMS
 					toolBar.Buttons[14].Enabled = false;
 					menuSetStartPosition.Enabled = false;
 				}
-				if(C24.HasAutoScrollData() && C24.NumberOfPages > 0)
+				if(SelectedScore.HasAutoScrollData() && SelectedScore.NumberOfPages > 0)
 				{
 					menuClearAutoScroll.Enabled = true;
 					toolBarAutoPlay.Enabled = true;
@@ -1806,7 +1806,7 @@ namespace VMS
 					toolBarAutoPlay.Enabled = false;
 					menuAutoScroll.Enabled = false;
 				}
-				if(C24.SnapshotsVisible)
+				if(SelectedScore.SnapshotsVisible)
 				{
 					menuInsertAbove.Enabled = true;
 					menuInsertBelow.Enabled = true;
@@ -1868,9 +1868,9 @@ namespace VMS
 		}
 
 		/// <summary>
-		/// Count of open score tabs. AddScoreTab and R24 test it for 0.
+		/// Count of open score tabs. AddScoreTab and UpdateMenus test it for 0.
 		/// </summary>
-		public int B24
+		public int ScoreCount
 		{
 			get {return scoreCount;}
 			set {scoreCount = value;}
@@ -1893,7 +1893,7 @@ namespace VMS
             {
                 string str = openScoreDialog.FileName;
                 LoadScore(str);
-                R24();
+                UpdateMenus();
             }
         }
 
@@ -1925,18 +1925,18 @@ namespace VMS
 				// loaded score is keyed by its path instead, so that placeholder is removed.
 				int lastUntitled = untitledCounter-1;
 				fileIndex.Remove("undefined" + lastUntitled.ToString());
-                previewWindow.D11();
-                C24.LoadFile(file);
-                C24.DisplayThisPage(0);
-                previewWindow.C11(C24.GetFilesList());
-                previewWindow.R11(true);
-                previewWindow.E11();
-                previewWindow.K11(0);
-                R24();
-                C24.ApplyAnnotations();
+                previewWindow.ClearList();
+                SelectedScore.LoadFile(file);
+                SelectedScore.DisplayThisPage(0);
+                previewWindow.SetPages(SelectedScore.GetFilesList());
+                previewWindow.EnableList(true);
+                previewWindow.ShowItems();
+                previewWindow.SelectPage(0);
+                UpdateMenus();
+                SelectedScore.ApplyAnnotations();
                 // This is cleared after all load steps so the new tab starts with no unsaved
                 // changes.
-                C24.Modified = false;
+                SelectedScore.Modified = false;
             }
         }
 
@@ -1946,12 +1946,12 @@ namespace VMS
 		}
 
 		// Currently selected score
-		public O6 C24
+		public O6 SelectedScore
 		{
 			get 
 			{
                 // Returns null when nothing is selected or no score is open. Handlers that
-                // dereference it rely on R24 having disabled their menus and buttons when B24 is
+                // dereference it rely on UpdateMenus having disabled their menus and buttons when ScoreCount is
                 // 0.
                 if(_filler.SelectedIndex < 0 || scores.Count == 0)
                     return null;
@@ -1968,46 +1968,46 @@ namespace VMS
 		// Manual scroll
 		private void OnManualScroll(object sender, System.EventArgs e)
 		{
-			if(C24.SnapshotCount() > 0)
+			if(SelectedScore.SnapshotCount() > 0)
 			{
 				//Stop preview.
-				if(PreviewWindow.T11())
+				if(PreviewWindow.IsSnapshotMode())
 				{
-					PreviewWindow.S11(false);
-					a125b24(false);
-					C24.SnapshotsVisible = false;
+					PreviewWindow.SetSnapshotMode(false);
+					PushEditSnapshots(false);
+					SelectedScore.SnapshotsVisible = false;
 				}	
-				i24();
+				StartManualScroll();
 			}
 		}
 
 		// Start a manual scroll
-		public void i24()
+		public void StartManualScroll()
 		{
-			int i = C24.GetScrollData(PreviewWindow.b11()).A15;
-			C24.DisplayThisPage(i);
-			scrollForm = new VMS.C6(false, PreviewWindow.b11());
+			int i = SelectedScore.GetScrollData(PreviewWindow.GetStartSnapshot()).A15;
+			SelectedScore.DisplayThisPage(i);
+			scrollForm = new VMS.C6(false, PreviewWindow.GetStartSnapshot());
 			scrollForm.Show();
 		}
 
 		// Start an automatic scroll
-		public void j24()
+		public void StartAutoScroll()
 		{
 			// Auto scroll does not record timing: recording is turned off and the metronome on
 			// before the scroll form opens.
-			F24 = false;
-			E24 = true;
-			scrollForm = new VMS.C6(true, PreviewWindow.b11());
+			RecordTiming = false;
+			MetronomeEnabled = true;
+			scrollForm = new VMS.C6(true, PreviewWindow.GetStartSnapshot());
 			scrollForm.Show();
 		}
 
 		// Clear current snapshot
 		private void OnClearLastSnapshot(object sender, System.EventArgs e)
 		{
-					C24.UndoSnapshot();
+					SelectedScore.UndoSnapshot();
 		}
 
-		public void l24(bool enable)
+		public void EnableClearLastSnapshot(bool enable)
 		{
 			menuClearLastSnapshot.Enabled = enable;
 		}
@@ -2017,11 +2017,11 @@ namespace VMS
 		{
 			if(MessageBox.Show("Are you sure?", "Clear All Snapshots", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
 			{
-				C24.ClearSnapshots();
+				SelectedScore.ClearSnapshots();
 			}
 		}
 
-		public void n24( bool enabled )
+		public void EnableSnapshotCommands( bool enabled )
 		{
 			menuManualScroll.Enabled = enabled;
 			toolBar.Buttons[5].Enabled = enabled;
@@ -2034,20 +2034,20 @@ namespace VMS
 		// Save score
 		private void OnSaveScore(object sender, System.EventArgs e)
 		{
-			// H17 is read before P17 so the placeholder key can be removed. The score is then
-			// re-registered under H17 as it stands after saving, at the current tab index.
-			if(C24.FilePath.StartsWith("undefined"))
+			// FilePath is read before Save so the placeholder key can be removed. The score is then
+			// re-registered under FilePath as it stands after saving, at the current tab index.
+			if(SelectedScore.FilePath.StartsWith("undefined"))
 			{
-				fileIndex.Remove( C24.FilePath );
+				fileIndex.Remove( SelectedScore.FilePath );
 			}
-			C24.Save();
-			fileIndex[C24.FilePath] = _filler.SelectedIndex;
+			SelectedScore.Save();
+			fileIndex[SelectedScore.FilePath] = _filler.SelectedIndex;
         }
 		protected override void Dispose( bool disposing )
 		{
 			if(disposing)
 			{
-				scanner.H19();
+				scanner.Close();
 			}
 
 			base.Dispose( disposing );
@@ -2080,33 +2080,33 @@ namespace VMS
 			else if(e.Button == toolBarSave)
 			{
 				// Save
-				if(C24.FilePath.StartsWith("undefined"))
+				if(SelectedScore.FilePath.StartsWith("undefined"))
 				{
 					// Same key handling as OnSaveScore.
-					fileIndex.Remove(C24.FilePath);
+					fileIndex.Remove(SelectedScore.FilePath);
 				}
-				C24.Save();
-				fileIndex[C24.FilePath] = _filler.SelectedIndex;
+				SelectedScore.Save();
+				fileIndex[SelectedScore.FilePath] = _filler.SelectedIndex;
 			}
 			else if(e.Button == toolBarPlay)
 			{
 				//Play manually
-				if(C24.SnapshotCount() > 0)
+				if(SelectedScore.SnapshotCount() > 0)
 				{
 					// Stop preview.
-					if(PreviewWindow.T11())
+					if(PreviewWindow.IsSnapshotMode())
 					{
-						PreviewWindow.S11(false);
-						a125b24(false);
-						C24.SnapshotsVisible = false;
+						PreviewWindow.SetSnapshotMode(false);
+						PushEditSnapshots(false);
+						SelectedScore.SnapshotsVisible = false;
 					}	
-					i24();
+					StartManualScroll();
 				}
 			}
 			else if(e.Button == toolBarSnapshot)
 			{
 				// Take snapshot
-				C24.TakeSnapshot();
+				SelectedScore.TakeSnapshot();
 			}
 			else if(e.Button == toolBarScan)
 			{
@@ -2116,68 +2116,68 @@ namespace VMS
 			else if(e.Button == toolBarAutoPlay)
 			{
 				// Play automatically
-                if (C24.AutoScrollData.Count > 0)
+                if (SelectedScore.AutoScrollData.Count > 0)
                 {
 					//Stop preview.
-					if(PreviewWindow.T11())
+					if(PreviewWindow.IsSnapshotMode())
 					{
-						PreviewWindow.S11(false);
-						a125b24(false);
-						C24.SnapshotsVisible = false;
+						PreviewWindow.SetSnapshotMode(false);
+						PushEditSnapshots(false);
+						SelectedScore.SnapshotsVisible = false;
 					}
-                   j24();
+                   StartAutoScroll();
                 }
 			}
 			else if(e.Button == toolBarEditSnapshots)
 			{
 				// Edit snapshots
-				C24.ToggleSnapshots();
-				PreviewWindow.S11(e.Button.Pushed);
+				SelectedScore.ToggleSnapshots();
+				PreviewWindow.SetSnapshotMode(e.Button.Pushed);
 				menuEditSnapshots.Checked = e.Button.Pushed;
 			}
 			else if(e.Button == toolBarNextSnapshot)
 			{
 				// Next snapshot
-				PreviewWindow.W11();
+				PreviewWindow.NextSnapshot();
 			}
 			else if(e.Button == toolBarPreviousSnapshot)
 			{
 				// Previous snapshot
-				PreviewWindow.X11();
+				PreviewWindow.PreviousSnapshot();
 			}
 			else if(e.Button == toolBarDeleteSnapshot)
 			{
 				// Delete snapshot
-				PreviewWindow.d11();
+				PreviewWindow.DeleteSelectedSnapshot();
 			}
 			else if(e.Button == toolBarStartPoint)
 			{
 				// Set start position
-				PreviewWindow.Y11();
+				PreviewWindow.MarkStartSnapshot();
 			}
 			else if(e.Button == toolBarZoomIn)
 			{
 				// Zoom in
-				C24.ZoomIn();
+				SelectedScore.ZoomIn();
 			}
 			else if(e.Button == toolBarZoomOut)
 			{
 				// Zoom out
-				C24.ZoomOut();
+				SelectedScore.ZoomOut();
 			}
 			else if(e.Button == toolBarAnnotate)
 			{
 				// Annotate
 				if(toolBarAnnotate.Pushed)
 				{
-					this.L24 = true;
-					if(C24.PenEnabled)
+					this.Annotating = true;
+					if(SelectedScore.PenEnabled)
 						this.Cursor = penCursor;
-					else if(C24.TextEnabled)
+					else if(SelectedScore.TextEnabled)
 						this.Cursor = Cursors.IBeam;
-					else if(C24.EraserEnabled)
+					else if(SelectedScore.EraserEnabled)
 						this.Cursor = eraserCursor;
-					else if(C24.DropperEnabled)
+					else if(SelectedScore.DropperEnabled)
 						this.Cursor = dropperCursor;
 					else
 						this.Cursor = Cursors.Default;
@@ -2186,7 +2186,7 @@ namespace VMS
 				}
 				else
 				{
-					this.L24 = false;
+					this.Annotating = false;
 					this.Cursor = Cursors.Default;
 					savedCursor = this.Cursor;
 				}
@@ -2201,13 +2201,13 @@ namespace VMS
 				toolBarTextBorder.Pushed = false;
 				this.Cursor = penCursor;
 				savedCursor = this.Cursor;
-				C24.PenWidth = lineWidth;
+				SelectedScore.PenWidth = lineWidth;
 				// ValueChanged fires only if the value differs, and the handler writes the same
 				// width back, so this does not loop.
-				a240b24.Value =  lineWidth;
-				C24.PenColor = penColour;
-				M24 = penColour;
-				C24.PenEnabled = true;
+				ctrlLineSize.Value =  lineWidth;
+				SelectedScore.PenColor = penColour;
+				PanelColour = penColour;
+				SelectedScore.PenEnabled = true;
 			}
 			else if(e.Button == toolBarText)
 			{
@@ -2219,11 +2219,11 @@ namespace VMS
 				toolBarTextBorder.Pushed = false;
 				this.Cursor = Cursors.IBeam;
 				savedCursor = this.Cursor;
-				C24.TextEnabled = true;
-				C24.PenWidth = lineWidth;
-				a240b24.Value = lineWidth;
-				C24.PenColor = penColour;
-				M24 = penColour;
+				SelectedScore.TextEnabled = true;
+				SelectedScore.PenWidth = lineWidth;
+				ctrlLineSize.Value = lineWidth;
+				SelectedScore.PenColor = penColour;
+				PanelColour = penColour;
 			}
 			else if(e.Button == toolBarEraser)
 			{
@@ -2231,8 +2231,8 @@ namespace VMS
 				int previousWidth = lineWidth;
 				// The current colour is kept in penColour before the eraser switches to white,
 				// but not the eraser's own white when the eraser is chosen again.
-				if(C24.PenColor != Color.White)
-					penColour = C24.PenColor;
+				if(SelectedScore.PenColor != Color.White)
+					penColour = SelectedScore.PenColor;
 				toolBarPen.Pushed = false;
 				toolBarText.Pushed = false;
 				toolBarEraser.Pushed = true;
@@ -2240,16 +2240,16 @@ namespace VMS
 				toolBarTextBorder.Pushed = false;
 				this.Cursor = eraserCursor;
 				savedCursor = this.Cursor;
-				C24.PenWidth = 6;
-				// Assigning a240b24.Value raises OnLineSizeChanged, which copies the new width
+				SelectedScore.PenWidth = 6;
+				// Assigning ctrlLineSize.Value raises OnLineSizeChanged, which copies the new width
 				// into lineWidth. Restoring lineWidth afterwards keeps the pen width for when the
 				// pen is chosen again. Example: pen at 3, the eraser sets 6, and lineWidth returns
 				// to 3.
-				a240b24.Value = 6;
+				ctrlLineSize.Value = 6;
 				lineWidth = previousWidth;
-				C24.PenColor = Color.White;
+				SelectedScore.PenColor = Color.White;
 				panelColour.BackColor = Color.White;
-				C24.EraserEnabled = true;
+				SelectedScore.EraserEnabled = true;
 			}
 			else if(e.Button == toolBarDropper)
 			{
@@ -2262,12 +2262,12 @@ namespace VMS
 				int previousWidth = lineWidth;
 				this.Cursor = dropperCursor;
 				savedCursor = this.Cursor;
-				C24.PenWidth = 1;
+				SelectedScore.PenWidth = 1;
 				// As with the eraser, the dropper uses width 1 and lineWidth is restored after the
 				// ValueChanged handler has overwritten it.
-				a240b24.Value = 1;
+				ctrlLineSize.Value = 1;
 				lineWidth = previousWidth;
-				C24.DropperEnabled = true;
+				SelectedScore.DropperEnabled = true;
 			}
 			else if(e.Button == toolBarTextBorder)
 			{
@@ -2278,23 +2278,23 @@ namespace VMS
 				toolBarDropper.Pushed = false;
 				toolBarTextBorder.Pushed = true;
 				this.Cursor = Cursors.Cross;
-				C24.SelectEnabled = true;
-				C24.PenWidth = lineWidth;
-				a240b24.Value = lineWidth;
-				C24.PenColor = penColour;
-				M24 = penColour;
+				SelectedScore.SelectEnabled = true;
+				SelectedScore.PenWidth = lineWidth;
+				ctrlLineSize.Value = lineWidth;
+				SelectedScore.PenColor = penColour;
+				PanelColour = penColour;
 			}
 			else if(e.Button == toolBarFont)
 			{
 				// Edit font
 				if(fontDialog.ShowDialog(this) == DialogResult.OK)
 				{
-					C24.TextFont = fontDialog.Font;
+					SelectedScore.TextFont = fontDialog.Font;
 				}
 			}
 		}
 
-		public System.Drawing.Color D24
+		public System.Drawing.Color PenColour
 		{
 			get{return penColour;}
 			set{penColour = value;}
@@ -2305,22 +2305,22 @@ namespace VMS
 			// Edit settings
 			if(metronomeDialog.ShowDialog() == DialogResult.OK)
 			{
-				if(metronomeDialog.C6 || metronomeDialog.D6)
+				if(metronomeDialog.Heard || metronomeDialog.Seen)
 				{
 					if(!metronomeEnabled)
 					{
 						metronomeEnabled = true;
 						menuMetronomeEnable.Checked = true;
-						E24 = true;
+						MetronomeEnabled = true;
 					}
 				}
-				C24.IntOption2 = metronomeDialog.A6;
-				C24.IntOption1 = metronomeDialog.B6;
-				C24.IntOption3 = metronomeDialog.E6;
-				C24.BoolOption1 = metronomeDialog.D6;
-				C24.BoolOption2 = metronomeDialog.C6;
+				SelectedScore.MetronomeTempo = metronomeDialog.Tempo;
+				SelectedScore.MetronomeBeats = metronomeDialog.Beats;
+				SelectedScore.MetronomeCountIn = metronomeDialog.CountIn;
+				SelectedScore.MetronomeSeen = metronomeDialog.Seen;
+				SelectedScore.MetronomeHeard = metronomeDialog.Heard;
 				// Marks the score as changed, so closing or exiting prompts to save it.
-				C24.Modified = true;
+				SelectedScore.Modified = true;
 			}
 		}
 
@@ -2337,7 +2337,7 @@ namespace VMS
 			((MenuItem)sender).Checked = metronomeEnabled;
 		}
 
-		public bool E24
+		public bool MetronomeEnabled
 		{
 			get {return metronomeEnabled;}
 			set 
@@ -2362,20 +2362,20 @@ namespace VMS
 		// Start automatic scroll
 		private void OnAutoScroll(object sender, System.EventArgs e)
 		{
-			if (C24.AutoScrollData.Count > 0)
+			if (SelectedScore.AutoScrollData.Count > 0)
 			{
 				//Stop preview.
-				if(PreviewWindow.T11())
+				if(PreviewWindow.IsSnapshotMode())
 				{
-					PreviewWindow.S11(false);
-					a125b24(false);
-					C24.SnapshotsVisible = false;
+					PreviewWindow.SetSnapshotMode(false);
+					PushEditSnapshots(false);
+					SelectedScore.SnapshotsVisible = false;
 				}
-				j24();
+				StartAutoScroll();
 			}
 		}
 
-		public bool F24
+		public bool RecordTiming
 		{
 			get{return recordTiming;}
 			set
@@ -2385,7 +2385,7 @@ namespace VMS
 			}
 		}
 
-		public void a83b24(bool enable)
+		public void EnableAutoScroll(bool enable)
 		{
 			menuAutoScroll.Enabled = enable;
 			menuClearAutoScroll.Enabled = enable;
@@ -2395,7 +2395,7 @@ namespace VMS
 		private void ScanMusic()
 		{
 			// Evaluation copies refuse to scan once the score has 2 pages.
-			if(Usage == "Eval" && C24.NumberOfPages >= 2)
+			if(Usage == "Eval" && SelectedScore.NumberOfPages >= 2)
 			{
 				MessageBox.Show( "This version of Virtual Music Stand is an evaluation version.\r\nIt is limited to two pages of music per score or suite.\r\nTo purchase an unlimited version, please visit www.scoreviewer.example");
 				return;
@@ -2417,7 +2417,7 @@ namespace VMS
 				messageFilterActive = true;
 				Application.AddMessageFilter(this);
 			}
-			scanner.D19(useFlatbed);
+			scanner.Acquire(useFlatbed);
 			Enabled = true;
 		}
 		// Scan music
@@ -2430,8 +2430,8 @@ namespace VMS
 		private void OnSelectDevice(object sender, System.EventArgs e)
 		{
 			DebugLog("Selecting device ...");
-			scanner.B19();
-			if(scanner.C19() && C24 != null)
+			scanner.SelectSource();
+			if(scanner.HasSource() && SelectedScore != null)
 			{
 				deviceSelected = true;
 				DebugLog("Device Selected");
@@ -2440,7 +2440,7 @@ namespace VMS
 			{
 				MessageBox.Show("Unable to find a scanner");
 			}
-			R24();
+			UpdateMenus();
 		}
 
 		// Resize image for auto-scroll
@@ -2491,9 +2491,9 @@ namespace VMS
 			return bitmap;
 		}
 		
-		public void a89b24(System.Object sender, System.EventArgs e)
+		public void OnScanTransfer(System.Object sender, System.EventArgs e)
 		{
-			a87b24();
+			AddScannedPage();
 		}
 		
 		private void EndScan()
@@ -2507,7 +2507,7 @@ namespace VMS
 				Enabled = true;
 				Activate();
 			}
-			R24();
+			UpdateMenus();
 			DebugLog("EndingScan complete");
 		}
 
@@ -2527,9 +2527,9 @@ namespace VMS
 				messageFilterActive = true;
 				Application.AddMessageFilter(this);
 			}
-			scanner.D19(useFlatbed);
+			scanner.Acquire(useFlatbed);
 			Enabled = true;
-			R24();
+			UpdateMenus();
         }
 
 		private void OnScanFromFeeder(object sender, System.EventArgs e)
@@ -2539,44 +2539,44 @@ namespace VMS
 
 		protected IntPtr GetPixelInfo(IntPtr bmiPtr)
 		{
-			// This overwrites bitmapInfo and imageBounds as a side effect; imageBounds takes B26
-			// and C26 as its size.
+			// This overwrites bitmapInfo and imageBounds as a side effect; imageBounds takes biWidth
+			// and biHeight as its size.
 			bitmapInfo = new X6();
 			Marshal.PtrToStructure(bmiPtr, bitmapInfo);
 			imageBounds.X = imageBounds.Y = 0;
-			imageBounds.Width = bitmapInfo.B26;
-			imageBounds.Height = bitmapInfo.C26;
+			imageBounds.Width = bitmapInfo.biWidth;
+			imageBounds.Height = bitmapInfo.biHeight;
 
-			if (bitmapInfo.G26 == 0)
+			if (bitmapInfo.biSizeImage == 0)
 			{
-				// When G26 is 0 it is derived from the other fields. B26 * E26 bits per row are
-				// rounded up to a whole 32-bit word and turned into bytes, then multiplied by C26
-				// rows. Example: B26 = 100 and E26 = 1 give 131 & ~31 = 128 bits, or 16 bytes per
-				// row; with C26 = 200 that is 3200.
-				bitmapInfo.G26 = (((bitmapInfo.B26 * bitmapInfo.E26 + 31)&~31) >> 3) * bitmapInfo.C26;
+				// When biSizeImage is 0 it is derived from the other fields. biWidth * biBitCount bits per row are
+				// rounded up to a whole 32-bit word and turned into bytes, then multiplied by biHeight
+				// rows. Example: biWidth = 100 and biBitCount = 1 give 131 & ~31 = 128 bits, or 16 bytes per
+				// row; with biHeight = 200 that is 3200.
+				bitmapInfo.biSizeImage = (((bitmapInfo.biWidth * bitmapInfo.biBitCount + 31)&~31) >> 3) * bitmapInfo.biHeight;
 			}
 
-			int num1 = bitmapInfo.J26;
-			// A J26 of 0 with E26 at 8 or below means the full table of 1 << E26 entries is
-			// counted, for example 256 entries for E26 = 8. Above 8, a J26 of 0 counts no entries.
-			if ((num1 == 0) && (bitmapInfo.E26 <= 8))
+			int num1 = bitmapInfo.biClrUsed;
+			// A biClrUsed of 0 with biBitCount at 8 or below means the full table of 1 << biBitCount entries is
+			// counted, for example 256 entries for biBitCount = 8. Above 8, a biClrUsed of 0 counts no entries.
+			if ((num1 == 0) && (bitmapInfo.biBitCount <= 8))
 			{
-				num1 = 1 << bitmapInfo.E26;
+				num1 = 1 << bitmapInfo.biBitCount;
 			}
-			// The returned address is bmiPtr plus A26 bytes plus 4 bytes per table entry. Example:
-			// 256 entries add 1024 bytes on top of A26.
-			num1 = (num1 * 4) + bitmapInfo.A26;
+			// The returned address is bmiPtr plus biSize bytes plus 4 bytes per table entry. Example:
+			// 256 entries add 1024 bytes on top of biSize.
+			num1 = (num1 * 4) + bitmapInfo.biSize;
 			return bmiPtr + num1;
 		}
 
 		private void OnSaveScoreAs(object sender, System.EventArgs e)
 		{
 			// The main window goes on with the score under its new folder, name and file.
-			fileIndex.Remove(C24.FilePath);
-			C24.SaveAs();
-			fileIndex[C24.FilePath] = _filler.SelectedIndex;
-			currentFolder = C24.RootFolder;
-			currentScoreName = C24.ScoreName;
+			fileIndex.Remove(SelectedScore.FilePath);
+			SelectedScore.SaveAs();
+			fileIndex[SelectedScore.FilePath] = _filler.SelectedIndex;
+			currentFolder = SelectedScore.RootFolder;
+			currentScoreName = SelectedScore.ScoreName;
 		}
 
 		// Open music file
@@ -2735,33 +2735,33 @@ namespace VMS
 		{
 			if(preferencesDialog.ShowDialog() == DialogResult.OK)
 			{
-				if(preferencesDialog.H10.Text == preferencesDialog.I10.Text)
+				if(preferencesDialog.ForwardControlBox.Text == preferencesDialog.BackControlBox.Text)
 				{
 					MessageBox.Show("Forwards and Backwards controls cannot be the same", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return;
 				}
                                 // The timeout is validated before the control names are stored, so
                                 // an invalid number leaves all three settings unchanged.
-                                string temp = preferencesDialog.G10.Text;
+                                string temp = preferencesDialog.TimeoutBox.Text;
                                 try{
-				    // H24 ignores values of 0 or less and keeps the previous timeout; that
+				    // AntiBounceTimeout ignores values of 0 or less and keeps the previous timeout; that
 				    // retained value is what gets written below.
-				    this.H24 = System.Convert.ToInt32(temp);
+				    this.AntiBounceTimeout = System.Convert.ToInt32(temp);
                                 }catch{ 
 					MessageBox.Show("Invalid timeout value", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error); 
 					return; 
 				}
-				I24 = preferencesDialog.H10.Text;
-				J24 = preferencesDialog.I10.Text;
+				ForwardControl = preferencesDialog.ForwardControlBox.Text;
+				BackControl = preferencesDialog.BackControlBox.Text;
 				RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser;
 				RegistryKey RegKey1 = RegKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand", true);
 				if(RegKey1 == null)
 				{
 					RegKey1 = RegKey.CreateSubKey("Software\\Calbetec\\Virtual Music Stand");
 				}
-				RegKey1.SetValue("ForwardControl", I24);
-				RegKey1.SetValue("BackControl", J24);
-				RegKey1.SetValue("AntiBounceTimeout", H24);
+				RegKey1.SetValue("ForwardControl", ForwardControl);
+				RegKey1.SetValue("BackControl", BackControl);
+				RegKey1.SetValue("AntiBounceTimeout", AntiBounceTimeout);
 				RegKey1.Close();
 			}
 		}
@@ -2771,11 +2771,11 @@ namespace VMS
 		{
 			if(tablatureDialog.ShowDialog() == DialogResult.OK)
 			{
-				tablatureImporter.B40(tablatureDialog.A22);
+				tablatureImporter.SetTablature(tablatureDialog.Tablature);
 				if(CreateScoreFolders(currentFolder, currentScoreName))
 				{
-					tablatureImporter.C40(tablatureDialog.TextEntryFont, currentFolder + "\\" + currentScoreName);
-					this.R24();
+					tablatureImporter.CreatePages(tablatureDialog.TextEntryFont, currentFolder + "\\" + currentScoreName);
+					this.UpdateMenus();
 				}
 			}
 		}
@@ -2783,7 +2783,7 @@ namespace VMS
 		// Take snapshot
 		private void OnTakeSnapshot(object sender, System.EventArgs e)
 		{
-			C24.TakeSnapshot();
+			SelectedScore.TakeSnapshot();
 		}
 
 		// Clear auto-scroll timing
@@ -2791,13 +2791,13 @@ namespace VMS
 		{
 			if(MessageBox.Show("Are you sure?", "Clear Auto-Scroll Data", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
 			{
-				C24.ClearAutoScrollData();
+				SelectedScore.ClearAutoScrollData();
 				menuClearAutoScroll.Enabled = false;
 			}
 		}
 
 		//Check if load suite button was pressed
-		public bool G24
+		public bool MusicFileRequested
 		{
 			get{return musicFileRequested;}
 			set{musicFileRequested = value;}
@@ -2826,7 +2826,7 @@ namespace VMS
 		//Properties for external controls (pedals)
 
 		//Anti Bounce Timeout
-		public int H24
+		public int AntiBounceTimeout
 		{
 			get
 			{
@@ -2842,7 +2842,7 @@ namespace VMS
 		}
 
 		//Forward Control Name
-		public string I24
+		public string ForwardControl
 		{
 			get
 			{
@@ -2855,7 +2855,7 @@ namespace VMS
 		}
 
 		//Backward Control Name
-		public string J24
+		public string BackControl
 		{
 			get
 			{
@@ -2867,7 +2867,7 @@ namespace VMS
 			}
 		}
 
-		public string K24
+		public string MaxAspectRatio
 		{
 			get
 			{
@@ -2885,7 +2885,7 @@ namespace VMS
 		/// 1000×1600 (1.6) does not. One zero side gives infinity and fails; 0×0 gives NaN, which
 		/// compares false, so it fits.
 		/// </summary>
-		public bool a117b24(int width, int height)
+		public bool FitsAspectRatio(int width, int height)
 		{
 			bool fits = true;
 
@@ -2913,16 +2913,16 @@ namespace VMS
 			return fits;
 		}
 
-		public void a118b24()
+		public void ShowHelp()
 		{
-			string installDir = A0.A0.C0;
+			string installDir = A0.A0.InstallFolder;
 			// InstDir is concatenated directly, so it must end with a backslash.
 			System.Diagnostics.Process.Start(installDir+"bin\\BeltelioHelp.exe", "\"" + installDir + "Help\"");
 		}
 
 		private void OnHelp(System.Object sender, System.EventArgs e)
 		{
-			a118b24();
+			ShowHelp();
 		}
 
 		private void OnFormClosing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -2946,31 +2946,31 @@ namespace VMS
 				debugWriter.Close();
 			}
 		}
-		public void a121b24(bool enable)
+		public void EnablePreviousSnapshot(bool enable)
 		{
 			toolBar.Buttons[11].Enabled = enable;
 			menuPreviousSnapshot.Enabled = enable;
 		}
 
-		public void a122b24(bool enable)
+		public void EnableNextSnapshot(bool enable)
 		{
 			toolBar.Buttons[12].Enabled = enable;
 			menuNextSnapshot.Enabled = enable;
 		}
 
-		public void a123b24(bool enable)
+		public void EnableDeleteSnapshot(bool enable)
 		{
 			toolBar.Buttons[13].Enabled = enable;
 			menuDeleteSnapshot.Enabled = enable;
 		}
 
-		public void a124b24(bool enable)
+		public void EnableSetStartPosition(bool enable)
 		{
 			toolBar.Buttons[14].Enabled = enable;
 			menuSetStartPosition.Enabled = enable;
 		}
 
-		public void a125b24(bool push)
+		public void PushEditSnapshots(bool push)
 		{
 			toolBar.Buttons[10].Pushed = push;
 			menuEditSnapshots.Checked = push;
@@ -2978,21 +2978,21 @@ namespace VMS
 		
 		private void OnZoomIn(object sender, System.EventArgs e)
 		{
-			C24.ZoomIn();
+			SelectedScore.ZoomIn();
 		}
 		
 		private void OnZoomOut(object sender, System.EventArgs e)
 		{
-			C24.ZoomOut();
+			SelectedScore.ZoomOut();
 		}
 
-		public void a128b24(bool enable)
+		public void EnableZoomIn(bool enable)
 		{
 			this.menuZoomIn.Enabled = enable;
 			this.toolBar.Buttons[16].Enabled = enable;
 		}
 
-		public void a129b24(bool enable)
+		public void EnableZoomOut(bool enable)
 		{
 			this.menuZoomOut.Enabled = enable;
 			this.toolBar.Buttons[17].Enabled = enable;
@@ -3000,42 +3000,42 @@ namespace VMS
 		
 		private void OnEditSnapshots(object sender, System.EventArgs e)
 		{
-			C24.ToggleSnapshots();
+			SelectedScore.ToggleSnapshots();
 		}
 		
 		private void OnPreviousSnapshot(object sender, System.EventArgs e)
 		{
-			PreviewWindow.X11();
+			PreviewWindow.PreviousSnapshot();
 		}
 		
 		private void OnNextSnapshot(object sender, System.EventArgs e)
 		{
-			PreviewWindow.W11();
+			PreviewWindow.NextSnapshot();
 		}
 		
 		private void OnDeleteSnapshot(object sender, System.EventArgs e)
 		{
-			PreviewWindow.d11();
+			PreviewWindow.DeleteSelectedSnapshot();
 		}
 		
 		private void OnSetStartPosition(object sender, System.EventArgs e)
 		{
-			PreviewWindow.Y11();
+			PreviewWindow.MarkStartSnapshot();
 		}
 		
 		private void OnInsertAbove(object sender, System.EventArgs e)
 		{
-			C24.InsertSnapshotBefore();
+			SelectedScore.InsertSnapshotBefore();
 		}
 		
 		private void OnInsertBelow(object sender, System.EventArgs e)
 		{
-			C24.InsertSnapshotAfter();
+			SelectedScore.InsertSnapshotAfter();
 		}
 		
-		public void a137b24()
+		public void LoadMusicSections()
 		{
-			C24.LoadSectionData(musicFileDialog);
+			SelectedScore.LoadSectionData(musicFileDialog);
 		}
 
 		private void OnFormKeyUp(object sender, KeyEventArgs e)
@@ -3044,7 +3044,7 @@ namespace VMS
 			if(scores.Count == 0 && e.KeyCode.ToString() == "F1"){
 				// With no score open, F1 is handled here; KeyPreview lets the form see keys before
 				// its controls do.
-				a118b24();
+				ShowHelp();
 			}
 		}
 
@@ -3052,7 +3052,7 @@ namespace VMS
 		{		
 			// F1 opens help while no score is open
 			if(scores.Count == 0 && e.KeyCode.ToString() == "F1"){
-				a118b24();
+				ShowHelp();
 			}
 		}
 		private void DebugLog(string msg)
@@ -3067,26 +3067,26 @@ namespace VMS
 			B6 suiteDialog = new B6();
             j6 suite;
 			suite = new j6();
-			suiteDialog.E2(suite);
+			suiteDialog.EditSuite(suite);
 			suiteDialog.ShowDialog();
 		}
 		
 		private void OpenSuite(string filename)
 		{
 			j6 suite = new j6();
-			suite.I39( filename );
+			suite.Load( filename );
 			int tabIndex = _filler.TabPages.Count;
 			int firstIndex = tabIndex;
 			// LoadScore either appends a tab or, for a file already open, only selects it;
 			// tabIndex assumes each file was appended.
-			foreach(string file in suite.F39())
+			foreach(string file in suite.GetScoreFiles())
 			{
 				LoadScore(file);
-				C24.DisplayAnnotation(suite, tabIndex);
+				SelectedScore.SetSuite(suite, tabIndex);
 				tabIndex++;
 				// A39 accumulates the page counts of the suite's scores. The evaluation checks in
-				// R24 and OnImportPdf compare it with 2.
-				suite.B39(suite.A39()+C24.NumberOfPages);
+				// UpdateMenus and OnImportPdf compare it with 2.
+				suite.B39(suite.A39()+SelectedScore.NumberOfPages);
 			}
 			suites.Add(suite);
 			// This leaves the first score of the suite selected.
@@ -3106,9 +3106,9 @@ namespace VMS
 			if(openSuiteDialog.ShowDialog() == DialogResult.OK)
 			{
 				j6 suite = new j6();
-                suite.I39(openSuiteDialog.FileName);
+                suite.Load(openSuiteDialog.FileName);
 				B6 editor = new B6();
-                editor.E2(suite);
+                editor.EditSuite(suite);
                 editor.Text = "Edit Suite";
                 editor.ShowDialog();
 			}
@@ -3117,7 +3117,7 @@ namespace VMS
         public bool NextScoreExists()
         {
             bool exists = false;
-            j6 suite = C24.GetAnnotationDisplay();
+            j6 suite = SelectedScore.GetSuite();
             if(suite != null && !suite.LastScore())
             {
                 exists = true;
@@ -3127,16 +3127,16 @@ namespace VMS
 
         /// <summary>
         /// On return, startIndex is -1 when there is no suite or the next file is not open. It is
-        /// 0, with false returned, when the next score has no pages or c17() (manual) or d17()
+        /// 0, with false returned, when the next score has no pages or HasSnapshots() (manual) or HasAutoScrollData()
         /// (auto) is false. Otherwise it is the preview position, with true returned.
         /// </summary>
-        public bool a145b24(ref int startIndex, bool autoPlay)
+        public bool GoToNextSuiteScore(ref int startIndex, bool autoPlay)
         {
-            j6 suite = C24.GetAnnotationDisplay();
+            j6 suite = SelectedScore.GetSuite();
 			bool result = false;
             if(suite != null)
             {
-                string nextFile = suite.E39();
+                string nextFile = suite.NextScore();
                 if(nextFile != null && fileIndex.ContainsKey(nextFile))
                 {
                     // switchingScore is true only for the duration of the tab change.
@@ -3145,9 +3145,9 @@ namespace VMS
                     switchingScore = false;
                     if(autoPlay == false)
                     {
-                        if(C24.NumberOfPages > 0 && C24.HasSnapshots())
+                        if(SelectedScore.NumberOfPages > 0 && SelectedScore.HasSnapshots())
                         {
-                            startIndex = PreviewWindow.b11();
+                            startIndex = PreviewWindow.GetStartSnapshot();
                             result = true;
                         }
                         else
@@ -3158,9 +3158,9 @@ namespace VMS
                     }
                     else
                     {
-                        if(C24.NumberOfPages > 0 && C24.HasAutoScrollData())
+                        if(SelectedScore.NumberOfPages > 0 && SelectedScore.HasAutoScrollData())
                         {
-                            startIndex = PreviewWindow.b11();
+                            startIndex = PreviewWindow.GetStartSnapshot();
                             result = true;
                         }
                         else
@@ -3196,12 +3196,12 @@ namespace VMS
 					if(Usage == "Eval")
 					{
 						MessageBox.Show("The evaluation version of Virtual Music Stand can import up to two images per score or suite.\nThere are no limits on fully licensed copies.", "Evaluation Version");
-						if(C24.GetAnnotationDisplay() == null)
+						if(SelectedScore.GetSuite() == null)
 						{
-							if(C24.NumberOfPages >= 2)
+							if(SelectedScore.NumberOfPages >= 2)
 								return;
 						}
-						else if(C24.GetAnnotationDisplay().A39() >= 2)
+						else if(SelectedScore.GetSuite().A39() >= 2)
 							return;
 					}
 					if(!CreateScoreFolders(currentFolder, currentScoreName))
@@ -3211,23 +3211,23 @@ namespace VMS
 					this.Cursor = Cursors.WaitCursor;
 					Y6 importer = new Y6(files);
 
-					if(!importer.U27())
+					if(!importer.ConverterExists())
 					{
 						this.Cursor = Cursors.Default;
 						return;
 					}
 
 					I6 progress = new I6();
-					importer.L27(importPdfDialog.FileName);
-					importer.N27(currentFolder + "\\" + currentScoreName);
-					importer.P27(currentScoreName);
-					importer.S27(progress);
+					importer.SetPdf(importPdfDialog.FileName);
+					importer.SetFolder(currentFolder + "\\" + currentScoreName);
+					importer.SetName(currentScoreName);
+					importer.SetProgress(progress);
 					importer.Show();
 					if(progress.ShowDialog() == DialogResult.Cancel)
 					{
-						// After a cancel, this waits in 200 ms steps while T27() returns true,
+						// After a cancel, this waits in 200 ms steps while IsBusy() returns true,
 						// before files is read.
-						while(importer.T27())
+						while(importer.IsBusy())
 						{
 							System.Threading.Thread.Sleep(200);
 						}
@@ -3237,26 +3237,26 @@ namespace VMS
 					files.Sort();
 					foreach(string file in files)
 					{ 
-						C24.InsertPage(file);
+						SelectedScore.InsertPage(file);
 					}
-					C24.DisplayThisPage(0);
-					previewWindow.C11(C24.GetFilesList());
-					previewWindow.E11();
-					previewWindow.K11(0);
+					SelectedScore.DisplayThisPage(0);
+					previewWindow.SetPages(SelectedScore.GetFilesList());
+					previewWindow.ShowItems();
+					previewWindow.SelectPage(0);
 					this.Cursor = Cursors.Default;
-					R24();
+					UpdateMenus();
 					this.BringToFront();//If any annotation dialogs are still floating around, bring VMS to front.
 				}
 			}
 		private void OnAnnotateScore(object sender, System.EventArgs e)
 		{
-			L24 = !menuAnnotateScore.Checked;
+			Annotating = !menuAnnotateScore.Checked;
 		}
 
 		private void OnLineSizeChanged(object sender, System.EventArgs e)
 		{
-			C24.PenWidth = System.Convert.ToInt32(a240b24.Value);
-			lineWidth = C24.PenWidth;
+			SelectedScore.PenWidth = System.Convert.ToInt32(ctrlLineSize.Value);
+			lineWidth = SelectedScore.PenWidth;
 		}
 		private void OnToolBarMouseEnter(object sender, System.EventArgs e)
 		{
@@ -3272,7 +3272,7 @@ namespace VMS
 		{
 			if(colorDialog.ShowDialog(this) == DialogResult.OK)
 			{
-				C24.PenColor = colorDialog.Color;
+				SelectedScore.PenColor = colorDialog.Color;
 				penColour = colorDialog.Color;
 				panelColour.BackColor = colorDialog.Color;
 			}
@@ -3291,15 +3291,15 @@ namespace VMS
 			}
 		}
 
-		public bool L24
+		public bool Annotating
 		{
 		    get{ return menuAnnotateScore.Checked; }
 		    set
 		    {
 		        menuAnnotateScore.Checked = value;
 		        toolBarAnnotate.Pushed = value;
-		        // C24 must not be null when this is set.
-		        C24.EditingEnabled = value;
+		        // SelectedScore must not be null when this is set.
+		        SelectedScore.EditingEnabled = value;
 				toolBarPen.Visible = value;
 				toolBarText.Visible = value;
 				toolBarEraser.Visible = value;
@@ -3307,25 +3307,25 @@ namespace VMS
 				toolBarTextBorder.Visible = value;
 				toolBarFont.Visible = value;
 				panelColour.Visible = value;
-				a240b24.Visible = value;
+				ctrlLineSize.Visible = value;
 				lblLineSize.Visible = value;
 				if(!value)
 					this.Cursor = Cursors.Default;
 		    }
 		}
 
-		public System.Drawing.Color M24
+		public System.Drawing.Color PanelColour
 		{
 			set{panelColour.BackColor = value;}
 		}
 
-		public void a156b24(bool enabled)
+		public void EnableNonAnnotationCommands(bool enabled)
 		{
 			if(!enabled)
 			{
-				PreviewWindow.S11(enabled);
-				a125b24(enabled);
-				C24.SnapshotsVisible = enabled;
+				PreviewWindow.SetSnapshotMode(enabled);
+				PushEditSnapshots(enabled);
+				SelectedScore.SnapshotsVisible = enabled;
 				toolBarSnapshot.Enabled = enabled;
 				toolBarPlay.Enabled = enabled;
 				toolBarAutoPlay.Enabled = enabled;
@@ -3346,7 +3346,7 @@ namespace VMS
 				menuClearAllSnapshots.Enabled = enabled;
 				menuSetStartPosition.Enabled = enabled;
 				// The annotation menu is the one item left enabled. Enabling defers entirely to
-				// R24.
+				// UpdateMenus.
 				menuAnnotateScore.Enabled = !enabled;
 				menuManualScroll.Enabled = enabled;
 				menuAutoScroll.Enabled = enabled;
@@ -3356,7 +3356,7 @@ namespace VMS
 			}
 			else
 			{
-				R24();
+				UpdateMenus();
 			}
 		}
 
@@ -3374,28 +3374,28 @@ namespace VMS
 		private void OnHideAnnotations(object sender, EventArgs e)
 		{
 			((MenuItem)sender).Checked = !((MenuItem)sender).Checked;
-			this.C24.DefaultDisplay = ((MenuItem)sender).Checked;
-			this.C24.ApplyAnnotations();
+			this.SelectedScore.HideAnnotations = ((MenuItem)sender).Checked;
+			this.SelectedScore.ApplyAnnotations();
 		}
 		
 		private void OnDeleteAnnotations(object sender, EventArgs e)
 		{
 			if(MessageBox.Show("Are you sure?", "Clear All Annotations", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 			{
-				this.C24.ClearAllAnnotations();
+				this.SelectedScore.ClearAllAnnotations();
 			}
 		}
 		
 		private void OnUndoAnnotation(object sender, EventArgs e)
 		{
-			this.C24.UndoDrawing();
+			this.SelectedScore.UndoDrawing();
 		}
 
 		private void OnScrollSpeed(object sender, EventArgs e)
 		{
 			if(scrollSpeedDialog.ShowDialog(this) == DialogResult.OK)
 			{
-				C24.ScrollSpeed = scrollSpeedDialog.C18();
+				SelectedScore.ScrollSpeed = scrollSpeedDialog.Speed();
 			}
 		}
 

@@ -6,16 +6,16 @@ namespace VMS
 	[StructLayout(LayoutKind.Sequential, Pack = 2)]
 	public class X6
 	{
-		public int A26;
-		public int B26;
-		public int C26;
-		public short D26;
-		public short E26;
-		public int F26;
-		public int G26;
-		public int H26;
-		public int I26;
-		public int J26;
-		public int K26;
+		public int biSize;
+		public int biWidth;
+		public int biHeight;
+		public short biPlanes;
+		public short biBitCount;
+		public int biCompression;
+		public int biSizeImage;
+		public int biXPelsPerMeter;
+		public int biYPelsPerMeter;
+		public int biClrUsed;
+		public int biClrImportant;
 	}
 }

@@ -24,7 +24,7 @@ namespace VMS
 			this.files = files;
 		}
 
-		public bool U27()
+		public bool ConverterExists()
 		{
 			try
 			{
@@ -38,22 +38,22 @@ namespace VMS
 			}
 		}
 
-		public void L27(string pdf)
+		public void SetPdf(string pdf)
 		{
 			this.pdf = pdf;
 		}
 
-		public void N27(string folder)
+		public void SetFolder(string folder)
 		{
 			this.folder = folder.Replace('\\', Path.DirectorySeparatorChar);
 		}
 
-		public void P27(string name)
+		public void SetName(string name)
 		{
 			this.name = name;
 		}
 
-		public void S27(I6 progress)
+		public void SetProgress(I6 progress)
 		{
 			this.progress = progress;
 		}
@@ -61,13 +61,13 @@ namespace VMS
 		public new void Show()
 		{
 			CreateHandle();
-			int allowed = A0.A0.h.PagesAllowed();
+			int allowed = A0.A0.MainWindow.PagesAllowed();
 			worker = new Thread(delegate() { ConvertPages(allowed); });
 			worker.IsBackground = true;
 			worker.Start();
 		}
 
-		public bool T27()
+		public bool IsBusy()
 		{
 			return worker != null && worker.IsAlive;
 		}

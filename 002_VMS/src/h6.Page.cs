@@ -15,7 +15,7 @@ namespace VMS
 
 		public h6(string file)
 		{
-			D36(file);
+			SetPath(file);
 			// a copy, so that the file is not kept locked
 			using(FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
 			using(Image loaded = Image.FromStream(fs))
@@ -25,38 +25,38 @@ namespace VMS
 			shown = new Bitmap(image);
 		}
 
-		public string C36()
+		public string GetPath()
 		{
 			return path;
 		}
 
-		public void D36(string file)
+		public void SetPath(string file)
 		{
 			path = file.Replace('\\', Path.DirectorySeparatorChar);
 		}
 
-		public int B36()
+		public int GetWidth()
 		{
 			return image.Width;
 		}
 
-		public int E36()
+		public int GetHeight()
 		{
 			return image.Height;
 		}
 
-		public int F36()
+		public int GetLayoutWidth()
 		{
-			return A0.A0.B0;
+			return A0.A0.LayoutWidth;
 		}
 
-		public Image H36()
+		public Image GetImage()
 		{
 			return shown;
 		}
 
 		// puts the file's picture back on the shown copy, without its annotations
-		public void A36()
+		public void RestoreImage()
 		{
 			using(Graphics g = Graphics.FromImage(shown))
 			{

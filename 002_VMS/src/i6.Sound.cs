@@ -11,7 +11,7 @@ namespace VMS
 		internal static readonly bool DeviceExists = Environment.OSVersion.Platform != PlatformID.Unix || Directory.Exists("/dev/snd");
 
 		// plays a WAV file without waiting for it; a sound that can't be played is left out
-		public static void A38(string wavFile)
+		public static void Play(string wavFile)
 		{
 			if(!DeviceExists)
 				return;

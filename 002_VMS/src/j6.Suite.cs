@@ -13,7 +13,7 @@ namespace VMS
 		private int selected;
 		private int pageTotal;
 
-		public void I39(string file)
+		public void Load(string file)
 		{
 			files.Clear();
 			foreach(string line in File.ReadAllLines(file))
@@ -24,13 +24,13 @@ namespace VMS
 			selected = 0;
 		}
 
-		public ArrayList F39()
+		public ArrayList GetScoreFiles()
 		{
 			return files;
 		}
 
 		// The score after the selected one, which becomes the selected one; null after the last.
-		public string E39()
+		public string NextScore()
 		{
 			selected = Selected() + 1;
 			return selected < files.Count ? (string)files[selected] : null;
@@ -44,7 +44,7 @@ namespace VMS
 		// The selected score is the one the main window shows, when it is in this suite.
 		private int Selected()
 		{
-			string current = Normal(A0.A0.h.C24.FilePath);
+			string current = Normal(A0.A0.MainWindow.SelectedScore.FilePath);
 			for(int i = 0; i < files.Count; i++)
 			{
 				if(Normal((string)files[i]) == current)
