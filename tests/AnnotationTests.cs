@@ -10,7 +10,7 @@ namespace VMS.Tests
 {
 	public class AnnotationTests
 	{
-		O6 score;
+		ScoreForm score;
 
 		// A new score with one white 400x600 page holding a red square, shown in annotate mode.
 		void Open()
@@ -25,7 +25,7 @@ namespace VMS.Tests
 				g.FillRectangle(Brushes.Red, 300, 500, 80, 80);
 				b.Save(page, ImageFormat.Png);
 			}
-			score = Ui.Run(() => { O6 s = Ui.Main.SelectedScore; s.InsertPage(page); s.DisplayThisPage(0); Ui.Main.UpdateMenus(); return s; });
+			score = Ui.Run(() => { ScoreForm s = Ui.Main.SelectedScore; s.InsertPage(page); s.DisplayThisPage(0); Ui.Main.UpdateMenus(); return s; });
 			Tool("toolBarAnnotate");
 			Assert.True(Ui.Run(() => score.EditingEnabled));
 		}
@@ -115,7 +115,7 @@ namespace VMS.Tests
 			Open();
 			Tool("toolBarText");
 			Task t = Ui.Start(() => Mouse("OnPictureMouseUp", 50, 80));
-			Form editor = Ui.Dialog("S6");
+			Form editor = Ui.Dialog("TextEditor");
 			Ui.Run(delegate { Ui.Field<TextBox>(editor, "textBox").Text = "WWWW"; });
 			Ui.Click(editor, "OK");
 			Ui.Wait(t);

@@ -122,7 +122,7 @@ namespace VMS.Tests
 			Task t = Ui.Start(() => Ui.Menu("File", "Import", "PDF"));
 			Pick("Import PDF File", pdf);
 			Ui.Answer("OK");
-			Ui.Click(Ui.Dialog("I6"), "Cancel");
+			Ui.Click(Ui.Dialog("PdfProgressDialog"), "Cancel");
 			Ui.Wait(t);
 			Assert.Equal(1, Pages());
 			Assert.False(File.Exists(Path.Combine(folder, "cancel", "cancel_002.png")));
@@ -137,7 +137,7 @@ namespace VMS.Tests
 			for(int i = 0; i < 25; i++)
 				tab.Append("e|---0---3---|\r\nB|---1---0---|\r\nG|---0---0---|\r\nD|---2---0---|\r\nA|---3---2---|\r\nE|-------3---|\r\n\r\n");
 			Task t = Ui.Start(() => Ui.Menu("File", "Import", "Tablature"));
-			Form dialog = Ui.Dialog("T6");
+			Form dialog = Ui.Dialog("TablatureDialog");
 			Ui.Run(() => Ui.Field<TextBox>(dialog, "textBox").Text = tab.ToString());
 			Ui.Click(dialog, "OK");
 			Assert.Equal(Eval, Ui.Answer("OK"));

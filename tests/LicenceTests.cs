@@ -121,7 +121,7 @@ namespace VMS.Tests
 			{
 				Registry.CurrentUser.CreateSubKey(Ui.Key).SetValue("ShowUpdate", "1");
 				Task t = Ui.Start(() => Ui.Call(Ui.Main, "CheckForUpdates"));
-				Form update = Ui.Dialog("U6");
+				Form update = Ui.Dialog("UpdateDialog");
 				Assert.Contains("99.5", Ui.Run(() => Ui.Field<Label>(update, "message").Text));
 				Ui.Run(() => Ui.Field<CheckBox>(update, "dontShowAgain").Checked = true);
 				Ui.Click(update, "OK");

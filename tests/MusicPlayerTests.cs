@@ -219,7 +219,7 @@ namespace VMS.Tests
 			Ui.Call(p, "lbSections_MouseDown", null, new MouseEventArgs(MouseButtons.Right, 1, 5, 3, 0));
 			Ui.Call(p, "sectionMenu_Popup", null, EventArgs.Empty);
 			Task t = Ui.Start(() => F<MenuItem>("menuName").PerformClick());
-			Form d = Ui.Dialog("Q6");
+			Form d = Ui.Dialog("SectionNameDialog");
 			Assert.Equal("0.5 s", Ui.Run(() => Ui.Field<Label>(d, "lblStart").Text));
 			Ui.Run(() => Ui.Field<TextBox>(d, "txtName").Text = "Intro");
 			Ui.Click(d, "OK");

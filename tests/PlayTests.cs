@@ -11,8 +11,8 @@ namespace VMS.Tests
 {
 	public class PlayTests
 	{
-		static V6 M { get { return Ui.Main; } }
-		static O6 S { get { return Ui.Run(() => M.SelectedScore); } }
+		static MainForm M { get { return Ui.Main; } }
+		static ScoreForm S { get { return Ui.Run(() => M.SelectedScore); } }
 
 		// Writes a version 1.3 score of one page with three snapshots (0, -300, -600), these timings
 		// and metronome options (beats per bar 4, tempo 120, seen, heard, no count-in).
@@ -38,29 +38,29 @@ namespace VMS.Tests
 		}
 
 		// Opens the play form by the menu and stops its timer before it ticks: the test ticks it.
-		internal static C6 Play(string item)
+		internal static PlayForm Play(string item)
 		{
 			return Ui.Run(() =>
 			{
 				Ui.FindMenu("Play", item).PerformClick();
-				C6 f = null;
+				PlayForm f = null;
 				foreach(Form x in Application.OpenForms)
-					if(x is C6)
-						f = (C6)x;
+					if(x is PlayForm)
+						f = (PlayForm)x;
 				Ui.Field<Timer>(f, "timer").Stop();
 				return f;
 			});
 		}
 
-		static void Tick(C6 f, int n)
+		static void Tick(PlayForm f, int n)
 		{
-			MethodInfo m = typeof(C6).GetMethod("Step", BindingFlags.NonPublic | BindingFlags.Instance);
+			MethodInfo m = typeof(PlayForm).GetMethod("Step", BindingFlags.NonPublic | BindingFlags.Instance);
 			Ui.Run(() => { for(int i = 0; i < n; i++) m.Invoke(f, null); });
 		}
 
-		static void Click(C6 f, MouseButtons b) { Ui.Call(f, "OnMouseDown", f, new MouseEventArgs(b, 1, 5, 5, 0)); }
-		static void Key(C6 f, Keys k) { Ui.Call(f, "OnKeyDown", f, new KeyEventArgs(k)); }
-		static int At(C6 f) { return Ui.Run(() => Ui.Field<int>(f, "index")); }
+		static void Click(PlayForm f, MouseButtons b) { Ui.Call(f, "OnMouseDown", f, new MouseEventArgs(b, 1, 5, 5, 0)); }
+		static void Key(PlayForm f, Keys k) { Ui.Call(f, "OnKeyDown", f, new KeyEventArgs(k)); }
+		static int At(PlayForm f) { return Ui.Run(() => Ui.Field<int>(f, "index")); }
 
 		// Clicks a button of the dialog that opens a file dialog.
 		static Task Press(Form d, string text)
@@ -79,7 +79,7 @@ namespace VMS.Tests
 		public void ManualScrollForwardAndBackWithAntiBounceAndEscape()
 		{
 			Open("manual");
-			C6 f = Play("Manual Scroll");
+			PlayForm f = Play("Manual Scroll");
 			Click(f, MouseButtons.Left);
 			Assert.Equal(-300f, Ui.Run(() => Ui.Field<float>(f, "shownY")));
 			Click(f, MouseButtons.Left);
@@ -106,10 +106,10 @@ namespace VMS.Tests
 			Open("record");
 			Ui.Run(() => M.MetronomeEnabled = false);
 			Task t = Ui.Start(() => Ui.FindMenu("Recording", "Record Timing").PerformClick());
-			Ui.Click(Ui.Dialog("F6"), "OK");
+			Ui.Click(Ui.Dialog("MetronomeSetupDialog"), "OK");
 			Ui.Wait(t);
 			Assert.True(Ui.Run(() => M.RecordTiming && M.MetronomeEnabled));
-			C6 f = Play("Manual Scroll");
+			PlayForm f = Play("Manual Scroll");
 			Click(f, MouseButtons.Left);
 			Tick(f, 40);
 			Click(f, MouseButtons.Left);
@@ -149,8 +149,8 @@ namespace VMS.Tests
 			Open("metronome");
 			Ui.Run(() => M.MetronomeEnabled = false);
 			Task t = Ui.Start(() => Ui.FindMenu("Play", "Metronome", "Setup").PerformClick());
-			Form d = Ui.Dialog("F6");
-			Assert.Equal(120, Ui.Run(() => ((F6)d).Tempo));
+			Form d = Ui.Dialog("MetronomeSetupDialog");
+			Assert.Equal(120, Ui.Run(() => ((MetronomeSetupDialog)d).Tempo));
 			Ui.Run(() =>
 			{
 				Ui.Field<NumericUpDown>(d, "tempo").Value = 100;
@@ -163,7 +163,7 @@ namespace VMS.Tests
 			Ui.Wait(t);
 			Assert.True(Ui.Run(() => S.MetronomeTempo == 100 && S.MetronomeBeats == 3 && S.MetronomeCountIn == 1 && S.MetronomeSeen && !S.MetronomeHeard && S.Modified));
 			Assert.True(Ui.Run(() => M.MetronomeEnabled && Ui.FindMenu("Play", "Metronome", "Enable").Checked));
-			C6 f = Play("Manual Scroll");
+			PlayForm f = Play("Manual Scroll");
 			Tick(f, 1);
 			Assert.Equal(System.Drawing.Color.Red, Ui.Run(() => Ui.Field<System.Drawing.Color>(f, "flashColor")));
 			Tick(f, 30);
@@ -185,13 +185,13 @@ namespace VMS.Tests
 		{
 			Open("speed");
 			Task t = Ui.Start(() => Ui.FindMenu("Play", "Scroll Speed").PerformClick());
-			Form d = Ui.Dialog("P6");
+			Form d = Ui.Dialog("ScrollSpeedDialog");
 			Assert.True(Ui.Run(() => { foreach(Control c in d.Controls) if(c is Label && c.PreferredSize.Width > c.Width) return false; return true; }));
 			Ui.Run(() => Ui.Field<NumericUpDown>(d, "speed").Value = 30);
 			Ui.Click(d, "OK");
 			Ui.Wait(t);
 			Assert.Equal(30, Ui.Run(() => S.ScrollSpeed));
-			C6 f = Play("Manual Scroll");
+			PlayForm f = Play("Manual Scroll");
 			Click(f, MouseButtons.Left);
 			Assert.Equal(0f, Ui.Run(() => Ui.Field<float>(f, "shownY")));
 			Tick(f, 1);
@@ -204,8 +204,8 @@ namespace VMS.Tests
 		static string Preferences(string forward, string back, string timeout, string answer)
 		{
 			Task t = Ui.Start(() => Ui.FindMenu("File", "Preferences").PerformClick());
-			Form d = Ui.Dialog("J6");
-			Ui.Run(() => { J6 p = (J6)d; p.ForwardControlBox.Text = forward; p.BackControlBox.Text = back; p.TimeoutBox.Text = timeout; });
+			Form d = Ui.Dialog("PreferencesDialog");
+			Ui.Run(() => { PreferencesDialog p = (PreferencesDialog)d; p.ForwardControlBox.Text = forward; p.BackControlBox.Text = back; p.TimeoutBox.Text = timeout; });
 			Ui.Click(d, "OK");
 			string message = answer == null ? null : Ui.Answer(answer);
 			Ui.Wait(t);
@@ -224,7 +224,7 @@ namespace VMS.Tests
 				Assert.Null(Preferences("Page Down", "Page Up", "100", null));
 				Assert.True(Ui.Run(() => M.ForwardControl == "Page Down" && M.BackControl == "Page Up" && M.AntiBounceTimeout == 100));
 				Assert.Equal("Page Down", Registry.CurrentUser.OpenSubKey(Ui.Key).GetValue("ForwardControl"));
-				C6 f = Play("Manual Scroll");
+				PlayForm f = Play("Manual Scroll");
 				Key(f, Keys.PageDown);
 				Tick(f, 5);
 				Key(f, Keys.PageDown);
@@ -248,7 +248,7 @@ namespace VMS.Tests
 			string a = Write("a"), b = Write("b");
 			string first = Path.Combine(Ui.Temp, Guid.NewGuid().ToString("N") + ".sui"), second = first.Replace(".sui", "2.sui");
 			Task t = Ui.Start(() => Ui.FindMenu("File", "New Suite").PerformClick());
-			B6 d = (B6)Ui.Dialog("New Suite");
+			SuiteEditor d = (SuiteEditor)Ui.Dialog("New Suite");
 			OpenFileDialog add = Ui.Field<OpenFileDialog>(d, "openDialog");
 			foreach(string file in new string[] { a, b })
 			{
@@ -267,7 +267,7 @@ namespace VMS.Tests
 			Assert.Equal(new string[] { b, a }, File.ReadAllLines(first));
 			t = Ui.Start(() => Ui.FindMenu("File", "Edit Suite").PerformClick());
 			Pick(Ui.Field<OpenFileDialog>(M, "openSuiteDialog"), "Open Suite", first);
-			d = (B6)Ui.Dialog("Edit Suite");
+			d = (SuiteEditor)Ui.Dialog("Edit Suite");
 			Ui.Run(() => Ui.Field<ListBox>(d, "list").SelectedIndex = 1);
 			Ui.Click(d, "Up");
 			Press(d, "Save ...");
@@ -289,13 +289,13 @@ namespace VMS.Tests
 			Assert.Equal(2, Ui.Run(() => S.GetSuite().A39()));
 			for(int round = 0; round < 2; round++)
 			{
-				C6 f = Play("Manual Scroll");
+				PlayForm f = Play("Manual Scroll");
 				for(int i = 0; i < 4; i++)
 				{
 					Click(f, MouseButtons.Left);
 					Tick(f, 25);
 				}
-				Assert.True(Ui.Run(() => Ui.Field<O6>(f, "score") == M.SelectedScore && M.SelectedScore.ScoreName == "sb"));
+				Assert.True(Ui.Run(() => Ui.Field<ScoreForm>(f, "score") == M.SelectedScore && M.SelectedScore.ScoreName == "sb"));
 				Assert.Equal(1, At(f));
 				Click(f, MouseButtons.Left);
 				Assert.Equal(2, At(f));

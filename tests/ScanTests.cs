@@ -57,7 +57,7 @@ namespace VMS.Tests
 			SelectDevice();
 			Scan(1);
 			string file = Path.Combine(folder, "scanned", "scanned_scan1.png");
-			Assert.Equal(file, Ui.Run(() => ((h6)Ui.Main.SelectedScore.GetFilesList()[0]).GetPath()));
+			Assert.Equal(file, Ui.Run(() => ((Page)Ui.Main.SelectedScore.GetFilesList()[0]).GetPath()));
 			Assert.Equal(0, Ui.Field<int>(Ui.Main.SelectedScore, "displayedPage"));
 			using(Bitmap page = new Bitmap(file))
 			{

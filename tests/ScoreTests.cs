@@ -10,8 +10,8 @@ namespace VMS.Tests
 {
 	public class ScoreTests
 	{
-		static V6 Main { get { return Ui.Main; } }
-		static O6 Score { get { return Ui.Run(() => Main.SelectedScore); } }
+		static MainForm Main { get { return Ui.Main; } }
+		static ScoreForm Score { get { return Ui.Run(() => Main.SelectedScore); } }
 		static string Title { get { return Ui.Run(() => Main.GetScoreTitle()); } }
 		static char S = Path.DirectorySeparatorChar;
 
@@ -52,7 +52,7 @@ namespace VMS.Tests
 		{
 			int open = Ui.Run(() => Main.ScoreCount);
 			Task t = Ui.Start(() => Ui.Menu("File", "New Score"));
-			Form dialog = Ui.Dialog("H6");
+			Form dialog = Ui.Dialog("NewScoreDialog");
 			Ui.Run(delegate
 			{
 				Ui.Field<TextBox>(dialog, "folderBox").Text = folder;
@@ -72,7 +72,7 @@ namespace VMS.Tests
 			File.WriteAllText(Path.Combine(folder, "song.wav"), "x");
 			Ui.Run(delegate
 			{
-				O6 s = Main.SelectedScore;
+				ScoreForm s = Main.SelectedScore;
 				s.AddSnapshot(1, 250);
 				s.AddAutoScrollPoint(1500);
 				s.MetronomeBeats = 3; s.MetronomeTempo = 90; s.MetronomeSeen = true; s.MetronomeHeard = false; s.MetronomeCountIn = 2;
@@ -151,11 +151,11 @@ namespace VMS.Tests
 			Task t = Ui.Start(() => Ui.Menu("File", "Open Score"));
 			PickFile(() => Ui.Field<OpenFileDialog>(Main, "openScoreDialog"), "VMS Scores", file);
 			Ui.Wait(t);
-			O6 s = Score;
+			ScoreForm s = Score;
 			Assert.Equal("Full", Title);
 			Assert.Equal(2, Ui.Run(() => s.NumberOfPages));
 			// pages are kept by their full path, not by one the working folder of the next score opened changes
-			Assert.Equal(Path.Combine(folder, "Full", "p1.png"), Ui.Run(() => ((h6)s.GetFilesList()[0]).GetPath()));
+			Assert.Equal(Path.Combine(folder, "Full", "p1.png"), Ui.Run(() => ((Page)s.GetFilesList()[0]).GetPath()));
 			Assert.Equal(1, Ui.Run(() => s.SnapshotCount()));
 			Assert.Equal(1, Ui.Run(() => s.GetScrollData(0).A15));
 			Assert.Equal(225, Ui.Run(() => s.GetScrollData(0).B15));
@@ -187,7 +187,7 @@ namespace VMS.Tests
 			using(FileStream fs = File.Create(file))
 				new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(fs, d);
 			Ui.Call(Main, "LoadScore", file);
-			O6 s = Score;
+			ScoreForm s = Score;
 			Assert.Equal("Old", Title);
 			// an evaluation copy loads two pages
 			Assert.Equal(2, Ui.Run(() => s.NumberOfPages));
@@ -223,7 +223,7 @@ namespace VMS.Tests
 			Assert.True(File.Exists(Path.Combine(target, "Copy", "p2.png")));
 			Assert.Equal("Copy" + S + "p2.png", File.ReadAllLines(Path.Combine(target, "Copy.vms"))[3]);
 			Assert.Equal("Copy", Title);
-			Assert.Equal(Path.Combine(target, "Copy", "p1.png"), Ui.Run(() => ((h6)Main.SelectedScore.GetFilesList()[0]).GetPath()));
+			Assert.Equal(Path.Combine(target, "Copy", "p1.png"), Ui.Run(() => ((Page)Main.SelectedScore.GetFilesList()[0]).GetPath()));
 			// The main window goes on with the saved file: its folder and name, and opening it reselects the tab.
 			Assert.Equal(target + "|Copy", Ui.Field<string>(Main, "currentFolder") + "|" + Ui.Field<string>(Main, "currentScoreName"));
 			Ui.Call(Main, "LoadScore", Path.Combine(target, "Copy.vms"));
@@ -275,7 +275,7 @@ namespace VMS.Tests
 			string file = Path.Combine(folder, "Start.vms");
 			Ui.Run(delegate
 			{
-				typeof(V6).GetField("startupScoreFile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Main, file);
+				typeof(MainForm).GetField("startupScoreFile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Main, file);
 			});
 			Ui.Call(Main, "LoadScore", Ui.Field<string>(Main, "startupScoreFile"));
 			Assert.Equal("Start", Title);

@@ -10,9 +10,9 @@ namespace VMS.Tests
 {
 	public class SnapshotTests
 	{
-		static V6 M { get { return Ui.Main; } }
-		static O6 S { get { return Ui.Run(() => M.SelectedScore); } }
-		static K6 P { get { return M.PreviewWindow; } }
+		static MainForm M { get { return Ui.Main; } }
+		static ScoreForm S { get { return Ui.Run(() => M.SelectedScore); } }
+		static PreviewPanel P { get { return M.PreviewWindow; } }
 		static ListView List { get { return Ui.Field<ListView>(P, "list"); } }
 
 		// Writes a version 1.3 score file (pages, snapshots as page/position pairs, timings) and opens it.
@@ -36,12 +36,12 @@ namespace VMS.Tests
 			return file;
 		}
 
-		static void Press(O6 s, Keys k)
+		static void Press(ScoreForm s, Keys k)
 		{
-			typeof(O6).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(object), typeof(KeyEventArgs) }, null).Invoke(s, new object[] { s, new KeyEventArgs(k) });
+			typeof(ScoreForm).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(object), typeof(KeyEventArgs) }, null).Invoke(s, new object[] { s, new KeyEventArgs(k) });
 		}
 
-		static void Key(Keys k) { O6 s = S; Ui.Run(() => Press(s, k)); }
+		static void Key(Keys k) { ScoreForm s = S; Ui.Run(() => Press(s, k)); }
 
 		// A key on the page's scrollable panel, which has the focus once the mouse comes over the page.
 		static void PanelKey(Keys k)
@@ -81,7 +81,7 @@ namespace VMS.Tests
 		{
 			Ui.Reset();
 			Open("rows", 1, new int[0]);
-			O6 s = S;
+			ScoreForm s = S;
 			double shown = Ui.Run(() =>
 			{
 				Panel panel = Ui.Field<Panel>(s, "scrollablePanel");
@@ -89,7 +89,7 @@ namespace VMS.Tests
 				return -panel.AutoScrollPosition.Y * (double)s.CurrentImage.Height / Ui.Field<Control>(s, "scoreView").Height;
 			});
 			Ui.Run(() => s.TakeSnapshot());
-			C6 f = PlayTests.Play("Manual Scroll");
+			PlayForm f = PlayTests.Play("Manual Scroll");
 			double played = Ui.Run(() =>
 			{
 				f.Close();
@@ -141,7 +141,7 @@ namespace VMS.Tests
 		{
 			Ui.Reset();
 			Open("ins", 1, new int[] { 0, 0, 0, -300 }, 10, 20);
-			O6 s = S;
+			ScoreForm s = S;
 			Key(Keys.F2);
 			Task t = Ui.Start(() => Press(s, Keys.F11));
 			Assert.Contains("invalidate your auto-scroll timings", Ui.Answer("No"));
@@ -180,7 +180,7 @@ namespace VMS.Tests
 		{
 			Ui.Reset();
 			Open("undo", 1, new int[] { 0, 0 });
-			O6 s = S;
+			ScoreForm s = S;
 			Key(Keys.Space);
 			Key(Keys.Space);
 			Task t = Ui.Start(() => Press(s, Keys.Z | Keys.Control));
@@ -211,7 +211,7 @@ namespace VMS.Tests
 			Open("f6", 1, new int[] { 0, 0 }, 10);
 			Key(Keys.F2);
 			Key(Keys.F6);
-			Ui.Run(() => { foreach(Form f in new ArrayList(Application.OpenForms)) if(f is C6) f.Close(); });
+			Ui.Run(() => { foreach(Form f in new ArrayList(Application.OpenForms)) if(f is PlayForm) f.Close(); });
 			Key(Keys.Space);
 			Assert.Equal(2, Count);
 		}
@@ -221,13 +221,13 @@ namespace VMS.Tests
 		{
 			Ui.Reset();
 			Open("move", 2, new int[] { 0, 0, 1, -300 });
-			O6 s = S;
+			ScoreForm s = S;
 			Annotation.PageAnnotationList notes = Ui.Field<ScoreData>(s, "scoreData").O16;
 			Annotation.PageAnnotation second = Ui.Run(() => notes.Get(1));
 			Ui.Run(() => s.MovePage(2, 0));
 			Assert.Same(second, Ui.Run(() => notes.Get(0)));
 			Assert.Equal(new[] { 1, 0 }, Ui.Run(() => new[] { s.GetScrollData(0).A15, s.GetScrollData(1).A15 }));
-			Ui.Run(() => s.DeletePage(((h6)s.GetFilesList()[0]).GetPath()));
+			Ui.Run(() => s.DeletePage(((Page)s.GetFilesList()[0]).GetPath()));
 			Assert.Equal(1, Count);
 			Assert.Equal(new[] { 0, 0 }, Ui.Run(() => new[] { s.GetScrollData(0).A15, s.GetScrollData(0).B15 }));
 		}

@@ -12,7 +12,7 @@ namespace VMS.Tests
 			Ui.Reset();
 			Ui.Run(delegate
 			{
-				V6 main = Ui.Main;
+				MainForm main = Ui.Main;
 				Assert.Equal("Virtual Music Stand - Evaluation", main.Text);
 				Assert.Equal(new[] { "File", "Edit", "View", "Play", "Recording", "Help" },
 					main.Menu.MenuItems.Cast<MenuItem>().Select(m => m.Text.Replace("&", "")));
@@ -32,13 +32,13 @@ namespace VMS.Tests
 			Ui.Reset();
 			Ui.Run(delegate
 			{
-				A0.A0.Arguments = new System.Collections.ArrayList { "-d" };
-				using(V6 started = new V6())
+				Program.Arguments = new System.Collections.ArrayList { "-d" };
+				using(MainForm started = new MainForm())
 				{
 					Assert.Null(Ui.Field<string>(started, "startupScoreFile"));
 					Assert.True(Ui.Field<bool>(started, "debugMode"));
 				}
-				A0.A0.Arguments = new System.Collections.ArrayList();
+				Program.Arguments = new System.Collections.ArrayList();
 			});
 		}
 

@@ -20,11 +20,11 @@ namespace VMS.Tests
 	public static class Ui
 	{
 		public const string Key = "Software\\Calbetec\\Virtual Music Stand";
-		static V6 main;
+		static MainForm main;
 		static int folders;
 		public static string Temp;
 
-		public static V6 Main
+		public static MainForm Main
 		{
 			get { Start(); return main; }
 		}
@@ -49,9 +49,9 @@ namespace VMS.Tests
 				{
 					try
 					{
-						A0.A0.Arguments = new ArrayList();
-						V6 window = new V6();
-						A0.A0.MainWindow = window;
+						Program.Arguments = new ArrayList();
+						MainForm window = new MainForm();
+						Program.MainWindow = window;
 						window.Load += delegate { loaded.Set(); };
 						main = window;
 						Application.Run(window);
@@ -301,7 +301,7 @@ namespace VMS.Tests
 			string folder = Path.Combine(Main == null ? null : Temp, "scores" + Interlocked.Increment(ref folders));
 			Directory.CreateDirectory(folder);
 			Task t = Start(delegate { FindMenu("File", "New Score").PerformClick(); });
-			Form dialog = Dialog("H6");
+			Form dialog = Dialog("NewScoreDialog");
 			Run(delegate
 			{
 				Field<TextBox>(dialog, "folderBox").Text = folder;

@@ -64,7 +64,7 @@ namespace VMS
 		{
 			DialogResult = DialogResult.OK;
 			Hide();
-			A0.A0.MainWindow.a97b24();
+			Program.MainWindow.a97b24();
 		}
 	}
 }

@@ -92,7 +92,7 @@ namespace VMS.Annotation
 			shapes.Add(s);
 		}
 
-		// The last shape is the border of the selection itself, which O6 drops afterwards with UndoDrawing.
+		// The last shape is the border of the selection itself, which the score drops afterwards with UndoDrawing.
 		public void RemoveInside(Rectangle r)
 		{
 			for(int i = shapes.Count - 2; i >= 0; i--)

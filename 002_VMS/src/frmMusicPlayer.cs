@@ -489,7 +489,7 @@ namespace VMS
 				// exact, case-sensitive string match.
 				string dirPath=file.Substring(0,lastSlash);
 
-				string script_path=Path.Combine(A0.A0.MainWindow.RootDir,A0.A0.MainWindow.SelectedScore.ScoreName);
+				string script_path=Path.Combine(Program.MainWindow.RootDir,Program.MainWindow.SelectedScore.ScoreName);
 
 				if(dirPath!=script_path){
 					if(MessageBox.Show("Do you want to copy this file to your VMS project folder?",
@@ -501,7 +501,7 @@ namespace VMS
 							// The copy happens only when this call returns true. File.Copy throws
 							// if the target already exists, and the catch then leaves file
 							// pointing at the original.
-							if(A0.A0.MainWindow.CreateScoreFolders(A0.A0.MainWindow.RootDir,A0.A0.MainWindow.SelectedScore.ScoreName)==true){
+							if(Program.MainWindow.CreateScoreFolders(Program.MainWindow.RootDir,Program.MainWindow.SelectedScore.ScoreName)==true){
 								newFilePath=Path.Combine(script_path,name);
 								File.Copy(file,newFilePath);
 								file=newFilePath;
@@ -524,7 +524,7 @@ namespace VMS
 
 				// This runs after the copy, so the score stores the copy's path when the copy
 				// succeeded.
-				A0.A0.MainWindow.SelectedScore.AudioFile=file;
+				Program.MainWindow.SelectedScore.AudioFile=file;
 				this.mediaPlayer.URL=file;
 			}
 		}
@@ -610,7 +610,7 @@ namespace VMS
 		{
 			// This is the close button labeled "Close".
 			// Close the music player form.
-			A0.A0.MainWindow.MusicFileRequested = false;
+			Program.MainWindow.MusicFileRequested = false;
 			// The form is hidden, not disposed, so the same instance with its sections and file
 			// can be shown again.
 			this.Hide();
@@ -618,7 +618,7 @@ namespace VMS
 
 		private void imgLED_Click(object sender, System.EventArgs e)
 		{
-			string onImgName=Path.Combine(A0.A0.InstallFolder,"bin","redled_on2.png");
+			string onImgName=Path.Combine(Program.InstallFolder,"bin","redled_on2.png");
 
 			// Click the rec LED.
 			if(this.recording == true){
@@ -821,7 +821,7 @@ namespace VMS
 				// because removing the selected item changes SelectedIndex. This order keeps
 				// sections, the score and the list box aligned by index.
 				this.sections.RemoveAt(this.lbSections.SelectedIndex);
-				A0.A0.MainWindow.SelectedScore.SectionRemove(this.lbSections.SelectedIndex);
+				Program.MainWindow.SelectedScore.SectionRemove(this.lbSections.SelectedIndex);
 				this.lbSections.Items.RemoveAt(this.lbSections.SelectedIndex);
 
 				this.btnSecPlay.Enabled=false;
@@ -875,14 +875,14 @@ namespace VMS
 				int index=this.lbSections.SelectedIndex;
 				Section s=(Section)this.sections[index];
 
-				Q6 dialog=new Q6();
+				SectionNameDialog dialog=new SectionNameDialog();
 				dialog.SetFile(Path.GetFileName(this.txtFile.Text));
 				dialog.SetStart(s.A37+" s");
 				dialog.SetEnd(s.B37+" s");
 				if(dialog.ShowDialog() == DialogResult.OK){
 					((Section)this.sections[index]).C37=dialog.SectionName();
 					this.lbSections.Items[index]=dialog.SectionName();
-					A0.A0.MainWindow.SelectedScore.SectionNameChanged(index,dialog.SectionName());
+					Program.MainWindow.SelectedScore.SectionNameChanged(index,dialog.SectionName());
 				}
 			}
 		}
@@ -998,7 +998,7 @@ namespace VMS
 			this.recording=false;
 			this.lblRec.Visible=false;
 			this.imgLED.Image.Dispose();
-			this.imgLED.Image=Image.FromFile(Path.Combine(A0.A0.InstallFolder,"bin","redled_off2.png"));
+			this.imgLED.Image=Image.FromFile(Path.Combine(Program.InstallFolder,"bin","redled_off2.png"));
 			this.txtFile.Clear();
 			this.lbSections.Items.Clear();
 			this.lbSections.SelectedIndex=-1;
@@ -1066,7 +1066,7 @@ namespace VMS
 
 		// Called when the recording of a section ends.
 		private void EndSection(bool endAtDuration){	
-			string offImgName=Path.Combine(A0.A0.InstallFolder,"bin","redled_off2.png");
+			string offImgName=Path.Combine(Program.InstallFolder,"bin","redled_off2.png");
 			this.imgLED.Image.Dispose();
 			this.imgLED.Image=Image.FromFile(offImgName);
 			this.lblRec.Visible=false;
@@ -1103,7 +1103,7 @@ namespace VMS
 				string item=String.Concat(n1," : ",n2);				
 
 				this.lbSections.Items.Add(item);
-				A0.A0.MainWindow.SelectedScore.SectionAdd(this.currentSection);	
+				Program.MainWindow.SelectedScore.SectionAdd(this.currentSection);	
 			}
 		}
 	}

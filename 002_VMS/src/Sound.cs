@@ -5,7 +5,7 @@ using System.Media;
 namespace VMS
 {
 	/// <summary>Sounds of the program.</summary>
-	public class i6
+	public class Sound
 	{
 		// Mono's player spins for ever on a machine with no sound device, so sounds are played only where one is.
 		internal static readonly bool DeviceExists = Environment.OSVersion.Platform != PlatformID.Unix || Directory.Exists("/dev/snd");

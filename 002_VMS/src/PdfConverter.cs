@@ -10,16 +10,16 @@ namespace VMS
 {
 	// Turns the pages of a PDF into PNG page images with poppler's pdftoppm, on a worker thread.
 	// The form is never shown: it only carries the progress updates back to the UI thread.
-	public class Y6 : Form
+	public class PdfConverter : Form
 	{
 		private ArrayList files;
 		private string pdf;
 		private string folder;
 		private string name;
-		private I6 progress;
+		private PdfProgressDialog progress;
 		private Thread worker;
 
-		public Y6(ArrayList files)
+		public PdfConverter(ArrayList files)
 		{
 			this.files = files;
 		}
@@ -53,7 +53,7 @@ namespace VMS
 			this.name = name;
 		}
 
-		public void SetProgress(I6 progress)
+		public void SetProgress(PdfProgressDialog progress)
 		{
 			this.progress = progress;
 		}
@@ -61,7 +61,7 @@ namespace VMS
 		public new void Show()
 		{
 			CreateHandle();
-			int allowed = A0.A0.MainWindow.PagesAllowed();
+			int allowed = Program.MainWindow.PagesAllowed();
 			worker = new Thread(delegate() { ConvertPages(allowed); });
 			worker.IsBackground = true;
 			worker.Start();

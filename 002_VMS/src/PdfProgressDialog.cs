@@ -4,14 +4,14 @@ using System.Windows.Forms;
 
 namespace VMS
 {
-	// Progress of a PDF import; Cancel closes it with DialogResult.Cancel, which stops Y6 after the current page.
-	public class I6 : Form
+	// Progress of a PDF import; Cancel closes it with DialogResult.Cancel, which stops the PdfConverter after the current page.
+	public class PdfProgressDialog : Form
 	{
 		private Label label;
 		internal ProgressBar progressBar;
 		private Button cancelButton;
 
-		public I6()
+		public PdfProgressDialog()
 		{
 			label = new Label();
 			progressBar = new ProgressBar();

@@ -5,9 +5,9 @@ using System.Windows.Forms;
 
 namespace VMS
 {
-	public partial class O6
+	public partial class ScoreForm
 	{
-		public O6(string name, string folder)
+		public ScoreForm(string name, string folder)
 		{
 			InitializeComponent();
 			// shown inside a tab page of the main window

@@ -7,13 +7,13 @@ namespace VMS
 	/// <summary>
 	/// One page of a score: the picture of its file and the copy shown, on which annotations are drawn.
 	/// </summary>
-	public class h6
+	public class Page
 	{
 		private string path;
 		private Bitmap image;
 		private Bitmap shown;
 
-		public h6(string file)
+		public Page(string file)
 		{
 			SetPath(file);
 			// a copy, so that the file is not kept locked
@@ -47,7 +47,7 @@ namespace VMS
 
 		public int GetLayoutWidth()
 		{
-			return A0.A0.LayoutWidth;
+			return Program.LayoutWidth;
 		}
 
 		public Image GetImage()

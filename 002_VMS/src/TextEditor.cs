@@ -4,12 +4,12 @@ using System.Windows.Forms;
 
 namespace VMS
 {
-	public class S6 : Form
+	public class TextEditor : Form
 	{
 		private TextBox textBox;
 		private Button okButton;
 
-		public S6()
+		public TextEditor()
 		{
 			textBox = new TextBox();
 			okButton = new Button();
@@ -27,7 +27,7 @@ namespace VMS
 			Controls.Add(textBox);
 			Controls.Add(okButton);
 			FormBorderStyle = FormBorderStyle.FixedToolWindow;
-			Name = "S6";
+			Name = "TextEditor";
 			ShowInTaskbar = false;
 			StartPosition = FormStartPosition.Manual;
 			Text = "Text";

@@ -9,14 +9,14 @@ namespace VMS
 	/// <summary>
 	/// Suite editor: chooses and orders the suite's scores and saves them as a .sui file.
 	/// </summary>
-	public class B6 : Form
+	public class SuiteEditor : Form
 	{
 		private ListBox list;
 		private OpenFileDialog openDialog;
 		private SaveFileDialog saveDialog;
 		private ArrayList files = new ArrayList();
 
-		public B6()
+		public SuiteEditor()
 		{
 			list = new ListBox();
 			list.HorizontalScrollbar = true;
@@ -59,7 +59,7 @@ namespace VMS
 		}
 
 		// Edits this suite's list of score files.
-		public void EditSuite(j6 suite)
+		public void EditSuite(Suite suite)
 		{
 			files = suite.GetScoreFiles();
 			Fill(0);

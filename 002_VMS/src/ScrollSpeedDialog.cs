@@ -8,11 +8,11 @@ namespace VMS
 	/// <summary>
 	/// Scroll speed of the play form: 0 jumps to the next snapshot, 1 to 30 slide slow to fast.
 	/// </summary>
-	public class P6 : Form
+	public class ScrollSpeedDialog : Form
 	{
 		private NumericUpDown speed;
 
-		public P6()
+		public ScrollSpeedDialog()
 		{
 			Label label = new Label();
 			label.Text = "Scroll speed (0 = jump, 30 = fastest):";
@@ -45,7 +45,7 @@ namespace VMS
 		protected override void OnVisibleChanged(EventArgs e)
 		{
 			if(Visible)
-				speed.Value = A0.A0.MainWindow.SelectedScore.ScrollSpeed;
+				speed.Value = Program.MainWindow.SelectedScore.ScrollSpeed;
 			base.OnVisibleChanged(e);
 		}
 

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace VMS
 {
-	public partial class O6
+	public partial class ScoreForm
 	{
 		// The page image is stretched over the control: control coordinates to image coordinates.
 		private Point ToImage(int x, int y)
@@ -44,7 +44,7 @@ namespace VMS
 
 		private void Redraw()
 		{
-			((h6)pages[currentPage]).RestoreImage();
+			((Page)pages[currentPage]).RestoreImage();
 			ReloadImage();
 			ApplyAnnotations();
 		}
@@ -100,10 +100,10 @@ namespace VMS
 			}
 			else if(TextEnabled)
 			{
-				using(textEditor = new S6())
+				using(textEditor = new TextEditor())
 				{
 					textEditor.Location = scoreView.PointToScreen(e.Location);
-					if(textEditor.ShowDialog(A0.A0.MainWindow) == DialogResult.OK && textEditor.EnteredText != "")
+					if(textEditor.ShowDialog(Program.MainWindow) == DialogResult.OK && textEditor.EnteredText != "")
 					{
 						pa.AddText(textEditor.EnteredText, textFont, penColor, p);
 						Modified = true;
@@ -116,8 +116,8 @@ namespace VMS
 				Bitmap page = (Bitmap)scoreView.Image;
 				Color c = page.GetPixel(Math.Max(0, Math.Min(page.Width - 1, p.X)), Math.Max(0, Math.Min(page.Height - 1, p.Y)));
 				penColor = c;
-				A0.A0.MainWindow.PenColour = c;
-				A0.A0.MainWindow.PanelColour = c;
+				Program.MainWindow.PenColour = c;
+				Program.MainWindow.PanelColour = c;
 			}
 			else if(selecting)
 			{

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace VMS
 {
-	public class E6 : Form
+	public class AuxiliaryForm : Form
 	{
 	}
 }

@@ -8,7 +8,7 @@ namespace VMS
 	/// <summary>
 	/// Metronome setup: tempo, beats per bar, count-in bars, and whether it is heard and / or seen.
 	/// </summary>
-	public class F6 : Form
+	public class MetronomeSetupDialog : Form
 	{
 		private NumericUpDown tempo;
 		private NumericUpDown beats;
@@ -16,7 +16,7 @@ namespace VMS
 		private CheckBox heard;
 		private CheckBox seen;
 
-		public F6()
+		public MetronomeSetupDialog()
 		{
 			tempo = Number(1, 300, 120, 12);
 			beats = Number(1, 16, 4, 42);

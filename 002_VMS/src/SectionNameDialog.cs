@@ -7,7 +7,7 @@ namespace VMS
 	/// <summary>
 	/// Asks for the name of a recorded section of the music file.
 	/// </summary>
-	public class Q6 : System.Windows.Forms.Form
+	public class SectionNameDialog : System.Windows.Forms.Form
 	{
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.Label label2;
@@ -20,7 +20,7 @@ namespace VMS
 		private System.Windows.Forms.Button btnOK;
 		private System.Windows.Forms.Button btnCancel;
 
-		public Q6()
+		public SectionNameDialog()
 		{
 			this.InitializeComponent();
 		}
@@ -98,7 +98,7 @@ namespace VMS
 			this.btnCancel.TabIndex = 2;
 			this.btnCancel.Text = "Cancel";
 			// 
-			// Q6
+			// SectionNameDialog
 			// 
 			this.AcceptButton = this.btnOK;
 			this.CancelButton = this.btnCancel;

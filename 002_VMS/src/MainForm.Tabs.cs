@@ -5,14 +5,14 @@ using System.Windows.Forms;
 
 namespace VMS
 {
-	public partial class V6
+	public partial class MainForm
 	{
 		// The tab control's SelectionChanged: the Preview and the menus follow the selected score.
 		private void OnTabSelectionChanged(object sender, EventArgs e)
 		{
 			// No score is selected when the last one closes, nor while a tab is added before its
 			// score is in scores.
-			O6 score = _filler.SelectedIndex >= 0 && _filler.SelectedIndex < scores.Count ? SelectedScore : null;
+			ScoreForm score = _filler.SelectedIndex >= 0 && _filler.SelectedIndex < scores.Count ? SelectedScore : null;
 			// A score left in snapshot edit mode shows its snapshots again; play moving on through
 			// a suite (switchingScore) turns edit mode off.
 			bool edit = score != null && score.SnapshotsVisible && !switchingScore;

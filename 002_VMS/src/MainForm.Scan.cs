@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 namespace VMS
 {
-	public partial class V6
+	public partial class MainForm
 	{
 		public bool PreFilterMessage(ref Message m)
 		{

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace VMS
 {
-	public partial class V6
+	public partial class MainForm
 	{
 		private OpenFileDialog importImagesDialog;
 
@@ -14,7 +14,7 @@ namespace VMS
 		{
 			if(Usage != "Eval")
 				return int.MaxValue;
-			j6 suite = SelectedScore.GetSuite();
+			Suite suite = SelectedScore.GetSuite();
 			return 2 - (suite == null ? SelectedScore.NumberOfPages : suite.A39());
 		}
 

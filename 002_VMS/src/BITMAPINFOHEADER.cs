@@ -4,7 +4,7 @@ namespace VMS
 {
 	// BITMAPINFOHEADER
 	[StructLayout(LayoutKind.Sequential, Pack = 2)]
-	public class X6
+	public class BITMAPINFOHEADER
 	{
 		public int biSize;
 		public int biWidth;

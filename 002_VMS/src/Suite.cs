@@ -7,7 +7,7 @@ namespace VMS
 	/// <summary>
 	/// A suite: score files played one after another, kept in a .sui text file (one path a line).
 	/// </summary>
-	public class j6
+	public class Suite
 	{
 		private ArrayList files = new ArrayList();
 		private int selected;
@@ -44,7 +44,7 @@ namespace VMS
 		// The selected score is the one the main window shows, when it is in this suite.
 		private int Selected()
 		{
-			string current = Normal(A0.A0.MainWindow.SelectedScore.FilePath);
+			string current = Normal(Program.MainWindow.SelectedScore.FilePath);
 			for(int i = 0; i < files.Count; i++)
 			{
 				if(Normal((string)files[i]) == current)

@@ -8,13 +8,13 @@ namespace VMS
 	/// <summary>
 	/// Preferences: the forward and back controls of the play form and the anti-bounce timeout.
 	/// </summary>
-	public class J6 : Form
+	public class PreferencesDialog : Form
 	{
 		public TextBox TimeoutBox;
 		public ComboBox ForwardControlBox;
 		public ComboBox BackControlBox;
 
-		public J6()
+		public PreferencesDialog()
 		{
 			ForwardControlBox = Choice(12);
 			BackControlBox = Choice(42);
@@ -68,9 +68,9 @@ namespace VMS
 		{
 			if(Visible)
 			{
-				ForwardControlBox.Text = A0.A0.MainWindow.ForwardControl;
-				BackControlBox.Text = A0.A0.MainWindow.BackControl;
-				TimeoutBox.Text = A0.A0.MainWindow.AntiBounceTimeout.ToString();
+				ForwardControlBox.Text = Program.MainWindow.ForwardControl;
+				BackControlBox.Text = Program.MainWindow.BackControl;
+				TimeoutBox.Text = Program.MainWindow.AntiBounceTimeout.ToString();
 			}
 			base.OnVisibleChanged(e);
 		}

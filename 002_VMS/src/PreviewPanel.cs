@@ -9,7 +9,7 @@ namespace VMS
 	/// The Preview window: thumbnails of the selected score's pages, or, in snapshot edit mode,
 	/// the score's snapshots. Choosing an item shows that page, or that snapshot, in the score.
 	/// </summary>
-	public class K6 : UserControl
+	public class PreviewPanel : UserControl
 	{
 		private ListView list;
 		private ImageList thumbnails;
@@ -20,7 +20,7 @@ namespace VMS
 		// start snapshot of each open score
 		private Hashtable starts;
 
-		public K6()
+		public PreviewPanel()
 		{
 			pages = new ArrayList();
 			starts = new Hashtable();
@@ -42,7 +42,7 @@ namespace VMS
 		{
 			pages = pageList;
 			thumbnails.Images.Clear();
-			foreach(h6 page in pages)
+			foreach(Page page in pages)
 				thumbnails.Images.Add(page.GetImage());
 		}
 
@@ -58,7 +58,7 @@ namespace VMS
 			list.Items.Clear();
 			if(snapshotMode)
 			{
-				O6 score = A0.A0.MainWindow.SelectedScore;
+				ScoreForm score = Program.MainWindow.SelectedScore;
 				for(int i = 0; i < score.SnapshotCount(); i++)
 				{
 					int page = score.GetScrollData(i).A15;
@@ -95,7 +95,7 @@ namespace VMS
 			}
 			else
 			{
-				V6 main = A0.A0.MainWindow;
+				MainForm main = Program.MainWindow;
 				main.EnablePreviousSnapshot(false);
 				main.EnableNextSnapshot(false);
 				main.EnableDeleteSnapshot(false);
@@ -115,13 +115,13 @@ namespace VMS
 
 		public int GetStartSnapshot()
 		{
-			object start = A0.A0.MainWindow.SelectedScore == null ? null : starts[A0.A0.MainWindow.SelectedScore];
+			object start = Program.MainWindow.SelectedScore == null ? null : starts[Program.MainWindow.SelectedScore];
 			return start == null ? 0 : (int)start;
 		}
 
 		public void SetStartSnapshot(int i)
 		{
-			starts[A0.A0.MainWindow.SelectedScore] = i;
+			starts[Program.MainWindow.SelectedScore] = i;
 		}
 
 		public void NextSnapshot()
@@ -141,7 +141,7 @@ namespace VMS
 			if(!snapshotMode)
 				return;
 			SetStartSnapshot(selected);
-			A0.A0.MainWindow.SelectedScore.Modified = true;
+			Program.MainWindow.SelectedScore.Modified = true;
 			Refresh();
 		}
 
@@ -149,8 +149,8 @@ namespace VMS
 		{
 			if(!snapshotMode)
 				return;
-			V6 main = A0.A0.MainWindow;
-			O6 score = main.SelectedScore;
+			MainForm main = Program.MainWindow;
+			ScoreForm score = main.SelectedScore;
 			int start = GetStartSnapshot();
 			score.DeleteSnapshot(selected);
 			int count = score.SnapshotCount();
@@ -200,7 +200,7 @@ namespace VMS
 		{
 			selected = i;
 			Mark(i);
-			V6 main = A0.A0.MainWindow;
+			MainForm main = Program.MainWindow;
 			main.EnablePreviousSnapshot(i > 0);
 			main.EnableNextSnapshot(i < list.Items.Count - 1);
 			main.EnableDeleteSnapshot(true);
@@ -215,13 +215,13 @@ namespace VMS
 
 		private void OnChoose(object sender, EventArgs e)
 		{
-			if(choosing || list.SelectedIndices.Count == 0 || A0.A0.MainWindow.SelectedScore == null)
+			if(choosing || list.SelectedIndices.Count == 0 || Program.MainWindow.SelectedScore == null)
 				return;
 			int i = list.SelectedIndices[0];
 			if(snapshotMode)
 				Choose(i, true);
 			else
-				A0.A0.MainWindow.SelectedScore.DisplayThisPage(i);
+				Program.MainWindow.SelectedScore.DisplayThisPage(i);
 		}
 	}
 }

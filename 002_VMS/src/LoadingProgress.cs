@@ -5,12 +5,12 @@ using System.Windows.Forms;
 namespace VMS
 {
 	/// <summary>Shows the progress of loading a score's pages.</summary>
-	public class M6 : Form
+	public class LoadingProgress : Form
 	{
 		private Label label;
 		private ProgressBar progressBar;
 
-		public M6()
+		public LoadingProgress()
 		{
 			label = new Label();
 			progressBar = new ProgressBar();

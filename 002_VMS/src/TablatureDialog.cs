@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace VMS
 {
 	// Tablature entry: the text to import and the font it is set in.
-	public class T6 : Form
+	public class TablatureDialog : Form
 	{
 		private Label label;
 		private TextBox textBox;
@@ -14,7 +14,7 @@ namespace VMS
 		private Button cancelButton;
 		private FontDialog fontDialog;
 
-		public T6()
+		public TablatureDialog()
 		{
 			label = new Label();
 			textBox = new TextBox();

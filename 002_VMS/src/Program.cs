@@ -2,15 +2,15 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 
-namespace VMS.A0
+namespace VMS
 {
 	/// <summary>
 	/// The start of the program and the values every part of it shares.
 	/// </summary>
-	public static class A0
+	public static class Program
 	{
 		// The main window.
-		public static V6 MainWindow;
+		public static MainForm MainWindow;
 		// Install folder (InstDir from the registry), ending with the separator.
 		public static string InstallFolder;
 		// Width the score pictures are laid out at.
@@ -23,7 +23,7 @@ namespace VMS.A0
 		{
 			Arguments = new ArrayList(args);
 			Application.EnableVisualStyles();
-			MainWindow = new V6();
+			MainWindow = new MainForm();
 			Application.Run(MainWindow);
 		}
 	}

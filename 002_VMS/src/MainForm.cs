@@ -10,7 +10,7 @@ using Crownwood.Magic.Docking;
 using Microsoft.Win32;
 namespace VMS
 {
-	public partial class V6 : System.Windows.Forms.Form, System.Windows.Forms.IMessageFilter
+	public partial class MainForm : System.Windows.Forms.Form, System.Windows.Forms.IMessageFilter
 	{ 
 		#region Windows Form Designer generated code
 		private StatusBar statusBar;
@@ -37,8 +37,8 @@ namespace VMS
 		private System.Windows.Forms.MenuItem menuAbout;
 		private System.Windows.Forms.MenuItem menuExit;
 		private Crownwood.Magic.Docking.Content previewContent;
-		private VMS.K6 previewWindow;
-		private C6 scrollForm;
+		private VMS.PreviewPanel previewWindow;
+		private PlayForm scrollForm;
 		private System.Windows.Forms.MenuItem menuManualScroll;
 		private System.Windows.Forms.MenuItem menuRecording;
 		private System.Windows.Forms.MenuItem menuSaveScore;
@@ -48,18 +48,18 @@ namespace VMS
 		private System.Windows.Forms.ImageList toolBarImages;
 		private System.Windows.Forms.MenuItem menuMetronome;
 		private string startupScoreFile;
-		private F6 metronomeDialog;
+		private MetronomeSetupDialog metronomeDialog;
 		private System.Windows.Forms.MenuItem menuMetronomeSetup;
 		private System.Windows.Forms.MenuItem menuMetronomeEnable;
 		private System.Windows.Forms.MenuItem menuRecordTiming;
 		private bool metronomeEnabled;
 		private Cursor savedCursor;
-		private E6 auxiliaryForm;
+		private AuxiliaryForm auxiliaryForm;
 		private System.Windows.Forms.MenuItem menuAutoScroll;
 		private bool recordTiming;
 		private String usage;
 		private bool messageFilterActive;
-		private A8.T8 scanner;
+		private Scanner scanner;
 		private System.Windows.Forms.MenuItem menuScanMusic;
 		private System.Windows.Forms.MenuItem menuSaveScoreAs;
 		private bool useFlatbed;
@@ -70,10 +70,10 @@ namespace VMS
 		private System.Windows.Forms.MenuItem menuHelpSep;
 		private System.Windows.Forms.MenuItem menuImportLicense;
         private System.Windows.Forms.MenuItem menuPreferences;
-		J6 preferencesDialog;
+		PreferencesDialog preferencesDialog;
 		private int antiBounceTimeout;
-        private T6 tablatureDialog;
-        private k6 tablatureImporter;
+        private TablatureDialog tablatureDialog;
+        private TablatureImporter tablatureImporter;
         private string forwardControl;
         private System.Windows.Forms.MenuItem menuClearAutoScroll;
         private string backControl;
@@ -167,9 +167,9 @@ namespace VMS
         private MenuItem menuUndoAnnotation;
         private MenuItem menuScrollSpeed;
         private int lineWidth;
-        P6 scrollSpeedDialog;
+        ScrollSpeedDialog scrollSpeedDialog;
         private int scoreCount;
-        private VMS.X6 bitmapInfo;
+        private VMS.BITMAPINFOHEADER bitmapInfo;
         private System.Drawing.Rectangle imageBounds;
         private System.IntPtr bitmapHandle;
         private System.IntPtr infoPointer;
@@ -203,26 +203,26 @@ namespace VMS
 		[DllImport("kernel32.dll", EntryPoint = "OutputDebugString", CharSet = CharSet.Auto)]
 		public static extern void OutputDebugString(string outstr);
 		
-		public V6()
+		public MainForm()
 		{
 			_dockingManager = null;
             _filler = null;
             _tabAppearance = Crownwood.Magic.Controls.TabControl.VisualAppearance.MultiForm;
             scores = new ArrayList();
-			previewWindow = new K6();
+			previewWindow = new PreviewPanel();
 			startupScoreFile = null;
-			metronomeDialog = new F6();
+			metronomeDialog = new MetronomeSetupDialog();
 			metronomeEnabled = false;
 			savedCursor = Cursors.Default;
-			auxiliaryForm = new E6();
+			auxiliaryForm = new AuxiliaryForm();
 			recordTiming = false;
 			usage = "Eval";
 			useFlatbed = false;
 			musicFileRequested = false;
-			preferencesDialog = new J6();
+			preferencesDialog = new PreferencesDialog();
 			antiBounceTimeout = 500;
-            tablatureDialog = new T6();
-            tablatureImporter = new k6();
+            tablatureDialog = new TablatureDialog();
+            tablatureImporter = new TablatureImporter();
             forwardControl = "Left Mouse Button";
             backControl = "Right Mouse Button";
             maxAspectRatio = "1.5";
@@ -239,7 +239,7 @@ namespace VMS
             textColour = Color.Black;
             penColour = Color.Black;
             lineWidth = 1;
-            scrollSpeedDialog = new P6();
+            scrollSpeedDialog = new ScrollSpeedDialog();
             scoreCount = 0;
 
 			//
@@ -252,11 +252,11 @@ namespace VMS
                         
                         RegistryKey settingsKey = currentUser.OpenSubKey("Software\\Calbetec\\Virtual Music Stand");
 
-                        A0.A0.InstallFolder = settingsKey != null ? (string)settingsKey.GetValue("InstDir") : null;
+                        Program.InstallFolder = settingsKey != null ? (string)settingsKey.GetValue("InstDir") : null;
 
                         // If InstDir is empty here something went very wrong
                         // and it's better just to quit
-                        if( A0.A0.InstallFolder == "" || A0.A0.InstallFolder == null ){
+                        if( Program.InstallFolder == "" || Program.InstallFolder == null ){
                             MessageBox.Show( "Product incorrectly installed. Please re-install." );
                             Application.Exit();
                         }
@@ -289,7 +289,7 @@ namespace VMS
 			_dockingManager.Contents.Add(previewContent);
 			_dockingManager.AddContentWithState(previewContent, State.DockRight);		
 
-            scanner = new A8.T8();
+            scanner = new Scanner();
             // Reading Handle creates the form's window handle, so the scanner receives a valid
             // window before the form is shown.
             scanner.Open(Handle);
@@ -302,15 +302,15 @@ namespace VMS
 
 			_dockingManager.OuterControl = statusBar;
 
-			if(A0.A0.Arguments != null && A0.A0.Arguments.Count ==2 && ((string)A0.A0.Arguments[0]) == "-suite"){
-				startupSuiteFile = (string)VMS.A0.A0.Arguments[1];
+			if(Program.Arguments != null && Program.Arguments.Count ==2 && ((string)Program.Arguments[0]) == "-suite"){
+				startupSuiteFile = (string)Program.Arguments[1];
 			}
-			else if(A0.A0.Arguments != null && A0.A0.Arguments.Count > 0 && (string)A0.A0.Arguments[0] != "-d"){
-				startupScoreFile = A0.A0.Arguments[0] as string;
+			else if(Program.Arguments != null && Program.Arguments.Count > 0 && (string)Program.Arguments[0] != "-d"){
+				startupScoreFile = Program.Arguments[0] as string;
 			}
                         String debugfile = System.Environment.GetFolderPath (Environment.SpecialFolder.Personal);
                         debugfile += "\\vmsdebug.txt";
-			if(VMS.A0.A0.Arguments.IndexOf("-d") != -1){
+			if(Program.Arguments.IndexOf("-d") != -1){
                             this.debugMode = true;
                             // The log goes to the Personal folder and is overwritten on each run.
                             this.debugWriter = new StreamWriter( debugfile, false);
@@ -407,7 +407,7 @@ namespace VMS
 						//if last installed version is below the newer version show dialog.
                         if(v2 > shownVersion)
                         {
-                           U6 updateDialog = new U6(v2);
+                           UpdateDialog updateDialog = new UpdateDialog(v2);
                            updateDialog.ShowDialog();
                            updateDialog.Dispose();
                         }
@@ -425,7 +425,7 @@ namespace VMS
 		private void InitializeComponent()
 		{
 			components = new System.ComponentModel.Container();
-			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(V6));
+			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(MainForm));
 			mainMenu = new System.Windows.Forms.MainMenu();
             menuFile = new System.Windows.Forms.MenuItem();
 			menuNewScore = new System.Windows.Forms.MenuItem();
@@ -1327,7 +1327,7 @@ namespace VMS
 		{
 			for(int i=0; i<scores.Count; i++)
 			{
-				O6 score = (O6)scores[i];
+				ScoreForm score = (ScoreForm)scores[i];
 				score.DoResize();
 				this.Refresh();
 			}
@@ -1340,7 +1340,7 @@ namespace VMS
 			if(ScoreCount == 0)
 				_filler.Show();
 			// Create a score
-			O6 score = new O6(name, folder);
+			ScoreForm score = new ScoreForm(name, folder);
 			// The new score draws with the pen colour and width the toolbar shows.
 			score.PenColor = penColour;
 			score.PenWidth = lineWidth;
@@ -1425,7 +1425,7 @@ namespace VMS
         private void CreateNewScore()
         {
             // New Score
-            H6 dialog = new H6();
+            NewScoreDialog dialog = new NewScoreDialog();
             dialog.StartPosition = FormStartPosition.CenterScreen;
             if(dialog.ShowDialog() == DialogResult.OK)
             {
@@ -1486,7 +1486,7 @@ namespace VMS
 		{
             // CloseSelectedScore renumbers fileIndex after each close, so each suite file's index is looked up
             // inside the loop rather than up front.
-            j6 suite = SelectedScore.GetSuite();
+            Suite suite = SelectedScore.GetSuite();
 			if(suite != null)
 			{
 				if(MessageBox.Show(this, "This score is part of a suite. Close suite?" , "Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
@@ -1532,7 +1532,7 @@ namespace VMS
 						// No point in exiting the score
 					}
 				}
-                O6 score = (O6)scores[_filler.SelectedIndex];
+                ScoreForm score = (ScoreForm)scores[_filler.SelectedIndex];
                 // Read SelectedScore and its key before any removal, because after RemoveAt SelectedScore resolves to
                 // a different score.
                 int removeIndex = _filler.SelectedIndex;
@@ -1835,7 +1835,7 @@ namespace VMS
 		}
 
 
-                public F6 MetronomeDialog
+                public MetronomeSetupDialog MetronomeDialog
                 {
                   get
                   {
@@ -1946,7 +1946,7 @@ namespace VMS
 		}
 
 		// Currently selected score
-		public O6 SelectedScore
+		public ScoreForm SelectedScore
 		{
 			get 
 			{
@@ -1955,12 +1955,12 @@ namespace VMS
                 // 0.
                 if(_filler.SelectedIndex < 0 || scores.Count == 0)
                     return null;
-				return (O6)scores[_filler.SelectedIndex];
+				return (ScoreForm)scores[_filler.SelectedIndex];
 			}
 			set{}
 		}
 
-		public VMS.K6 PreviewWindow
+		public VMS.PreviewPanel PreviewWindow
 		{
 			get{return previewWindow;}
 		}
@@ -1986,7 +1986,7 @@ namespace VMS
 		{
 			int i = SelectedScore.GetScrollData(PreviewWindow.GetStartSnapshot()).A15;
 			SelectedScore.DisplayThisPage(i);
-			scrollForm = new VMS.C6(false, PreviewWindow.GetStartSnapshot());
+			scrollForm = new VMS.PlayForm(false, PreviewWindow.GetStartSnapshot());
 			scrollForm.Show();
 		}
 
@@ -1997,7 +1997,7 @@ namespace VMS
 			// before the scroll form opens.
 			RecordTiming = false;
 			MetronomeEnabled = true;
-			scrollForm = new VMS.C6(true, PreviewWindow.GetStartSnapshot());
+			scrollForm = new VMS.PlayForm(true, PreviewWindow.GetStartSnapshot());
 			scrollForm.Show();
 		}
 
@@ -2541,7 +2541,7 @@ namespace VMS
 		{
 			// This overwrites bitmapInfo and imageBounds as a side effect; imageBounds takes biWidth
 			// and biHeight as its size.
-			bitmapInfo = new X6();
+			bitmapInfo = new BITMAPINFOHEADER();
 			Marshal.PtrToStructure(bmiPtr, bitmapInfo);
 			imageBounds.X = imageBounds.Y = 0;
 			imageBounds.Width = bitmapInfo.biWidth;
@@ -2915,7 +2915,7 @@ namespace VMS
 
 		public void ShowHelp()
 		{
-			string installDir = A0.A0.InstallFolder;
+			string installDir = Program.InstallFolder;
 			// InstDir is concatenated directly, so it must end with a backslash.
 			System.Diagnostics.Process.Start(installDir+"bin\\BeltelioHelp.exe", "\"" + installDir + "Help\"");
 		}
@@ -2928,7 +2928,7 @@ namespace VMS
 		private void OnFormClosing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
                         // Prompt the user about quitting the app.
-                        foreach( O6 aScore in scores )
+                        foreach( ScoreForm aScore in scores )
                         {
                             // Same prompt as OnExit; closing cannot be cancelled here.
                             if( aScore.Modified )
@@ -3064,16 +3064,16 @@ namespace VMS
 		
 		private void OnNewSuite(System.Object sender, System.EventArgs e)
 		{
-			B6 suiteDialog = new B6();
-            j6 suite;
-			suite = new j6();
+			SuiteEditor suiteDialog = new SuiteEditor();
+            Suite suite;
+			suite = new Suite();
 			suiteDialog.EditSuite(suite);
 			suiteDialog.ShowDialog();
 		}
 		
 		private void OpenSuite(string filename)
 		{
-			j6 suite = new j6();
+			Suite suite = new Suite();
 			suite.Load( filename );
 			int tabIndex = _filler.TabPages.Count;
 			int firstIndex = tabIndex;
@@ -3105,9 +3105,9 @@ namespace VMS
 		{
 			if(openSuiteDialog.ShowDialog() == DialogResult.OK)
 			{
-				j6 suite = new j6();
+				Suite suite = new Suite();
                 suite.Load(openSuiteDialog.FileName);
-				B6 editor = new B6();
+				SuiteEditor editor = new SuiteEditor();
                 editor.EditSuite(suite);
                 editor.Text = "Edit Suite";
                 editor.ShowDialog();
@@ -3117,7 +3117,7 @@ namespace VMS
         public bool NextScoreExists()
         {
             bool exists = false;
-            j6 suite = SelectedScore.GetSuite();
+            Suite suite = SelectedScore.GetSuite();
             if(suite != null && !suite.LastScore())
             {
                 exists = true;
@@ -3132,7 +3132,7 @@ namespace VMS
         /// </summary>
         public bool GoToNextSuiteScore(ref int startIndex, bool autoPlay)
         {
-            j6 suite = SelectedScore.GetSuite();
+            Suite suite = SelectedScore.GetSuite();
 			bool result = false;
             if(suite != null)
             {
@@ -3209,7 +3209,7 @@ namespace VMS
 						return;
 					}
 					this.Cursor = Cursors.WaitCursor;
-					Y6 importer = new Y6(files);
+					PdfConverter importer = new PdfConverter(files);
 
 					if(!importer.ConverterExists())
 					{
@@ -3217,7 +3217,7 @@ namespace VMS
 						return;
 					}
 
-					I6 progress = new I6();
+					PdfProgressDialog progress = new PdfProgressDialog();
 					importer.SetPdf(importPdfDialog.FileName);
 					importer.SetFolder(currentFolder + "\\" + currentScoreName);
 					importer.SetName(currentScoreName);
@@ -3232,7 +3232,7 @@ namespace VMS
 							System.Threading.Thread.Sleep(200);
 						}
 					}
-					// files is the list given to the Y6 constructor. It is sorted so pages are
+					// files is the list given to the PdfConverter constructor. It is sorted so pages are
 					// added in name order.
 					files.Sort();
 					foreach(string file in files)
@@ -3399,6 +3399,6 @@ namespace VMS
 			}
 		}
 
-		public delegate void W6(object obj, System.EventArgs args);
+		public delegate void ScannerEventHandler(object obj, System.EventArgs args);
 	}
 }

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace VMS
 {
 	/// <summary>New Score: the folder the score goes in and its name.</summary>
-	public class H6 : Form
+	public class NewScoreDialog : Form
 	{
 		private Label folderLabel;
 		private TextBox folderBox;
@@ -15,7 +15,7 @@ namespace VMS
 		private Button okButton;
 		private Button cancelButton;
 
-		public H6()
+		public NewScoreDialog()
 		{
 			folderLabel = new Label();
 			folderBox = new TextBox();

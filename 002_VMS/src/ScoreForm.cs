@@ -11,7 +11,7 @@ using Score;
 
 namespace VMS
 {
-	public partial class O6 : System.Windows.Forms.Form
+	public partial class ScoreForm : System.Windows.Forms.Form
 	{
     [DllImport("user32.dll")] private static extern int SendMessage(IntPtr hWnd, int msg, int wParam, IntPtr lParam);
     private ScoreData scoreData;
@@ -36,7 +36,7 @@ namespace VMS
     private bool loadingScore;
     private string audioFile;
     private ArrayList sections;
-    private j6 suite;
+    private Suite suite;
     private int suiteIndex;
     private string filePath;
     private int metronomeCountIn;
@@ -57,7 +57,7 @@ namespace VMS
     private bool textEnabled;
     private bool eraserEnabled;
     private bool selectEnabled;
-    private S6 textEditor;
+    private TextEditor textEditor;
     private bool selectionActive;
     private Rectangle selection;
     private Rectangle lastSelection;
@@ -96,7 +96,7 @@ namespace VMS
 				}
 				for (int i=0; i<pages.Count; i++)
 				{
-          ((h6)pages[i]).Dispose();
+          ((Page)pages[i]).Dispose();
 				}
 			}
 			base.Dispose( disposing );
@@ -187,7 +187,7 @@ namespace VMS
       int height = SystemInformation.WorkingArea.Height;
 
       // get the height and width of the control panel
-      Crownwood.Magic.Controls.TabControl tBut = A0.A0.MainWindow.ScoreDisplayControl;
+      Crownwood.Magic.Controls.TabControl tBut = Program.MainWindow.ScoreDisplayControl;
 			int pblWidth = tBut.Width;
 			int pblHeight = tBut.Height;
 
@@ -222,7 +222,7 @@ namespace VMS
 				
         scoreView.Width = scrollablePanel.Width - 22;
         scoreView.Height = (int)(Convert.ToInt16(scoreView.Image.Height * scoreScale));
-        zoom = (Convert.ToDouble(scoreView.Height) / Convert.ToDouble(((h6)pages[currentPage]).GetHeight()));
+        zoom = (Convert.ToDouble(scoreView.Height) / Convert.ToDouble(((Page)pages[currentPage]).GetHeight()));
         scoreView.Left = (Convert.ToInt32(scoreView.Width - scoreView.Width * displayScale) / 2);
 				scoreView.Scale((float)ScoreScale, (float)ScoreScale);
 				scoreView.Top = 0;
@@ -244,7 +244,7 @@ namespace VMS
 			{
 				if (fileIndex < pages.Count)
 				{
-					h6 page = (h6)pages[fileIndex];
+					Page page = (Page)pages[fileIndex];
 					if (page.GetPath() == file)
 					{
 						found = true;
@@ -269,17 +269,17 @@ namespace VMS
 			int pageToDelete = FileIndex(file);
 			if (pageToDelete >= 0)
 			{
-				h6 page = (h6)pages[pageToDelete];
+				Page page = (Page)pages[pageToDelete];
 				
 				// remove the file from the score
 				scoreData.O16.RemoveAt(pageToDelete);
 
-        int pictureWindowWidth = A0.A0.LayoutWidth;
+        int pictureWindowWidth = Program.LayoutWidth;
 				pagesHeight-=Convert.ToInt16(page.GetHeight() * (pictureWindowWidth / Convert.ToDouble(page.GetWidth())))+20;
 
 				// take out the page from the ArrayList
 				pages.RemoveAt(pageToDelete);
-        A0.A0.MainWindow.A24 = A0.A0.MainWindow.A24-1;
+        Program.MainWindow.A24 = Program.MainWindow.A24-1;
 				if (GetSuite() != null)
 				{
 					GetSuite().B39(GetSuite().A39()-1);
@@ -326,7 +326,7 @@ namespace VMS
 
 			
 				currentPage = 0;
-        A0.A0.MainWindow.UpdateMenus();
+        Program.MainWindow.UpdateMenus();
 			}
 		}
 
@@ -338,10 +338,10 @@ namespace VMS
 		{
 			if (File.Exists(file))
 			{
-				h6 page = new h6(file);
+				Page page = new Page(file);
 				pages.Add(page);
 
-        A0.A0.MainWindow.A24 = A0.A0.MainWindow.A24+1;
+        Program.MainWindow.A24 = Program.MainWindow.A24+1;
 				if (GetSuite() != null)
 				{
 					GetSuite().B39(GetSuite().A39()+1);
@@ -370,7 +370,7 @@ namespace VMS
 					PageFlag = false;
 				}
         scrollablePanel.AutoScrollPosition = new Point(0, 0);
-				scoreView.Image = ((h6)pages[index]).GetImage();
+				scoreView.Image = ((Page)pages[index]).GetImage();
 				ResizeScore();
         currentPage = index;
         ApplyAnnotations();
@@ -392,15 +392,15 @@ namespace VMS
 			return(pages);
 		}
 
-		public h6 GetPage(int index)
+		public Page GetPage(int index)
 		{
 			currentPage = index;
-			return (h6)pages[index];
+			return (Page)pages[index];
 		}
 
 		private void InfoPanelFocus(object sender, System.EventArgs e)
 		{
-			if (!A0.A0.MainWindow.MusicFileRequested)
+			if (!Program.MainWindow.MusicFileRequested)
 			{
 				scrollablePanel.Focus();
 			}
@@ -415,18 +415,18 @@ namespace VMS
 			if (snapshotsShown)
 			{
 				// undo puts the replaced snapshot back in place of its replacement
-				ScrollData replaced = GetScrollData(A0.A0.MainWindow.PreviewWindow.SelectedSnapshot());
-				ReplaceSnapshot(A0.A0.MainWindow.PreviewWindow.SelectedSnapshot(), currentPage, Convert.ToInt16(originY * fromHeightToWidth));
-				snapshotUndoList.Add(new ScrollData[] { replaced, GetScrollData(A0.A0.MainWindow.PreviewWindow.SelectedSnapshot()) });
-				A0.A0.MainWindow.PreviewWindow.Refresh();
+				ScrollData replaced = GetScrollData(Program.MainWindow.PreviewWindow.SelectedSnapshot());
+				ReplaceSnapshot(Program.MainWindow.PreviewWindow.SelectedSnapshot(), currentPage, Convert.ToInt16(originY * fromHeightToWidth));
+				snapshotUndoList.Add(new ScrollData[] { replaced, GetScrollData(Program.MainWindow.PreviewWindow.SelectedSnapshot()) });
+				Program.MainWindow.PreviewWindow.Refresh();
 			}
 			else
 			{
 				AddSnapshot(currentPage, Convert.ToInt16(originY * fromHeightToWidth));
 				snapshotUndoList.Add(SnapshotCount()-1);
 			}
-      i6.Play(A0.A0.InstallFolder + "\\Sounds\\shutter.wav");
-      A0.A0.MainWindow.EnableSnapshotCommands(true);
+      Sound.Play(Program.InstallFolder + "\\Sounds\\shutter.wav");
+      Program.MainWindow.EnableSnapshotCommands(true);
 
 			Modified = true;
 		}
@@ -461,7 +461,7 @@ namespace VMS
         Directory.CreateDirectory(folder + "\\" + n);
 
 				// copy all files to new folder
-				foreach (h6 p in pages)
+				foreach (Page p in pages)
 				{
 					string pf = p.GetPath();
 					index = pf.LastIndexOf(Path.DirectorySeparatorChar);
@@ -481,7 +481,7 @@ namespace VMS
 				// save as new file
         FileStream fs = new FileStream(file, FileMode.Create, FileAccess.Write);
 				SaveAsFile(fs);
-        A0.A0.MainWindow.SetScoreTitle(n);
+        Program.MainWindow.SetScoreTitle(n);
 
 				// inform user of successfull save
 				MessageBox.Show("Score saved as '" + n + "'");
@@ -507,7 +507,7 @@ namespace VMS
       sw.WriteLine(pages.Count.ToString());
 
 			// list (in order) of paths to the images
-			foreach (h6 p in pages)
+			foreach (Page p in pages)
 			{
         string s = this.ScoreName + System.IO.Path.DirectorySeparatorChar + System.IO.Path.GetFileName(p.GetPath());
 				sw.WriteLine(s);
@@ -525,7 +525,7 @@ namespace VMS
 			}
 
 			// starting snapshot
-      sw.WriteLine(A0.A0.MainWindow.PreviewWindow.GetStartSnapshot().ToString());
+      sw.WriteLine(Program.MainWindow.PreviewWindow.GetStartSnapshot().ToString());
 
       sw.WriteLine(scoreData.P16.ToString());
 
@@ -611,7 +611,7 @@ namespace VMS
 				else
 				{
 					// restore the display to default
-					((h6)pages[currentPage]).RestoreImage();
+					((Page)pages[currentPage]).RestoreImage();
 					ReloadImage();
 				}
 			}
@@ -642,7 +642,7 @@ namespace VMS
 				else
 				{
 					// restore the display to default
-					((h6)pages[currentPage]).RestoreImage();
+					((Page)pages[currentPage]).RestoreImage();
 					ReloadImage();
 				}
 			}
@@ -678,27 +678,27 @@ namespace VMS
 			// now load up the score pages
 			foreach (string sf in scoreData.A16)
 			{
-        if(A0.A0.MainWindow.Usage != "Eval" || A0.A0.MainWindow.Usage == "Eval" && A0.A0.MainWindow.A24<2)
+        if(Program.MainWindow.Usage != "Eval" || Program.MainWindow.Usage == "Eval" && Program.MainWindow.A24<2)
           InsertPage(sf);
 			}
 			
-			A0.A0.MainWindow.PreviewWindow.SetStartSnapshot(scoreData.E16);
+			Program.MainWindow.PreviewWindow.SetStartSnapshot(scoreData.E16);
 			MetronomeBeats = scoreData.F16;
 			MetronomeTempo = scoreData.G16;
 			MetronomeSeen = scoreData.H16;
 			MetronomeHeard = scoreData.I16;
 			MetronomeCountIn = scoreData.J16;
-      A0.A0.MainWindow.MetronomeDialog.Tempo = MetronomeTempo;
-      A0.A0.MainWindow.MetronomeDialog.Beats = MetronomeBeats;
-      A0.A0.MainWindow.MetronomeDialog.Seen = MetronomeSeen;
-      A0.A0.MainWindow.MetronomeDialog.Heard = MetronomeHeard;
-      A0.A0.MainWindow.MetronomeDialog.CountIn = MetronomeCountIn;
+      Program.MainWindow.MetronomeDialog.Tempo = MetronomeTempo;
+      Program.MainWindow.MetronomeDialog.Beats = MetronomeBeats;
+      Program.MainWindow.MetronomeDialog.Seen = MetronomeSeen;
+      Program.MainWindow.MetronomeDialog.Heard = MetronomeHeard;
+      Program.MainWindow.MetronomeDialog.CountIn = MetronomeCountIn;
       
       if (scoreData.K16!="")
       {
         audioFile = scoreData.K16;
         sections = scoreData.M16;
-        A0.A0.MainWindow.LoadMusicSections();
+        Program.MainWindow.LoadMusicSections();
       }
       else
       {
@@ -707,11 +707,11 @@ namespace VMS
       
       displayScale = scoreData.N16;
 
-			A0.A0.MainWindow.PreviewWindow.SetStartSnapshot(scoreData.E16);
+			Program.MainWindow.PreviewWindow.SetStartSnapshot(scoreData.E16);
 			
 			if (scoreData.B16.Count > 0)
 			{
-				A0.A0.MainWindow.EnableSnapshotCommands(true);
+				Program.MainWindow.EnableSnapshotCommands(true);
 			}
 
 			filePath = Path.Combine(rootFolder, scoreName + ".vms");
@@ -737,7 +737,7 @@ namespace VMS
 			throw new InvalidDataException("Not a text score");
 		}
 		
-		M6 loadP = new M6();
+		LoadingProgress loadP = new LoadingProgress();
 		try
 		{
 		loadP.SetMaximum(count);
@@ -746,9 +746,9 @@ namespace VMS
 		
 		for (int i = 0; i < count; i++)
 		{
-      if(A0.A0.MainWindow.Usage != "Eval" || A0.A0.MainWindow.Usage == "Eval" && i<2)
+      if(Program.MainWindow.Usage != "Eval" || Program.MainWindow.Usage == "Eval" && i<2)
       {
-        if (A0.A0.MainWindow.Usage != "Eval" || A0.A0.MainWindow.Usage == "Eval" && A0.A0.MainWindow.A24<2)
+        if (Program.MainWindow.Usage != "Eval" || Program.MainWindow.Usage == "Eval" && Program.MainWindow.A24<2)
 			    InsertPage(Path.Combine(rootFolder, sr.ReadLine()));
         else
           sr.ReadLine();
@@ -782,12 +782,12 @@ namespace VMS
 		}
 		if (version=="1.3")
     {
-      A0.A0.MainWindow.PreviewWindow.SetStartSnapshot(Convert.ToInt32(sr.ReadLine()));
+      Program.MainWindow.PreviewWindow.SetStartSnapshot(Convert.ToInt32(sr.ReadLine()));
       scoreData.P16 = Convert.ToInt32(sr.ReadLine());
     }
     else
     {
-      A0.A0.MainWindow.PreviewWindow.SetStartSnapshot(0);
+      Program.MainWindow.PreviewWindow.SetStartSnapshot(0);
       scoreData.P16 = 0;
     }
 
@@ -800,7 +800,7 @@ namespace VMS
 		loadingScore = false;
 		if (version=="1.1" || version=="1.2")
 		{
-			A0.A0.MainWindow.PreviewWindow.SetStartSnapshot(Convert.ToInt32(sr.ReadLine()));
+			Program.MainWindow.PreviewWindow.SetStartSnapshot(Convert.ToInt32(sr.ReadLine()));
 		}
 		
 		MetronomeBeats = Convert.ToInt32(sr.ReadLine());
@@ -810,11 +810,11 @@ namespace VMS
 		MetronomeHeard = Convert.ToBoolean(Convert.ToInt16(sr.ReadLine()));
 		MetronomeCountIn = Convert.ToInt32(sr.ReadLine());
 
-    A0.A0.MainWindow.MetronomeDialog.Tempo = MetronomeTempo;
-    A0.A0.MainWindow.MetronomeDialog.Beats = MetronomeBeats;
-    A0.A0.MainWindow.MetronomeDialog.Seen = MetronomeSeen;
-    A0.A0.MainWindow.MetronomeDialog.Heard = MetronomeHeard;
-    A0.A0.MainWindow.MetronomeDialog.CountIn = MetronomeCountIn;
+    Program.MainWindow.MetronomeDialog.Tempo = MetronomeTempo;
+    Program.MainWindow.MetronomeDialog.Beats = MetronomeBeats;
+    Program.MainWindow.MetronomeDialog.Seen = MetronomeSeen;
+    Program.MainWindow.MetronomeDialog.Heard = MetronomeHeard;
+    Program.MainWindow.MetronomeDialog.CountIn = MetronomeCountIn;
 
     audioFile = sr.ReadLine();
     bool opacityRead = false;
@@ -841,7 +841,7 @@ namespace VMS
         s.B37 = end;
         sections.Add(s);
       }
-      A0.A0.MainWindow.LoadMusicSections();
+      Program.MainWindow.LoadMusicSections();
     }
     if (!opacityRead)
     {
@@ -871,7 +871,7 @@ namespace VMS
 		if (scoreData.B16.Count > 0)
 		{
 			// snapshot data collected
-			A0.A0.MainWindow.EnableSnapshotCommands(true);
+			Program.MainWindow.EnableSnapshotCommands(true);
 		}
 
 		filePath = Path.Combine(rootFolder, scoreName + ".vms");
@@ -938,7 +938,7 @@ namespace VMS
 				int originY = scrollablePanel.AutoScrollPosition.Y;
 				double fromHeightToWidth = SystemInformation.WorkingArea.Height / Convert.ToDouble(scrollablePanel.Height);
 			
-				int sdIndex = A0.A0.MainWindow.PreviewWindow.SelectedSnapshot();
+				int sdIndex = Program.MainWindow.PreviewWindow.SelectedSnapshot();
 
 				ScrollData tempar = new ScrollData();
 
@@ -947,8 +947,8 @@ namespace VMS
 				tempar.A15 = currentPage;
 
 				scoreData.B16.Insert(sdIndex, tempar);
-				A0.A0.MainWindow.PreviewWindow.Refresh();
-        i6.Play(A0.A0.InstallFolder + "\\Sounds\\shutter.wav");
+				Program.MainWindow.PreviewWindow.Refresh();
+        Sound.Play(Program.InstallFolder + "\\Sounds\\shutter.wav");
         snapshotUndoList.Add(sdIndex);
 
 				Modified = true;
@@ -980,7 +980,7 @@ namespace VMS
 				tempar.A15 = currentPage;
 
 				// get the sortedlist index
-				int sdIndex = A0.A0.MainWindow.PreviewWindow.SelectedSnapshot();
+				int sdIndex = Program.MainWindow.PreviewWindow.SelectedSnapshot();
 				
 				// if the current index equals the number of snaps
 				// then we should just add it instead of insert it
@@ -995,9 +995,9 @@ namespace VMS
 					snapshotUndoList.Add(sdIndex+1);
 				}
 
-				A0.A0.MainWindow.PreviewWindow.Refresh();
-        i6.Play(A0.A0.InstallFolder + "\\Sounds\\shutter.wav");
-        A0.A0.MainWindow.PreviewWindow.NextSnapshot();
+				Program.MainWindow.PreviewWindow.Refresh();
+        Sound.Play(Program.InstallFolder + "\\Sounds\\shutter.wav");
+        Program.MainWindow.PreviewWindow.NextSnapshot();
 
 				Modified = true;
 			}
@@ -1017,14 +1017,14 @@ namespace VMS
 		{
 			scoreData.B16.Clear();
 			snapshotUndoList.Clear();
-      A0.A0.MainWindow.EnableSnapshotCommands(false);
+      Program.MainWindow.EnableSnapshotCommands(false);
 			if (snapshotsShown)
 			{
-        A0.A0.MainWindow.PreviewWindow.SetSnapshotMode(false);
-        A0.A0.MainWindow.PushEditSnapshots(false);
+        Program.MainWindow.PreviewWindow.SetSnapshotMode(false);
+        Program.MainWindow.PushEditSnapshots(false);
         snapshotsShown = false;
       }
-			A0.A0.MainWindow.UpdateMenus();
+			Program.MainWindow.UpdateMenus();
 
 			Modified = true;
 		}
@@ -1047,30 +1047,30 @@ namespace VMS
 
 				if (scoreData.B16.Count == 0)
 				{
-          A0.A0.MainWindow.EnableSnapshotCommands(false);
+          Program.MainWindow.EnableSnapshotCommands(false);
 
 					if (snapshotsShown)
 					{
-            A0.A0.MainWindow.PreviewWindow.SetSnapshotMode(false);
-            A0.A0.MainWindow.PushEditSnapshots(false);
+            Program.MainWindow.PreviewWindow.SetSnapshotMode(false);
+            Program.MainWindow.PushEditSnapshots(false);
             snapshotsShown = false;
           }
-          A0.A0.MainWindow.UpdateMenus();
+          Program.MainWindow.UpdateMenus();
 				}
 				else
 				{
-					A0.A0.MainWindow.PreviewWindow.Refresh();
+					Program.MainWindow.PreviewWindow.Refresh();
 				}
 
 				Modified = true;
         
 				if (snapshotUndoList.Count == 0)
 				{
-          A0.A0.MainWindow.EnableClearLastSnapshot(false);
+          Program.MainWindow.EnableClearLastSnapshot(false);
 				}
 				else
 				{
-          A0.A0.MainWindow.EnableClearLastSnapshot(true);
+          Program.MainWindow.EnableClearLastSnapshot(true);
 				}
 
 				MessageBox.Show(last is int ? "Last snapshot deleted" : "Last snapshot restored", "VMS");
@@ -1089,7 +1089,7 @@ namespace VMS
 			{
 				int lastPageIndex = pages.Count-1;
 				ArrayList before = new ArrayList(pages);
-				h6 temp = (h6)pages[pageToMove-1];
+				Page temp = (Page)pages[pageToMove-1];
 				pages.RemoveAt(pageToMove-1);
 				if (afterPage>lastPageIndex)
 				{
@@ -1124,7 +1124,7 @@ namespace VMS
 
 		private void ReloadImage()
 		{
-			scoreView.Image = ((h6)pages[currentPage]).GetImage();
+			scoreView.Image = ((Page)pages[currentPage]).GetImage();
 			scoreView.Refresh();
 		}
 
@@ -1133,7 +1133,7 @@ namespace VMS
       for (int i=0; i<NumberOfPages; i++)
       {
         scoreData.O16.Get(i).Dispose();
-        ((h6)pages[i]).RestoreImage();
+        ((Page)pages[i]).RestoreImage();
       }
 
       ReloadImage();
@@ -1148,7 +1148,7 @@ namespace VMS
 				// manually revert
 				// to the last saved state
 			scoreData.O16.Get(currentPage).RemoveLast();
-			((h6)pages[currentPage]).RestoreImage();
+			((Page)pages[currentPage]).RestoreImage();
 			ReloadImage();
 			Graphics pageG = Graphics.FromImage(scoreView.Image);
 				//turn on anti-aliasing
@@ -1193,12 +1193,12 @@ namespace VMS
 				{
 					if (snapshotsShown)
 					{
-            A0.A0.MainWindow.PreviewWindow.SetSnapshotMode(false);
-            A0.A0.MainWindow.PushEditSnapshots(false);
+            Program.MainWindow.PreviewWindow.SetSnapshotMode(false);
+            Program.MainWindow.PushEditSnapshots(false);
             snapshotsShown = false;
           }
 					
-					A0.A0.MainWindow.StartManualScroll();
+					Program.MainWindow.StartManualScroll();
 				}
 			}
 			else if (e.KeyCode.ToString() == "F6")
@@ -1207,12 +1207,12 @@ namespace VMS
 				{
 					if (snapshotsShown)
 					{
-            A0.A0.MainWindow.PreviewWindow.SetSnapshotMode(false);
-            A0.A0.MainWindow.PushEditSnapshots(false);
+            Program.MainWindow.PreviewWindow.SetSnapshotMode(false);
+            Program.MainWindow.PushEditSnapshots(false);
             snapshotsShown = false;
 					}
 
-					A0.A0.MainWindow.StartAutoScroll();
+					Program.MainWindow.StartAutoScroll();
 				}
 			}
 			else if (e.KeyCode.ToString() == "F2")
@@ -1224,7 +1224,7 @@ namespace VMS
 			}
 			else if (e.KeyCode.ToString() == "F1")
 			{
-				A0.A0.MainWindow.ShowHelp();
+				Program.MainWindow.ShowHelp();
 			}
 			else if (e.KeyCode.ToString() == "F11")
 			{
@@ -1238,16 +1238,16 @@ namespace VMS
 			{
 				if (HasSnapshots())
 				{
-					A0.A0.MainWindow.PreviewWindow.PreviousSnapshot();
+					Program.MainWindow.PreviewWindow.PreviousSnapshot();
 				}
 			}
 			else if (e.KeyCode.ToString() == "Next" && HasSnapshots())
 			{
-				A0.A0.MainWindow.PreviewWindow.NextSnapshot();
+				Program.MainWindow.PreviewWindow.NextSnapshot();
 			}
 			else if (e.KeyCode.ToString() == "Enter" && HasSnapshots())
 			{
-				A0.A0.MainWindow.PreviewWindow.MarkStartSnapshot();
+				Program.MainWindow.PreviewWindow.MarkStartSnapshot();
 			}
 			else if (e.KeyCode.ToString() == "Escape")
 			{
@@ -1260,8 +1260,8 @@ namespace VMS
 				}
 				else if (snapshotsShown)
 				{
-					A0.A0.MainWindow.PreviewWindow.SetSnapshotMode(false);
-          A0.A0.MainWindow.PushEditSnapshots(false);
+					Program.MainWindow.PreviewWindow.SetSnapshotMode(false);
+          Program.MainWindow.PushEditSnapshots(false);
 					snapshotsShown = false;
 				}
 			}
@@ -1269,7 +1269,7 @@ namespace VMS
 			{
 				if (snapshotsShown)
 				{
-					A0.A0.MainWindow.PreviewWindow.DeleteSelectedSnapshot();
+					Program.MainWindow.PreviewWindow.DeleteSelectedSnapshot();
 				}
         else if (editingEnabled && selectionActive)
         {
@@ -1312,9 +1312,9 @@ namespace VMS
       // starting snapshot number
       if (scoreData.P16 == -1)
       {
-        scoreData.P16 = A0.A0.MainWindow.PreviewWindow.GetStartSnapshot();
+        scoreData.P16 = Program.MainWindow.PreviewWindow.GetStartSnapshot();
       }
-      else if (scoreData.P16 != A0.A0.MainWindow.PreviewWindow.GetStartSnapshot() && !loadingScore)
+      else if (scoreData.P16 != Program.MainWindow.PreviewWindow.GetStartSnapshot() && !loadingScore)
       {// compare the target number for a mismatch
         MessageBox.Show("The starting snapshot has changed since auto-scroll data was recorded.\r\n" +
           "Auto scroll point ignored.", "WARNING");
@@ -1322,7 +1322,7 @@ namespace VMS
       }
 			
 			scoreData.C16.Add(count);
-      A0.A0.MainWindow.EnableAutoScroll(true);
+      Program.MainWindow.EnableAutoScroll(true);
       
       Modified = true;
 		}
@@ -1330,7 +1330,7 @@ namespace VMS
     public void ClearAutoScrollData()
     {
       scoreData.C16.Clear();
-      A0.A0.MainWindow.EnableAutoScroll(false);
+      Program.MainWindow.EnableAutoScroll(false);
       scoreData.P16 = -1;
       Modified = true;
     }
@@ -1359,7 +1359,7 @@ namespace VMS
 		{
       if (closeTrigger)
       {
-        A0.A0.MainWindow.CloseSelectedScore(false);
+        Program.MainWindow.CloseSelectedScore(false);
       }
 		}
 
@@ -1381,16 +1381,16 @@ namespace VMS
 				if(modified!=value)
 				{
 					modified = value;
-					String caption = A0.A0.MainWindow.GetScoreTitle();
+					String caption = Program.MainWindow.GetScoreTitle();
 					if (modified)
 					{
 						// unsaved changes indicated by '*'
-						A0.A0.MainWindow.SetScoreTitle(caption+"*");
+						Program.MainWindow.SetScoreTitle(caption+"*");
 					}
 					else
 					{
 						String newCaption = caption.Substring(0, caption.Length-1);
-						A0.A0.MainWindow.SetScoreTitle(newCaption);
+						Program.MainWindow.SetScoreTitle(newCaption);
 					}
 				}
 			}
@@ -1398,19 +1398,19 @@ namespace VMS
 
 		public void ToggleSnapshots()
 		{
-			if (A0.A0.MainWindow.PreviewWindow.IsSnapshotMode())
+			if (Program.MainWindow.PreviewWindow.IsSnapshotMode())
 			{
-        A0.A0.MainWindow.PreviewWindow.SetSnapshotMode(false);// hide snaps
-        A0.A0.MainWindow.PushEditSnapshots(false);
+        Program.MainWindow.PreviewWindow.SetSnapshotMode(false);// hide snaps
+        Program.MainWindow.PushEditSnapshots(false);
         snapshotsShown = false;
 			}
 			else
 			{
-        A0.A0.MainWindow.PreviewWindow.SetSnapshotMode(true); // show snaps
-        A0.A0.MainWindow.PushEditSnapshots(true);
+        Program.MainWindow.PreviewWindow.SetSnapshotMode(true); // show snaps
+        Program.MainWindow.PushEditSnapshots(true);
         snapshotsShown = true;
       }
-			A0.A0.MainWindow.UpdateMenus();
+			Program.MainWindow.UpdateMenus();
 		}
 
 		public int SnapshotCount()
@@ -1438,15 +1438,15 @@ namespace VMS
 				if (editZoom <= 3)
 				{
 					scoreView.Scale((float)myScale, (float)myScale);
-          A0.A0.MainWindow.EnableZoomIn(true);
-          A0.A0.MainWindow.EnableZoomOut(true);
+          Program.MainWindow.EnableZoomIn(true);
+          Program.MainWindow.EnableZoomOut(true);
 				}
 				else
 				{
 					editZoom = 3;
 					scoreView.Scale((float)myScale, (float)myScale);
-          A0.A0.MainWindow.EnableZoomIn(false);
-          A0.A0.MainWindow.EnableZoomOut(true);
+          Program.MainWindow.EnableZoomIn(false);
+          Program.MainWindow.EnableZoomOut(true);
 				}
 			}
 			else 
@@ -1466,12 +1466,12 @@ namespace VMS
 				// disable the enlarge button
 				if (((double)(displayScale * myScale)) > 1.01) 
 				{
-					A0.A0.MainWindow.EnableZoomIn(false);
+					Program.MainWindow.EnableZoomIn(false);
 				}
-        A0.A0.MainWindow.EnableZoomOut(true);
+        Program.MainWindow.EnableZoomOut(true);
         
 				if (snapshotsShown)
-					A0.A0.MainWindow.PreviewWindow.Refresh();
+					Program.MainWindow.PreviewWindow.Refresh();
 			
 				Modified = true;
 			}
@@ -1485,15 +1485,15 @@ namespace VMS
 				if (editZoom >= (1 / 3d))
 				{
 					scoreView.Scale((float)myScale, (float)myScale);
-          A0.A0.MainWindow.EnableZoomIn(true);
-          A0.A0.MainWindow.EnableZoomOut(true);
+          Program.MainWindow.EnableZoomIn(true);
+          Program.MainWindow.EnableZoomOut(true);
 				}
 				else
 				{
 					editZoom = (1 / 3d);
 					scoreView.Scale((float)myScale, (float)myScale);
-          A0.A0.MainWindow.EnableZoomIn(true);
-          A0.A0.MainWindow.EnableZoomOut(false);
+          Program.MainWindow.EnableZoomIn(true);
+          Program.MainWindow.EnableZoomOut(false);
 				}
 			}
 			else
@@ -1510,14 +1510,14 @@ namespace VMS
 
 
 				if ((double)(((System.Windows.Forms.Control) scoreView).Height*0.9) < ((System.Windows.Forms.Control) scrollablePanel).Height)
-					A0.A0.MainWindow.EnableZoomOut(false);
+					Program.MainWindow.EnableZoomOut(false);
 				else
-					A0.A0.MainWindow.EnableZoomOut(true);
+					Program.MainWindow.EnableZoomOut(true);
 
 
-				A0.A0.MainWindow.EnableZoomIn(true);
+				Program.MainWindow.EnableZoomIn(true);
 				if (snapshotsShown)
-					A0.A0.MainWindow.PreviewWindow.Refresh();
+					Program.MainWindow.PreviewWindow.Refresh();
 
 				Modified = true;
 			}
@@ -1587,7 +1587,7 @@ namespace VMS
 
 
 				if (snapshotsShown)
-					A0.A0.MainWindow.PreviewWindow.Refresh();
+					Program.MainWindow.PreviewWindow.Refresh();
 			}
 		}
 
@@ -1600,19 +1600,19 @@ namespace VMS
 			}
       if (scoreView.Height*zoomer<scrollablePanel.Height)
       {
-        A0.A0.MainWindow.EnableZoomOut(false);
+        Program.MainWindow.EnableZoomOut(false);
       }
       else
       {
-        A0.A0.MainWindow.EnableZoomOut(true);
+        Program.MainWindow.EnableZoomOut(true);
       }
 
 			if (fixedScale)
 			{
 				if (displayScale == 1)
-					A0.A0.MainWindow.EnableZoomIn(false);
+					Program.MainWindow.EnableZoomIn(false);
 				else
-					A0.A0.MainWindow.EnableZoomIn(true);
+					Program.MainWindow.EnableZoomIn(true);
 			}
 			else
 			{
@@ -1620,11 +1620,11 @@ namespace VMS
 				// disable the enlarge button
 				if (((double)(zoomer)) > 1.01) 
 				{
-					A0.A0.MainWindow.EnableZoomIn(false);
+					Program.MainWindow.EnableZoomIn(false);
 				}
 				else
 				{
-					A0.A0.MainWindow.EnableZoomIn(true);
+					Program.MainWindow.EnableZoomIn(true);
 				}
 			}
 
@@ -1633,7 +1633,7 @@ namespace VMS
 
 		private void OnFormMouseEnter(object sender, System.EventArgs e)
 		{
-			if (!A0.A0.MainWindow.MusicFileRequested)
+			if (!Program.MainWindow.MusicFileRequested)
 			{
 				scrollablePanel.Focus();
 			}
@@ -1647,7 +1647,7 @@ namespace VMS
 				snapshotsShown = value;
 				if (snapshotsShown)
 				{
-					A0.A0.MainWindow.EnableAnnotation(false);
+					Program.MainWindow.EnableAnnotation(false);
 				}
 			}
 		}
@@ -1718,12 +1718,12 @@ namespace VMS
       }
     }
 
-    public j6 GetSuite()
+    public Suite GetSuite()
     {
       return suite;
     }
 
-    public void SetSuite(j6 s, int index)
+    public void SetSuite(Suite s, int index)
     {
       suite = s;
       suiteIndex = index;
@@ -1856,9 +1856,9 @@ namespace VMS
 				editingEnabled = value;
 				if (editingEnabled)
 				{
-          A0.A0.MainWindow.EnableZoomIn(true);
-          A0.A0.MainWindow.EnableZoomOut(true);
-          A0.A0.MainWindow.EnableNonAnnotationCommands(false);
+          Program.MainWindow.EnableZoomIn(true);
+          Program.MainWindow.EnableZoomOut(true);
+          Program.MainWindow.EnableNonAnnotationCommands(false);
 					if (PenEnabled)
 					{
 						this.Cursor = penCursor;
@@ -1905,7 +1905,7 @@ namespace VMS
             scoreView.Scale((float)displayScale);
 						DisplayThisPage(currentPage);
 				  }
-          A0.A0.MainWindow.EnableNonAnnotationCommands(true);
+          Program.MainWindow.EnableNonAnnotationCommands(true);
           selectionActive = false;
 				}
 			}

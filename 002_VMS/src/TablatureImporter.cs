@@ -8,7 +8,7 @@ using System.Windows.Forms;
 namespace VMS
 {
 	// Lays tablature text out on white A4-shaped page images and adds them to the selected score.
-	public class k6
+	public class TablatureImporter
 	{
 		private string tablature = "";
 
@@ -20,9 +20,9 @@ namespace VMS
 		public void CreatePages(Font font, string folder)
 		{
 			folder = folder.Replace('\\', Path.DirectorySeparatorChar);
-			O6 score = A0.A0.MainWindow.SelectedScore;
+			ScoreForm score = Program.MainWindow.SelectedScore;
 			string[] lines = tablature.Replace("\r", "").Split('\n');
-			int width = A0.A0.LayoutWidth;
+			int width = Program.LayoutWidth;
 			int height = (int)(width * Math.Sqrt(2));
 			int margin = width / 12;
 			// The font is sized as on an A4 sheet the width of the page.
@@ -60,7 +60,7 @@ namespace VMS
 			}
 			if(page.Count > 0)
 				pages.Add(page);
-			int allowed = A0.A0.MainWindow.PagesAllowed();
+			int allowed = Program.MainWindow.PagesAllowed();
 			if(pages.Count > allowed)
 			{
 				MessageBox.Show("The evaluation version of Virtual Music Stand can import up to two images per score or suite.\nThere are no limits on fully licensed copies.", "Evaluation Version");
@@ -70,7 +70,7 @@ namespace VMS
 				return;
 			string title = ((string)((ArrayList)pages[0])[0]).Trim();
 			if(title.IndexOf('|') < 0 && title.IndexOf("--") < 0)
-				A0.A0.MainWindow.SetScoreTitle(title + (score.Modified ? "*" : ""));
+				Program.MainWindow.SetScoreTitle(title + (score.Modified ? "*" : ""));
 			int number = 1;
 			using(Font pageFont = new Font(font.FontFamily, font.SizeInPoints * dpi / 72f, font.Style, GraphicsUnit.Pixel))
 			foreach(ArrayList text in pages)
@@ -92,7 +92,7 @@ namespace VMS
 				}
 				score.InsertPage(file);
 			}
-			A0.A0.MainWindow.ShowImportedPage(0);
+			Program.MainWindow.ShowImportedPage(0);
 		}
 	}
 }

@@ -8,14 +8,14 @@ namespace VMS
 	/// <summary>
 	/// Tells of a newer version on the web site; 'Don't show this again' stores it as ShowUpdate.
 	/// </summary>
-	public class U6 : Form
+	public class UpdateDialog : Form
 	{
 		private double newVersion;
 		private Label message;
 		private CheckBox dontShowAgain;
 		private Button okButton;
 
-		public U6(double newVersion)
+		public UpdateDialog(double newVersion)
 		{
 			this.newVersion = newVersion;
 			InitializeComponent();

@@ -9,14 +9,14 @@ namespace VMS
 	/// <summary>
 	/// The play form: the selected score's snapshots one after another over the whole screen.
 	/// </summary>
-	public class C6 : Form
+	public class PlayForm : Form
 	{
 		// One count in ms of the clock; recorded and replayed auto-scroll points count in it.
 		private const int Unit = 20;
 		private Timer timer;
 		private System.Diagnostics.Stopwatch clock = new System.Diagnostics.Stopwatch();
 		private bool autoScroll;
-		private O6 score;
+		private ScoreForm score;
 		private int index;
 		private int page;
 		private float shownY;
@@ -36,7 +36,7 @@ namespace VMS
 		private Keys forwardKey;
 		private Keys backKey;
 
-		public C6(bool autoScroll, int startSnapshot)
+		public PlayForm(bool autoScroll, int startSnapshot)
 		{
 			this.autoScroll = autoScroll;
 			this.BackColor = Color.Black;
@@ -47,8 +47,8 @@ namespace VMS
 			this.ShowInTaskbar = false;
 			this.Text = "Play";
 			this.SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.OptimizedDoubleBuffer, true);
-			ReadControl(A0.A0.MainWindow.ForwardControl, out forwardButton, out forwardKey);
-			ReadControl(A0.A0.MainWindow.BackControl, out backButton, out backKey);
+			ReadControl(Program.MainWindow.ForwardControl, out forwardButton, out forwardKey);
+			ReadControl(Program.MainWindow.BackControl, out backButton, out backKey);
 			this.MouseDown += new MouseEventHandler(OnMouseDown);
 			this.KeyDown += new KeyEventHandler(OnKeyDown);
 			this.Paint += new PaintEventHandler(OnPaint);
@@ -75,7 +75,7 @@ namespace VMS
 		// Starts the selected score at this snapshot, with its metronome options and count-in.
 		private void Begin(int start)
 		{
-			score = A0.A0.MainWindow.SelectedScore;
+			score = Program.MainWindow.SelectedScore;
 			count = 0;
 			finished = false;
 			beat = 0;
@@ -109,11 +109,11 @@ namespace VMS
 				Record();
 				Goto(index + 1, false);
 			}
-			else if(A0.A0.MainWindow.NextScoreExists())
+			else if(Program.MainWindow.NextScoreExists())
 			{
 				Record();
 				int start = 0;
-				if(A0.A0.MainWindow.GoToNextSuiteScore(ref start, autoScroll))
+				if(Program.MainWindow.GoToNextSuiteScore(ref start, autoScroll))
 					Begin(start);
 				else
 					Close();
@@ -122,14 +122,14 @@ namespace VMS
 
 		private void Record()
 		{
-			if(!autoScroll && A0.A0.MainWindow.RecordTiming)
+			if(!autoScroll && Program.MainWindow.RecordTiming)
 				score.AddAutoScrollPoint(count);
 		}
 
 		// Forward / back from the pedal or mouse, ignored within the anti-bounce timeout.
 		private void Input(bool forward)
 		{
-			if((ticks - lastInput) * Unit < A0.A0.MainWindow.AntiBounceTimeout)
+			if((ticks - lastInput) * Unit < Program.MainWindow.AntiBounceTimeout)
 				return;
 			lastInput = ticks;
 			if(forward)
@@ -193,7 +193,7 @@ namespace VMS
 			bool last = score.IsLastAutoScrollPoint(now);
 			if(last || score.IsEarlierAutoScrollPoint(now))
 			{
-				O6 playing = score;
+				ScoreForm playing = score;
 				Forward();
 				finished = last && score == playing;
 			}
@@ -202,9 +202,9 @@ namespace VMS
 		private void Beat()
 		{
 			bool first = beat++ % Math.Max(1, score.MetronomeBeats) == 0;
-			if(!A0.A0.MainWindow.MetronomeEnabled)
+			if(!Program.MainWindow.MetronomeEnabled)
 				return;
-			if(score.MetronomeHeard && i6.DeviceExists)
+			if(score.MetronomeHeard && Sound.DeviceExists)
 				(first ? SystemSounds.Exclamation : SystemSounds.Beep).Play();
 			if(score.MetronomeSeen)
 			{
@@ -224,7 +224,7 @@ namespace VMS
 			ArrayList pages = score.GetFilesList();
 			if(page >= 0 && page < pages.Count)
 			{
-				Image image = ((h6)pages[page]).GetImage();
+				Image image = ((Page)pages[page]).GetImage();
 				float width = ClientSize.Width * (float)score.ScoreScale;
 				e.Graphics.DrawImage(image, (ClientSize.Width - width) / 2, shownY, width, image.Height * width / image.Width);
 			}

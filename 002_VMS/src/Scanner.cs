@@ -2,11 +2,11 @@ using System;
 using System.Windows.Forms;
 using Twain;
 
-namespace VMS.A8
+namespace VMS
 {
-	// The scanner: a TWAIN client of the source manager, working with the main window. V6's message
+	// The scanner: a TWAIN client of the source manager, working with the main window. MainForm's message
 	// filter asks IsTransferReady about each window message while a scan runs and takes the image with Transfer.
-	public class T8
+	public class Scanner
 	{
 		private SourceManager manager;
 		private string source;
