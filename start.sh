@@ -6,7 +6,7 @@ set -e
 args=()
 for a in "$@"; do [ -e "$a" ] && a=$(realpath "$a"); args+=("$a"); done
 cd "$(dirname "$0")"
-dotnet build 002_VMS/VMS.csproj -nologo -v q >/dev/null
+dotnet build VMS/VMS.csproj -nologo -v q >/dev/null
 dotnet build stubs/HelpViewer/HelpViewer.csproj -nologo -v q >/dev/null
 inst="${VMS_INSTALL:-$HOME/.vms-install}"
 mkdir -p "$inst"
@@ -19,4 +19,4 @@ user.SetValue("InstDir", "'"$inst"'/");
 if (user.GetValue("ShowUpdate") == null) user.SetValue("ShowUpdate", "0");
 user.Close();
 Microsoft.Win32.Registry.LocalMachine.CreateSubKey(key).Close();'
-MONO_IOMAP=all exec mono 002_VMS/bin/Debug/net48/VMS.exe "${args[@]}"
+MONO_IOMAP=all exec mono VMS/bin/Debug/net48/VMS.exe "${args[@]}"
