@@ -65,7 +65,7 @@ namespace VMS
 		private bool useFlatbed;
 		private System.Windows.Forms.MenuItem menuOpenMusicFile;
 		private System.Windows.Forms.MenuItem menuFileSep5;
-		frmMusicPlayer musicFileDialog;
+		frmMusicPlayer musicPlayer;
 		bool musicFileRequested;
 		private System.Windows.Forms.MenuItem menuHelpSep;
 		private System.Windows.Forms.MenuItem menuImportLicense;
@@ -246,7 +246,7 @@ namespace VMS
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
-                        musicFileDialog = new frmMusicPlayer();
+                        musicPlayer = new frmMusicPlayer();
                         RegistryKey currentUser = Microsoft.Win32.Registry.CurrentUser;
 
                         
@@ -359,12 +359,12 @@ namespace VMS
                System.IO.StreamReader streamReader = new System.IO.StreamReader(stream);
 
                string line = "";
-               string str = "";
+               string serverVersionText = "";
                // Lines are joined without separators, so the version is expected on a single line.
                while(line != null)
                {
                   line = streamReader.ReadLine();
-                  str += line;
+                  serverVersionText += line;
                }
                streamReader.Close();
                stream.Close();
@@ -372,42 +372,42 @@ namespace VMS
                char[] separators = {'.'};
 			   //This will get two version numbers as strings from the Application version (installed version)
 			   //and from the vmsversion.dat file on the server.
-               string[] p1 = System.Windows.Forms.Application.ProductVersion.Split(separators);
-               string[] p2 = str.Split(separators);
+               string[] installedParts = System.Windows.Forms.Application.ProductVersion.Split(separators);
+               string[] serverParts = serverVersionText.Split(separators);
 			   //Create two doubles from these strings, no need to compare whole version, major and minor is sufficient.
-               double v1 = 1;
-               double v2 = 1;
+               double installedVersion = 1;
+               double serverVersion = 1;
                try
                {
-                  v1 = double.Parse(p1[0] + "." + p1[1]);
+                  installedVersion = double.Parse(installedParts[0] + "." + installedParts[1]);
                }
                catch{}
 
                try
                {
-                  v2 = double.Parse(p2[0] + "." + p2[1]);
+                  serverVersion = double.Parse(serverParts[0] + "." + serverParts[1]);
                }
                catch{}
 			   //if the installed version is the lower version, read the registry to have a 
 			   //look, if the user has activated the "don't show again" option.
-               if(v1 < v2)
+               if(installedVersion < serverVersion)
                {
-                  RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser;
-                  RegKey = RegKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand");
-                  if(RegKey != null) 
+                  RegistryKey key = Microsoft.Win32.Registry.CurrentUser;
+                  key = key.OpenSubKey("Software\\Calbetec\\Virtual Music Stand");
+                  if(key != null) 
                   {
-                     string s2 = RegKey.GetValue("ShowUpdate") as string;
+                     string shownVersionText = key.GetValue("ShowUpdate") as string;
 
                      double shownVersion = 1f;
                      try
                      {
                         // with no value stored the dialog has never been shown
-                        if(s2 != null)
-                           shownVersion = double.Parse(s2);
+                        if(shownVersionText != null)
+                           shownVersion = double.Parse(shownVersionText);
 						//if last installed version is below the newer version show dialog.
-                        if(v2 > shownVersion)
+                        if(serverVersion > shownVersion)
                         {
-                           UpdateDialog updateDialog = new UpdateDialog(v2);
+                           UpdateDialog updateDialog = new UpdateDialog(serverVersion);
                            updateDialog.ShowDialog();
                            updateDialog.Dispose();
                         }
@@ -1295,18 +1295,18 @@ namespace VMS
 			else
 				this.Text = "Virtual Music Stand";
 			//Try to get configurable values from registry for external controls (pedal devices).
-			RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser;
-			RegistryKey RegKey1 = RegKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand", true);
-			if(RegKey1 != null)
+			RegistryKey currentUserKey = Microsoft.Win32.Registry.CurrentUser;
+			RegistryKey settingsKey = currentUserKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand", true);
+			if(settingsKey != null)
 			{
-				if(RegKey1.GetValue("ForwardControl") != null)
-					ForwardControl = (string)RegKey1.GetValue("ForwardControl");
-				if(RegKey1.GetValue("BackControl") != null)
-					BackControl = (string)RegKey1.GetValue("BackControl");
+				if(settingsKey.GetValue("ForwardControl") != null)
+					ForwardControl = (string)settingsKey.GetValue("ForwardControl");
+				if(settingsKey.GetValue("BackControl") != null)
+					BackControl = (string)settingsKey.GetValue("BackControl");
 				// The cast needs a DWORD value, which is what OnPreferences writes from an int.
 				// AntiBounceTimeout ignores values of 0 or less.
-				if(RegKey1.GetValue("AntiBounceTimeout") != null)
-					AntiBounceTimeout = (int)RegKey1.GetValue("AntiBounceTimeout");
+				if(settingsKey.GetValue("AntiBounceTimeout") != null)
+					AntiBounceTimeout = (int)settingsKey.GetValue("AntiBounceTimeout");
 			}
 			// Lets the form paint before the network check, which can block for the request
 			// timeout.
@@ -1398,23 +1398,23 @@ namespace VMS
 		public bool CreateScoreFolders(string rootFolder, string scoreName)
 		{
 			bool created = true;
-			if(!System.IO.Directory.Exists((string)rootFolder))
+			if(!System.IO.Directory.Exists(rootFolder))
 			{
-				System.IO.Directory.CreateDirectory((string)rootFolder);
+				System.IO.Directory.CreateDirectory(rootFolder);
 			}
-			if(!System.IO.Directory.Exists((string)rootFolder + "\\" + scoreName))
+			if(!System.IO.Directory.Exists(rootFolder + "\\" + scoreName))
 			{
-				System.IO.Directory.CreateDirectory((string)rootFolder + "\\" + scoreName);
+				System.IO.Directory.CreateDirectory(rootFolder + "\\" + scoreName);
 			}
 			// The existence checks run again after creating. CreateDirectory throws on a bad path
 			// rather than returning, so these messages only cover a folder that still does not
 			// exist.
-			if(!System.IO.Directory.Exists((string)rootFolder))
+			if(!System.IO.Directory.Exists(rootFolder))
 			{
 				MessageBox.Show("Unabled to create root folder");
 				created = false;
 			}
-			if(!System.IO.Directory.Exists((string)rootFolder + "\\" + scoreName))
+			if(!System.IO.Directory.Exists(rootFolder + "\\" + scoreName))
 			{
 				MessageBox.Show("Unable to create score folder");
 				created = false;
@@ -1454,14 +1454,14 @@ namespace VMS
                     // Save
                     toolBar.Buttons[2].Enabled = true;
                     menuOpenMusicFile.Enabled = true;
-                    RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser;
-                    RegistryKey RegKey1 = RegKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand", true);
-                    if(RegKey1 == null)
+                    RegistryKey currentUserKey = Microsoft.Win32.Registry.CurrentUser;
+                    RegistryKey settingsKey = currentUserKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand", true);
+                    if(settingsKey == null)
                     {
-                        RegKey1 = RegKey.CreateSubKey("Software\\Calbetec\\Virtual Music Stand");
+                        settingsKey = currentUserKey.CreateSubKey("Software\\Calbetec\\Virtual Music Stand");
                     }
                     // RootFolder enables the suite menus in UpdateMenus and is the fallback for RootDir.
-                    RegKey1.SetValue("RootFolder", dialog.FolderName);
+                    settingsKey.SetValue("RootFolder", dialog.FolderName);
                 }
                 else
                 {
@@ -1817,10 +1817,10 @@ namespace VMS
 					menuInsertBelow.Enabled = false;
 				}
 			}
-			RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser;
-			RegistryKey RegKey1 = RegKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand", true);
+			RegistryKey currentUserKey = Microsoft.Win32.Registry.CurrentUser;
+			RegistryKey settingsKey = currentUserKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand", true);
 			// The suite menus depend on a RootFolder value, which CreateNewScore writes.
-			if(RegKey1.GetValue("RootFolder") == null)
+			if(settingsKey.GetValue("RootFolder") == null)
 			{
 				this.menuNewSuite.Enabled = false;
 				this.menuOpenSuite.Enabled = false;
@@ -1830,7 +1830,7 @@ namespace VMS
 				this.menuNewSuite.Enabled = true;
 				this.menuOpenSuite.Enabled = true;
 			}
-			RegKey1.Close();
+			settingsKey.Close();
 			menuPreferences.Enabled = true;
 		}
 
@@ -1862,9 +1862,7 @@ namespace VMS
 		// Help->About
 		private void OnAbout(object sender, System.EventArgs e)
 		{
-            frmAbout msg;
-            msg = new frmAbout();
-                msg.ShowDialog();
+            new frmAbout().ShowDialog();
 		}
 
 		/// <summary>
@@ -1891,8 +1889,7 @@ namespace VMS
             openScoreDialog.Filter = "VMS score files (*.vms)|*.vms";
             if( openScoreDialog.ShowDialog() == DialogResult.OK )
             {
-                string str = openScoreDialog.FileName;
-                LoadScore(str);
+                LoadScore(openScoreDialog.FileName);
                 UpdateMenus();
             }
         }
@@ -1918,7 +1915,7 @@ namespace VMS
                 string folder = file.Substring(0, index);
                 currentFolder = folder;
                 currentScoreName = name;
-                musicFileDialog.Reset();
+                musicPlayer.Reset();
                 AddScoreTab(name, folder);
                 fileIndex[file] = scores.Count - 1;
 				// AddScoreTab registered the tab under "undefined" + (untitledCounter - 1). A
@@ -1984,8 +1981,8 @@ namespace VMS
 		// Start a manual scroll
 		public void StartManualScroll()
 		{
-			int i = SelectedScore.GetScrollData(PreviewWindow.GetStartSnapshot()).A15;
-			SelectedScore.DisplayThisPage(i);
+			int startPage = SelectedScore.GetScrollData(PreviewWindow.GetStartSnapshot()).A15;
+			SelectedScore.DisplayThisPage(startPage);
 			scrollForm = new VMS.PlayForm(false, PreviewWindow.GetStartSnapshot());
 			scrollForm.Show();
 		}
@@ -2446,31 +2443,31 @@ namespace VMS
 		// Resize image for auto-scroll
 		private Bitmap ResizeForAutoScroll(System.Drawing.Image img)
 		{
-			double d = Math.Sqrt(2);
+			double sqrt2 = Math.Sqrt(2);
 			Bitmap bitmap;
 			System.Drawing.Brush brush = new SolidBrush(Color.White);
-			float scale;
-			Size size;
+			float wideScale;
+			Size wideSize;
 			int pageHeight;
-			Graphics graphics;
+			Graphics wideGraphics;
 			int pageWidth;
-			float scale1;
-			Graphics graphics1;
-			Size size1;
+			float tallScale;
+			Graphics tallGraphics;
+			Size tallSize;
 			// Pages are normalised to a portrait sheet with height = width × √2. An image shorter
 			// than that is scaled to the working-area width and padded with white below. Example:
 			// with a width of 1280, a 1000×1000 image scales by 1.28 to 1280×1280 on a 1280×1810
 			// page.
-			if(img.Height < img.Width*d)
+			if(img.Height < img.Width*sqrt2)
 			{
-				scale = (float)(SystemInformation.WorkingArea.Width/Convert.ToDouble(img.Width));
-				size = new Size(SystemInformation.WorkingArea.Width, Convert.ToInt32(img.Height*scale));
-				pageHeight = Convert.ToInt32(size.Width*d);
-				bitmap = new Bitmap(size.Width, pageHeight);
-				graphics = Graphics.FromImage(bitmap);
-				graphics.FillRectangle(brush, 0, 0, size.Width, pageHeight);
-				graphics.DrawImage(img, 0, 0, size.Width, size.Height);
-				graphics.Dispose();
+				wideScale = (float)(SystemInformation.WorkingArea.Width/Convert.ToDouble(img.Width));
+				wideSize = new Size(SystemInformation.WorkingArea.Width, Convert.ToInt32(img.Height*wideScale));
+				pageHeight = Convert.ToInt32(wideSize.Width*sqrt2);
+				bitmap = new Bitmap(wideSize.Width, pageHeight);
+				wideGraphics = Graphics.FromImage(bitmap);
+				wideGraphics.FillRectangle(brush, 0, 0, wideSize.Width, pageHeight);
+				wideGraphics.DrawImage(img, 0, 0, wideSize.Width, wideSize.Height);
+				wideGraphics.Dispose();
 			}
 			else
 			{
@@ -2478,14 +2475,14 @@ namespace VMS
 				// to the working-area width with the image centred. Example: with a width of 1280,
 				// a 1000×2000 image gives page width 1414 and scale about 0.905. The bitmap is
 				// 1280×1810 and the image, 905×1810, is drawn at x = 640 - 453 = 187.
-				pageWidth = Convert.ToInt32(img.Height/d);
-				scale1 = (float)(SystemInformation.WorkingArea.Width/Convert.ToDouble(pageWidth));
-				bitmap = new Bitmap(SystemInformation.WorkingArea.Width, Convert.ToInt32(img.Height*scale1));
-				graphics1 = Graphics.FromImage(bitmap);
-				graphics1.FillRectangle(brush, 0, 0, bitmap.Width, bitmap.Height);
-				size1 = new Size(Convert.ToInt32(img.Width*scale1), Convert.ToInt32(img.Height*scale1));
-				graphics1.DrawImage(img, Convert.ToInt32((double)SystemInformation.WorkingArea.Width/2d) - Convert.ToInt32(img.Width*scale1/2d), 0, size1.Width, size1.Height);
-				graphics1.Dispose();
+				pageWidth = Convert.ToInt32(img.Height/sqrt2);
+				tallScale = (float)(SystemInformation.WorkingArea.Width/Convert.ToDouble(pageWidth));
+				bitmap = new Bitmap(SystemInformation.WorkingArea.Width, Convert.ToInt32(img.Height*tallScale));
+				tallGraphics = Graphics.FromImage(bitmap);
+				tallGraphics.FillRectangle(brush, 0, 0, bitmap.Width, bitmap.Height);
+				tallSize = new Size(Convert.ToInt32(img.Width*tallScale), Convert.ToInt32(img.Height*tallScale));
+				tallGraphics.DrawImage(img, Convert.ToInt32(SystemInformation.WorkingArea.Width/2d) - Convert.ToInt32(img.Width*tallScale/2d), 0, tallSize.Width, tallSize.Height);
+				tallGraphics.Dispose();
 			}
 			brush.Dispose();
 			return bitmap;
@@ -2556,17 +2553,17 @@ namespace VMS
 				bitmapInfo.biSizeImage = (((bitmapInfo.biWidth * bitmapInfo.biBitCount + 31)&~31) >> 3) * bitmapInfo.biHeight;
 			}
 
-			int num1 = bitmapInfo.biClrUsed;
+			int pixelOffset = bitmapInfo.biClrUsed;
 			// A biClrUsed of 0 with biBitCount at 8 or below means the full table of 1 << biBitCount entries is
 			// counted, for example 256 entries for biBitCount = 8. Above 8, a biClrUsed of 0 counts no entries.
-			if ((num1 == 0) && (bitmapInfo.biBitCount <= 8))
+			if ((pixelOffset == 0) && (bitmapInfo.biBitCount <= 8))
 			{
-				num1 = 1 << bitmapInfo.biBitCount;
+				pixelOffset = 1 << bitmapInfo.biBitCount;
 			}
 			// The returned address is bmiPtr plus biSize bytes plus 4 bytes per table entry. Example:
 			// 256 entries add 1024 bytes on top of biSize.
-			num1 = (num1 * 4) + bitmapInfo.biSize;
-			return bmiPtr + num1;
+			pixelOffset = (pixelOffset * 4) + bitmapInfo.biSize;
+			return bmiPtr + pixelOffset;
 		}
 
 		private void OnSaveScoreAs(object sender, System.EventArgs e)
@@ -2583,7 +2580,7 @@ namespace VMS
 		private void OnOpenMusicFile(object sender, System.EventArgs e)
 		{
 			musicFileRequested = true;
-			musicFileDialog.ShowDialog();
+			musicPlayer.ShowDialog();
 		}
 
 		//License stuff
@@ -2742,27 +2739,27 @@ namespace VMS
 				}
                                 // The timeout is validated before the control names are stored, so
                                 // an invalid number leaves all three settings unchanged.
-                                string temp = preferencesDialog.TimeoutBox.Text;
+                                string timeoutText = preferencesDialog.TimeoutBox.Text;
                                 try{
 				    // AntiBounceTimeout ignores values of 0 or less and keeps the previous timeout; that
 				    // retained value is what gets written below.
-				    this.AntiBounceTimeout = System.Convert.ToInt32(temp);
+				    this.AntiBounceTimeout = System.Convert.ToInt32(timeoutText);
                                 }catch{ 
 					MessageBox.Show("Invalid timeout value", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error); 
 					return; 
 				}
 				ForwardControl = preferencesDialog.ForwardControlBox.Text;
 				BackControl = preferencesDialog.BackControlBox.Text;
-				RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser;
-				RegistryKey RegKey1 = RegKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand", true);
-				if(RegKey1 == null)
+				RegistryKey currentUserKey = Microsoft.Win32.Registry.CurrentUser;
+				RegistryKey settingsKey = currentUserKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand", true);
+				if(settingsKey == null)
 				{
-					RegKey1 = RegKey.CreateSubKey("Software\\Calbetec\\Virtual Music Stand");
+					settingsKey = currentUserKey.CreateSubKey("Software\\Calbetec\\Virtual Music Stand");
 				}
-				RegKey1.SetValue("ForwardControl", ForwardControl);
-				RegKey1.SetValue("BackControl", BackControl);
-				RegKey1.SetValue("AntiBounceTimeout", AntiBounceTimeout);
-				RegKey1.Close();
+				settingsKey.SetValue("ForwardControl", ForwardControl);
+				settingsKey.SetValue("BackControl", BackControl);
+				settingsKey.SetValue("AntiBounceTimeout", AntiBounceTimeout);
+				settingsKey.Close();
 			}
 		}
 
@@ -2796,7 +2793,7 @@ namespace VMS
 			}
 		}
 
-		//Check if load suite button was pressed
+		//Set while Open Music File has the music player open
 		public bool MusicFileRequested
 		{
 			get{return musicFileRequested;}
@@ -2809,10 +2806,10 @@ namespace VMS
 			{
 				if(currentFolder == null)
 				{
-					RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser;
-					RegistryKey RegKey1 = RegKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand", true);
+					RegistryKey currentUserKey = Microsoft.Win32.Registry.CurrentUser;
+					RegistryKey settingsKey = currentUserKey.OpenSubKey("Software\\Calbetec\\Virtual Music Stand", true);
 					// Falls back to the RootFolder saved by CreateNewScore.
-					currentFolder = (string)RegKey1.GetValue("RootFolder");
+					currentFolder = (string)settingsKey.GetValue("RootFolder");
 				}
 				return currentFolder;
 			}
@@ -2930,7 +2927,7 @@ namespace VMS
                         // Prompt the user about quitting the app.
                         foreach( ScoreForm aScore in scores )
                         {
-                            // Same prompt as OnExit; closing cannot be cancelled here.
+                            // Answering No discards that score's changes; closing cannot be cancelled here.
                             if( aScore.Modified )
                             {
                                 if( MessageBox.Show( "Save changes to '" + aScore.ScoreName + "'?", "Unsaved Changes", MessageBoxButtons.YesNo ) == DialogResult.Yes )
@@ -3035,7 +3032,7 @@ namespace VMS
 		
 		public void LoadMusicSections()
 		{
-			SelectedScore.LoadSectionData(musicFileDialog);
+			SelectedScore.LoadSectionData(musicPlayer);
 		}
 
 		private void OnFormKeyUp(object sender, KeyEventArgs e)
@@ -3065,9 +3062,7 @@ namespace VMS
 		private void OnNewSuite(System.Object sender, System.EventArgs e)
 		{
 			SuiteEditor suiteDialog = new SuiteEditor();
-            Suite suite;
-			suite = new Suite();
-			suiteDialog.EditSuite(suite);
+			suiteDialog.EditSuite(new Suite());
 			suiteDialog.ShowDialog();
 		}
 		
