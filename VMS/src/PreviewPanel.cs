@@ -16,7 +16,7 @@ namespace VMS
 		private ArrayList pages;
 		private bool snapshotMode;
 		private int selected;
-		private bool choosing;
+		private bool marking;
 		// start snapshot of each open score
 		private Hashtable starts;
 
@@ -185,14 +185,14 @@ namespace VMS
 
 		private void Mark(int i)
 		{
-			choosing = true;
+			marking = true;
 			list.SelectedIndices.Clear();
 			if(i >= 0 && i < list.Items.Count)
 			{
 				list.Items[i].Selected = true;
 				list.EnsureVisible(i);
 			}
-			choosing = false;
+			marking = false;
 		}
 
 		// Selects snapshot i, sets the menu and toolbar states and, if asked, shows it in the score.
@@ -215,7 +215,7 @@ namespace VMS
 
 		private void OnChoose(object sender, EventArgs e)
 		{
-			if(choosing || list.SelectedIndices.Count == 0 || Program.MainWindow.SelectedScore == null)
+			if(marking || list.SelectedIndices.Count == 0 || Program.MainWindow.SelectedScore == null)
 				return;
 			int i = list.SelectedIndices[0];
 			if(snapshotMode)

@@ -183,45 +183,42 @@ namespace VMS
 			// with correct proportions.
 
       //determine the size of the work area
-      double fromWidthToHeight = SystemInformation.WorkingArea.Width;
-      int height = SystemInformation.WorkingArea.Height;
+      double workAreaWidth = SystemInformation.WorkingArea.Width;
+      int workAreaHeight = SystemInformation.WorkingArea.Height;
 
-      // get the height and width of the control panel
-      Crownwood.Magic.Controls.TabControl tBut = Program.MainWindow.ScoreDisplayControl;
-			int pblWidth = tBut.Width;
-			int pblHeight = tBut.Height;
+      // get the height and width of the score tab control
+      Crownwood.Magic.Controls.TabControl scoreTabs = Program.MainWindow.ScoreDisplayControl;
+			int tabsWidth = scoreTabs.Width;
+			int tabsHeight = scoreTabs.Height;
 
 			// set it's width so that it fills the channel space with proper proportions
-			int pblNewWidth = pblWidth;
-			int pblNewHeight = pblHeight;
-			
-			this.Width = pblNewWidth;
-			double fromHeightToWidth = height / fromWidthToHeight;
-			this.Height = (int)(pblNewWidth * fromHeightToWidth);
+			this.Width = tabsWidth;
+			double fromHeightToWidth = workAreaHeight / workAreaWidth;
+			this.Height = (int)(tabsWidth * fromHeightToWidth);
 
 			// set the scrollable panel to the right size
-			int swidth = this.Width - this.DockPadding.All * 2;
-			int sheight = this.Height - this.DockPadding.All * 2;
+			int panelWidth = this.Width - this.DockPadding.All * 2;
+			int panelHeight = this.Height - this.DockPadding.All * 2;
 
 
-      double scoreScale;
+      double imageScale;
       if (scoreView.Image!=null)
 			{
-        scoreScale = swidth / Convert.ToDouble(scoreView.Image.Width);
-				if (pblNewHeight-22 < this.Height)
+        imageScale = panelWidth / Convert.ToDouble(scoreView.Image.Width);
+				if (tabsHeight-22 < this.Height)
 				{
-					scrollablePanel.Height = pblNewHeight - 40;
+					scrollablePanel.Height = tabsHeight - 40;
 					scrollablePanel.Width = Convert.ToInt32(scrollablePanel.Height /  fromHeightToWidth); 
-          scoreScale = scrollablePanel.Width / Convert.ToDouble(scoreView.Image.Width);
+          imageScale = scrollablePanel.Width / Convert.ToDouble(scoreView.Image.Width);
 				}
 				else
 				{
-					scrollablePanel.Width = swidth;
-					scrollablePanel.Height = sheight;
+					scrollablePanel.Width = panelWidth;
+					scrollablePanel.Height = panelHeight;
 				}
 				
         scoreView.Width = scrollablePanel.Width - 22;
-        scoreView.Height = (int)(Convert.ToInt16(scoreView.Image.Height * scoreScale));
+        scoreView.Height = Convert.ToInt16(scoreView.Image.Height * imageScale);
         zoom = (Convert.ToDouble(scoreView.Height) / Convert.ToDouble(((Page)pages[currentPage]).GetHeight()));
         scoreView.Left = (Convert.ToInt32(scoreView.Width - scoreView.Width * displayScale) / 2);
 				scoreView.Scale((float)ScoreScale, (float)ScoreScale);
@@ -229,8 +226,8 @@ namespace VMS
 			}
 			else
 			{
-				scrollablePanel.Width = swidth;
-				scrollablePanel.Height = sheight;
+				scrollablePanel.Width = panelWidth;
+				scrollablePanel.Height = panelHeight;
 				
 			}
 					
@@ -291,18 +288,18 @@ namespace VMS
 				// the page that was deleted; those on later
 				// pages move up one page
 				ArrayList deleteList = new ArrayList();
-				int x = 0;
+				int snapshotIndex = 0;
 				foreach(ScrollData sd in scoreData.B16)
 				{
 					if (sd.A15==pageToDelete)
 					{
-						deleteList.Add(x);
+						deleteList.Add(snapshotIndex);
 					}
 					else if (sd.A15>pageToDelete)
 					{
 						--sd.A15;
 					}
-					++x;
+					++snapshotIndex;
 				}
 				// delete from the highest index value backwards
 				// so deleting a lower value doesn't change the
@@ -410,19 +407,19 @@ namespace VMS
 		public void TakeSnapshot()
 		{
 			int originY = scrollablePanel.AutoScrollPosition.Y;
-			double fromHeightToWidth = SystemInformation.WorkingArea.Height / Convert.ToDouble(scrollablePanel.Height);
+			double panelToWorkArea = SystemInformation.WorkingArea.Height / Convert.ToDouble(scrollablePanel.Height);
 			
 			if (snapshotsShown)
 			{
 				// undo puts the replaced snapshot back in place of its replacement
 				ScrollData replaced = GetScrollData(Program.MainWindow.PreviewWindow.SelectedSnapshot());
-				ReplaceSnapshot(Program.MainWindow.PreviewWindow.SelectedSnapshot(), currentPage, Convert.ToInt16(originY * fromHeightToWidth));
+				ReplaceSnapshot(Program.MainWindow.PreviewWindow.SelectedSnapshot(), currentPage, Convert.ToInt16(originY * panelToWorkArea));
 				snapshotUndoList.Add(new ScrollData[] { replaced, GetScrollData(Program.MainWindow.PreviewWindow.SelectedSnapshot()) });
 				Program.MainWindow.PreviewWindow.Refresh();
 			}
 			else
 			{
-				AddSnapshot(currentPage, Convert.ToInt16(originY * fromHeightToWidth));
+				AddSnapshot(currentPage, Convert.ToInt16(originY * panelToWorkArea));
 				snapshotUndoList.Add(SnapshotCount()-1);
 			}
       Sound.Play(Program.InstallFolder + "\\Sounds\\shutter.wav");
@@ -455,36 +452,36 @@ namespace VMS
 				string file = saveFileDialog.FileName;
 				
 				int index = file.LastIndexOf(Path.DirectorySeparatorChar);
-				string n = file.Substring(index+1, file.Length-index-5);
+				string newName = file.Substring(index+1, file.Length-index-5);
 
 				string folder = Directory.GetParent(file).FullName;
-        Directory.CreateDirectory(folder + "\\" + n);
+        Directory.CreateDirectory(folder + "\\" + newName);
 
 				// copy all files to new folder
 				foreach (Page p in pages)
 				{
-					string pf = p.GetPath();
-					index = pf.LastIndexOf(Path.DirectorySeparatorChar);
-					string pn = pf.Substring(index+1, pf.Length-index-1);
-					string newFileName = Path.Combine(folder, n, pn);
+					string pagePath = p.GetPath();
+					index = pagePath.LastIndexOf(Path.DirectorySeparatorChar);
+					string pageFileName = pagePath.Substring(index+1, pagePath.Length-index-1);
+					string newFileName = Path.Combine(folder, newName, pageFileName);
 					// the same name again keeps the files; page files already in the folder are replaced
-					if (Path.GetFullPath(pf) != newFileName)
+					if (Path.GetFullPath(pagePath) != newFileName)
 					{
-						File.Copy(pf, newFileName, true);
+						File.Copy(pagePath, newFileName, true);
 					}
 					p.SetPath(newFileName);
 				}
 
 				rootFolder = folder;
-				scoreName = n;
+				scoreName = newName;
 				filePath = file;
 				// save as new file
         FileStream fs = new FileStream(file, FileMode.Create, FileAccess.Write);
 				SaveAsFile(fs);
-        Program.MainWindow.SetScoreTitle(n);
+        Program.MainWindow.SetScoreTitle(newName);
 
 				// inform user of successfull save
-				MessageBox.Show("Score saved as '" + n + "'");
+				MessageBox.Show("Score saved as '" + newName + "'");
 			}
 		}
 
@@ -509,8 +506,7 @@ namespace VMS
 			// list (in order) of paths to the images
 			foreach (Page p in pages)
 			{
-        string s = this.ScoreName + System.IO.Path.DirectorySeparatorChar + System.IO.Path.GetFileName(p.GetPath());
-				sw.WriteLine(s);
+				sw.WriteLine(this.ScoreName + System.IO.Path.DirectorySeparatorChar + System.IO.Path.GetFileName(p.GetPath()));
 			}
 
 			// number of snapshots
@@ -538,10 +534,10 @@ namespace VMS
       sw.WriteLine(MetronomeBeats.ToString());
       sw.WriteLine(MetronomeTempo.ToString());
 
-      String g = (MetronomeSeen) ? "1" : "0";
-      String h = (MetronomeHeard) ? "1" : "0";
-      sw.WriteLine(g);
-      sw.WriteLine(h);
+      String seenFlag = (MetronomeSeen) ? "1" : "0";
+      String heardFlag = (MetronomeHeard) ? "1" : "0";
+      sw.WriteLine(seenFlag);
+      sw.WriteLine(heardFlag);
       sw.WriteLine(MetronomeCountIn.ToString());
       
       if (audioFile!=null && File.Exists(audioFile))
@@ -652,12 +648,12 @@ namespace VMS
 		{
 			FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read);
 			
-			System.Runtime.Serialization.Formatters.Binary.BinaryFormatter b = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-			b.Binder = new ScoreData.Binder();
+			System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+			formatter.Binder = new ScoreData.Binder();
 
 			try
 			{
-				scoreData = (ScoreData) b.Deserialize(fs);
+				scoreData = (ScoreData) formatter.Deserialize(fs);
 			}
 			catch (Exception e)
 			{
@@ -676,10 +672,10 @@ namespace VMS
 			
 
 			// now load up the score pages
-			foreach (string sf in scoreData.A16)
+			foreach (string pageFile in scoreData.A16)
 			{
         if(Program.MainWindow.Usage != "Eval" || Program.MainWindow.Usage == "Eval" && Program.MainWindow.A24<2)
-          InsertPage(sf);
+          InsertPage(pageFile);
 			}
 			
 			Program.MainWindow.PreviewWindow.SetStartSnapshot(scoreData.E16);
@@ -737,12 +733,12 @@ namespace VMS
 			throw new InvalidDataException("Not a text score");
 		}
 		
-		LoadingProgress loadP = new LoadingProgress();
+		LoadingProgress progress = new LoadingProgress();
 		try
 		{
-		loadP.SetMaximum(count);
-		loadP.SetText("Loading score ...");
-		loadP.Show();
+		progress.SetMaximum(count);
+		progress.SetText("Loading score ...");
+		progress.Show();
 		
 		for (int i = 0; i < count; i++)
 		{
@@ -755,29 +751,27 @@ namespace VMS
       }
       else
         sr.ReadLine();
-			loadP.SetValue(i+1);
+			progress.SetValue(i+1);
 		}
 
-		loadP.Hide();
+		progress.Hide();
 		
-		String group = sr.ReadLine();
-		
-		int numGroup = Convert.ToInt32(group);
+		int numGroup = Convert.ToInt32(sr.ReadLine());
 		
 		bool acceptable = true;
 		
 		for (int i = 0; i < numGroup; i++)
 		{
-      int p1 = Convert.ToInt32(sr.ReadLine());
-			int p2 = Convert.ToInt32(sr.ReadLine());
+      int snapshotPage = Convert.ToInt32(sr.ReadLine());
+			int snapshotPosition = Convert.ToInt32(sr.ReadLine());
 			
-			if (p1>=NumberOfPages)
+			if (snapshotPage>=NumberOfPages)
 			{
 				acceptable = false;
 			}
 			if (acceptable)
 			{
-				AddSnapshot(p1, p2);
+				AddSnapshot(snapshotPage, snapshotPosition);
 			}
 		}
 		if (version=="1.3")
@@ -791,9 +785,9 @@ namespace VMS
       scoreData.P16 = 0;
     }
 
-    UInt32 count2 = Convert.ToUInt32(sr.ReadLine());
+    UInt32 autoScrollCount = Convert.ToUInt32(sr.ReadLine());
 		loadingScore = true;
-		for (UInt32 x = 0; x < count2; x++)
+		for (UInt32 x = 0; x < autoScrollCount; x++)
     {
       AddAutoScrollPoint(Convert.ToUInt32(sr.ReadLine()));
     }
@@ -817,11 +811,11 @@ namespace VMS
     Program.MainWindow.MetronomeDialog.CountIn = MetronomeCountIn;
 
     audioFile = sr.ReadLine();
-    bool opacityRead = false;
+    bool scaleRead = false;
     try {
-        Double dbl = Double.Parse(audioFile);
-        opacityRead = true;
-        ScoreScale = dbl;
+        Double scale = Double.Parse(audioFile);
+        scaleRead = true;
+        ScoreScale = scale;
         audioFile = "";
     }
     catch {
@@ -829,8 +823,8 @@ namespace VMS
 
     if (audioFile!=null && audioFile!="")
     {
-      int count3 = Convert.ToInt32(sr.ReadLine());
-      for(int i=0; i<count3; i++)
+      int sectionCount = Convert.ToInt32(sr.ReadLine());
+      for(int i=0; i<sectionCount; i++)
       {
         string name = sr.ReadLine();
         double start = Convert.ToDouble(sr.ReadLine());
@@ -843,15 +837,13 @@ namespace VMS
       }
       Program.MainWindow.LoadMusicSections();
     }
-    if (!opacityRead)
+    if (!scaleRead)
     {
       if (version=="1.2" || version=="1.3")
       {
         try
         {
-          string line2 = sr.ReadLine();
-          Double dbl = (Double)Double.Parse(line2);
-          ScoreScale = dbl;
+          ScoreScale = Double.Parse(sr.ReadLine());
         }catch{
           ScoreScale = 1;
         }
@@ -864,7 +856,7 @@ namespace VMS
 		}
 		finally
 		{
-			loadP.Dispose();
+			progress.Dispose();
 			fs.Close();
 		}
 
@@ -880,8 +872,7 @@ namespace VMS
 
 		public void AddPageAnnotation()
 		{
-			Annotation.PageAnnotation pa = new Annotation.PageAnnotation();
-			scoreData.O16.Add(pa);
+			scoreData.O16.Add(new Annotation.PageAnnotation());
 		}
     #endregion
 
@@ -936,17 +927,17 @@ namespace VMS
 				}
 				
 				int originY = scrollablePanel.AutoScrollPosition.Y;
-				double fromHeightToWidth = SystemInformation.WorkingArea.Height / Convert.ToDouble(scrollablePanel.Height);
+				double panelToWorkArea = SystemInformation.WorkingArea.Height / Convert.ToDouble(scrollablePanel.Height);
 			
 				int sdIndex = Program.MainWindow.PreviewWindow.SelectedSnapshot();
 
-				ScrollData tempar = new ScrollData();
+				ScrollData snapshot = new ScrollData();
 
-				tempar.B15 = Convert.ToInt16(originY * fromHeightToWidth);
+				snapshot.B15 = Convert.ToInt16(originY * panelToWorkArea);
 				
-				tempar.A15 = currentPage;
+				snapshot.A15 = currentPage;
 
-				scoreData.B16.Insert(sdIndex, tempar);
+				scoreData.B16.Insert(sdIndex, snapshot);
 				Program.MainWindow.PreviewWindow.Refresh();
         Sound.Play(Program.InstallFolder + "\\Sounds\\shutter.wav");
         snapshotUndoList.Add(sdIndex);
@@ -972,26 +963,26 @@ namespace VMS
 				}
 				
 				int originY = scrollablePanel.AutoScrollPosition.Y;
-				double fromHeightToWidth = SystemInformation.WorkingArea.Height / Convert.ToDouble(scrollablePanel.Height);
+				double panelToWorkArea = SystemInformation.WorkingArea.Height / Convert.ToDouble(scrollablePanel.Height);
 				
-				ScrollData tempar = new ScrollData();
-				tempar.B15 = Convert.ToInt16(originY * fromHeightToWidth);
+				ScrollData snapshot = new ScrollData();
+				snapshot.B15 = Convert.ToInt16(originY * panelToWorkArea);
 				
-				tempar.A15 = currentPage;
+				snapshot.A15 = currentPage;
 
-				// get the sortedlist index
+				// index of the selected snapshot
 				int sdIndex = Program.MainWindow.PreviewWindow.SelectedSnapshot();
 				
 				// if the current index equals the number of snaps
 				// then we should just add it instead of insert it
 				if (sdIndex == SnapshotCount()-1)
 				{
-					scoreData.B16.Add(tempar);
+					scoreData.B16.Add(snapshot);
 					snapshotUndoList.Add(SnapshotCount()-1);
 				}
 				else
 				{
-					scoreData.B16.Insert(sdIndex+1, tempar);
+					scoreData.B16.Insert(sdIndex+1, snapshot);
 					snapshotUndoList.Add(sdIndex+1);
 				}
 
@@ -1089,28 +1080,28 @@ namespace VMS
 			{
 				int lastPageIndex = pages.Count-1;
 				ArrayList before = new ArrayList(pages);
-				Page temp = (Page)pages[pageToMove-1];
+				Page movedPage = (Page)pages[pageToMove-1];
 				pages.RemoveAt(pageToMove-1);
 				if (afterPage>lastPageIndex)
 				{
-					pages.Add(temp);
+					pages.Add(movedPage);
 				}
 				else
 				{
 					if (pageToMove>afterPage)
 					{
-						pages.Insert(afterPage, temp);
+						pages.Insert(afterPage, movedPage);
 					}
 					else
 					{
-						pages.Insert(afterPage-1, temp);
+						pages.Insert(afterPage-1, movedPage);
 					}
 				}
 
 				// the page's annotations and the snapshots follow the pages
 				Annotation.PageAnnotation moved = scoreData.O16.Get(pageToMove-1);
 				scoreData.O16.RemoveAt(pageToMove-1);
-				scoreData.O16.Insert(pages.IndexOf(temp), moved);
+				scoreData.O16.Insert(pages.IndexOf(movedPage), moved);
 				foreach (ScrollData sd in scoreData.B16)
 				{
 					sd.A15 = pages.IndexOf(before[sd.A15]);
@@ -1337,22 +1328,22 @@ namespace VMS
 
 		public bool IsLastAutoScrollPoint(UInt32 counter)
 		{
-			bool prior = false;
-			if (scoreData.C16.IndexOf(counter) == (int)(scoreData.C16.Count-1))
+			bool isLast = false;
+			if (scoreData.C16.IndexOf(counter) == scoreData.C16.Count-1)
 			{
-				prior = true;
+				isLast = true;
 			}
-			return prior;
+			return isLast;
 		}
 
 		public bool IsEarlierAutoScrollPoint(UInt32 counter)
 		{
-			bool subsequent = false;
+			bool isEarlier = false;
 			if (!IsLastAutoScrollPoint(counter) && scoreData.C16.IndexOf(counter)>=0 )
 			{
-				subsequent = true;
+				isEarlier = true;
 			}
-			return subsequent;
+			return isEarlier;
 		}
 
 		private void frmScore_Closed(object sender, System.EventArgs e)
@@ -1389,8 +1380,7 @@ namespace VMS
 					}
 					else
 					{
-						String newCaption = caption.Substring(0, caption.Length-1);
-						Program.MainWindow.SetScoreTitle(newCaption);
+						Program.MainWindow.SetScoreTitle(caption.Substring(0, caption.Length-1));
 					}
 				}
 			}
@@ -1425,8 +1415,8 @@ namespace VMS
 
 		public void ScrollTo(int pos)
 		{
-			double fromHeightToWidth = SystemInformation.WorkingArea.Height / Convert.ToDouble(scrollablePanel.Height);
-			scrollablePanel.AutoScrollPosition = new Point(0, Convert.ToInt32(-pos/fromHeightToWidth));
+			double panelToWorkArea = SystemInformation.WorkingArea.Height / Convert.ToDouble(scrollablePanel.Height);
+			scrollablePanel.AutoScrollPosition = new Point(0, Convert.ToInt32(-pos/panelToWorkArea));
 		}
 
 		public void ZoomIn()
@@ -1464,7 +1454,7 @@ namespace VMS
 
 				// once the image is larger than the score window
 				// disable the enlarge button
-				if (((double)(displayScale * myScale)) > 1.01) 
+				if (displayScale * myScale > 1.01) 
 				{
 					Program.MainWindow.EnableZoomIn(false);
 				}
@@ -1509,7 +1499,7 @@ namespace VMS
 				}
 
 
-				if ((double)(((System.Windows.Forms.Control) scoreView).Height*0.9) < ((System.Windows.Forms.Control) scrollablePanel).Height)
+				if (scoreView.Height*0.9 < scrollablePanel.Height)
 					Program.MainWindow.EnableZoomOut(false);
 				else
 					Program.MainWindow.EnableZoomOut(true);
@@ -1618,7 +1608,7 @@ namespace VMS
 			{
 				// once the image is larger than the score window
 				// disable the enlarge button
-				if (((double)(zoomer)) > 1.01) 
+				if (zoomer > 1.01) 
 				{
 					Program.MainWindow.EnableZoomIn(false);
 				}
@@ -1756,15 +1746,13 @@ namespace VMS
 				{
 					selecting = true;
 
-					Point ap1 = new Point(Convert.ToInt32(e.X),
-						Convert.ToInt32(e.Y) );
+					Point ap1 = new Point(e.X, e.Y);
 					
-					Point ap2 = new Point(Convert.ToInt32((e.X)),
-						Convert.ToInt32((e.Y)) );
+					Point ap2 = new Point(e.X, e.Y);
 
 					// convert to screen coordinates
-					selectionStart = ((System.Windows.Forms.Control) scoreView).PointToScreen(ap1);
-					selectionEnd = ((System.Windows.Forms.Control) scoreView).PointToScreen(ap2);
+					selectionStart = scoreView.PointToScreen(ap1);
+					selectionEnd = scoreView.PointToScreen(ap2);
 				}
 			}
 		}
@@ -1775,8 +1763,7 @@ namespace VMS
 			int g = 255-target.G;
 			int b = 255-target.B;
 
-			Color inverted = Color.FromArgb(r, g, b);
-			return inverted;
+			return Color.FromArgb(r, g, b);
 		}
 		private void OnPictureMouseLeave(object sender, System.EventArgs e)
 		{
