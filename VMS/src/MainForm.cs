@@ -3113,7 +3113,7 @@ namespace VMS
         {
             bool exists = false;
             Suite suite = SelectedScore.GetSuite();
-            if(suite != null && !suite.LastScore())
+            if(suite != null && !suite.IsLastScore())
             {
                 exists = true;
             }

@@ -36,7 +36,7 @@ namespace VMS
 			return selected < files.Count ? (string)files[selected] : null;
 		}
 
-		public bool LastScore()
+		public bool IsLastScore()
 		{
 			return Selected() >= files.Count - 1;
 		}

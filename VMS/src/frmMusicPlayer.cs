@@ -489,9 +489,9 @@ namespace VMS
 				// exact, case-sensitive string match.
 				string dirPath=file.Substring(0,lastSlash);
 
-				string script_path=Path.Combine(Program.MainWindow.RootDir,Program.MainWindow.SelectedScore.ScoreName);
+				string scoreFolder=Path.Combine(Program.MainWindow.RootDir,Program.MainWindow.SelectedScore.ScoreName);
 
-				if(dirPath!=script_path){
+				if(dirPath!=scoreFolder){
 					if(MessageBox.Show("Do you want to copy this file to your VMS project folder?",
 						"Open Music",MessageBoxButtons.YesNo)==DialogResult.Yes){
 
@@ -502,7 +502,7 @@ namespace VMS
 							// if the target already exists, and the catch then leaves file
 							// pointing at the original.
 							if(Program.MainWindow.CreateScoreFolders(Program.MainWindow.RootDir,Program.MainWindow.SelectedScore.ScoreName)==true){
-								newFilePath=Path.Combine(script_path,name);
+								newFilePath=Path.Combine(scoreFolder,name);
 								File.Copy(file,newFilePath);
 								file=newFilePath;
 								this.txtFile.Text=file;
@@ -546,8 +546,8 @@ namespace VMS
 			else{				
 				// Converts slider track value to the position within the file, in seconds.
 				// This allows the slider track position to resume playback where the user left off.
-				double d=(double)this.trackBarFilePos.Value/Convert.ToDouble(this.trackBarFilePos.Maximum)*this.mediaPlayer.currentMedia.duration;
-				this.mediaPlayer.Ctlcontrols.currentPosition=d;
+				double position=(double)this.trackBarFilePos.Value/Convert.ToDouble(this.trackBarFilePos.Maximum)*this.mediaPlayer.currentMedia.duration;
+				this.mediaPlayer.Ctlcontrols.currentPosition=position;
 
 				mediaPlayer.Ctlcontrols.play();
 	
@@ -651,7 +651,7 @@ namespace VMS
 			// This code enables or disables the next and
 			// prev controls, depending on the current list
 			// selection.
-			int num=this.lbSections.Items.Count;
+			int itemCount=this.lbSections.Items.Count;
 			
 			// With no section selected (-1) there is nothing to play, stop or pause.
 			this.btnSecPlay.Enabled=this.lbSections.SelectedIndex>=0;
@@ -668,7 +668,7 @@ namespace VMS
 			}
 
 			// If not on the last list item, activate next control.
-			if(this.lbSections.SelectedIndex != num-1)
+			if(this.lbSections.SelectedIndex != itemCount-1)
 			{				
 				this.btnSecNext.Enabled=true;
 			}
@@ -721,18 +721,18 @@ namespace VMS
 
 			int i=this.lbSections.SelectedIndex;
 
-			Section p=(Section)this.sections[i];
+			Section section=(Section)this.sections[i];
 
 			// Set the player's current time to the beginning of the selected section.
-			this.mediaPlayer.Ctlcontrols.currentPosition=p.A37;
-			this.sectionEnd=p.B37;
+			this.mediaPlayer.Ctlcontrols.currentPosition=section.A37;
+			this.sectionEnd=section.B37;
 			// The counter starts from the position after the seek, not from the stored start.
 			this.sectionCounter=this.mediaPlayer.Ctlcontrols.currentPosition;
 			this.sectionTimer.Start();
 			this.positionTimer.Start();
 			// The rate trackbar runs 5..10, and dividing by 10d gives 0.5..1.0. Integer division
 			// by 10 would yield only 0 or 1.
-			this.mediaPlayer.settings.rate=System.Convert.ToDouble(this.trackBarRate.Value/10d);
+			this.mediaPlayer.settings.rate=this.trackBarRate.Value/10d;
 			this.mediaPlayer.Ctlcontrols.play(); // Begin playing the section.
 		}
 
@@ -742,9 +742,9 @@ namespace VMS
 			// rate, so 0.25 must match sectionTimer.Interval of 250 ms. At trackbar 7 (rate 0.7)
 			// each tick adds 0.175 s, so a 3.5 s section stops after 20 ticks, about 5 s of wall
 			// time.
-			double sec=0.25;
-			double inc=this.trackBarRate.Value/10d;
-			double changeSec=sec*inc;
+			double tickSeconds=0.25;
+			double rate=this.trackBarRate.Value/10d;
+			double changeSec=tickSeconds*rate;
 
 			this.sectionCounter+=changeSec;
 
@@ -785,8 +785,8 @@ namespace VMS
 				// into a 120 s track gives 25. The duration guard avoids dividing by zero before
 				// media is loaded. The dragging check keeps the timer from moving the thumb during
 				// a right-button drag.
-				this.trackBarFilePos.Value=Convert.ToInt32((double)this.mediaPlayer.Ctlcontrols.currentPosition /
-					(double)this.mediaPlayer.currentMedia.duration *(double)this.trackBarFilePos.Maximum);
+				this.trackBarFilePos.Value=Convert.ToInt32(this.mediaPlayer.Ctlcontrols.currentPosition /
+					this.mediaPlayer.currentMedia.duration *(double)this.trackBarFilePos.Maximum);
 			}
 		
 		}
@@ -857,8 +857,8 @@ namespace VMS
 
 				// Converts slider track value to the position within the file, in seconds.
 				// This allows the slider track position to resume playback where the user left off.
-				double d=(double)this.trackBarFilePos.Value/Convert.ToDouble(this.trackBarFilePos.Maximum)*this.mediaPlayer.currentMedia.duration;
-				this.mediaPlayer.Ctlcontrols.currentPosition=d;
+				double position=(double)this.trackBarFilePos.Value/Convert.ToDouble(this.trackBarFilePos.Maximum)*this.mediaPlayer.currentMedia.duration;
+				this.mediaPlayer.Ctlcontrols.currentPosition=position;
 			}
 		}
 
@@ -915,7 +915,7 @@ namespace VMS
 
 		private void trackBarRate_ValueChanged(object sender, System.EventArgs e)
 		{
-			this.mediaPlayer.settings.rate=System.Convert.ToDouble(this.trackBarRate.Value/10d);
+			this.mediaPlayer.settings.rate=this.trackBarRate.Value/10d;
 		}
 
 		/// <summary>
@@ -937,9 +937,9 @@ namespace VMS
 					if(s.C37 == null || s.C37 == ""){
 						// Unnamed sections use the same "start : end" text as EndSection, and
 						// named ones show their name.
-						string n1=String.Format("{0:#.##}",s.A37);
-						string n2=String.Format("{0:#.##}",s.B37);
-						string item=String.Concat(n1," : ",n2);						
+						string startText=String.Format("{0:#.##}",s.A37);
+						string endText=String.Format("{0:#.##}",s.B37);
+						string item=String.Concat(startText," : ",endText);						
 
 						this.lbSections.Items.Add(item);
 					}
@@ -1026,7 +1026,7 @@ namespace VMS
 		{			
 			// Playback has stopped while a section was playing.
 
-			if(e.newState==1 && this.sectionPlaying==true){
+			if(e.newState==(int)WMPLib.WMPPlayState.wmppsStopped && this.sectionPlaying==true){
 				// Prevent stack overflow execution path.
 				this.mediaPlayer.PlayStateChange-=new AxWMPLib._WMPOCXEvents_PlayStateChangeEventHandler(this.mediaPlayer_PlayStateChange);
 
@@ -1052,7 +1052,7 @@ namespace VMS
 
 			
 			// The end of the track was reached while a section was being recorded.
-			if(e.newState==8 && this.recording==true){
+			if(e.newState==(int)WMPLib.WMPPlayState.wmppsMediaEnded && this.recording==true){
 				// Prevent stack overflow execution path.
 				this.mediaPlayer.PlayStateChange-=new AxWMPLib._WMPOCXEvents_PlayStateChangeEventHandler(this.mediaPlayer_PlayStateChange);
 
@@ -1098,9 +1098,9 @@ namespace VMS
 				this.sections.Add(this.currentSection);
 				// "#.##" rounds to two decimals and drops leading zeros. For example, 3.456 gives
 				// "3.46", 0.5 gives ".5", and 0 gives an empty string.
-				string n1=String.Format("{0:#.##}",this.currentSection.A37);
-				string n2=String.Format("{0:#.##}",this.currentSection.B37);
-				string item=String.Concat(n1," : ",n2);				
+				string startText=String.Format("{0:#.##}",this.currentSection.A37);
+				string endText=String.Format("{0:#.##}",this.currentSection.B37);
+				string item=String.Concat(startText," : ",endText);				
 
 				this.lbSections.Items.Add(item);
 				Program.MainWindow.SelectedScore.SectionAdd(this.currentSection);	
